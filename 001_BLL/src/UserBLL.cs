@@ -1,0 +1,11 @@
+using Webdisk.Model;
+using Webdisk.DAL;
+namespace BLL
+{
+    public class UserBLL
+    {
+        private Webdisk.DAL.User dal = new Webdisk.DAL.User();
+
+    }
+
+}

@@ -1,0 +1,223 @@
+using System;
+using System.Data;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+using Webdisk.Model;
+using Webdisk.DBUtility;
+using System.IO;
+using Webdisk.DAL;
+using Scripting;
+
+namespace Webdisk
+{
+    public partial class ContentPane : System.Web.UI.Page
+    {
+        private void ImageButton5_Click(object sender, ImageClickEventArgs e)
+        {
+            Server.Transfer("ContentPane.aspx?Path=/");
+        }
+
+        private void BtnUp_Click(object sender, ImageClickEventArgs e)
+        {
+            Server.Transfer("ContentPane.aspx?Path=" + IOTools.getParentDirectory(this.path1));
+        }
+
+        private void btn_InfoSearch_Click(object sender, ImageClickEventArgs e)
+        {
+            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+        }
+
+        private void btn_InfoDel_Click(object sender, ImageClickEventArgs e)
+        {
+            if (path1.Substring(0, 1) != "/")
+            {
+                if (x487dc564a68272a4.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true)
+                {
+                    //是查看所有用户的权限
+                    if (x487dc564a68272a4.GetDel(this.ViewState["my"].ToString(), limit1, limit2) == true)
+                    {
+                        //是删除权限
+                    }
+                    else
+                    {
+                        if (this.ViewState["username"].ToString() != this.ViewState["my"].ToString())
+                        {
+                            Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
+                            Response.End();
+                        }
+                    }
+                }
+                else
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
+                    Response.End();
+                }
+            }
+
+            if (xc481dbe8dc50af3f.GetUserLevelItem(Session["username"].ToString(), "limit3") != "1")
+            {
+                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
+                Response.End();
+            }
+
+            if (this.Cache["LoginOther" + this.ViewState["my"].ToString()] != null)
+            {
+                Webdisk.DAL.Login l = new Webdisk.DAL.Login();
+                DataRow row = l.GetShow(this.ViewState["my"].ToString(), Tools.Decrypt(this.Request.Cookies["password"].Value, "CHANGEME"));
+                if (row["limit3"].ToString() != "1")
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized6"), true);
+                    Response.End();
+                }
+            }
+
+            string text1 = ",";
+            char[] chArray1 = text1.ToCharArray();
+            this.xb25822984a90695b = this.HdnSelectedValues.Value.Split(chArray1);
+            for (int num1 = 1; num1 <= (this.xb25822984a90695b.Length - 1); num1++)
+            {
+                string text2;
+                long num2;
+                if (this.xb25822984a90695b[num1].StartsWith("/"))
+                {
+                    text2 = this.ViewState["my"].ToString() + this.xb25822984a90695b[num1];
+                }
+                else
+                {
+                    text2 = this.xb25822984a90695b[num1];
+                }
+
+                if (this.xb25822984a90695b[num1].EndsWith("/"))
+                {
+                    string dirName = xb25822984a90695b[num1].Substring(0, xb25822984a90695b[num1].Length - 1);
+                    string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
+                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
+
+                    //删除该目录的子目录和子文件
+                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion like '" + (path1 + shortName).Replace("'", "''") + "/%'");
+                    try
+                    {
+                        Directory.Delete(Other.GetPath(text2), true);
+                    }
+                    catch (System.IO.IOException er)
+                    {
+                    }
+                }
+                else
+                {
+                    string fileName = xb25822984a90695b[num1].Substring(xb25822984a90695b[num1].LastIndexOf("/") + 1, xb25822984a90695b[num1].Length - (xb25822984a90695b[num1].LastIndexOf("/") + 1));
+                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
+
+                    if (File.Exists(Other.GetPath(text2)))
+                    {
+                        try
+                        {
+                            File.Delete(Other.GetPath(text2));
+                        }
+                        catch (System.IO.IOException er)
+                        {
+                            Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/filefail"), true);
+                        }
+                    }
+                }
+
+                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["my"].ToString()));
+                reg myreg = new reg();
+                myreg.Name = this.ViewState["my"].ToString();
+                myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
+                this.xc481dbe8dc50af3f.UpdateSize(myreg);
+            }
+            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+        }
+
+        private void ImageButton2_Click(object sender, ImageClickEventArgs e)
+        {
+            if (this.HdnSelectedValues.Value == "")
+            {
+                Server.Transfer("message_info2.aspx?info=" + xml.GetStr("ContentPane/copy"), true);
+                return;
+            }
+            else
+            {
+                string text1 = ",";
+                char[] chArray1 = text1.ToCharArray();
+                string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+                for (int num1 = 1; num1 <= (array.Length - 1); num1++)
+                {
+                    this.Session["a" + num1.ToString()] = array[num1].ToString();
+                }
+                this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
+                this.Session["seltype"] = "2";
+            }
+            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+        }
+
+        private void ImageButton3_Click(object sender, ImageClickEventArgs e)
+        {
+            if (path1.Substring(0, 1) != "/")
+            {
+                if (x487dc564a68272a4.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true && this.ViewState["my"].ToString() == "")
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
+                    Response.End();
+                }
+                else if (x487dc564a68272a4.GetDel(this.ViewState["my"].ToString(), limit1, limit2) != true)
+                {
+                    //不是删除权限，看看他要操作的是否是自己的文件夹。
+                    if (this.ViewState["username"].ToString() != this.ViewState["my"].ToString())
+                    {
+                        Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
+                        Response.End();
+                    }
+                }
+            }
+
+            if (this.HdnSelectedValues.Value == "")
+            {
+                Server.Transfer("message_info2.aspx?info=" + xml.GetStr("ContentPane/cut"), true);
+                return;
+            }
+            string text1 = ",";
+            char[] chArray1 = text1.ToCharArray();
+            string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+            for (int num1 = 1; num1 <= (array.Length - 1); num1++)
+            {
+                this.Session["a" + num1.ToString()] = array[num1].ToString();
+            }
+            this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
+            this.Session["seltype"] = "1";
+            this.Session["srcpath"] = path;
+
+            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+        }
+        public void copydir(string srcPath, string aimPath)
+        {
+            if (aimPath[aimPath.Length - 1] != Path.DirectorySeparatorChar)
+            {
+                aimPath = aimPath + Path.DirectorySeparatorChar;
+            }
+            if (!Directory.Exists(aimPath))
+            {
+                FileSystemObject fso = new FileSystemObject();
+                fso.CreateFolder(aimPath);
+                fso = null;
+            }
+            string[] fileList = Directory.GetFileSystemEntries(srcPath);
+            foreach (string file in fileList)
+            {
+                if (Directory.Exists(file))
+                {
+                    copydir(file, aimPath + Path.GetFileName(file));
+                }
+                else
+                {
+                    File.Copy(file, aimPath + Path.GetFileName(file), true);
+                }
+            }
+        }
+    }
+
+}

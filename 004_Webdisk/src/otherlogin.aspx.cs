@@ -1,0 +1,238 @@
+using System;
+using System.Web;
+using System.Web.Security;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using System.Web.UI.WebControls.WebParts;
+using System.Web.UI.HtmlControls;
+
+namespace Webdisk
+{
+    /// <summary>
+    /// 子账户登录记录
+    /// </summary>
+    public class admin_otherlogin : System.Web.UI.Page
+    {
+        protected System.Web.UI.WebControls.DataGrid DataGrid;
+        protected Wuqi.Webdiyer.AspNetPager Pager;
+        protected System.Web.UI.WebControls.TextBox key;
+        protected System.Web.UI.WebControls.Button Button2;
+        protected System.Web.UI.WebControls.Button btndel;
+        protected System.Web.UI.HtmlControls.HtmlInputHidden HdnSelectedValues;
+
+        private Webdisk.DAL.User user = new Webdisk.DAL.User();
+
+        protected void Page_Load(object sender, EventArgs e)
+        {
+            if (!this.Page.IsPostBack)
+            {
+                if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
+                {
+                    if (Session["adminabcdflag"].ToString().IndexOf("b3") != -1)
+                    {
+                        ViewState["Sort1"] = "id";
+                        ViewState["Sort2"] = "DESC";
+                        ViewState["pagesize"] = int.Parse(Webdisk.DAL.Config.linecount);
+                        ViewState["pageno"] = 1;
+                        ViewState["where"] = "root='1'";
+                        BindGrid();
+                    }
+                    else
+                    {
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+                        Response.End();
+                    }
+                }
+                else
+                {
+                    Response.Write(xml.GetStr("admin/notauthorized"));
+                    Response.End();
+                }
+            }
+        }
+
+        /// <summary>
+        /// 判断权限
+        /// </summary>
+        public string Show(string str1, string str2, string str3, string str4, string str5, string str6, string str7, string str8, string str9, string str10, string str11, string str12, string str13, string str14, string str15)
+        {
+            string rs = "";
+            if (str1 == "1" && str2 == "1" && str3 == "1" && str4 == "1" && str5 == "1" && str6 == "1" && str7 == "1" && str8 == "1" && str9 == "1" && str10 == "1" && str11 == "1" && str12 == "1" && str13 == "1" && str14 == "1" && str15 == "1")
+            {
+                rs = xml.GetStr("admin_otherlogin/Nolimit");
+            }
+            else if (str1 != "1" && str2 != "1" && str3 != "1" && str4 != "1" && str5 != "1" && str6 != "1" && str7 != "1" && str8 != "1" && str9 != "1" && str10 != "1" && str11 != "1" && str12 != "1" && str13 != "1" && str14 != "1" && str15 != "1")
+            {
+                rs = xml.GetStr("admin_otherlogin/Allprohibited");
+            }
+            else
+            {
+                if (str1 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Adding");
+                }
+                if (str2 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Modification");
+                }
+                if (str3 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Deleting");
+                }
+                if (str4 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Upload");
+                }
+                if (str5 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Sharing");
+                }
+                if (str6 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Download");
+                }
+                if (str7 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Pickup");
+                }
+                if (str8 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Uploadcode");
+                }
+                if (str9 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Forwarding");
+                }
+                if (str10 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/ZIP");
+                }
+                if (str11 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Spacesetup");
+                }
+                if (str12 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Buddyadding");
+                }
+                if (str13 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Messagemanagement");
+                }
+                if (str14 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Shortmessage");
+                }
+                if (str15 == "1")
+                {
+                    rs += "," + xml.GetStr("admin_otherlogin/Chargingandupgradingspace");
+                }
+
+                if (rs.StartsWith(","))
+                {
+                    rs = rs.Remove(0, 1);
+                }
+            }
+            return rs;
+        }
+
+        #region Web 窗体设计器生成的代码
+        protected override void OnInit(EventArgs e)
+        {
+            InitializeComponent();
+            base.OnInit(e);
+        }
+
+        private void InitializeComponent()
+        {
+            this.DataGrid.SortCommand += new System.Web.UI.WebControls.DataGridSortCommandEventHandler(this.DataGrid_SortCommand);
+            this.Pager.PageChanged += new Wuqi.Webdiyer.PageChangedEventHandler(this.AspNetPager1_PageChanged);
+            this.Button2.Click += new System.EventHandler(this.Button2_Click);
+            this.btndel.Click += new System.EventHandler(this.btndel_Click);
+            this.Load += new System.EventHandler(this.Page_Load);
+        }
+        #endregion
+
+        #region 排序
+        protected void DataGrid_SortCommand(object source, System.Web.UI.WebControls.DataGridSortCommandEventArgs e)
+        {
+            if (ViewState["Sort1"].ToString() == e.SortExpression)
+            {
+                if (ViewState["Sort2"].ToString() == "ASC")
+                {
+                    this.ViewState["Sort2"] = "DESC";
+                }
+                else
+                {
+                    this.ViewState["Sort2"] = "ASC";
+                }
+            }
+            else
+            {
+                ViewState["Sort1"] = e.SortExpression;
+                this.ViewState["Sort2"] = "ASC";
+            }
+            BindGrid();
+        }
+        #endregion
+
+        #region 分页处理
+        protected void AspNetPager1_PageChanged(object src, Wuqi.Webdiyer.PageChangedEventArgs e)
+        {
+            ViewState["pageno"] = e.NewPageIndex;
+            BindGrid();
+        }
+        #endregion
+
+        #region 查询
+        protected void Button2_Click(object sender, EventArgs e)
+        {
+            BindGrid();
+        }
+        #endregion
+
+
+        #region 绑定数据
+        /// <summary>
+        /// 绑定数据
+        /// </summary>
+        public void BindGrid()
+        {
+            if (key.Text != "")
+            {
+                ViewState["where"] = "username='" + key.Text.Replace("'", "''") + "'";
+            }
+            else
+            {
+                ViewState["where"] = "1=1";
+            }
+            Webdisk.DAL.StoreProcedure.PageNation(DataGrid, Pager, "login", int.Parse(ViewState["pagesize"].ToString()), int.Parse(ViewState["pageno"].ToString()), ViewState["where"].ToString(), user.GetAllCount("select count(id) from login where " + ViewState["where"].ToString()), ViewState["Sort1"].ToString(), ViewState["Sort2"].ToString(), "order by ", "*");
+            HdnSelectedValues.Value = "";
+        }
+        #endregion
+
+        #region 删除
+        protected void btndel_Click(object sender, EventArgs e)
+        {
+            if (this.HdnSelectedValues.Value != "")
+            {
+                string[] strs = null;
+                string a = ",";
+                char[] s = a.ToCharArray();
+                strs = this.HdnSelectedValues.Value.Split(s);
+                for (int i = 1; i <= strs.Length - 1; i++)
+                {
+                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
+                    {
+                        user.ExeSql("delete from login where id=" + strs[i]);
+                    }
+                }
+            }
+            DAL.Admin a1 = new DAL.Admin();
+            a1.WriteLog(xml.GetStr("admin_otherlogin/subaccounts"), xml.GetStr("admin_otherlogin/Delete"));
+            BindGrid();
+        }
+        #endregion
+
+    }
+}

@@ -64,7 +64,7 @@ namespace Webdisk
                     || (Request.Form["txtsize2"].ToString() != "" && (di.Length / 1024) <= Convert.ToInt32(Request.Form["txtsize2"].ToString()))
                     || (Request.Form["txttype"].ToString() != "" && di.Extension.TrimStart('.').IndexOf(Request.Form["txttype"].ToString()) != -1))
                 {
-                    addFileRow(di, dirpath);
+                    DataBind(di, dirpath);
                 }
             }
         }
@@ -96,7 +96,7 @@ namespace Webdisk
                     FileSystemObjectClass fso = new FileSystemObjectClass();
                     fso.CreateFolder(Other.GetPath(path + dirname));
                     fso = null;
-                    xe267450b9321744e.AddDir(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), dirname);
+                    file.AddDir(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), dirname);
                     Response.Redirect("ContentPane.aspx?Path=" + path1);
                 }
             }
@@ -173,7 +173,7 @@ namespace Webdisk
             currstring = "";
             pathcount = 0;
             filecount = 0;
-            x73f6bd47f80e9bea.Clear();
+            __dt.Clear();
             dir = new DirectoryInfo(Other.GetPath(this.ViewState["username"].ToString() + this.ViewState["path1"].ToString()));
 
             if (dir != null)                                                  //如果有dir
@@ -215,12 +215,12 @@ namespace Webdisk
                         if (pathcount + filecount < Int32.Parse(this.ViewState["MaxPerPage"].ToString()) * Int32.Parse(this.ViewState["CurrentPage"].ToString())
                             && pathcount + filecount >= Int32.Parse(this.ViewState["MaxPerPage"].ToString()) * (Int32.Parse(this.ViewState["CurrentPage"].ToString()) - 1))
                         {
-                            addFileRow(fi, path1);                           //添加文件信息到表格供绑定
+                            DataBind(fi, path1);                           //添加文件信息到表格供绑定
                         }
                     }
                     else
                     {
-                        addFileRow(fi, path1);
+                        DataBind(fi, path1);
                     }
                     filecount++;
                 }
@@ -242,63 +242,63 @@ namespace Webdisk
 
         private void addRow(DirectoryInfo di, string dirpath)
         {
-            xe1be5d5400b6ec27 = x73f6bd47f80e9bea.NewRow();
+            __dr = __dt.NewRow();
 
-            Allpath share = x487dc564a68272a4.GetDirShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "");
+            Allpath share = allpath.GetDirShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "");
             if (share != null && share.Share != "0" && share.Share != "")
             {
-                xe1be5d5400b6ec27["pic"] = "<img src=pics/shared.GIF>";
+                __dr["pic"] = "<img src=pics/shared.GIF>";
             }
             else
             {
-                xe1be5d5400b6ec27["pic"] = "<img src=pics/folder.gif>";
+                __dr["pic"] = "<img src=pics/folder.gif>";
             }
 
             if (share != null && share.OpenPass != "" && share.Share != "0" && share.Share != "" && !path1.StartsWith("/"))
             {
-                xe1be5d5400b6ec27["name"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>" + x487dc564a68272a4.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
+                __dr["name"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
                 if (Request.Cookies["showtype3"].Value == "1")
                 {
-                    xe1be5d5400b6ec27["link"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;><img src='pics/folderother.gif' border=0></a>";
-                    xe1be5d5400b6ec27["newname"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>";
+                    __dr["link"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;><img src='pics/folderother.gif' border=0></a>";
+                    __dr["newname"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>";
                 }
             }
             else
             {
-                xe1be5d5400b6ec27["name"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>" + x487dc564a68272a4.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
+                __dr["name"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
                 if (Request.Cookies["showtype3"].Value == "1")
                 {
-                    xe1be5d5400b6ec27["link"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'><img src='pics/folderother.gif' border=0></a>";
-                    xe1be5d5400b6ec27["newname"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>";
+                    __dr["link"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'><img src='pics/folderother.gif' border=0></a>";
+                    __dr["newname"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>";
                 }
             }
 
-            xe1be5d5400b6ec27["rename"] =
+            __dr["rename"] =
                 "<a href='rename.aspx?path=" + dirpath +
                 "&Folder=Folder&name=" + Server.UrlEncode(di.Name.ToString()) + "&name2=" +
                 Server.UrlEncode(dirpath + di.Name.ToString()) + "/' title=" + xml.GetStr("ContentPane/Rename") +
                 "" + di.Name.ToString() + "><img src='pics/rename.gif' border=0></a>";
-            xe1be5d5400b6ec27["checked"] =
+            __dr["checked"] =
                 "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + path1 +
                 di.Name.ToString() +
                 "/'>";
-            xe1be5d5400b6ec27["size"] = "1111111111";
-            xe1be5d5400b6ec27["update"] = di.LastWriteTime.ToString();
+            __dr["size"] = "1111111111";
+            __dr["update"] = di.LastWriteTime.ToString();
 
-            if (x487dc564a68272a4.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(),
+            if (allpath.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(),
                 di.Name.ToString().Replace("'", ""), "1"))
             {
-                xe1be5d5400b6ec27["note"] =
+                __dr["note"] =
                     "<a href='note.aspx?path=" + this.ViewState["path1"].ToString() + "&dirname=" +
                     Server.UrlEncode(di.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/addcomments") +
                     di.Name.ToString() + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }
             else
             {
-                xe1be5d5400b6ec27["note"] = "";
+                __dr["note"] = "";
             }
 
-            x73f6bd47f80e9bea.Rows.Add(xe1be5d5400b6ec27);                                          //向表中添加行
+            __dt.Rows.Add(__dr);                                          //向表中添加行
         }
     }
 }

@@ -1,6 +1,5 @@
 namespace Webdisk
 {
-    using Nortano.Com.UI;
     using System;
     using System.Data;
     using System.Drawing;
@@ -22,7 +21,7 @@ namespace Webdisk
     {
         private void DataBind(FileInfo myfile, string path)
         {
-            row = dt.NewRow();
+            __dr = __dt.NewRow();
             string text = "";
             text = HttpUtility.HtmlEncode(myfile.Name.ToString());
             string extension;
@@ -37,17 +36,17 @@ namespace Webdisk
 
             if (extension == "")
             {
-                row["pic"] = "<img src=filetype/unknown.gif>";
+                __dr["pic"] = "<img src=filetype/unknown.gif>";
             }
             else
             {
                 if (Webdisk.DAL.Config.Filetype.IndexOf(extension, 0, Webdisk.DAL.Config.Filetype.Length) >= 0)
                 {
-                    row["pic"] = "<img src=filetype/" + extension + ".gif>";
+                    __dr["pic"] = "<img src=filetype/" + extension + ".gif>";
                 }
                 else
                 {
-                    row["pic"] = "<img src=filetype/unknown.gif>";
+                    __dr["pic"] = "<img src=filetype/unknown.gif>";
                 }
 
                 if (Webdisk.DAL.Config.Uploadmode == "2")
@@ -68,8 +67,8 @@ namespace Webdisk
                 }
             }
 
-            row["size"] = myfile.Length;
-            row["update"] = myfile.LastWriteTime.ToString();
+            __dr["size"] = myfile.Length;
+            __dr["update"] = myfile.LastWriteTime.ToString();
             string linkHtml = "";
             string param = "";
             string htmlName = HttpUtility.HtmlEncode(myfile.Name.ToString());
@@ -155,10 +154,10 @@ namespace Webdisk
                 string param3 = "";
                 bool flag2 = false;
                 bool flag3 = false;
-                for (int i = 0; i < mediasDS.Tables[0].Rows.Count; i++)
+                for (int i = 0; i < __ds.Tables[0].Rows.Count; i++)
                 {
                     flag3 = false;
-                    DataRow media = mediasDS.Tables[0].Rows[i];
+                    DataRow media = __ds.Tables[0].Rows[i];
                     if (System.Convert.ToString("," + media["type"].ToString() + ",").IndexOf(extension) == -1 && media["type"].ToString() != "")
                     {
                         continue;
@@ -203,7 +202,7 @@ namespace Webdisk
                         }
                     }
                 }
-                row["copyurl"] = "<a href='#'" + param2 + " onMouseover='showmenu(event,linkset[" + currint + "])' onMouseout='delayhidemenu()'><img src=pics/copy1.gif border=0 title='" + xml.GetStr("ContentPane/copyurl") + "'></a>";
+                __dr["copyurl"] = "<a href='#'" + param2 + " onMouseover='showmenu(event,linkset[" + currint + "])' onMouseout='delayhidemenu()'><img src=pics/copy1.gif border=0 title='" + xml.GetStr("ContentPane/copyurl") + "'></a>";
                 currint++;
             }
 
@@ -235,28 +234,28 @@ namespace Webdisk
 
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    row["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "KLSIDYFW") + "' target=_blank><img src='contentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "KLSIDYFW") + "'" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "KLSIDYFW") + "' target=_blank><img src='contentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "KLSIDYFW") + "'" + str + str3 + " border=0></a>";
                 }
                 else
                 {
-                    row["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "' target=_blank><img src=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name.ToString()) + "\"" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "' target=_blank><img src=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name.ToString()) + "\"" + str + str3 + " border=0></a>";
                 }
-                row["newname"] = text;
+                __dr["newname"] = text;
             }
 
-            row["rename"] = "<a href='rename.aspx?path=" + QueryPart(path) + "&Folder=File&name=" + urlName + "&name2=" + QueryPart(path + myfile.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/Rename") + htmlName + "'><img src='pics/rename.gif' border=0></a>";
+            __dr["rename"] = "<a href='rename.aspx?path=" + QueryPart(path) + "&Folder=File&name=" + urlName + "&name2=" + QueryPart(path + myfile.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/Rename") + htmlName + "'><img src='pics/rename.gif' border=0></a>";
 
-            if (!noteDal.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2"))
+            if (!allpath.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2"))
             {
-                row["note"] = "";
+                __dr["note"] = "";
             }
             else
             {
-                row["note"] = "<a href='note.aspx?path=" + QueryPart(this.ViewState["path1"].ToString()) + "&filename=" + urlName + "' title='" + xml.GetStr("ContentPane/addcomments") + htmlName + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
+                __dr["note"] = "<a href='note.aspx?path=" + QueryPart(this.ViewState["path1"].ToString()) + "&filename=" + urlName + "' title='" + xml.GetStr("ContentPane/addcomments") + htmlName + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }
-            row["name"] = text + linkHtml + noteDal.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2");
-            row["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path1 + myfile.Name.ToString()) + "'>";
-            dt.Rows.Add(row);
+            __dr["name"] = text + linkHtml + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2");
+            __dr["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path1 + myfile.Name.ToString()) + "'>";
+            __dt.Rows.Add(__dr);
         }
 
         private string QueryPart(string value)

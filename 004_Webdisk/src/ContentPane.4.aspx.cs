@@ -34,10 +34,10 @@ namespace Webdisk
         {
             if (path1.Substring(0, 1) != "/")
             {
-                if (x487dc564a68272a4.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true)
+                if (allpath.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true)
                 {
                     //是查看所有用户的权限
-                    if (x487dc564a68272a4.GetDel(this.ViewState["my"].ToString(), limit1, limit2) == true)
+                    if (allpath.GetDel(this.ViewState["my"].ToString(), limit1, limit2) == true)
                     {
                         //是删除权限
                     }
@@ -57,7 +57,7 @@ namespace Webdisk
                 }
             }
 
-            if (xc481dbe8dc50af3f.GetUserLevelItem(Session["username"].ToString(), "limit3") != "1")
+            if (order.GetUserLevelItem(Session["username"].ToString(), "limit3") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
                 Response.End();
@@ -76,28 +76,28 @@ namespace Webdisk
 
             string text1 = ",";
             char[] chArray1 = text1.ToCharArray();
-            this.xb25822984a90695b = this.HdnSelectedValues.Value.Split(chArray1);
-            for (int num1 = 1; num1 <= (this.xb25822984a90695b.Length - 1); num1++)
+            this.data = this.HdnSelectedValues.Value.Split(chArray1);
+            for (int num1 = 1; num1 <= (this.data.Length - 1); num1++)
             {
                 string text2;
                 long num2;
-                if (this.xb25822984a90695b[num1].StartsWith("/"))
+                if (this.data[num1].StartsWith("/"))
                 {
-                    text2 = this.ViewState["my"].ToString() + this.xb25822984a90695b[num1];
+                    text2 = this.ViewState["my"].ToString() + this.data[num1];
                 }
                 else
                 {
-                    text2 = this.xb25822984a90695b[num1];
+                    text2 = this.data[num1];
                 }
 
-                if (this.xb25822984a90695b[num1].EndsWith("/"))
+                if (this.data[num1].EndsWith("/"))
                 {
-                    string dirName = xb25822984a90695b[num1].Substring(0, xb25822984a90695b[num1].Length - 1);
+                    string dirName = data[num1].Substring(0, data[num1].Length - 1);
                     string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
-                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
 
                     //删除该目录的子目录和子文件
-                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion like '" + (path1 + shortName).Replace("'", "''") + "/%'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion like '" + (path1 + shortName).Replace("'", "''") + "/%'");
                     try
                     {
                         Directory.Delete(Other.GetPath(text2), true);
@@ -108,8 +108,8 @@ namespace Webdisk
                 }
                 else
                 {
-                    string fileName = xb25822984a90695b[num1].Substring(xb25822984a90695b[num1].LastIndexOf("/") + 1, xb25822984a90695b[num1].Length - (xb25822984a90695b[num1].LastIndexOf("/") + 1));
-                    this.xc481dbe8dc50af3f.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
+                    string fileName = data[num1].Substring(data[num1].LastIndexOf("/") + 1, data[num1].Length - (data[num1].LastIndexOf("/") + 1));
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
 
                     if (File.Exists(Other.GetPath(text2)))
                     {
@@ -125,10 +125,10 @@ namespace Webdisk
                 }
 
                 num2 = IOTools.CountLength(Other.GetPath(this.ViewState["my"].ToString()));
-                reg myreg = new reg();
+                Model.reg myreg = new Model.reg();
                 myreg.Name = this.ViewState["my"].ToString();
                 myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
-                this.xc481dbe8dc50af3f.UpdateSize(myreg);
+                this.order.UpdateSize(myreg);
             }
             Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
         }
@@ -159,12 +159,12 @@ namespace Webdisk
         {
             if (path1.Substring(0, 1) != "/")
             {
-                if (x487dc564a68272a4.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true && this.ViewState["my"].ToString() == "")
+                if (allpath.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) == true && this.ViewState["my"].ToString() == "")
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
                     Response.End();
                 }
-                else if (x487dc564a68272a4.GetDel(this.ViewState["my"].ToString(), limit1, limit2) != true)
+                else if (allpath.GetDel(this.ViewState["my"].ToString(), limit1, limit2) != true)
                 {
                     //不是删除权限，看看他要操作的是否是自己的文件夹。
                     if (this.ViewState["username"].ToString() != this.ViewState["my"].ToString())

@@ -15,23 +15,23 @@ namespace Webdisk
     {
       if (path1.Substring(0, 1) != "/")
       {
-        if (Permission.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString() == "")
+        if (allpath.GetIsReadAll(this.ViewState["limit1"].ToString(), this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString() == "")
         {
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized10"), true);
           return;
         }
-        if (!Permission.GetAdd(this.ViewState["my"].ToString(), limit1, limit2) && this.ViewState["username"].ToString() != this.ViewState["my"].ToString())
+        if (!allpath.GetAdd(this.ViewState["my"].ToString(), limit1, limit2) && this.ViewState["username"].ToString() != this.ViewState["my"].ToString())
         {
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized10"), true);
           return;
         }
-        if (UserInfo.GetUserTeamURL(this.ViewState["username"].ToString()) != UserInfo.GetUserTeamURL(this.ViewState["my"].ToString()))
+        if (order.GetUserTeamURL(this.ViewState["username"].ToString()) != order.GetUserTeamURL(this.ViewState["my"].ToString()))
         {
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/cannotpaste"), true);
           return;
         }
       }
-      if (UserInfo.GetUserLevelItem(Session["username"].ToString(), "limit1") != "1")
+      if (order.GetUserLevelItem(Session["username"].ToString(), "limit1") != "1")
       {
         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized11"), true);
         return;
@@ -75,7 +75,7 @@ namespace Webdisk
                 if (folder != "/")
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
-                if (UserInfo.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > UserInfo.GetCountLength2(targetUser) && sourceUser != targetUser)
+                if (order.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > order.GetCountLength2(targetUser) && sourceUser != targetUser)
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds1"), true);
                 }
@@ -86,10 +86,10 @@ namespace Webdisk
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/cannotbeitssub-directorycut"), true);
                     return;
                   }
-                  reg model = new reg();
+                  Model.reg model = new Model.reg();
                   model.Name = targetUser;
                   model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
-                  UserInfo.UpdateSize(model);
+                  order.UpdateSize(model);
                   string from = Other.GetPath(source).Remove(Other.GetPath(source).Length - 1, 1);
                   string to = Other.GetPath(target).Remove(Other.GetPath(target).Length - 1, 1);
                   FileSystemObjectClass fileSystem = new FileSystemObjectClass();
@@ -97,7 +97,7 @@ namespace Webdisk
                     fileSystem.MoveFolder(from, to);
                   fileSystem = null;
                   if (sourceUser == targetUser)
-                    FileIndex.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
+                    file.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
                 }
               }
             }
@@ -123,18 +123,18 @@ namespace Webdisk
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
                 FileInfo fileInfo = new FileInfo(Other.GetPath(sourceUser + folder + name));
-                if (UserInfo.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > UserInfo.GetCountLength2(targetUser) && sourceUser != targetUser)
+                if (order.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > order.GetCountLength2(targetUser) && sourceUser != targetUser)
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds2"), true);
                   return;
                 }
-                if (File.Exists(Other.GetPath(target)) && !Permission.GetEdit(sourceUser, folder, targetUser) && sourceUser != targetUser)
+                if (File.Exists(Other.GetPath(target)) && !allpath.GetEdit(sourceUser, folder, targetUser) && sourceUser != targetUser)
                   Server.Transfer("message_err.aspx?info=" + fileInfo.Name + xml.GetStr("ContentPane/notauthorized13"), true);
-                reg model = new reg();
+                Model.reg model = new Model.reg();
                 model.Name = targetUser;
                 model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
-                UserInfo.UpdateSize(model);
-                FileIndex.MoveFile(sourceUser, this.ViewState["path1"].ToString(), folder, folder.Length + 1, name, targetUser);
+                order.UpdateSize(model);
+                file.MoveFile(sourceUser, this.ViewState["path1"].ToString(), folder, folder.Length + 1, name, targetUser);
                 if (File.Exists(Other.GetPath(source)) && !File.Exists(Other.GetPath(target)))
                   File.Move(Other.GetPath(source), Other.GetPath(target));
               }
@@ -176,7 +176,7 @@ namespace Webdisk
                 if (folder != "/")
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
-                if (UserInfo.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > UserInfo.GetCountLength2(targetUser))
+                if (order.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > order.GetCountLength2(targetUser))
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds3"), true);
                   return;
@@ -186,12 +186,12 @@ namespace Webdisk
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/cannotbeitssub-directorycopy"), true);
                   return;
                 }
-                reg model = new reg();
+                Model.reg model = new Model.reg();
                 model.Name = targetUser;
                 model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
-                UserInfo.UpdateSize(model);
+                order.UpdateSize(model);
                 copydir(Other.GetPath(source), Other.GetPath(target));
-                FileIndex.DupDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
+                file.DupDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
               }
             }
             else
@@ -217,19 +217,19 @@ namespace Webdisk
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
                 FileInfo fileInfo = new FileInfo(Other.GetPath(sourceUser + folder + name));
-                if (UserInfo.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > UserInfo.GetCountLength2(targetUser))
+                if (order.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > order.GetCountLength2(targetUser))
                 {
                   Webdisk.DBUtility.Tools.info("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds2"), 0, "");
                 }
                 else
                 {
-                  if (File.Exists(Other.GetPath(target)) && !Permission.GetEdit(sourceUser, folder, targetUser) && sourceUser != targetUser)
+                  if (File.Exists(Other.GetPath(target)) && !allpath.GetEdit(sourceUser, folder, targetUser) && sourceUser != targetUser)
                     Server.Transfer("message_err.aspx?info=" + fileInfo.Name + xml.GetStr("ContentPane/notauthorized13"), true);
-                  reg model = new reg();
+                  Model.reg model = new Model.reg();
                   model.Name = targetUser;
                   model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
-                  UserInfo.UpdateSize(model);
-                  FileIndex.DupFile(sourceUser, folder, name, this.ViewState["path1"].ToString(), targetUser);
+                  order.UpdateSize(model);
+                  file.DupFile(sourceUser, folder, name, this.ViewState["path1"].ToString(), targetUser);
                   if (File.Exists(Other.GetPath(source)))
                     File.Copy(Other.GetPath(source), Other.GetPath(target), true);
                 }

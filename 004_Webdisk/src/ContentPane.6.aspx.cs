@@ -129,7 +129,7 @@ namespace Webdisk
         private void zip_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
             //限制用户压缩功能
-            if (xc481dbe8dc50af3f.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
+            if (order.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized14"), true);
                 Response.End();
@@ -148,12 +148,12 @@ namespace Webdisk
 
             if (path1.Substring(0, 1) != "/")
             {
-                if (x487dc564a68272a4.GetIsReadAll(ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) && ViewState["my"].ToString() == "")
+                if (allpath.GetIsReadAll(ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) && ViewState["my"].ToString() == "")
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized16"), true);
                     Response.End();
                 }
-                else if (!x487dc564a68272a4.GetAdd(ViewState["my"].ToString(), limit1, limit2) && ViewState["username"].ToString() != ViewState["my"].ToString())
+                else if (!allpath.GetAdd(ViewState["my"].ToString(), limit1, limit2) && ViewState["username"].ToString() != ViewState["my"].ToString())
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized16"), true);
                     Response.End();
@@ -200,19 +200,19 @@ namespace Webdisk
                 mycommpress.ZipFile(tempfiles);
 
                 long counts = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
-                if (xc481dbe8dc50af3f.GetCountLength2(this.ViewState["username"].ToString()) != 0)
+                if (order.GetCountLength2(this.ViewState["username"].ToString()) != 0)
                 {
                     //可用空间不够
-                    if (counts > xc481dbe8dc50af3f.GetCountLength2(this.ViewState["username"].ToString()))
+                    if (counts > order.GetCountLength2(this.ViewState["username"].ToString()))
                     {
                         System.IO.File.Delete(Other.GetPath(path) + xml.GetStr("ContentPane/Onlinecompress") + "(" + num + ").zip");
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds5"), true);
                     }
                 }
-                reg reg = new reg();
+                Model.reg reg = new Model.reg();
                 reg.Name = this.ViewState["username"].ToString();
                 reg.Spacetotal = Convert.ToInt32(counts / 1024 / 1024);
-                xc481dbe8dc50af3f.UpdateSize(reg);
+                order.UpdateSize(reg);
             }
 
             if (Cache[path] != null)
@@ -231,7 +231,7 @@ namespace Webdisk
         private void zipAway_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
 
-            if (xc481dbe8dc50af3f.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
+            if (order.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized17"), true);
                 Response.End();
@@ -250,12 +250,12 @@ namespace Webdisk
 
             if (path1.Substring(0, 1) != "/")
             {
-                if (x487dc564a68272a4.GetIsReadAll(ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) && ViewState["my"].ToString() == "")
+                if (allpath.GetIsReadAll(ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) && ViewState["my"].ToString() == "")
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized19"), true);
                     Response.End();
                 }
-                else if (!x487dc564a68272a4.GetAdd(ViewState["my"].ToString(), limit1, limit2) && ViewState["username"].ToString() != ViewState["my"].ToString())
+                else if (!allpath.GetAdd(ViewState["my"].ToString(), limit1, limit2) && ViewState["username"].ToString() != ViewState["my"].ToString())
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized19"), true);
                     Response.End();
@@ -298,9 +298,9 @@ namespace Webdisk
                 }
 
                 long counts = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
-                if (xc481dbe8dc50af3f.GetCountLength2(this.ViewState["username"].ToString()) != 0)
+                if (order.GetCountLength2(this.ViewState["username"].ToString()) != 0)
                 {
-                    if (counts > xc481dbe8dc50af3f.GetCountLength2(this.ViewState["username"].ToString()))
+                    if (counts > order.GetCountLength2(this.ViewState["username"].ToString()))
                     {
                         if (strdir != "")
                         {
@@ -309,10 +309,10 @@ namespace Webdisk
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds6"), true);
                     }
                 }
-                reg reg = new reg();
+                Model.reg reg = new Model.reg();
                 reg.Name = this.ViewState["username"].ToString();
                 reg.Spacetotal = Convert.ToInt32(counts / 1024 / 1024);
-                xc481dbe8dc50af3f.UpdateSize(reg);
+                order.UpdateSize(reg);
             }
 
             if (Cache[path] != null)
@@ -357,10 +357,10 @@ namespace Webdisk
         public void BindGrid()
         {
 
-            x73f6bd47f80e9bea.DefaultView.Sort = ViewState["Sort"].ToString();
+            __dt.DefaultView.Sort = ViewState["Sort"].ToString();
             if (Request.Cookies["showtype3"].Value == "0")
             {
-                DataGrid.DataSource = x73f6bd47f80e9bea;
+                DataGrid.DataSource = __dt;
                 DataGrid.DataBind();
                 if (Cache[path + "info"] != null)
                 {
@@ -369,7 +369,7 @@ namespace Webdisk
             }
             else
             {
-                DataList.DataSource = x73f6bd47f80e9bea;
+                DataList.DataSource = __dt;
                 DataList.DataBind();
                 if (Cache[path + "tuinfo"] != null)
                 {
@@ -382,8 +382,8 @@ namespace Webdisk
             }
 
             
-            x73f6bd47f80e9bea.Dispose();
-            CurrentPath();
+            __dt.Dispose();
+            showPageCount();
         }
         #endregion
 

@@ -6,6 +6,7 @@ namespace Webdisk
 	using System.Web.UI.HtmlControls;
 	using Webdisk.DAL;
 	using Webdisk.Model;
+	using Level = Webdisk.DAL.Level;
 	using System.Web.UI;
 
 	/// <summary>

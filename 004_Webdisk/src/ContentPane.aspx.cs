@@ -9,6 +9,7 @@ using System.IO;
 using Webdisk.DBUtility;
 using Webdisk.DAL;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {
@@ -49,7 +50,7 @@ namespace Webdisk
 					Webdisk.DAL.Admin admin=new Webdisk.DAL.Admin();
 					if (admin.Login(Session["adminabcd"].ToString(),Session["admindcba"].ToString()))
 					{
-						Webdisk.Model.reg userInfo=users.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
+						Webdisk.Model.reg userInfo=order.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
 						Session["username"]=userInfo.Name;
 					}
 				}
@@ -69,7 +70,7 @@ namespace Webdisk
 					string fileUser=filePath;
 					int slashIndex=fileUser.IndexOf("/",0,fileUser.ToString().Length-1);
 					fileUser=fileUser.Substring(0,slashIndex);
-					DataRow userRow=users.GetUserShow(fileUser);
+					DataRow userRow=order.GetUserShow(fileUser);
 					//来源网址检查
 					if (userRow["allowurl"]!=null && userRow["allowurl"].ToString()!="" && Request.UrlReferrer!=null && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 					{
@@ -88,12 +89,12 @@ namespace Webdisk
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"));
 						}
 					}
-					else if (users.GetUserLevelItem(fileUser,"outlink")=="0" && Session["adminabcd"]==null)
+					else if (order.GetUserLevelItem(fileUser,"outlink")=="0" && Session["adminabcd"]==null)
 					{
 						bool isFrom=false;
-						if (Request.UrlReferrer!=null && users.GetUserLevelItem(fileUser,"fromurl1")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
+						if (Request.UrlReferrer!=null && order.GetUserLevelItem(fileUser,"fromurl1")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							string[] fromUrls=users.GetUserLevelItem(fileUser,"fromurl1").Split(",".ToCharArray());
+							string[] fromUrls=order.GetUserLevelItem(fileUser,"fromurl1").Split(",".ToCharArray());
 							for (int p=0;p<fromUrls.Length;p++)
 							{
 								if (Request.UrlReferrer.ToString().IndexOf(fromUrls[p])!=-1)
@@ -130,9 +131,9 @@ namespace Webdisk
 					else
 					{
 						//禁止的来源网址
-						if (Request.UrlReferrer!=null && users.GetUserLevelItem(fileUser,"fromurl2")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
+						if (Request.UrlReferrer!=null && order.GetUserLevelItem(fileUser,"fromurl2")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							string[] denyUrls=users.GetUserLevelItem(fileUser,"fromurl2").Split(",".ToCharArray());
+							string[] denyUrls=order.GetUserLevelItem(fileUser,"fromurl2").Split(",".ToCharArray());
 							for (int w=0;w<denyUrls.Length;w++)
 							{
 								if (Request.UrlReferrer.ToString().IndexOf(denyUrls[w])!=-1)
@@ -142,12 +143,12 @@ namespace Webdisk
 							}
 						}
 					}
-					int rate=Convert.ToInt32(users.GetUserLevelItem(fileUser,"rate"));
+					int rate=Convert.ToInt32(order.GetUserLevelItem(fileUser,"rate"));
 					if (rate==0)
 					{
 						rate=102400;
 					}
-					if (users.GetUserLevelItem(fileUser,"tools")!="1" && Session["username"]==null)
+					if (order.GetUserLevelItem(fileUser,"tools")!="1" && Session["username"]==null)
 					{
 						Response.Write(xml.GetStr("ContentPane/notools"));
 						Response.End();
@@ -159,13 +160,13 @@ namespace Webdisk
 							IOTools.DownFile(Other.GetPath(filePath));
 						}
 					}
-					else if (users.GetUserTeamURL(fileUser)!="" && users.GetUserTeamURL(fileUser)!=Request.Url.Authority)
+					else if (order.GetUserTeamURL(fileUser)!="" && order.GetUserTeamURL(fileUser)!=Request.Url.Authority)
 					{
-						Response.Redirect("http://"+users.GetUserTeamURL(fileUser)+"/ContentPane.aspx?down=ok&filename="+Tools.SqlFilter(Request["filename"].ToString())+"&filepath="+Tools.SqlFilter(Request["filepath"].ToString())+"&GUID="+Request["GUID"].ToString());
+						Response.Redirect("http://"+order.GetUserTeamURL(fileUser)+"/ContentPane.aspx?down=ok&filename="+Tools.SqlFilter(Request["filename"].ToString())+"&filepath="+Tools.SqlFilter(Request["filepath"].ToString())+"&GUID="+Request["GUID"].ToString());
 					}
 					else if (!System.IO.File.Exists(Other.GetPath(filePath)))
 					{
-						users.ExeSql("delete from AllPath where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
+						order.ExeSql("delete from AllPath where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
 						Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notexistfile"));
 					}
 					else
@@ -180,7 +181,7 @@ namespace Webdisk
 						{
 							downUser=downUser.Substring(0,downUser.IndexOf("|"));
 						}
-						if (downUser!="" && users.GetUserLevelItem(fileUser,"limit6")!="1")
+						if (downUser!="" && order.GetUserLevelItem(fileUser,"limit6")!="1")
 						{
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized1"));
 							Response.End();
@@ -203,7 +204,7 @@ namespace Webdisk
 							}
 							FileInfo fileInfo=new FileInfo(Other.GetPath(filePath).Trim());
 							//每日下载量限制
-							if (users.GetUserLevelItem(fileUser,"maxdown")!="0" && Session["adminabcd"]==null)
+							if (order.GetUserLevelItem(fileUser,"maxdown")!="0" && Session["adminabcd"]==null)
 							{
 								if (Cache["MaxCountDate"+fileUser]==null)
 								{
@@ -215,23 +216,23 @@ namespace Webdisk
 								}
 								if (Cache["MaxCountDate"+fileUser]!=null && Cache["MaxCountDate"+fileUser].ToString()!="" && Convert.ToDateTime(Cache["MaxCountDate"+fileUser].ToString()).ToString("yyyy-MM-dd")==DateTime.Now.ToString("yyyy-MM-dd"))
 								{
-									if (int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L>int.Parse(users.GetUserLevelItem(fileUser,"maxdown"))*1024)
+									if (int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L>int.Parse(order.GetUserLevelItem(fileUser,"maxdown"))*1024)
 									{
 										Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/Download"));
 										return;
 									}
-									users.ExeSql("update reg set maxcount=maxcount+"+(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
+									order.ExeSql("update reg set maxcount=maxcount+"+(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
 									Cache["MaxCount"+fileUser]=int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L;
 								}
 								else
 								{
-									users.ExeSql("update reg set maxcountdate='"+DateTime.Now.ToString()+"',maxcount="+Convert.ToString(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
+									order.ExeSql("update reg set maxcountdate='"+DateTime.Now.ToString()+"',maxcount="+Convert.ToString(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
 									Cache["MaxCountDate"+fileUser]=DateTime.Now.ToString();
 									Cache["MaxCount"+fileUser]=fileInfo.Length/1024L;
 								}
 							}
-							users.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+Tools.SqlFilter(Request.UrlReferrer+"")+"')");
-							users.ExeSql("update AllPath set DownCount=DownCount+1 where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
+							order.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+Tools.SqlFilter(Request.UrlReferrer+"")+"')");
+							order.ExeSql("update AllPath set DownCount=DownCount+1 where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
 							if (fileInfo.Length>5242880L)
 							{
 								IOTools.ResponseFile(Page.Request,Page.Response,Request["filename"].ToString(),Other.GetPath(filePath),(long)rate);
@@ -264,27 +265,27 @@ namespace Webdisk
 			char[] separator="|".ToCharArray();
 			if (Request["cmd"]!=null && Request["cmd"].ToString()!="")
 			{
-				arrayCmd=Request["cmd"].ToString().Split(separator);
-				if (arrayCmd[2]=="/")
+				data=Request["cmd"].ToString().Split(separator);
+				if (data[2]=="/")
 				{
 					path=this.ViewState["my"].ToString();
 					path1="/";
 				}
 				else
 				{
-					if (arrayCmd[2].StartsWith("/"))
+					if (data[2].StartsWith("/"))
 					{
-						path=this.ViewState["my"].ToString()+Tools.SqlFilter(arrayCmd[2]);
+						path=this.ViewState["my"].ToString()+Tools.SqlFilter(data[2]);
 					}
 					else
 					{
-						path=Tools.SqlFilter(arrayCmd[2]);
+						path=Tools.SqlFilter(data[2]);
 						tdshare.Attributes.Add("style","display:none");
 						tdshare1.Attributes.Add("style","display:none");
 						tdcode.Attributes.Add("style","display:none");
 						tdcode1.Attributes.Add("style","display:none");
 					}
-					path1=Tools.SqlFilter(arrayCmd[2]);
+					path1=Tools.SqlFilter(data[2]);
 				}
 			}
 			else if (Request["Path"]==null || Tools.SqlFilter(Request["Path"].ToString())=="" || Tools.SqlFilter(Request["Path"])=="/")
@@ -338,19 +339,19 @@ namespace Webdisk
 				limit2=path1.Substring(0,path1.IndexOf("/",0));
 				this.ViewState["limit1"]=limit1;
 				this.ViewState["limit2"]=limit2;
-				if (users.GetUserTeamURL(limit2)!="" && users.GetUserTeamURL(limit2)!=Request.Url.Authority)
+				if (order.GetUserTeamURL(limit2)!="" && order.GetUserTeamURL(limit2)!=Request.Url.Authority)
 				{
-					Response.Redirect("http://"+users.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["path"].ToString())+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,"CHANGEME"));
+					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["path"].ToString())+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,"CHANGEME"));
 				}
 				this.ViewState["username"]=limit2;
 				this.ViewState["path1"]=limit1;
-				if (!usersGroup.GetIsReadAll(limit1,limit2) && !usersGroup.GetRead(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
+				if (!allpath.GetIsReadAll(limit1,limit2) && !allpath.GetRead(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
 				{
 					Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized2"));
 					Response.End();
 				}
 			}
-			if (usersGroup.GetIsReadAll(limit1,limit2))
+			if (allpath.GetIsReadAll(limit1,limit2))
 			{
 				if (this.ViewState["my"]==null || this.ViewState["my"].ToString()=="")
 				{
@@ -370,7 +371,7 @@ namespace Webdisk
 			//共享目录的访问密码
 			if (path1!="/" && !path1.StartsWith("/"))
 			{
-				Webdisk.Model.Allpath openshare=usersGroup.GetPathSharePass(this.ViewState["username"].ToString(),this.ViewState["path1"].ToString());
+				Webdisk.Model.Allpath openshare=allpath.GetPathSharePass(this.ViewState["username"].ToString(),this.ViewState["path1"].ToString());
 				if (openshare!=null && openshare.Share!="" && openshare.Share!="0" && openshare.OpenPass!="")
 				{
 					if (Request.QueryString["pass"]!=null)
@@ -412,68 +413,68 @@ namespace Webdisk
 				rest=rest.Remove(0,folder.Length+1);
 			}
 
-			dt=new DataTable("MyDataTable");
-			dcStr = new DataColumn();
-			dcStr.ColumnName="checked";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName = "pic";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="name";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="size";
-			dcStr.DataType=System.Type.GetType("System.Int64");
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="update";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="rename";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="note";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="link";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="newname";
-			dt.Columns.Add(dcStr);
-			dcStr = new DataColumn();
-			dcStr.ColumnName="copyurl";
-			dt.Columns.Add(dcStr);
-			ds=copyFile.GetCopyUrlAll();
-			if (ds.Tables[0].Rows.Count==0)
+			__dt=new DataTable("MyDataTable");
+			__dc = new DataColumn();
+			__dc.ColumnName="checked";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName = "pic";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="name";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="size";
+			__dc.DataType=System.Type.GetType("System.Int64");
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="update";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="rename";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="note";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="link";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="newname";
+			__dt.Columns.Add(__dc);
+			__dc = new DataColumn();
+			__dc.ColumnName="copyurl";
+			__dt.Columns.Add(__dc);
+			__ds=tools.GetCopyUrlAll();
+			if (__ds.Tables[0].Rows.Count==0)
 			{
 				DataGrid.Columns[8].Visible=false;
 			}
 
 			if (Request["cmd"]!=null && Request["cmd"].ToString()!="")
 			{
-				arrayCmd=Request["cmd"].ToString().Split(separator);
-				switch (arrayCmd[0])
+				data=Request["cmd"].ToString().Split(separator);
+				switch (data[0])
 				{
 					case "newFolder":
 						if (!path1.StartsWith("/"))
 						{
-							if (usersGroup.GetIsReadAll(this.ViewState["limit1"].ToString(),this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString()=="")
+							if (allpath.GetIsReadAll(this.ViewState["limit1"].ToString(),this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString()=="")
 							{
 								Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized3"));
 								Response.End();
 							}
-							else if (!usersGroup.GetAdd(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
+							else if (!allpath.GetAdd(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
 							{
 								Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized3"));
 								Response.End();
 							}
-							if (users.GetUserTeamURL(this.ViewState["username"].ToString())!=users.GetUserTeamURL(this.ViewState["my"].ToString()))
+							if (order.GetUserTeamURL(this.ViewState["username"].ToString())!=order.GetUserTeamURL(this.ViewState["my"].ToString()))
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/cannotcreate"));
 							}
 						}
-						if (users.GetUserLevelItem(this.ViewState["my"].ToString(),"limit1")!="1")
+						if (order.GetUserLevelItem(this.ViewState["my"].ToString(),"limit1")!="1")
 						{
 							Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized3"));
 							Response.End();
@@ -488,17 +489,17 @@ namespace Webdisk
 								Response.End();
 							}
 						}
-						createFolder(Tools.SqlFilter(arrayCmd[1]));
+						createDir(Tools.SqlFilter(data[1]));
 						break;
 					case "Rename":
 						if (!path1.StartsWith("/"))
 						{
-							if (usersGroup.GetIsReadAll(this.ViewState["limit1"].ToString(),this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString()=="")
+							if (allpath.GetIsReadAll(this.ViewState["limit1"].ToString(),this.ViewState["limit2"].ToString()) && this.ViewState["my"].ToString()=="")
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized7"));
 								Response.End();
 							}
-							else if (!usersGroup.GetEdit(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
+							else if (!allpath.GetEdit(this.ViewState["my"].ToString(),limit1,limit2) && this.ViewState["username"].ToString()!=this.ViewState["my"].ToString())
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized7"));
 								Response.End();
@@ -514,49 +515,49 @@ namespace Webdisk
 								Response.End();
 							}
 						}
-						if (arrayCmd[5].Length>100)
+						if (data[5].Length>100)
 						{
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/Namecannotexceed100characters"));
 							return;
 						}
-						if (arrayCmd[3]!=null && arrayCmd[4]!=null && arrayCmd[5]!=null)
+						if (data[3]!=null && data[4]!=null && data[5]!=null)
 						{
 							string oldPath;
-							if (Tools.SqlFilter(arrayCmd[4].ToString()).StartsWith("/"))
+							if (Tools.SqlFilter(data[4].ToString()).StartsWith("/"))
 							{
-								oldPath=this.ViewState["username"].ToString()+Tools.SqlFilter(arrayCmd[4]);
+								oldPath=this.ViewState["username"].ToString()+Tools.SqlFilter(data[4]);
 							}
 							else
 							{
-								oldPath=Tools.SqlFilter(arrayCmd[4]);
+								oldPath=Tools.SqlFilter(data[4]);
 							}
-							if (Tools.SqlFilter(arrayCmd[3])=="File")
+							if (Tools.SqlFilter(data[3])=="File")
 							{
-								if (Tools.FilterStrFile(arrayCmd[5])!=arrayCmd[5])
+								if (Tools.FilterStrFile(data[5])!=data[5])
 								{
 									Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/illegalcharacterfile"));
 									return;
 								}
-								string oldName=Tools.SqlFilter(arrayCmd[1]);
+								string oldName=Tools.SqlFilter(data[1]);
 								string extension="";
 								if (oldName.LastIndexOf(".")!=-1)
 								{
 									extension=oldName.Substring(oldName.LastIndexOf("."),oldName.Length-oldName.LastIndexOf("."));
 								}
-								users.ExeSql("update AllPath set FileName='"+Tools.SqlFilter(arrayCmd[5]).Trim()+extension+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and FileName='"+oldName+"'");
-								IOTools.renameFile(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(arrayCmd[5]).Trim(),path1);
+								order.ExeSql("update AllPath set FileName='"+Tools.SqlFilter(data[5]).Trim()+extension+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and FileName='"+oldName+"'");
+								IOTools.renameFile(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5]).Trim(),path1);
 							}
-							else if (Tools.SqlFilter(arrayCmd[3].ToString())=="Folder")
+							else if (Tools.SqlFilter(data[3].ToString())=="Folder")
 							{
-								if (Tools.FilterStrDir(arrayCmd[5])!=arrayCmd[5])
+								if (Tools.FilterStrDir(data[5])!=data[5])
 								{
 									Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/illegalcharacterdir"));
 									return;
 								}
-								users.ExeSql("update AllPath set DirName='"+Tools.SqlFilter(arrayCmd[5]).Trim()+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and DirName='"+Tools.SqlFilter(arrayCmd[1])+"'");
+								order.ExeSql("update AllPath set DirName='"+Tools.SqlFilter(data[5]).Trim()+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and DirName='"+Tools.SqlFilter(data[1])+"'");
 								Webdisk.DAL.AllPath allPath=new Webdisk.DAL.AllPath();
-								allPath.RenameDir(path1+Tools.SqlFilter(arrayCmd[5]).Trim(),(Tools.SqlFilter(arrayCmd[1])+path1).Length+2,this.ViewState["username"].ToString(),path1+Tools.SqlFilter(arrayCmd[1]));
-								IOTools.renameFolder(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(arrayCmd[5].ToString()).Trim(),path1);
+								allPath.RenameDir(path1+Tools.SqlFilter(data[5]).Trim(),(Tools.SqlFilter(data[1])+path1).Length+2,this.ViewState["username"].ToString(),path1+Tools.SqlFilter(data[1]));
+								IOTools.renameFolder(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5].ToString()).Trim(),path1);
 							}
 						}
 						break;
@@ -572,15 +573,15 @@ namespace Webdisk
 			{
 				if (Request.Form["toFind"]!=null)
 				{
-					findFile(Request.Form["Hidpath"].ToString());
+					searchDir(Request.Form["Hidpath"].ToString());
 				}
 				adv4=Webdisk.DAL.Config.Adv4;
-				if (Webdisk.DAL.Config.noshow3=="1" && int.Parse(users.GetUserLevelItem(Session["username"].ToString(),"money"))>0)
+				if (Webdisk.DAL.Config.noshow3=="1" && int.Parse(order.GetUserLevelItem(Session["username"].ToString(),"money"))>0)
 				{
 					adv4="";
 				}
 				ViewState["Sort"]="";
-				if (users.GetCount("4",this.ViewState["my"].ToString())!=0)
+				if (order.GetCount("4",this.ViewState["my"].ToString())!=0)
 				{
 					Response.Write("<bgsound src='pics/newemail.wma'>");
 				}

@@ -45,9 +45,9 @@ namespace Webdisk
         public string adv4 = "webdisk";//模拟实际的文件操作
         public string Postion;
 		//工作物理路径
-		protected string path=Webdisk.Util.Config.getUploadRelativePath();
+		protected string path=Webdisk.DAL.Config.Userpath;
 		//工作相对路径
-		protected string path1= Webdisk.Util.Config.getUploadPath()+"\\";//自动用WEB.Config中的设置
+		protected string path1= Webdisk.DAL.Config.Userpath+"\\";//自动用WEB.Config中的设置
 		protected System.Web.UI.WebControls.ImageButton search;
 		protected System.Web.UI.WebControls.ImageButton share;
         protected System.Web.UI.HtmlControls.HtmlImage IMG1;
@@ -139,18 +139,18 @@ namespace Webdisk
 		///</summary>
 		private void InitializeComponent()
 		{
-			this.UpBtn.Click += new System.Web.UI.ImageClickEventHandler(this.UpBtn_Click);
-			this.GoRoot.Click += new System.Web.UI.ImageClickEventHandler(this.GoRoot_Click);
-			this.RefreshBtn.Click += new System.Web.UI.ImageClickEventHandler(this.RefreshBtn_Click);
+			this.UpBtn.Click += new System.Web.UI.ImageClickEventHandler(this.BtnUp_Click);
+			this.GoRoot.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton5_Click);
+			this.RefreshBtn.Click += new System.Web.UI.ImageClickEventHandler(this.btn_InfoSearch_Click);
 			this.newdir.Click += new System.Web.UI.ImageClickEventHandler(this.newdir_Click);
-			this.del.Click += new System.Web.UI.ImageClickEventHandler(this.del_Click);
-			this.cut.Click += new System.Web.UI.ImageClickEventHandler(this.cut_Click);
-			this.copy.Click += new System.Web.UI.ImageClickEventHandler(this.copy_Click);
-			this.pas.Click += new System.Web.UI.ImageClickEventHandler(this.pas_Click);
+			this.del.Click += new System.Web.UI.ImageClickEventHandler(this.btn_InfoDel_Click);
+			this.cut.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton3_Click);
+			this.copy.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton2_Click);
+			this.pas.Click += new System.Web.UI.ImageClickEventHandler(this.ImageContentPaste_Click);
 			this.zip.Click += new System.Web.UI.ImageClickEventHandler(this.zip_Click);
-			this.unzip.Click += new System.Web.UI.ImageClickEventHandler(this.unzip_Click);
-			this.search.Click += new System.Web.UI.ImageClickEventHandler(this.search_Click);
-			this.pic.Click += new System.Web.UI.ImageClickEventHandler(this.pic_Click);
+			this.unzip.Click += new System.Web.UI.ImageClickEventHandler(this.zipAway_Click);
+			this.search.Click += new System.Web.UI.ImageClickEventHandler(this.searchfile_Click);
+			this.pic.Click += new System.Web.UI.ImageClickEventHandler(this.showtype3_Click);
 			this.upload.Click += new System.Web.UI.ImageClickEventHandler(this.upload_Click);
 			this.share.Click += new System.Web.UI.ImageClickEventHandler(this.share_Click);
 			this.code.Click += new System.Web.UI.ImageClickEventHandler(this.code_Click);
@@ -158,13 +158,13 @@ namespace Webdisk
 			this.DataGrid.PageIndexChanged += new System.Web.UI.WebControls.DataGridPageChangedEventHandler(this.DataGrid_PageIndexChanged);
 			this.DataGrid.SortCommand += new System.Web.UI.WebControls.DataGridSortCommandEventHandler(this.DataGrid_SortCommand);
 			this.DataGrid.ItemDataBound += new System.Web.UI.WebControls.DataGridItemEventHandler(this.DataGrid_ItemDataBound);
-			this.sort1.SelectedIndexChanged += new System.EventHandler(this.sort_SelectedIndexChanged);
-			this.sort2.SelectedIndexChanged += new System.EventHandler(this.sort_SelectedIndexChanged);
+			this.sort1.SelectedIndexChanged += new System.EventHandler(this.sort1_SelectedIndexChanged);
+			this.sort2.SelectedIndexChanged += new System.EventHandler(this.sort1_SelectedIndexChanged);
 			this.sort3.SelectedIndexChanged += new System.EventHandler(this.sort3_SelectedIndexChanged);
-			this.ImageButton1.Click += new System.Web.UI.ImageClickEventHandler(this.PageButton_Click);
-			this.ImageButton3.Click += new System.Web.UI.ImageClickEventHandler(this.PageButton_Click);
-			this.ImageButton4.Click += new System.Web.UI.ImageClickEventHandler(this.PageButton_Click);
-			this.ImageButton5.Click += new System.Web.UI.ImageClickEventHandler(this.PageButton_Click);
+			this.ImageButton1.Click += new System.Web.UI.ImageClickEventHandler(this.lb_Click);
+			this.ImageButton3.Click += new System.Web.UI.ImageClickEventHandler(this.lb_Click);
+			this.ImageButton4.Click += new System.Web.UI.ImageClickEventHandler(this.lb_Click);
+			this.ImageButton5.Click += new System.Web.UI.ImageClickEventHandler(this.lb_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 	}

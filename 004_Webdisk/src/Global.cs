@@ -42,7 +42,7 @@ namespace Webdisk
 
             xml.lang = new DataSet();
             xml.lang.ReadXml(System.Web.HttpContext.Current.Server.MapPath("~/language/language.xml"));
-            Webdisk.DBUtility.xml.lang1 = xml.lang;
+            Webdisk.DBUtility.XmlLanguage.lang1 = xml.lang;
             Team t = new Team();
             Config.OutTeam = t.IsExistOutTeam();
             config.GetAllLevel();
@@ -165,7 +165,7 @@ namespace Webdisk
         protected void Application_End(Object sender, EventArgs e)
         {
             xml.lang.Dispose();
-            Webdisk.DBUtility.xml.lang1.Dispose();
+            Webdisk.DBUtility.XmlLanguage.lang1.Dispose();
             timer2.Dispose();
             if (timer3 != null)
                 timer3.Dispose();

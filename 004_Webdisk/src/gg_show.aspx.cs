@@ -5,8 +5,6 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using Nortano.Com.Pager;
-using Nortano.Com.UI;
 using System.Web.Security;
 using Webdisk.Model;
 using Webdisk.DAL;

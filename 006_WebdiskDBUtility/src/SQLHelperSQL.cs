@@ -203,5 +203,37 @@ namespace Webdisk.DBUtility
                 CommandType.Text, OleDbString);
         }
 
+        public static string ostr(string str)
+        {
+            return str;
+        }
+
+        /// <summary>
+        /// 带参数执行SQL语句（参数按 ? 的顺序），返回影响的记录数
+        /// </summary>
+        public static int ExecuteSql(string OleDbString, params OleDbParameter[] parms)
+        {
+            return OleDbHelper.ExecuteNonQuery("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+                CommandType.Text, OleDbString, parms);
+        }
+
+        public static Object GetSingle(string OleDbString, params OleDbParameter[] parms)
+        {
+            return OleDbHelper.ExecuteScalar("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+                CommandType.Text, OleDbString, parms);
+        }
+
+        public static DataSet Query(string OleDbString, params OleDbParameter[] parms)
+        {
+            return OleDbHelper.ExecuteDataset("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+                CommandType.Text, OleDbString, parms);
+        }
+
+        public static bool Exists(string strSql, params OleDbParameter[] parms)
+        {
+            object obj = GetSingle(strSql, parms);
+            return !(obj == null || obj == DBNull.Value || obj.ToString() == "0");
+        }
+
     }
 }

@@ -6,8 +6,9 @@ using System.Web.UI.WebControls;
 using System.Configuration;
 using System.Web.UI;
 using Wuqi.Webdiyer;
+using Webdisk.DBUtility;
 
-namespace Webdisk.DBUtility
+namespace Webdisk.DAL
 {
     public class StoreProcedure
     {

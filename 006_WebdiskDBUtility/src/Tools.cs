@@ -114,7 +114,7 @@ namespace Webdisk.DBUtility
 
 
         //弹出信息框
-        public static void ShowAlert(string name, int type, string url)
+        public static void info(string name, int type, string url = "")
         {
             HttpContext context = HttpContext.Current;
             switch (type)
@@ -135,17 +135,17 @@ namespace Webdisk.DBUtility
 
         //MD5消息摘要算法**********************
         //不可逆转的加密算法, 用于密码存储
-        public static string HashMd5WithMode(string str, string type)
+        public static string MD5(string str, string type)
         {
             if ((str != "") && (str != null))
             {
                 if (type == "0")
                 {
-                    return Md5Hash32(str);
+                    return MD532(str);
                 }
                 else
                 {
-                    return Md5Hash16(str);
+                    return MD516(str);
                 }
             }
             else
@@ -155,7 +155,7 @@ namespace Webdisk.DBUtility
         }
 
         //32位 MD5 加密方法
-        public static string ComputeMd5Hex(string str)
+        public static string MD5320(string str)
         {
             if ((str != "") && (str != null))
             {
@@ -180,7 +180,7 @@ namespace Webdisk.DBUtility
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static string Md5Hash32(string str)
+        public static string MD532(string str)
         {
             if ((str != "") && (str != null))
             {
@@ -196,7 +196,7 @@ namespace Webdisk.DBUtility
         /// </summary>
         /// <param name="str"></param>
         /// <returns></returns>
-        public static string Md5Hash16(string str)
+        public static string MD516(string str)
         {
             if ((str != "") && (str != null))
             {

@@ -51,6 +51,30 @@ namespace Webdisk.Model
             set { l_limit14 = value; }
             get { return l_limit14; }
         }
+        private string l_limit13;
+        public string limit13
+        {
+            set { l_limit13 = value; }
+            get { return l_limit13; }
+        }
+        private string l_outlink;
+        public string outlink
+        {
+            set { l_outlink = value; }
+            get { return l_outlink; }
+        }
+        private string l_fromurl1;
+        public string fromurl1
+        {
+            set { l_fromurl1 = value; }
+            get { return l_fromurl1; }
+        }
+        private string l_fromurl2;
+        public string fromurl2
+        {
+            set { l_fromurl2 = value; }
+            get { return l_fromurl2; }
+        }
         public string tools
         {
             set { l_tools = value; }

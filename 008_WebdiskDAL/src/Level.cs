@@ -1,0 +1,245 @@
+using System;
+using System.Data;
+using System.Data.OleDb;
+using System.Web;
+using Webdisk.DBUtility;
+
+namespace Webdisk.DAL
+{
+    /// <summary>
+    /// 用户组(表 Level)，以及会员页面的登录检查 GetLoginInfo()。
+    /// </summary>
+    public class Level
+    {
+        public Level()
+        {
+        }
+
+        /// <summary>
+        /// 密码 cookie 的加密密钥: xml.logincheck 登录时用 "KLSIDYFW" 写入，reg.aspx 注册时用 "CHANGEME" 写入
+        /// </summary>
+        private static readonly string[] PasswordKeys = new string[] { "KLSIDYFW", "CHANGEME" };
+
+        /// <summary>
+        /// 会员页面的登录检查: Session["username"] 为空时，用记住的登录 cookie(username, password)
+        /// 重新登录；仍未登录则转到首页 index.aspx 登录。
+        /// </summary>
+        public static void GetLoginInfo()
+        {
+            HttpContext http = HttpContext.Current;
+            if (http.Session["username"] != null && http.Session["username"].ToString() != "")
+            {
+                return;
+            }
+
+            HttpCookie cookieName = http.Request.Cookies["username"];
+            HttpCookie cookiePass = http.Request.Cookies["password"];
+            if (cookieName != null && cookiePass != null && cookieName.Value != "" && cookiePass.Value != "")
+            {
+                // username cookie 是 UrlEncode 的用户名，password cookie 是 Tools.Encrypt 的密码
+                string name = http.Server.UrlDecode(cookieName.Value).Trim();
+                if (name != "" && Tools.FilterStrLogin(name) == name)
+                {
+                    User user = new User();
+                    foreach (string key in PasswordKeys)
+                    {
+                        string pass = Tools.FilterStrLogin(Tools.Decrypt(cookiePass.Value, key).Trim());
+                        if (pass == "")
+                        {
+                            continue;
+                        }
+                        if (user.Login(name, pass) || user.LoginOther(name, pass))
+                        {
+                            Model.reg info = user.GetUserInfo(name);
+                            if (info != null && info.Lock != "1" && info.Mark != "0")
+                            {
+                                http.Session["username"] = info.Name;
+                                return;
+                            }
+                            break;
+                        }
+                    }
+                }
+            }
+
+            http.Response.Redirect("~/index.aspx", true);
+        }
+
+        /// <summary>
+        /// 执行 SQL 语句
+        /// </summary>
+        public void ExeSql(string sql)
+        {
+            SQLHelperSQL.ExecuteSql(sql);
+        }
+
+        /// <summary>
+        /// 全部用户组
+        /// </summary>
+        public DataSet LevelAll()
+        {
+            return SQLHelperSQL.Query("select * from [Level] order by [order],id");
+        }
+
+        /// <summary>
+        /// 可购买的用户组(未隐藏的)
+        /// </summary>
+        public DataSet LevelAll1()
+        {
+            return SQLHelperSQL.Query("select * from [Level] where hide<>'1' or hide is null order by [order],id");
+        }
+
+        /// <summary>
+        /// 按组名取用户组；没有时返回空的 Model.Level
+        /// </summary>
+        public Model.Level GetLevelInfo(string Level)
+        {
+            Model.Level model = new Model.Level();
+            DataSet ds = SQLHelperSQL.Query("select * from [Level] where [level]=?", new OleDbParameter("@level", Level == null ? "" : Level));
+            if (ds.Tables[0].Rows.Count == 0)
+            {
+                ds.Dispose();
+                return model;
+            }
+            DataRow row = ds.Tables[0].Rows[0];
+            model.Level1 = Str(row, "level");
+            model.Spacesize = Int(row, "spacesize");
+            model.Uploadsize = Int(row, "uploadsize");
+            model.Order = Str(row, "order");
+            model.lEnddate = Int(row, "enddate");
+            model.TwoUrl = Str(row, "TwoUrl");
+            model.FriendCount = Int(row, "FriendCount");
+            model.LyCount = Int(row, "LyCount");
+            model.SmsCount = Int(row, "SmsCount");
+            model.rate = Int(row, "rate");
+            model.money = Int(row, "money");
+            model.jd = Str(row, "jd");
+            model.limit1 = Str(row, "limit1");
+            model.limit2 = Str(row, "limit2");
+            model.limit3 = Str(row, "limit3");
+            model.limit4 = Str(row, "limit4");
+            model.limit5 = Str(row, "limit5");
+            model.limit6 = Str(row, "limit6");
+            model.limit7 = Str(row, "limit7");
+            model.limit8 = Str(row, "limit8");
+            model.limit9 = Str(row, "limit9");
+            model.limit10 = Str(row, "limit10");
+            model.limit11 = Str(row, "limit11");
+            model.limit12 = Str(row, "limit12");
+            model.limit13 = Str(row, "limit13");
+            model.limit14 = Str(row, "limit14");
+            model.maxdown = Int(row, "maxdown");
+            model.ftp = Str(row, "ftp");
+            model.sm = Str(row, "sm");
+            model.hide = Str(row, "hide");
+            model.tools = Str(row, "tools");
+            model.outlink = Str(row, "outlink");
+            model.fromurl1 = Str(row, "fromurl1");
+            model.fromurl2 = Str(row, "fromurl2");
+            ds.Dispose();
+            return model;
+        }
+
+        /// <summary>
+        /// 添加用户组
+        /// </summary>
+        public void AddLevel(Model.Level m)
+        {
+            SQLHelperSQL.ExecuteSql("insert into [Level] ([level],spacesize,uploadsize,[order],enddate,TwoUrl,FriendCount,LyCount,SmsCount,rate,[money],jd," +
+                "limit1,limit2,limit3,limit4,limit5,limit6,limit7,limit8,limit9,limit10,limit11,limit12,limit13," +
+                "maxdown,ftp,sm,hide,tools,outlink,fromurl1,fromurl2) values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?)",
+                Params(m, null));
+        }
+
+        /// <summary>
+        /// 修改用户组(oldLevel 为修改前的组名)
+        /// </summary>
+        public void UpdateLevel(Model.Level m, string oldLevel)
+        {
+            SQLHelperSQL.ExecuteSql("update [Level] set [level]=?,spacesize=?,uploadsize=?,[order]=?,enddate=?,TwoUrl=?,FriendCount=?,LyCount=?,SmsCount=?,rate=?,[money]=?,jd=?," +
+                "limit1=?,limit2=?,limit3=?,limit4=?,limit5=?,limit6=?,limit7=?,limit8=?,limit9=?,limit10=?,limit11=?,limit12=?,limit13=?," +
+                "maxdown=?,ftp=?,sm=?,hide=?,tools=?,outlink=?,fromurl1=?,fromurl2=? where [level]=?",
+                Params(m, oldLevel == null ? "" : oldLevel));
+        }
+
+        /// <summary>
+        /// 删除用户组(按组名；不是组名而是数字时按 id)
+        /// </summary>
+        public void DeleteLevel(string level)
+        {
+            int n = SQLHelperSQL.ExecuteSql("delete from [Level] where [level]=?", new OleDbParameter("@level", level == null ? "" : level));
+            int id;
+            if (n == 0 && int.TryParse(level, out id))
+            {
+                SQLHelperSQL.ExecuteSql("delete from [Level] where id=?", new OleDbParameter("@id", id));
+            }
+        }
+
+        private static OleDbParameter[] Params(Model.Level m, string oldLevel)
+        {
+            System.Collections.Generic.List<OleDbParameter> p = new System.Collections.Generic.List<OleDbParameter>();
+            p.Add(S("@level", m.Level1));
+            p.Add(new OleDbParameter("@spacesize", m.Spacesize));
+            p.Add(new OleDbParameter("@uploadsize", m.Uploadsize));
+            p.Add(S("@order", m.Order));
+            p.Add(new OleDbParameter("@enddate", m.lEnddate));
+            p.Add(S("@TwoUrl", m.TwoUrl));
+            p.Add(new OleDbParameter("@FriendCount", m.FriendCount));
+            p.Add(new OleDbParameter("@LyCount", m.LyCount));
+            p.Add(new OleDbParameter("@SmsCount", m.SmsCount));
+            p.Add(new OleDbParameter("@rate", m.rate));
+            p.Add(new OleDbParameter("@money", m.money));
+            p.Add(S("@jd", m.jd));
+            p.Add(S("@limit1", m.limit1));
+            p.Add(S("@limit2", m.limit2));
+            p.Add(S("@limit3", m.limit3));
+            p.Add(S("@limit4", m.limit4));
+            p.Add(S("@limit5", m.limit5));
+            p.Add(S("@limit6", m.limit6));
+            p.Add(S("@limit7", m.limit7));
+            p.Add(S("@limit8", m.limit8));
+            p.Add(S("@limit9", m.limit9));
+            p.Add(S("@limit10", m.limit10));
+            p.Add(S("@limit11", m.limit11));
+            p.Add(S("@limit12", m.limit12));
+            p.Add(S("@limit13", m.limit13));
+            p.Add(new OleDbParameter("@maxdown", m.maxdown));
+            p.Add(S("@ftp", m.ftp));
+            p.Add(S("@sm", m.sm));
+            p.Add(S("@hide", m.hide));
+            p.Add(S("@tools", m.tools));
+            p.Add(S("@outlink", m.outlink));
+            p.Add(S("@fromurl1", m.fromurl1));
+            p.Add(S("@fromurl2", m.fromurl2));
+            if (oldLevel != null)
+            {
+                p.Add(S("@oldlevel", oldLevel));
+            }
+            return p.ToArray();
+        }
+
+        private static OleDbParameter S(string name, string value)
+        {
+            return new OleDbParameter(name, value == null ? "" : value);
+        }
+
+        private static string Str(DataRow row, string column)
+        {
+            if (!row.Table.Columns.Contains(column) || row.IsNull(column))
+            {
+                return "";
+            }
+            return row[column].ToString();
+        }
+
+        private static int Int(DataRow row, string column)
+        {
+            int value;
+            if (!row.Table.Columns.Contains(column) || row.IsNull(column) || !int.TryParse(row[column].ToString(), out value))
+            {
+                return 0;
+            }
+            return value;
+        }
+    }
+}

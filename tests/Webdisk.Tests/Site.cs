@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Webdisk.Tests
+{
+    /// <summary>The site started by scripts/start.sh on its own port with a fresh data file, shared by the tests.</summary>
+    public class Site : IDisposable
+    {
+        public static readonly string Root = FindRoot();
+        public readonly int Port = 18000 + Process.GetCurrentProcess().Id % 1000;
+        public readonly string Dir;
+
+        public Site()
+        {
+            Dir = Path.Combine(Path.GetTempPath(), "webdisk-test-" + Port);
+            if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
+            string output = Run("bash", Root + "/scripts/start.sh " + Port + " " + Dir);
+            Assert.Contains("running", output);
+        }
+
+        static string FindRoot()
+        {
+            string d = AppDomain.CurrentDomain.BaseDirectory;
+            while (!File.Exists(Path.Combine(d, "Webdisk.csproj"))) d = Path.GetDirectoryName(d);
+            return d;
+        }
+
+        public static string Run(string file, string args)
+        {
+            Process p = Process.Start(new ProcessStartInfo(file, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            string output = p.StandardOutput.ReadToEnd() + p.StandardError.ReadToEnd();
+            p.WaitForExit();
+            return output;
+        }
+
+        /// <summary>Runs SQL against the site's data file and returns sqlite3's output.</summary>
+        public string Sql(string sql)
+        {
+            return Run("sqlite3", Dir + "/App_Data/webdisk.db \"" + sql.Replace("\"", "\\\"") + "\"").Trim();
+        }
+
+        public Browser Browser() { return new Browser("http://127.0.0.1:" + Port + "/"); }
+
+        public void Dispose() { Run("bash", Root + "/scripts/start.sh stop " + Port); }
+    }
+
+    [CollectionDefinition("site")]
+    public class SiteCollection : ICollectionFixture<Site> { }
+
+    /// <summary>A browser: keeps cookies, GETs pages and posts their forms back with their hidden fields.</summary>
+    public class Browser
+    {
+        readonly HttpClient http;
+        public string Html = "";
+        public string Url = "";
+
+        public Browser(string baseUrl)
+        {
+            http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { BaseAddress = new Uri(baseUrl) };
+        }
+
+        public string Get(string url)
+        {
+            HttpResponseMessage r = http.GetAsync(url).Result;
+            Url = r.RequestMessage.RequestUri.ToString();
+            return Html = r.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>Posts the current page's form back with its hidden fields, the given fields and the named button.</summary>
+        public string Post(Dictionary<string, string> fields, string button = null)
+        {
+            var form = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
+            {
+                string name = Attr(m.Value, "name"), value = Attr(m.Value, "value");
+                if (name != null) form[name] = HttpUtility.HtmlDecode(value ?? "");
+            }
+            foreach (var f in fields) form[f.Key] = f.Value;
+            if (button != null) form[button] = "submit";
+            Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            Uri target = new Uri(new Uri(Url), action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : Url);
+            HttpResponseMessage r = http.PostAsync(target, new FormUrlEncodedContent(form)).Result;
+            Url = r.RequestMessage.RequestUri.ToString();
+            return Html = r.Content.ReadAsStringAsync().Result;
+        }
+
+        static string Attr(string tag, string name)
+        {
+            Match m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            return m.Success ? m.Groups[1].Value : null;
+        }
+    }
+}

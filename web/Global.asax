@@ -1,0 +1,1 @@
+<%@ Application Inherits="Webdisk.Global" Language="C#" %>

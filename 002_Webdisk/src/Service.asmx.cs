@@ -790,7 +790,7 @@ namespace Webdisk
 
             if (u.Login(user, pass) || u.LoginOther(user, pass))
             {
-                reg r = u.GetUserInfo(user);
+                Model.reg r = u.GetUserInfo(user);
                 FileSystemObjectClass fs = new FileSystemObjectClass();
                 string teamname = user;
                 Team t = new Team();

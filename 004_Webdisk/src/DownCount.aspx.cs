@@ -9,6 +9,7 @@ namespace Webdisk
 	using System.Data.SqlClient;
 	using System.Web.UI;
 	using Wuqi.Webdiyer;
+	using Level = Webdisk.DAL.Level;
 
 	/// <summary>
 	/// downcount 的摘要说明。

@@ -9,6 +9,7 @@ using Webdisk.DBUtility;
 using Webdisk.DAL;
 using Webdisk.Model;
 using System.Data.SqlClient;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {

@@ -14,7 +14,7 @@ namespace Webdisk
 	/// </summary>
 	public class admin_editftp : System.Web.UI.Page
 	{
-		Webdisk.DAL.Ftp ftp=new Ftp();
+		Webdisk.DAL.Ftp ftp=new Webdisk.DAL.Ftp();
 
 		
 

@@ -13,6 +13,7 @@ using Webdisk.Model;
 using System.IO;
 using Webdisk.DBUtility;
 using Scripting;
+using Level = Webdisk.DAL.Level;
 /// <summary>
 /// admin_edituser 
 /// </summary>
@@ -67,7 +68,7 @@ namespace Webdisk
         protected System.Web.UI.WebControls.Label logincount;
 
         User user = new User();
-        reg users = new reg();
+        Model.reg users = new Model.reg();
 
         /// <summary>
         /// DataBind

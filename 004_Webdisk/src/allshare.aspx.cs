@@ -12,6 +12,7 @@ using Webdisk.DAL;
 using Webdisk.DBUtility;
 using Wuqi.Webdiyer;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {

@@ -13,6 +13,7 @@ namespace Webdisk
 	using System.Security.Cryptography;
 	using Webdisk.DAL;
 	using Webdisk.DBUtility;
+	using Login = Webdisk.DAL.Login;
 
 	/// <summary>
 	///	editfile 的摘要说明。

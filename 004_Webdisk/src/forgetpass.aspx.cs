@@ -58,12 +58,12 @@ namespace Webdisk
 								{
 									Context.Cache.Remove(Tools.SqlFilter(Request.QueryString["username"].ToString()));
 								}
-								reg info=user.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
+								Model.reg info=user.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
 								if(info!=null && info.Passcode.ToString()==Tools.MD5(Tools.SqlFilter(Request.QueryString["passcode"].ToString()),Config.passtype))
 								{
 									int xid=NewRandomNumber();
 									string xid1=xid.ToString();
-									reg xreg=info;
+									Model.reg xreg=info;
 									xreg.Name=Tools.SqlFilter(Request.QueryString["username"].ToString());
 									xreg.Password=Tools.MD5(xid1,Config.passtype);
 									user.ChangePassword(xreg);
@@ -109,7 +109,7 @@ namespace Webdisk
 		{
 			if(user.IsExist1(Tools.SqlFilter(username.Value)))
 			{
-				reg info=user.GetUserInfo(Tools.SqlFilter(username.Value));
+				Model.reg info=user.GetUserInfo(Tools.SqlFilter(username.Value));
 				if(Tools.SqlFilter(type.SelectedValue)=="1")
 				{
 					Panel1.Visible=false;
@@ -157,7 +157,7 @@ namespace Webdisk
 		}
 		private void Submit2_OnClick(object sender, System.EventArgs e)
 		{
-			reg info=user.GetUserInfo(username.Value);
+			Model.reg info=user.GetUserInfo(username.Value);
 			if(Tools.MD532(Tools.SqlFilter(txtanswer.Value))==info.Answer)
 			{
 				int xid=NewRandomNumber();

@@ -45,7 +45,7 @@ namespace Webdisk
 
 		private User user = new User();
 
-		private Ftp ftp = new Ftp();
+		private DAL.Ftp ftp = new DAL.Ftp();
 
 		private Admin admin = new Admin();
 

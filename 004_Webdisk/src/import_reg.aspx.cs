@@ -156,7 +156,7 @@ namespace Webdisk
                         info_1 = "0";
                     }
                     //1 姓名*
-                    reg userModel = new reg();
+                    Model.reg userModel = new Model.reg();
                     userModel.Name = infos_[int.Parse(o1.SelectedValue) - 1].Replace("\"", "");
                     if (password.Text != "")
                     {

@@ -9,6 +9,7 @@ namespace Webdisk
 	using Webdisk.DAL;
     using Webdisk.Model;
     using Wuqi.Webdiyer;
+    using Level = Webdisk.DAL.Level;
 
     /// <summary>
     /// myfriendadd 的摘要说明。

@@ -8,6 +8,7 @@ namespace Webdisk
 	using Webdisk.DBUtility;
     using Webdisk.Model;
     using Wuqi.Webdiyer;
+    using Level = Webdisk.DAL.Level;
 
     /// <summary>
     /// mylogin 的摘要说明。

@@ -8,6 +8,7 @@ namespace Webdisk
 	using Webdisk.DBUtility;
 	using Webdisk.DAL;
     using Webdisk.Model;
+    using Level = Webdisk.DAL.Level;
 
     /// <summary>
     /// mylogindetail 的摘要说明。

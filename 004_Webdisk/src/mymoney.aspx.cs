@@ -8,6 +8,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using Webdisk.DAL;
 using Webdisk.DBUtility;
+using Login = Webdisk.DAL.Login;
 
 namespace Webdisk
 {

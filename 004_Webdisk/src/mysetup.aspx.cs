@@ -86,7 +86,7 @@ namespace Webdisk
 					ftpshow.Visible=false;
 				}
 				else{
-					Ftp otherx=new Ftp();
+					DAL.Ftp otherx=new DAL.Ftp();
 					if (otherx.IsExist((string)Session["username"])){
 						setftp.Visible=false;
 						ftpinfo.Visible=true;
@@ -139,7 +139,7 @@ namespace Webdisk
 		private void setftp_Click(object sender, System.EventArgs e)
 		{
 			Webdisk.DAL.Level.GetLoginInfo();
-			Ftp ftp=new Ftp();
+			DAL.Ftp ftp=new DAL.Ftp();
 			Webdisk.DAL.Level data=new Webdisk.DAL.Level();
 			Webdisk.Model.Level dr= data.GetLevelInfo(user.GetUserLevelItem((string)Session["username"],"level"));
 			ftp.UserName=(string)Session["username"];

@@ -7,6 +7,7 @@ namespace Webdisk
 	using System.Web.UI.HtmlControls;
 	using Webdisk.DBUtility;
 	using Webdisk.DAL;
+	using Login = Webdisk.DAL.Login;
 
 	public class pay2 : System.Web.UI.Page
 	{

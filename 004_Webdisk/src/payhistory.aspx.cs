@@ -6,6 +6,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using Webdisk.DAL;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk{
 	/// <summary>

@@ -52,7 +52,7 @@ namespace Webdisk
                                     tmpstr3 = filepath;
                                     int k = tmpstr3.IndexOf("/", 0, tmpstr3.ToString().Length - 1);
                                     tmpstr3 = tmpstr3.Substring(0, k);
-                                    Model.reg userInfo = new reg();
+                                    Model.reg userInfo = new Model.reg();
                                     userInfo = user.GetUserInfo(tmpstr3);
                                     Model.Level levelInfo = new Model.Level();
                                     levelInfo = level.GetLevelInfo(userInfo.Level);

@@ -143,7 +143,7 @@ namespace Webdisk
                         Webdisk.Model.Level levelinfo = level.GetLevelInfo(this.User.GetUserLevelItem(Session["username"].ToString(), "level"));
                         if (levelinfo.ftp == "1")
                         {
-                            Ftp ftp = new Ftp();
+                            DAL.Ftp ftp = new DAL.Ftp();
                             ftp.UserName = Session["username"].ToString();
                             ftp.Password = Tools.SqlFilter(Password1.Value.Trim());
                             ftp.modifypass();

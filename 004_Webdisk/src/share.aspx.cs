@@ -10,6 +10,7 @@ using System.IO;
 using Webdisk.DAL;
 using Webdisk.DBUtility;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {

@@ -12,6 +12,7 @@ using Scripting;
 using Webdisk.DAL;
 using Webdisk.Model;
 using Webdisk.DBUtility;
+using Level = Webdisk.DAL.Level;
 
 
 namespace Webdisk

@@ -13,6 +13,7 @@ using Webdisk.DBUtility;
 using Mytaoyuan.Com.Upload;
 
 using Scripting;
+using Level = Webdisk.DAL.Level;
 namespace Webdisk
 {
 	/// <summary>

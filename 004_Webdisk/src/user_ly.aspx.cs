@@ -5,6 +5,7 @@ using Wuqi.Webdiyer;
 using Webdisk.DBUtility;
 using Webdisk.DAL;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 namespace Webdisk
 {
 	public class user_ly : System.Web.UI.Page

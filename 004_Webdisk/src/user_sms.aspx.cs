@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using Webdisk.DBUtility;
 using Webdisk.DAL;
 using Webdisk.Model;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {

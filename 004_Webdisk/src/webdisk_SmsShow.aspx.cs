@@ -7,6 +7,7 @@ using System.Web.UI.HtmlControls;
 using Webdisk.DAL;
 using Webdisk.Model;
 using Webdisk.DBUtility;
+using Level = Webdisk.DAL.Level;
 
 namespace Webdisk
 {

@@ -23,12 +23,12 @@ namespace Webdisk
 		#endregion
 
 		Ftp dal2 = new Ftp();
-		Company kind=new Company();
+		Admin kind=new Admin();
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
 			// 指示浏览器没有保护
 			Response.AddHeader("P3P","CP=CAO PSA OUR");
-			if (Session["ttaabb"]==null && Session["admin"]==null)
+			if (Session["adminabcd"]==null)
 				Response.Redirect("index.aspx");
 			if(!IsPostBack)
 			{

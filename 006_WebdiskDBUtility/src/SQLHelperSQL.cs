@@ -171,7 +171,7 @@ namespace Webdisk.DBUtility
         /// <returns></returns>
         public static int ExecuteSql(string OleDbString)
         {
-            return OleDbHelper.ExecuteNonQuery("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteNonQuery("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString);
         }
 
@@ -182,7 +182,7 @@ namespace Webdisk.DBUtility
         /// <returns></returns>
         public static Object GetSingle(string OleDbString)
         {
-            return OleDbHelper.ExecuteScalar("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteScalar("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString);
         }
 
@@ -194,12 +194,12 @@ namespace Webdisk.DBUtility
         /// <returns></returns>
         public static OleDbDataReader ExecuteReader(string strOleDb)
         {
-            return OleDbHelper.ExecuteReader("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString), CommandType.Text, strOleDb);
+            return OleDbHelper.ExecuteReader("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString), CommandType.Text, strOleDb);
         }
 
         public static DataSet Query(string OleDbString)
         {
-            return OleDbHelper.ExecuteDataset("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteDataset("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString);
         }
 
@@ -213,19 +213,19 @@ namespace Webdisk.DBUtility
         /// </summary>
         public static int ExecuteSql(string OleDbString, params OleDbParameter[] parms)
         {
-            return OleDbHelper.ExecuteNonQuery("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteNonQuery("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString, parms);
         }
 
         public static Object GetSingle(string OleDbString, params OleDbParameter[] parms)
         {
-            return OleDbHelper.ExecuteScalar("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteScalar("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString, parms);
         }
 
         public static DataSet Query(string OleDbString, params OleDbParameter[] parms)
         {
-            return OleDbHelper.ExecuteDataset("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + connectionString),
+            return OleDbHelper.ExecuteDataset("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + System.Web.Hosting.HostingEnvironment.MapPath("~/" + connectionString),
                 CommandType.Text, OleDbString, parms);
         }
 

@@ -95,6 +95,14 @@ namespace Webdisk.DAL
             PageNation(dl, pager, Tbname, Pagesize, Pageindex, where, recount, sort1, sort2, order, Fields);
         }
 
+        public static void PageNationFTP(DataGrid dl, AspNetPager pager, string Tbname, int Pagesize, int Pageindex, string Fields, string sort1, string sort2, string where)
+        {
+            if (where == "")
+                where = "1=1";
+            int recount = int.Parse(SQLHelperSQL.GetSingle("select count(*) from " + Tbname + " where " + where).ToString());
+            PageNation(dl, pager, Tbname, Pagesize, Pageindex, where, recount, sort1, sort2, "order by ", Fields);
+        }
+
         public static DataSet Page(string Tbname, int Pagesize, int Pageindex, string where, int recount, string sort1, string sort2, string order, string Fields)
         {
             OleDbConnection conn = new OleDbConnection("Provider=Microsoft.ACE.OLEDB.12.0;Data Source=" + HttpContext.Current.Server.MapPath("~/" + ConfigurationManager.AppSettings["conn"]));

@@ -1,0 +1,12 @@
+<%@ Page Language="C#" AutoEventWireup="false" %>
+<% string info = Request.QueryString["info"]; string url = Request.QueryString["url"]; %>
+<html>
+<head><title>提示</title>
+</head>
+<body>
+<h3>提示</h3>
+<p><%= Server.HtmlEncode(info) %></p>
+<% if (url != null && url != "") { %><p><a href="<%= HttpUtility.HtmlAttributeEncode(url) %>">继续</a></p>
+<% } else { %><p><a href="javascript:history.back()">返回</a></p><% } %>
+</body>
+</html>

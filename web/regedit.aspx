@@ -11,8 +11,6 @@
 <asp:RequiredFieldValidator ID="RequiredFieldValidator1" runat="server" ControlToValidate="username" Enabled="false" Display="None" />
 <asp:RegularExpressionValidator ID="Regularexpressionvalidator1" runat="server" ControlToValidate="username" ValidationExpression="[A-Za-z0-9_]+" Enabled="false" Display="None" /></td></tr>
 <tr><td>新密码</td><td><input type="password" id="Password1" runat="server" />（不修改请留空）
-<asp:RegularExpressionValidator ID="RegularExpressionValidator2" runat="server" ControlToValidate="Password1" ValidationExpression="\S+" ErrorMessage="密码不能含空格" Display="Dynamic">*</asp:RegularExpressionValidator>
-<asp:RegularExpressionValidator ID="Regularexpressionvalidator2" runat="server" ControlToValidate="Password1" ValidationExpression="\S+" Enabled="false" Display="None" />
 <asp:CompareValidator ID="CompareValidator2" runat="server" ControlToValidate="Password1" ControlToCompare="username" Operator="NotEqual" Enabled="false" Display="None" /></td></tr>
 <tr><td>确认密码</td><td><input type="password" id="Password2" runat="server" />
 <asp:CompareValidator ID="CompareValidator1" runat="server" ControlToValidate="Password2" ControlToCompare="Password1" ErrorMessage="两次输入的密码不一致" Display="Dynamic">*</asp:CompareValidator></td></tr>

@@ -27,7 +27,7 @@ namespace Webdisk
 
         Webdisk.DAL.User u = new Webdisk.DAL.User();
         string loginName = "";
-        string password = "";
+        string loginPassword = "";
         private void Page_Load(object sender, System.EventArgs e)
         {
 
@@ -95,9 +95,9 @@ namespace Webdisk
 
                         loginName = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["username"].ToString());
 
-                        password = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
+                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
 
-                        c.logincheck(1, loginName, password, "0", "");
+                        c.logincheck(1, loginName, loginPassword, "0", "");
 
                         return;
                     }
@@ -113,8 +113,8 @@ namespace Webdisk
                             save.SelectedValue = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["save"].ToString());
                         }
                         loginName = Webdisk.DBUtility.Tools.SqlFilter(Request.Form["username"].ToString());
-                        password = Webdisk.DBUtility.Tools.SqlFilter(Request.Form["password"].ToString());
-                        c.logincheck(1, loginName, password, "0", "");
+                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Request.Form["password"].ToString());
+                        c.logincheck(1, loginName, loginPassword, "0", "");
                         return;
                     }
                 }
@@ -124,8 +124,8 @@ namespace Webdisk
                     if (Request.Cookies["password"] != null)
                     {
                         loginName = Webdisk.DBUtility.Tools.SqlFilter(Server.UrlDecode(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["username"].Value, "CHANGEME")));
-                        password = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
-                        c.logincheck(0, loginName, password, "0", "");
+                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                        c.logincheck(0, loginName, loginPassword, "0", "");
                         return;
                     }
 

@@ -42,16 +42,16 @@ namespace Webdisk
                         {
                             save.SelectedValue = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["save"].ToString());
                             loginName = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["username"].ToString());
-                            password = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
+                            loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
                             xml x1 = new xml();
-                            x1.logincheck(1, loginName, password, "0", "");
+                            x1.logincheck(1, loginName, loginPassword, "0", "");
                         }
                         else
                         {
                             loginName = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["username"].ToString());
-                            password = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
+                            loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["password"].ToString());
                             xml x1 = new xml();
-                            x1.logincheck(1, loginName, password, "0", "");
+                            x1.logincheck(1, loginName, loginPassword, "0", "");
                         }
                         return;
                     }
@@ -63,16 +63,16 @@ namespace Webdisk
                     if (Request.Cookies["password"] != null)
                     {
                         loginName = Webdisk.DBUtility.Tools.SqlFilter(Server.UrlDecode(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["username"].Value, "CHANGEME")));
-                        password = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
                         xml x1 = new xml();
-                        x1.logincheck(0, loginName, password, "0", "");
+                        x1.logincheck(0, loginName, loginPassword, "0", "");
                     }
                 }
             }
         }
 
         string loginName = "";
-        string password = "";
+        string loginPassword = "";
         #region Web 窗体设计器生成的代码
         override protected void OnInit(EventArgs e)
         {
@@ -99,9 +99,9 @@ namespace Webdisk
         {
 
             loginName = username.Value;
-            password = Password.Value;
+            loginPassword = Password.Value;
             xml x1 = new xml();
-            x1.logincheck(2, loginName, password, save.SelectedValue, ValidateCode.Value);
+            x1.logincheck(2, loginName, loginPassword, save.SelectedValue, ValidateCode.Value);
         }
     }
 }

@@ -16,53 +16,16 @@ namespace Webdisk.DAL
         }
 
         /// <summary>
-        /// 密码 cookie 的加密密钥: xml.logincheck 登录时用 "KLSIDYFW" 写入，reg.aspx 注册时用 "CHANGEME" 写入
-        /// </summary>
-        private static readonly string[] PasswordKeys = new string[] { "KLSIDYFW", "CHANGEME" };
-
-        /// <summary>
-        /// 会员页面的登录检查: Session["username"] 为空时，用记住的登录 cookie(username, password)
-        /// 重新登录；仍未登录则转到首页 index.aspx 登录。
+        /// 会员页面的登录检查: 未登录(Session["username"] 为空)则转到首页登录，
+        /// 首页用记住的登录 cookie 自动登录。
         /// </summary>
         public static void GetLoginInfo()
         {
             HttpContext http = HttpContext.Current;
-            if (http.Session["username"] != null && http.Session["username"].ToString() != "")
+            if (http.Session["username"] == null || http.Session["username"].ToString() == "")
             {
-                return;
+                http.Response.Redirect("~/index.aspx", true);
             }
-
-            HttpCookie cookieName = http.Request.Cookies["username"];
-            HttpCookie cookiePass = http.Request.Cookies["password"];
-            if (cookieName != null && cookiePass != null && cookieName.Value != "" && cookiePass.Value != "")
-            {
-                // username cookie 是 UrlEncode 的用户名，password cookie 是 Tools.Encrypt 的密码
-                string name = http.Server.UrlDecode(cookieName.Value).Trim();
-                if (name != "" && Tools.FilterStrLogin(name) == name)
-                {
-                    User user = new User();
-                    foreach (string key in PasswordKeys)
-                    {
-                        string pass = Tools.FilterStrLogin(Tools.Decrypt(cookiePass.Value, key).Trim());
-                        if (pass == "")
-                        {
-                            continue;
-                        }
-                        if (user.Login(name, pass) || user.LoginOther(name, pass))
-                        {
-                            Model.reg info = user.GetUserInfo(name);
-                            if (info != null && info.Lock != "1" && info.Mark != "0")
-                            {
-                                http.Session["username"] = info.Name;
-                                return;
-                            }
-                            break;
-                        }
-                    }
-                }
-            }
-
-            http.Response.Redirect("~/index.aspx", true);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="Webdisk.admin_otherlogin" %>
+<%@ Page Language="C#" Inherits="Webdisk.admin_otherlogin" EnableEventValidation="false" %>
 <%@ Register TagPrefix="uc" TagName="admin_check" Src="admin_check.ascx" %>
 <%@ Register TagPrefix="webdiyer" Namespace="Wuqi.Webdiyer" Assembly="Webdisk" %>
 <html>
@@ -18,7 +18,6 @@ function selall(b){var c=document.getElementsByName('chk');for(var i=0;i<c.lengt
 <asp:TemplateColumn><HeaderTemplate><input type="checkbox" onclick="selall(this.checked)" /></HeaderTemplate><ItemTemplate><input type="checkbox" name="chk" value='<%# DataBinder.Eval(Container.DataItem,"id") %>' onclick="sel()" /></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn DataField="id" HeaderText="编号" SortExpression="id" />
 <asp:BoundColumn DataField="username" HeaderText="所属用户" SortExpression="username" />
-<asp:BoundColumn DataField="path" HeaderText="目录" SortExpression="path" />
 <asp:TemplateColumn HeaderText="权限"><ItemTemplate><%# Show(Convert.ToString(DataBinder.Eval(Container.DataItem,"limit1")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit2")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit3")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit4")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit5")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit6")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit7")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit8")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit9")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit10")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit11")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit12")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit13")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit14")),Convert.ToString(DataBinder.Eval(Container.DataItem,"limit15"))) %></ItemTemplate></asp:TemplateColumn>
 </Columns>
 </asp:DataGrid>

@@ -1,4 +1,4 @@
-<%@ Page Language="C#" Inherits="Webdisk.admin_share_file" %>
+<%@ Page Language="C#" Inherits="Webdisk.admin_share_file" EnableEventValidation="false" %>
 <%@ Register TagPrefix="uc" TagName="admin_check" Src="admin_check.ascx" %>
 <%@ Register TagPrefix="webdiyer" Namespace="Wuqi.Webdiyer" Assembly="Webdisk" %>
 <html>

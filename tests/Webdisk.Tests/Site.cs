@@ -48,6 +48,17 @@ namespace Webdisk.Tests
 
         public Browser Browser() { return new Browser("http://127.0.0.1:" + Port + "/"); }
 
+        /// <summary>Registers a user through reg.aspx and returns a browser logged in as that user.</summary>
+        public Browser NewUser(string name, string password = "secret1")
+        {
+            Browser b = Browser();
+            b.Get("reg.aspx");
+            b.Post(new Dictionary<string, string> { { "username", name }, { "Password1", password }, { "Password2", password }, { "uquestion", "q" }, { "uanswer", "a" }, { "email", name + "@example.com" }, { "sex", "男" } }, "Submit1");
+            Assert.Contains("注册成功", b.Html);
+            Assert.True(b.Login(name, password), b.Html);
+            return b;
+        }
+
         public void Dispose() { Run("bash", Root + "/scripts/start.sh stop " + Port); }
     }
 
@@ -58,12 +69,21 @@ namespace Webdisk.Tests
     public class Browser
     {
         readonly HttpClient http;
+        readonly CookieContainer cookies = new CookieContainer();
         public string Html = "";
         public string Url = "";
 
+        /// <summary>A new browser that carries over only the named cookies of this one (a browser coming back later).</summary>
+        public Browser WithCookies(params string[] names)
+        {
+            Browser b = new Browser(http.BaseAddress.ToString());
+            foreach (string n in names) b.cookies.Add(http.BaseAddress, new Cookie(n, Cookie(n)));
+            return b;
+        }
+
         public Browser(string baseUrl)
         {
-            http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = true }) { BaseAddress = new Uri(baseUrl) };
+            http = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = true }) { BaseAddress = new Uri(baseUrl) };
         }
 
         public string Get(string url)
@@ -89,6 +109,20 @@ namespace Webdisk.Tests
             HttpResponseMessage r = http.PostAsync(target, new FormUrlEncodedContent(form)).Result;
             Url = r.RequestMessage.RequestUri.ToString();
             return Html = r.Content.ReadAsStringAsync().Result;
+        }
+
+        /// <summary>Logs in through the login box of index.aspx; true when the site goes on to the workspace.</summary>
+        public bool Login(string name, string password, string save = "30")
+        {
+            Get("index.aspx");
+            Post(new Dictionary<string, string> { { "login1$username", name }, { "login1$Password", password }, { "login1$save", save }, { "login1$ImageButton1.x", "1" }, { "login1$ImageButton1.y", "1" } });
+            return Html.Contains("window.parent.location='webfile.aspx'");
+        }
+
+        public string Cookie(string name)
+        {
+            Cookie c = cookies.GetCookies(http.BaseAddress)[name];
+            return c == null ? null : c.Value;
         }
 
         static string Attr(string tag, string name)

@@ -18,7 +18,7 @@
 <tr><td>过滤字符(逗号分隔)</td><td><asp:TextBox ID="filter" runat="server" Columns="50" /></td></tr>
 <tr id="Tr1" runat="server"><td>允许访问的IP(每行一个，空为不限)</td><td><textarea id="allowip" runat="server" rows="3" cols="40"></textarea></td></tr>
 <tr id="Tr2" runat="server"><td>密码加密方式</td><td><asp:RadioButtonList ID="passtype" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="0" Text="MD5 32位" /><asp:ListItem Value="1" Text="MD5 16位" /></asp:RadioButtonList></td></tr>
-<tr><td>分布式存储(外部分组)</td><td><input type="radio" id="outteam" name="outteamgroup" value="0" runat="server" checked="checked" />不启用 <input type="radio" id="outteam1" name="outteamgroup" value="1" runat="server" />启用</td></tr>
+<tr><td>分布式存储(外部分组)</td><td><input type="radio" id="outteam" name="outteamgroup" value="0" runat="server" checked="true" />不启用 <input type="radio" id="outteam1" name="outteamgroup" value="1" runat="server" />启用</td></tr>
 <tr><td>FTP服务器地址</td><td><asp:TextBox ID="ftphost" runat="server" /></td></tr>
 
 <tr><th colspan="2">上传下载</th></tr>
@@ -72,14 +72,14 @@
 <tr><td>注册成功邮件内容</td><td><asp:TextBox ID="regsuccmail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>
 
 <tr><th colspan="2">积分</th></tr>
-<tr><td>积分</td><td><input type="radio" id="jf_use" name="jfgroup" value="1" runat="server" checked="checked" />启用 <input type="radio" id="jf_use1" name="jfgroup" value="0" runat="server" />不启用</td></tr>
+<tr><td>积分</td><td><input type="radio" id="jf_use" name="jfgroup" value="1" runat="server" checked="true" />启用 <input type="radio" id="jf_use1" name="jfgroup" value="0" runat="server" />不启用</td></tr>
 <tr><td>注册赠送积分</td><td><asp:TextBox ID="jf_reg" runat="server" /></td></tr>
 <tr><td>推荐注册赠送积分</td><td><asp:TextBox ID="jf_tj" runat="server" /></td></tr>
 <tr><td>充值卡每元兑换积分</td><td><asp:TextBox ID="jf1" runat="server" /></td></tr>
 <tr><td>多少积分兑换1元</td><td><asp:TextBox ID="jf2" runat="server" /></td></tr>
 
 <tr><th colspan="2">在线支付</th></tr>
-<tr><td>支付接口</td><td><input type="radio" id="usepay" name="paygroup" value="1" runat="server" checked="checked" />网银在线 <input type="radio" id="usepay1" name="paygroup" value="2" runat="server" />其它网关(merchant_id) <input type="radio" id="usepay2" name="paygroup" value="3" runat="server" />支付宝</td></tr>
+<tr><td>支付接口</td><td><input type="radio" id="usepay" name="paygroup" value="1" runat="server" checked="true" />网银在线 <input type="radio" id="usepay1" name="paygroup" value="2" runat="server" />其它网关(merchant_id) <input type="radio" id="usepay2" name="paygroup" value="3" runat="server" />支付宝</td></tr>
 <tr><td>商户编号</td><td><asp:TextBox ID="bankcode" runat="server" /></td></tr>
 <tr><td>商户MD5密钥</td><td><asp:TextBox ID="bankmd5" runat="server" /></td></tr>
 <tr><td>网银提交方式</td><td><asp:RadioButtonList ID="banksubmit" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="0" Text="选择银行页面" /><asp:ListItem Value="1" Text="直接支付网关" /></asp:RadioButtonList></td></tr>

@@ -6,7 +6,8 @@
 -- Text columns are COLLATE NOCASE because Access compares text without case; the AllPath path columns
 -- (Postion, DirName, FileName) keep exact case, as the files on disk do.
 -- Seed: administrator admin / admin888; levels Free (default) and VIP (paid, 10 a month); storage group Default;
--- prepaid cards TEST0001 / 11112222 (100) and TEST0002 / 33334444 (50).
+-- prepaid cards TEST0001 / 11112222 (100) and TEST0002 / 33334444 (50); points on: a card gives 1 point per unit of
+-- money (jf1), 10 points turn into 1 unit of money (jf2).
 
 PRAGMA foreign_keys = OFF;
 BEGIN TRANSACTION;
@@ -571,7 +572,7 @@ VALUES ('Webdisk', 'userfiles/', 'temp/', '0', '0', '0',
   '&fromname 给您发送了文件：&downurl<br>&content<br>发件人邮箱：&frommail',
   '', '20', '1',
   '3', '16', '6', '16', '7', '100', '127.0.0.1', '',
-  '0', '0', '0', '0', '1', '',
+  '1', '0', '0', '1', '10', '',
   '1', '2088000000000000', 'pay@localhost', 'testalipaykey', '1001', 'testbankmd5key', '0',
   '', '', '0', '0', '0', '0', '0',
   '找回密码', '&username：请打开 &url 重设密码。',

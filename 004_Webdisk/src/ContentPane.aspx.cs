@@ -565,7 +565,7 @@ namespace Webdisk
 						break;
 				}
 			}
-			else if (Request.Form["toFind"]==null)
+			if (Request.Form["toFind"]==null)
 			{
 				currentPathTxt.Text=path1;
 				showFiles();

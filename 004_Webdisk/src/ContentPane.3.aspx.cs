@@ -234,7 +234,7 @@ namespace Webdisk
 
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "' target=_blank><img src='contentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "'" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "' target=_blank><img src='ContentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "'" + str + str3 + " border=0></a>";
                 }
                 else
                 {

@@ -223,7 +223,7 @@ namespace Webdisk
             {
                 Cache.Remove(path + "tu");
             }
-            Server.Transfer("contentPane.aspx?path=" + currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + currentPathTxt.Text);
         }
         #endregion
 
@@ -323,7 +323,7 @@ namespace Webdisk
             {
                 Cache.Remove(path + "tu");
             }
-            Server.Transfer("contentPane.aspx?path=" + currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + currentPathTxt.Text);
 
         }
         #endregion

@@ -412,13 +412,18 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 移动文件夹的记录（含所有子记录）：Fuser1 的 oldpath 下的 oldname 移到 Fuser2 的 path1 下
+		/// 移动文件夹的记录（含所有子记录）：Fuser1 的 oldpath 下的 oldname 移到 Fuser2 的 path1 下。
+		/// 调用方先在磁盘上移动（目标已有同名文件夹时不移动），文件夹还在原处时记录也不动
 		/// </summary>
 		public void MoveDir(string Fuser1, string path1, string oldpath, string oldname, string Fuser2)
 		{
 			string np = Folder(path1);
 			string op = Folder(oldpath);
 			if (Fuser1 == Fuser2 && np == op)
+			{
+				return;
+			}
+			if (Directory.Exists(Other.GetPath(Fuser1 + op + oldname)))
 			{
 				return;
 			}
@@ -430,13 +435,18 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 移动文件的记录：Fuser1 的 oldpath 下的 name 移到 Fuser2 的 path1 下（start 未用）
+		/// 移动文件的记录：Fuser1 的 oldpath 下的 name 移到 Fuser2 的 path1 下（start 未用）。
+		/// 调用方随后在磁盘上移动，目标已有同名文件时不移动，记录也不动
 		/// </summary>
 		public void MoveFile(string Fuser1, string path1, string oldpath, int start, string name, string Fuser2)
 		{
 			string np = Folder(path1);
 			string op = Folder(oldpath);
 			if (Fuser1 == Fuser2 && np == op)
+			{
+				return;
+			}
+			if (File.Exists(Other.GetPath(Fuser2 + np + name)))
 			{
 				return;
 			}

@@ -6,7 +6,8 @@
 function send() {
 	var f = document.getElementById('newdirform');
 	f.cmd.value = 'newFolder|' + f.dirname.value + '|' + f.dirpath.value;
-	return f.dirname.value != '';
+	if (f.dirname.value == '') { alert('请输入文件夹名称'); return false; }
+	return true;
 }
 </script>
 </head>

@@ -13,7 +13,8 @@ string basename = name.Substring(0, name.Length - ext.Length);
 function send() {
 	var f = document.getElementById('renameform');
 	f.cmd.value = 'Rename|' + f.oldname.value + '|' + f.dirpath.value + '|' + f.kind.value + '|' + f.oldpath.value + '|' + f.newname.value;
-	return f.newname.value != '';
+	if (f.newname.value == '') { alert('请输入新名称'); return false; }
+	return true;
 }
 </script>
 </head>

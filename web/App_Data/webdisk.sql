@@ -151,8 +151,7 @@ CREATE TABLE team (
   TeamPath TEXT COLLATE NOCASE DEFAULT '',
   TeamFolder TEXT COLLATE NOCASE DEFAULT '',
   TeamURL TEXT COLLATE NOCASE DEFAULT '',
-  TeamHide TEXT COLLATE NOCASE DEFAULT '',
-  ftpconfig TEXT COLLATE NOCASE DEFAULT ''
+  TeamHide TEXT COLLATE NOCASE DEFAULT ''
 );
 
 -- ---------------------------------------------------------------- user roles (Config.userrole), no rows
@@ -430,15 +429,6 @@ CREATE TABLE shorturl (
   usetime DATETIME
 );
 
--- ---------------------------------------------------------------- plug-ins (plugin_ftpupload_setup.aspx would create it)
-CREATE TABLE PlugIn (
-  id INTEGER PRIMARY KEY AUTOINCREMENT,
-  PlugIn TEXT COLLATE NOCASE DEFAULT '',
-  Page TEXT COLLATE NOCASE DEFAULT '',
-  content TEXT COLLATE NOCASE DEFAULT '',
-  [config] TEXT COLLATE NOCASE DEFAULT ''
-);
-
 -- ---------------------------------------------------------------- chunked uploads (Service.asmx)
 CREATE TABLE UPTasks (
   ID INTEGER PRIMARY KEY AUTOINCREMENT,
@@ -596,8 +586,8 @@ VALUES (2, 'VIP', 2000, 200, 2, 30, '', 0, 0, 0, 0, 10, '月',
   0, '', 'VIP 用户', '0', '1', '1', '', '');
 
 -- default storage group: files stay in the local Userpath folder (TeamPath ''), no outside server (TeamURL '')
-INSERT INTO team (id, Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig)
-VALUES (1, 'Default', '本地存储', '', '', '', '', '');
+INSERT INTO team (id, Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide)
+VALUES (1, 'Default', '本地存储', '', '', '', '');
 
 INSERT INTO style (id, pic, title, path, show, mr)
 VALUES (1, 'style/default/style.gif', '默认样式', 'style/default/style.css', '1', '1');
@@ -650,9 +640,5 @@ INSERT INTO kind (id, kind, korder, root) VALUES (4, '工具', 1, 2);
 -- prepaid cards (unused: username '')
 INSERT INTO card (id, cardcode, cardpass, money, username, [datetime]) VALUES (1, 'TEST0001', '11112222', 100, '', NULL);
 INSERT INTO card (id, cardcode, cardpass, money, username, [datetime]) VALUES (2, 'TEST0002', '33334444', 50, '', NULL);
-
--- FTP upload plug-in row (its setup page would add it; config 'ip`port`user`pass' is set in admin_plugin_ftpupload.aspx)
-INSERT INTO PlugIn (id, PlugIn, Page, content, [config])
-VALUES (1, 'FTP上传插件', 'admin_plugin_ftpupload.aspx', '提供FTP上传方式', '');
 
 COMMIT;

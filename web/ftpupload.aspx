@@ -10,7 +10,7 @@
 // FTP上传控件传完一个文件或文件夹后调用：登记到网盘
 function ftpdone(str){ftpupload.pro(str,document.getElementById('path').value,function(r){if(r&&r.error)alert(r.error.Message);});}
 </script>
-<div><a href="upload.aspx<%= outstr %>">返回</a></div>
+<div><a href="upload.aspx?Path=<%= Server.UrlEncode(path.Value) %><%= outstr == null ? "" : "&" + outstr.Substring(1) %>">返回</a></div>
 </form>
 </body>
 </html>

@@ -285,6 +285,7 @@ namespace Webdisk
         cookstr += Server.UrlEncode(savepath) + "|";
 
         Session["path"] = ViewState["path"].ToString();
+        Session["maxsize"] = maxsize.Value;
         string utemppath = Config.temppath;
         if (utemppath.IndexOf(":") == -1) { utemppath = Server.MapPath(utemppath); }
         if (!Directory.Exists(utemppath))

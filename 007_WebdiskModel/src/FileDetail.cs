@@ -1,13 +1,10 @@
 namespace Webdisk.Model
 {
     /// <summary>
-    /// FileDetail:客户端文件信息
+    /// FileDetail:客户端文件信息（结构：fileSummary 直接给数组元素赋值）
     /// </summary>
-    public class FileDetail
+    public struct FileDetail
     {
-        public FileDetail()
-        {}
-
         private string m_FileName;
         public string FileName
         {

@@ -312,7 +312,8 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 某个存储组（id 为空表示未分组的用户）用户的所有记录，LastTime 在 updatedate 与 updatedate1 之间（为空不限）
+		/// 某个存储组用户的所有记录，LastTime 在 updatedate 与 updatedate1 之间（为空不限）。
+		/// id 为空表示文件在站点用户目录（Config.Userpath）下的用户：未分组的，或所在存储组没有存储路径的
 		/// </summary>
 		public DataSet GetAllTeamFile(string id, string updatedate, string updatedate1)
 		{
@@ -320,7 +321,7 @@ namespace Webdisk.DAL
 			System.Collections.Generic.List<OleDbParameter> parms = new System.Collections.Generic.List<OleDbParameter>();
 			if (id == null || id.Trim() == "")
 			{
-				sql = "select * from AllPath where UserName in (select uusername from reg where team is null or team='')";
+				sql = "select * from AllPath where UserName in (select uusername from reg where team is null or team='' or team in (select Team from team where TeamPath is null or TeamPath=''))";
 			}
 			else
 			{

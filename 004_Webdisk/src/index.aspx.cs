@@ -42,7 +42,7 @@ namespace Webdisk
 
                 adv1 = Config.Adv1;
 
-                if (Request.QueryString.Count == 1 && Request.Params.Keys[0] == null)
+                if (Request.QueryString.Count == 1 && Request.QueryString.Keys[0] == null)
                 {
                     if (!Request.QueryString[0].ToString().StartsWith("?"))
                     {

@@ -58,6 +58,7 @@ namespace Webdisk
 					if (dr["spacepass"].ToString()!=""){
 						spacepass.Visible=false;
 						cpass.Visible=true;
+						hidpass.Value=dr["spacepass"].ToString();
 					}
 					if (dr["allowly"].ToString()!="") allowly.SelectedValue=dr["allowly"].ToString();
 					domain.Value=dr["domain"].ToString();

@@ -119,6 +119,7 @@ namespace Webdisk
 		private void InitializeComponent()
 		{    
 			this.Button1.ServerClick += new System.EventHandler(this.Button1_ServerClick);
+			this.Button2.Click += new System.EventHandler(this.Button2_ServerClick);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}

@@ -436,7 +436,7 @@ namespace Webdisk
             }
             FileInfo uploadedFileinfo = new FileInfo(filepath);
             Webdisk.Model.reg model = new Webdisk.Model.reg();
-            model.Name = limit1.Substring(0, limit1.IndexOf("/", 0, limit1.Length - 1));
+            model.Name = limit1.Substring(0, limit1.IndexOf("/"));
             model.Spacetotal = Convert.ToInt32((Convert.ToInt64(ViewState["DiLength"].ToString()) + uploadedFileinfo.Length) / 1024 / 1024);
             user.UpdateSize(model);
             file.AddFile(ViewState["limit2"].ToString(), ViewState["limit1"].ToString(), filename, Convert.ToInt32(uploadedFileinfo.Length), ViewState["username"].ToString());

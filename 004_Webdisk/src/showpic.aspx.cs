@@ -43,7 +43,7 @@ namespace Webdisk
 					{
 						if(Config.Downmode=="1")
 						{
-							link1="contentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link1="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{
@@ -59,7 +59,7 @@ namespace Webdisk
 					{					
 						if(Config.Downmode=="1")
 						{
-							link2="contentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link2="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{
@@ -70,7 +70,7 @@ namespace Webdisk
 					{
 						if(Webdisk.DAL.Config.Downmode=="1")
 						{
-							link3="contentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link3="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{

@@ -369,6 +369,8 @@ namespace Webdisk
 				{
 					Response.Cookies["showtype3"].Value="0";
 					Response.Cookies["Columns"].Value="4";
+					Request.Cookies.Set(Response.Cookies["showtype3"]);
+					Request.Cookies.Set(Response.Cookies["Columns"]);
 				}
 
 				if(Request.Cookies["showtype3"].Value=="0")

@@ -96,6 +96,28 @@ namespace Webdisk.Tests
         /// <summary>Posts the current page's form back with its hidden fields, the given fields and the named button.</summary>
         public string Post(Dictionary<string, string> fields, string button = null)
         {
+            return Send(new FormUrlEncodedContent(Form(fields, button)));
+        }
+
+        /// <summary>Posts the current page's form back as multipart/form-data, with the given files (name, bytes) under fileField.</summary>
+        public string PostFiles(Dictionary<string, string> fields, string fileField, Dictionary<string, byte[]> files)
+        {
+            var content = new MultipartFormDataContent();
+            foreach (var f in Form(fields, null)) content.Add(new StringContent(f.Value), f.Key);
+            foreach (var f in files) content.Add(new ByteArrayContent(f.Value), fileField, f.Key);
+            return Send(content);
+        }
+
+        /// <summary>GETs a URL and returns its body as bytes (downloads), sending the referer when given.</summary>
+        public byte[] GetBytes(string url, string referer = null)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Get, url);
+            if (referer != null) request.Headers.Referrer = new Uri(http.BaseAddress, referer);
+            return http.SendAsync(request).Result.Content.ReadAsByteArrayAsync().Result;
+        }
+
+        Dictionary<string, string> Form(Dictionary<string, string> fields, string button)
+        {
             var form = new Dictionary<string, string>();
             foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
             {
@@ -104,9 +126,14 @@ namespace Webdisk.Tests
             }
             foreach (var f in fields) form[f.Key] = f.Value;
             if (button != null) form[button] = "submit";
+            return form;
+        }
+
+        string Send(HttpContent content)
+        {
             Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
             Uri target = new Uri(new Uri(Url), action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : Url);
-            HttpResponseMessage r = http.PostAsync(target, new FormUrlEncodedContent(form)).Result;
+            HttpResponseMessage r = http.PostAsync(target, content).Result;
             Url = r.RequestMessage.RequestUri.ToString();
             return Html = r.Content.ReadAsStringAsync().Result;
         }

@@ -26,7 +26,7 @@ namespace Webdisk.Tests
         static void Upload(Browser b, string path, params string[] names)
         {
             b.Get("upload.aspx?Path=" + path);
-            b.PostFiles("btn_upload", "m_file", names.ToDictionary(n => n, n => Encoding.ASCII.GetBytes(n)));
+            b.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", names.ToDictionary(n => n, n => Encoding.ASCII.GetBytes(n)));
         }
 
         /// <summary>Clicks a toolbar button of the file manager with the given items ticked (",/a.txt,/dir/").</summary>

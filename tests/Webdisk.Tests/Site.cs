@@ -138,24 +138,6 @@ namespace Webdisk.Tests
             return Html = r.Content.ReadAsStringAsync().Result;
         }
 
-        /// <summary>Posts the current page's form back as multipart/form-data, each file (name -> bytes) under the field fileField.</summary>
-        public string PostFiles(string button, string fileField, Dictionary<string, byte[]> files)
-        {
-            var form = new MultipartFormDataContent();
-            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
-            {
-                string name = Attr(m.Value, "name");
-                if (name != null) form.Add(new StringContent(HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "")), name);
-            }
-            form.Add(new StringContent("submit"), button);
-            foreach (var f in files) form.Add(new ByteArrayContent(f.Value), fileField, f.Key);
-            Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-            Uri target = new Uri(new Uri(Url), action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : Url);
-            HttpResponseMessage r = http.PostAsync(target, form).Result;
-            Url = r.RequestMessage.RequestUri.ToString();
-            return Html = r.Content.ReadAsStringAsync().Result;
-        }
-
         /// <summary>Logs in through the login box of index.aspx; true when the site goes on to the workspace.</summary>
         public bool Login(string name, string password, string save = "30")
         {

@@ -253,17 +253,17 @@ namespace Webdisk
                     }
                     else
                     {
-                        oldPath = Server.MapPath(Webdisk.DAL.Config.Userpath);
+                        oldPath = Server.MapPath("~/" + Webdisk.DAL.Config.Userpath);
                     }
                 }
                 else
                 {
-                    oldPath = Server.MapPath(Webdisk.DAL.Config.Userpath);
+                    oldPath = Server.MapPath("~/" + Webdisk.DAL.Config.Userpath);
                 }
 
                 if (team.SelectedValue == xml.GetStr("admin_user/Notspecified"))
                 {
-                    newPath = Server.MapPath(Webdisk.DAL.Config.Userpath);
+                    newPath = Server.MapPath("~/" + Webdisk.DAL.Config.Userpath);
                 }
                 else
                 {
@@ -275,7 +275,7 @@ namespace Webdisk
                     }
                     else
                     {
-                        newPath = Server.MapPath(Webdisk.DAL.Config.Userpath);
+                        newPath = Server.MapPath("~/" + Webdisk.DAL.Config.Userpath);
                     }
                 }
 

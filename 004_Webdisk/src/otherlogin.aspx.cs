@@ -26,22 +26,15 @@ namespace Webdisk
         {
             if (!this.Page.IsPostBack)
             {
-                if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
+                // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
+                if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("b3") != -1)
                 {
-                    if (Session["adminabcdflag"].ToString().IndexOf("b3") != -1)
-                    {
-                        ViewState["Sort1"] = "id";
-                        ViewState["Sort2"] = "DESC";
-                        ViewState["pagesize"] = int.Parse(Webdisk.DAL.Config.linecount);
-                        ViewState["pageno"] = 1;
-                        ViewState["where"] = "root='1'";
-                        BindGrid();
-                    }
-                    else
-                    {
-                        Response.Write(xml.GetStr("admin/notauthorized"));
-                        Response.End();
-                    }
+                    ViewState["Sort1"] = "id";
+                    ViewState["Sort2"] = "DESC";
+                    ViewState["pagesize"] = int.Parse(Webdisk.DAL.Config.linecount);
+                    ViewState["pageno"] = 1;
+                    ViewState["where"] = "root='1'";
+                    BindGrid();
                 }
                 else
                 {

@@ -1,0 +1,313 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Webdisk.Tests
+{
+    [Collection("site")]
+    public class AdminMemberTests
+    {
+        readonly Site site;
+        public AdminMemberTests(Site site) { this.site = site; }
+
+        /// <summary>
+        /// Logs in at admin/index.aspx. The captcha image's code travels in the CheckCode cookie, DES-encrypted with the
+        /// key ValidateCode.aspx uses; the test reads it from there as a person reads it from the picture.
+        /// </summary>
+        public static Browser Admin(Site site, string name = "admin", string password = "admin888")
+        {
+            Browser b = site.Browser();
+            b.Get("admin/index.aspx");
+            string page = b.Html, url = b.Url;
+            b.Get("ValidateCode.aspx");
+            b.Html = page; b.Url = url;
+            b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", Captcha(b.Cookie("CheckCode")) } }, "Button");
+            Assert.Contains("admin_index.aspx", b.Html);
+            return b;
+        }
+
+        static string Captcha(string cookie)
+        {
+            byte[] data = new byte[cookie.Length / 2];
+            for (int i = 0; i < data.Length; i++) data[i] = Convert.ToByte(cookie.Substring(i * 2, 2), 16);
+            byte[] key = Encoding.ASCII.GetBytes("CHANGEME");
+            using (DES des = DES.Create())
+            using (ICryptoTransform t = des.CreateDecryptor(key, key))
+                return Encoding.UTF8.GetString(t.TransformFinalBlock(data, 0, data.Length));
+        }
+
+        /// <summary>admin_user.aspx listing the users the advanced search's WHERE fragment picks.</summary>
+        static Browser Users(Browser admin, string where)
+        {
+            admin.Get("admin/admin_user.aspx?sql=" + HttpUtility.UrlEncode(where));
+            return admin;
+        }
+
+        /// <summary>Ticks rows (their values into HdnSelectedValues, as the page's script does) and presses a button.</summary>
+        static string Tick(Browser b, string button, params string[] values)
+        {
+            return Tick(b, button, new Dictionary<string, string>(), values);
+        }
+
+        static string Tick(Browser b, string button, Dictionary<string, string> fields, params string[] values)
+        {
+            fields["HdnSelectedValues"] = "," + string.Join(",", values);
+            return b.Post(fields, button);
+        }
+
+        string UserFolder(string name) { return site.Dir + "/userfiles/" + name; }
+
+        [Fact]
+        public void AdvancedSearchHandsItsFilterToTheUserList()
+        {
+            site.NewUser("am_fnd1");
+            site.NewUser("am_fnd2");
+            site.NewUser("am_other");
+            Browser b = Admin(site);
+            b.Get("admin/Admin_search.aspx");
+            b.Post(new Dictionary<string, string> { { "username", "am_fnd" }, { "mo", "on" }, { "umark", "2" }, { "ulock", "0" }, { "cxnum", "全部" }, { "cxnum1", "全部" }, { "Submit1", "搜索" } });
+            Assert.Contains("admin_user.aspx?sql=", b.Url);
+            Assert.Contains(">am_fnd1<", b.Html);
+            Assert.Contains(">am_fnd2<", b.Html);
+            Assert.DoesNotContain(">am_other<", b.Html);
+        }
+
+        [Fact]
+        public void LockedUserCannotLogInUntilUnlocked()
+        {
+            site.NewUser("am_lock");
+            Browser b = Users(Admin(site), " and uusername='am_lock'");
+            Tick(b, "btnlock", "am_lock");
+            Assert.Equal("1", site.Sql("select ulock from reg where uusername='am_lock'"));
+            Browser user = site.Browser();
+            Assert.False(user.Login("am_lock", "secret1"));
+            Assert.Contains("message_err.aspx", user.Url);
+            Tick(b, "btnunlock", "am_lock");
+            Assert.True(site.Browser().Login("am_lock", "secret1"));
+        }
+
+        [Fact]
+        public void LevelAndStorageGroupOfTickedUserChange()
+        {
+            site.NewUser("am_lvl");
+            site.NewUser("am_lvl_not");
+            Browser b = Users(Admin(site), " and uusername like 'am_lvl%'");
+            Tick(b, "Button3", new Dictionary<string, string> { { "level", "VIP" } }, "am_lvl");
+            Tick(b, "Button11", new Dictionary<string, string> { { "team", "不指定" } }, "am_lvl");
+            Assert.Equal("VIP|", site.Sql("select level, team from reg where uusername='am_lvl'"));
+            Assert.Equal("Free|Default", site.Sql("select level, team from reg where uusername='am_lvl_not'"));
+        }
+
+        [Fact]
+        public void MassMailReachesTheTickedUser()
+        {
+            site.NewUser("am_mail");
+            Browser b = Users(Admin(site), " and uusername='am_mail'");
+            Tick(b, "btnsend", "am_mail");
+            Smtp smtp = new Smtp();
+            Tick(b, "sendmail", new Dictionary<string, string> { { "Title", "Maintenance" }, { "Content", "Down on Sunday" } }, "am_mail");
+            string mail = smtp.Message;
+            Assert.Contains("am_mail@example.com", mail);
+            Assert.Contains("Down on Sunday", mail);
+        }
+
+        [Fact]
+        public void DeletedUserIsGoneWithFolder()
+        {
+            site.NewUser("am_del");
+            Assert.True(Directory.Exists(UserFolder("am_del")));
+            Browser b = Users(Admin(site), " and uusername='am_del'");
+            Tick(b, "btndelete", "am_del");
+            Assert.Equal("0", site.Sql("select count(*) from reg where uusername='am_del'"));
+            Assert.False(Directory.Exists(UserFolder("am_del")));
+            Assert.False(site.Browser().Login("am_del", "secret1"));
+        }
+
+        [Fact]
+        public void EditUserDetailsAndPassword()
+        {
+            site.NewUser("am_edit");
+            Browser b = Admin(site);
+            b.Get("admin/admin_edituser.aspx?username=am_edit");
+            Assert.Contains("value=\"am_edit@example.com\"", b.Html);
+            b.Post(new Dictionary<string, string> {
+                { "email", "am_edit2@example.com" }, { "realname", "Wang Fang" }, { "phone", "5550100" }, { "money", "7" }, { "jf", "3" },
+                { "enddate", "2031-05-01" }, { "level", "Free" }, { "team", "Default" }, { "cxnum", "4" }, { "umark", "1" }, { "ulock", "0" },
+                { "sex", "女" }, { "allowadd", "1" }, { "allowly", "1" }, { "Password1", "newpass1" }, { "Password2", "newpass1" } }, "Button1");
+            Assert.Contains("window.location='admin_user.aspx'", b.Html);
+            Assert.Equal("am_edit2@example.com|Wang Fang|5550100|7|3|2031-05-01|4|女",
+                site.Sql("select uemail, realname, phone, money, jf, date(enddate), cxnum, sex from reg where uusername='am_edit'"));
+            Assert.False(site.Browser().Login("am_edit", "secret1"));
+            Assert.True(site.Browser().Login("am_edit", "newpass1"));
+        }
+
+        [Fact]
+        public void ImportedUsersCanLogIn()
+        {
+            File.WriteAllText(site.Dir + "/am_import.txt", "am_imp1,pass111,am_imp1@example.com\nam_imp2,pass222,am_imp2@example.com\n");
+            Browser b = Admin(site);
+            b.Get("admin/admin_import_user.aspx");
+            var fields = new Dictionary<string, string> { { "txtpath", "am_import.txt" }, { "sign", "3" }, { "o1", "1" }, { "o2", "2" }, { "type1", "0" }, { "o3", "3" }, { "type2", "0" } };
+            for (int i = 4; i <= 18; i++) fields["o" + i] = "0";
+            b.Post(fields, "Submit1");
+            Assert.Contains("成功导入2个用户", b.Html);
+            Assert.True(site.Browser().Login("am_imp1", "pass111"));
+            Assert.True(site.Browser().Login("am_imp2", "pass222"));
+            Assert.Equal("am_imp2@example.com|Free", site.Sql("select uemail, level from reg where uusername='am_imp2'"));
+        }
+
+        [Fact]
+        public void DeletedSubAccountCanNoLongerLogIn()
+        {
+            Browser user = site.NewUser("am_sub");
+            user.Get("mylogindetail.aspx");
+            user.Post(new Dictionary<string, string> { { "password", "subpass1" }, { "limit6", "on" } }, "Button1");
+            Assert.True(site.Browser().Login("am_sub", "subpass1"));
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_otherlogin.aspx");
+            b.Post(new Dictionary<string, string> { { "key", "am_sub" } }, "Button2");
+            Assert.Contains(">am_sub<", b.Html);
+            string id = site.Sql("select id from login where username='am_sub'");
+            Tick(b, "btndel", new Dictionary<string, string> { { "key", "am_sub" } }, id);
+            Assert.DoesNotContain(">am_sub<", b.Html);
+            Assert.False(site.Browser().Login("am_sub", "subpass1"));
+            Assert.True(site.Browser().Login("am_sub", "secret1"));
+        }
+
+        [Fact]
+        public void SharedFolderIsPinnedShowsItsFilesAndIsUnshared()
+        {
+            Browser user = site.NewUser("am_share");
+            Directory.CreateDirectory(UserFolder("am_share") + "/am_pub");
+            File.WriteAllText(UserFolder("am_share") + "/am_pub/notes.txt", "shared");
+            user.Get("ContentPane.aspx?path=/");
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/am_pub/" }, { "share.x", "1" }, { "share.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "" }, { "uploadcode", "" } }, "Button3");
+            string id = site.Sql("select id from allpath where username='am_share' and dirname='am_pub'");
+
+            Browser b = Admin(site);
+            b.Get("admin/Admin_sharemanage.aspx");
+            b.Post(new Dictionary<string, string> { { "key", "am_pub" } }, "Button2");
+            Assert.Contains("admin_share_file.aspx?username=am_share&path=%2fam_pub%2f", b.Html);
+            Tick(b, "btnlock", new Dictionary<string, string> { { "key", "am_pub" } }, id);
+            Assert.Equal("1", site.Sql("select [top] from allpath where id=" + id));
+
+            Assert.Contains("notes.txt", b.Get("admin/admin_share_file.aspx?username=am_share&path=%2fam_pub%2f"));
+
+            b.Get("admin/Admin_sharemanage.aspx");
+            Tick(b, "btncancel", id);
+            Assert.DoesNotContain("am_pub", b.Html);
+            Assert.Equal("0", site.Sql("select count(*) from allpath where id=" + id));
+        }
+
+        [Fact]
+        public void CancelledPickCodeFetchesNothing()
+        {
+            Browser user = site.NewUser("am_pick");
+            File.WriteAllText(UserFolder("am_pick") + "/report.txt", "picked");
+            user.Get("ContentPane.aspx?path=/");
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/report.txt" }, { "code.x", "1" }, { "code.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "pickcode", "48151623" } }, "Submit2");
+            Browser visitor = site.Browser();
+            visitor.Get("pick.aspx");
+            visitor.Post(new Dictionary<string, string> { { "code", "48151623" } }, "Button1");
+            Assert.Contains("report.txt", visitor.Html);
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_pick.aspx");
+            b.Post(new Dictionary<string, string> { { "key", "am_pick" } }, "Button2");
+            Assert.Contains("48151623", b.Html);
+            Tick(b, "btncancel", new Dictionary<string, string> { { "key", "am_pick" } }, site.Sql("select id from allpath where pickcode='48151623'"));
+            Assert.DoesNotContain("48151623", b.Html);
+
+            visitor.Get("pick.aspx");
+            visitor.Post(new Dictionary<string, string> { { "code", "48151623" } }, "Button1");
+            Assert.DoesNotContain("report.txt", visitor.Html);
+            Assert.DoesNotContain("picked", visitor.Get("pick.aspx?down=ok&filename=report.txt&filepath=am_pick%2freport.txt&code=48151623"));
+        }
+
+        [Fact]
+        public void OrderMarkedDoneCountsInThePaidTotal()
+        {
+            Browser user = site.NewUser("am_buyer");
+            user.Get("pay.aspx");
+            user.Post(new Dictionary<string, string> { { "rad", site.Sql("select id from Level where level='VIP'") }, { "paycount", "2" }, { "payuser", "am_buyer" } }, "Submit1");
+            string id = site.Sql("select id from ord where username='am_buyer'");
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_ord.aspx");
+            var paid = new Dictionary<string, string> { { "key", "am_buyer" }, { "state", "1" } };
+            b.Post(new Dictionary<string, string>(paid), "Button2");
+            Assert.Contains("<span id=\"sum\">0</span>", b.Html);
+            Tick(b, "btnunlock", new Dictionary<string, string>(paid), id);
+            Assert.Equal("1", site.Sql("select done from ord where id=" + id));
+            Assert.Contains(">am_buyer<", b.Html);
+            Assert.Contains("<span id=\"sum\">20</span>", b.Html);
+        }
+
+        [Fact]
+        public void DownloadLogIsReadAndPurgedAfterTheConfiguredDays()
+        {
+            Browser user = site.NewUser("am_down");
+            File.WriteAllText(UserFolder("am_down") + "/song.txt", "la la la");
+            user.Get("ContentPane.aspx?path=/");
+            string link = HttpUtility.HtmlDecode(Regex.Match(user.Html, "href='(ContentPane.aspx\\?down=ok[^']*song.txt[^']*)'").Groups[1].Value);
+            Assert.Equal("la la la", user.Get(link));
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_downcount.aspx");
+            b.Post(new Dictionary<string, string> { { "username", "am_down" }, { "typesel", "0" } }, "Button2");
+            Assert.Contains("am_down/song.txt", b.Html);
+            Assert.Contains("<span id=\"sum\">8 Byte</span>", b.Html);
+
+            int days = int.Parse(site.Sql("select Downcount from config"));
+            site.Sql("update DownShow set DownTime=datetime('now','localtime','-" + (days + 1) + " days') where UserName='am_down'");
+            b.Get("admin/admin_downcount.aspx");
+            Assert.DoesNotContain("am_down/song.txt", b.Html);
+            Assert.Equal("0", site.Sql("select count(*) from DownShow where UserName='am_down'"));
+        }
+
+        [Fact]
+        public void AdminPagesAskForLoginAndPermissionFlags()
+        {
+            Browser anonymous = site.Browser();
+            anonymous.Get("admin/admin_user.aspx");
+            Assert.Contains("admin/index.aspx", anonymous.Url);
+
+            string pass = site.Sql("select adminpass from admin where adminname='admin'");
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('am_adm1', '" + pass + "', '0', 'b1'), ('am_adm2', '" + pass + "', '0', 'b3,c5')");
+            Browser limited = Admin(site, "am_adm1");
+            Assert.Contains("用户管理", limited.Get("admin/admin_user.aspx"));
+            Assert.Contains("您没有此项管理权限", limited.Get("admin/admin_otherlogin.aspx"));
+            Assert.Contains("您没有此项管理权限", limited.Get("admin/admin_pick.aspx"));
+            Browser allowed = Admin(site, "am_adm2");
+            Assert.Contains("子帐户管理", allowed.Get("admin/admin_otherlogin.aspx"));
+            Assert.Contains("提取码管理", allowed.Get("admin/admin_pick.aspx"));
+            Assert.Contains("您没有此项管理权限", allowed.Get("admin/admin_user.aspx"));
+        }
+
+        [Fact]
+        public void UserMovedOutOfAStorageGroupLandsUnderTheSiteRoot()
+        {
+            site.NewUser("am_move");
+            string group = site.Dir + "/am_group/";
+            Directory.CreateDirectory(group);
+            Directory.Move(UserFolder("am_move"), group + "am_move");
+            File.WriteAllText(group + "am_move/kept.txt", "kept");
+            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig) values ('am_G2', '', '" + group + "', '', '', '', ''); update reg set team='am_G2' where uusername='am_move'");
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_edituser.aspx?username=am_move");
+            b.Post(new Dictionary<string, string> { { "email", "am_move@example.com" }, { "enddate", "" }, { "money", "0" }, { "jf", "0" }, { "level", "Free" },
+                { "team", "不指定" }, { "cxnum", "0" }, { "umark", "1" }, { "ulock", "0" }, { "sex", "男" }, { "allowadd", "1" }, { "allowly", "1" } }, "Button1");
+            Assert.True(File.Exists(UserFolder("am_move") + "/kept.txt"));
+            Assert.False(Directory.Exists(site.Dir + "/admin/userfiles"));
+        }
+    }
+}

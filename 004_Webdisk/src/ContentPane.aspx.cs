@@ -233,7 +233,7 @@ namespace Webdisk
 									Cache["MaxCount"+fileUser]=fileInfo.Length/1024L;
 								}
 							}
-							order.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+Tools.SqlFilter(Request.UrlReferrer+"")+"')");
+							order.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+(Request.UrlReferrer+"").Replace("'","''")+"')");
 							order.ExeSql("update AllPath set DownCount=DownCount+1 where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
 							if (fileInfo.Length>5242880L)
 							{

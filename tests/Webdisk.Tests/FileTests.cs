@@ -141,7 +141,7 @@ namespace Webdisk.Tests
             Assert.Contains("不允许从外部网站链接下载", Encoding.UTF8.GetString(b.GetBytes(bigLink)));
             // files over 5 MB go out at the level's rate (2048 KB/s)
             Stopwatch watch = Stopwatch.StartNew();
-            Assert.Equal(big, b.GetBytes(bigLink, "ContentPane.aspx"));
+            Assert.Equal(big, b.GetBytes(bigLink, "ContentPane.aspx?path=/"));
             Assert.True(watch.ElapsedMilliseconds >= 2000, watch.ElapsedMilliseconds + " ms");
             // 6 MB a day: 5.2 MB + 1 MB is over
             Assert.Contains("今日下载流量已超过限制", Encoding.UTF8.GetString(b.GetBytes(smallLink, "ContentPane.aspx")));

@@ -129,6 +129,11 @@ namespace Webdisk.DAL
 				{
 					AddInherit(cols, vals, username, postion);
 				}
+				else
+				{
+					// 新建的文件夹记录带 Root='1'（ftpupload 也这样写）：share.aspx 只给没有记录的目录补 Root='1'，allfolder、homeapply 按它列出共享目录
+					cols.Add("Root"); vals.Add("1");
+				}
 				Insert(cols, vals);
 			}
 			return LastId(username, postion, "DirName", dirname);

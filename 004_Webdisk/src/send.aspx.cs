@@ -27,7 +27,6 @@ namespace Webdisk
         private void Page_Load(object sender, System.EventArgs e)
         {
             // 在此处放置用户代码以初始化页面
-            DAL.Level.GetLoginInfo();
             if (!this.Page.IsPostBack)
             {
                 Webdisk.DAL.User u = new Webdisk.DAL.User();
@@ -102,6 +101,8 @@ namespace Webdisk
                     }
                 }
 
+                // 邮件下载码给没有帐号的收件人用：登录检查放在它后面
+                DAL.Level.GetLoginInfo();
                 if (u.GetUserLevelItem(Session["username"].ToString(), "limit9") != "1")
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("send/notauthorized1"), true);

@@ -42,9 +42,10 @@ namespace Webdisk
 
                 adv1 = Config.Adv1;
 
-                if (Request.QueryString.Count == 1 && Request.Params.Keys[0] == null)
+                // Mono: Request.Params.Keys 为空（用 GetKey），并且去掉了 "??id" 里的第二个 '?'（看 RawUrl）
+                if (Request.QueryString.Count == 1 && Request.Params.GetKey(0) == null)
                 {
-                    if (!Request.QueryString[0].ToString().StartsWith("?"))
+                    if (Request.RawUrl.IndexOf("??") == -1)
                     {
                         Server.Transfer("myspace.aspx?username=" + Request.QueryString[0].ToString(), true);
                     }
@@ -52,7 +53,7 @@ namespace Webdisk
                     {
                         //短URL
                         DAL.Other shorturl = new DAL.Other();
-                        Response.Redirect(shorturl.GetShortUrlIDID(Request.QueryString[0].ToString().Substring(1)));
+                        Response.Redirect(shorturl.GetShortUrlIDID(Request.QueryString[0].ToString().TrimStart('?')));
                         Response.End();
                     }
                 }

@@ -36,7 +36,7 @@ namespace Webdisk
                     //筛选用户有效
                     if (row["T_user"].ToString() != "")
                     {
-                        url = Request["T_user"].ToString().Replace("'", "''").Replace(",", "','");
+                        url = row["T_user"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
                         strWhere = strWhere + " and UserName in (" + url + ")";
                     }
@@ -172,7 +172,7 @@ namespace Webdisk
                     //筛选用户有效
                     if (row["T_user"].ToString() != "")
                     {
-                        url = Request["T_user"].ToString().Replace("'", "''").Replace(",", "','");
+                        url = row["T_user"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
                         strWhere = strWhere + " and UserName in (" + url + ")";
                     }
@@ -237,9 +237,9 @@ namespace Webdisk
 
                     if (row["T_level"].ToString() != "")
                     {
-                        url = Request["T_level"].ToString().Replace("'", "''").Replace(",", "','");
+                        url = row["T_level"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
-                        strWhere = strWhere + " and [level] in (" + url + ")";
+                        strWhere = strWhere + " where [level] in (" + url + ")";
                     }
                     switch (row["T_order"].ToString())
                     {

@@ -111,6 +111,24 @@ namespace Webdisk.Tests
             return Html = r.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>Posts the current page's form back as multipart/form-data with one file under fileField and the named button.</summary>
+        public string PostFile(string fileField, string fileName, string content, string button)
+        {
+            var form = new MultipartFormDataContent();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*type=\"hidden\"[^>]*>", RegexOptions.IgnoreCase))
+            {
+                string name = Attr(m.Value, "name");
+                if (name != null) form.Add(new StringContent(HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "")), name);
+            }
+            form.Add(new StringContent("submit"), button);
+            form.Add(new ByteArrayContent(System.Text.Encoding.UTF8.GetBytes(content)), fileField, fileName);
+            Match action = Regex.Match(Html, "<form[^>]*action=\"([^\"]*)\"", RegexOptions.IgnoreCase);
+            Uri target = new Uri(new Uri(Url), action.Success ? HttpUtility.HtmlDecode(action.Groups[1].Value) : Url);
+            HttpResponseMessage r = http.PostAsync(target, form).Result;
+            Url = r.RequestMessage.RequestUri.ToString();
+            return Html = r.Content.ReadAsStringAsync().Result;
+        }
+
         /// <summary>Logs in through the login box of index.aspx; true when the site goes on to the workspace.</summary>
         public bool Login(string name, string password, string save = "30")
         {

@@ -1,0 +1,270 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace Webdisk.Tests
+{
+    [Collection("site")]
+    public class SharingTests
+    {
+        readonly Site site;
+        public SharingTests(Site site) { this.site = site; }
+
+        /// <summary>Writes a file straight into a user's folder on disk (uploading is not the job under test).</summary>
+        void PutFile(string user, string path, string content)
+        {
+            File.WriteAllText(site.Dir + "/userfiles/" + user + path, content);
+        }
+
+        /// <summary>Makes a folder in the user's root the way the newdir popup does.</summary>
+        static void NewFolder(Browser b, string name)
+        {
+            b.Get("newdir.aspx?path=/");
+            b.Post(new Dictionary<string, string> { { "dirname", name }, { "cmd", "newFolder|" + name + "|/" } });
+        }
+
+        /// <summary>Ticks one item in the file manager's root and clicks a toolbar button (share, code, send).</summary>
+        static void Select(Browser b, string item, string button)
+        {
+            b.Get("ContentPane.aspx?Path=/");
+            b.Post(new Dictionary<string, string> { { "HdnSelectedValues", "," + item }, { button + ".x", "1" }, { button + ".y", "1" } });
+        }
+
+        /// <summary>Shares one item: chooses the mode on share.aspx, then saves it with the given fields.</summary>
+        static void Share(Browser b, string item, string mode, params string[] fields)
+        {
+            Select(b, item, "share");
+            b.Post(new Dictionary<string, string> { { "RadioButtonList1", mode } });
+            var form = new Dictionary<string, string> { { "RadioButtonList1", mode } };
+            for (int i = 0; i < fields.Length; i += 2) form[fields[i]] = fields[i + 1];
+            b.Post(form, "Button3");
+        }
+
+        static string PostBackTarget(string html, string linkText)
+        {
+            return Regex.Match(html, @"__doPostBack\(&#39;([^&]+)&#39;,&#39;&#39;\)"">" + linkText + "<").Groups[1].Value;
+        }
+
+        [Fact]
+        public void FolderSharedWithEveryoneIsFoundAndOpenedByAnotherUser()
+        {
+            Browser a = site.NewUser("sh_pub");
+            NewFolder(a, "pubdir");
+            PutFile("sh_pub", "/pubdir/notes.txt", "shared notes");
+            Share(a, "/pubdir/", "2");
+            Assert.Contains("共享设置成功", a.Html);
+            Assert.Contains("pubdir", a.Get("sharesee.aspx?type=1"));
+
+            Browser b = site.NewUser("sh_pubv");
+            b.Get("allshare.aspx?user=sh_pub");
+            Assert.Contains("notes.txt", b.Html);
+            Assert.Contains("notes.txt", b.Get(Regex.Match(b.Html, "href='(ContentPane.aspx\\?Path=sh_pub/pubdir/)'").Groups[1].Value));
+            b.Get("allfolder.aspx?user=sh_pub");
+            b.Post(new Dictionary<string, string> { { "__EVENTTARGET", PostBackTarget(b.Html, "查看") }, { "__EVENTARGUMENT", "" } });
+            Assert.Contains("notes.txt", b.Html);
+        }
+
+        [Fact]
+        public void FolderPasswordStopsVisitorUntilGiven()
+        {
+            Browser a = site.NewUser("sh_lock");
+            NewFolder(a, "locked");
+            PutFile("sh_lock", "/locked/plan.txt", "plan");
+            Share(a, "/locked/", "2", "TextBox3", "pw42");
+
+            Browser b = site.NewUser("sh_lockv");
+            Assert.DoesNotContain("plan.txt", b.Get("allshare.aspx?user=sh_lock"));
+            b.Get("ContentPane.aspx?Path=sh_lock/locked/");
+            Assert.Contains("openpass.aspx", b.Html);
+            Assert.DoesNotContain("plan.txt", b.Html);
+            Assert.DoesNotContain("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/&pass=wrong"));
+            Assert.Contains("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/&pass=pw42"));
+            Assert.Contains("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/"));
+        }
+
+        [Fact]
+        public void NamedUsersAloneSeeTheFolderAndCategoryAndUnsharingApply()
+        {
+            Browser d = site.NewUser("sh_namedd");
+            Browser c = site.NewUser("sh_namedc");
+            Browser a = site.NewUser("sh_named");
+            NewFolder(a, "team");
+            PutFile("sh_named", "/team/list.txt", "list");
+            a.Get("share_user.aspx?type=1");
+            a.Post(new Dictionary<string, string> { { "key", "sh_namedc" } }, "Submit2");
+            Assert.Contains("value=\"sh_namedc\"", a.Html);
+            Select(a, "/team/", "share");
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "3" } });
+            // what the user picker hands back to share.aspx
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "3" }, { "Hidden1", "sh_namedc," }, { "type", "1" } });
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "3" } }, "Button3");
+
+            Assert.Contains("list.txt", c.Get("ContentPane.aspx?Path=sh_named/team/"));
+            Assert.Contains("list.txt", c.Get("allshare.aspx?user=sh_named"));
+            Assert.Contains("您没有浏览此目录的权限", d.Get("ContentPane.aspx?Path=sh_named/team/"));
+            Assert.DoesNotContain("list.txt", d.Get("allshare.aspx?user=sh_named"));
+
+            // a file shared with everyone under a category is found under that category only; unsharing hides it
+            PutFile("sh_named", "/guide.txt", "guide");
+            Select(a, "/guide.txt", "share");
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" } });
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", "1" } });
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", "1" }, { "kind2", "3" } }, "Button3");
+            Assert.Contains("guide.txt", d.Get("allshare.aspx?user=sh_named&kind1=1"));
+            Assert.DoesNotContain("guide.txt", d.Get("allshare.aspx?user=sh_named&kind1=2"));
+            Share(a, "/guide.txt", "0");
+            Assert.DoesNotContain("guide.txt", d.Get("allshare.aspx?user=sh_named"));
+        }
+
+        [Fact]
+        public void PickCodeFetchesItsFileAndAWrongCodeGetsTheMessage()
+        {
+            Browser a = site.NewUser("sh_pick");
+            PutFile("sh_pick", "/report.txt", "report body");
+            Select(a, "/report.txt", "code");
+            Assert.Contains("/report.txt", a.Html);
+            a.Post(new Dictionary<string, string> { { "pickcode", "shpick7" } }, "Submit2");
+            Assert.Contains("提取码设置成功", a.Html);
+
+            Browser v = site.Browser();
+            v.Get("pick.aspx");
+            v.Post(new Dictionary<string, string> { { "code", "shpick7" } }, "Button1");
+            Assert.Equal("report body", v.Get(Regex.Match(v.Html, "href='(pick.aspx\\?down=ok[^']*)'").Groups[1].Value));
+            v.Get("pick.aspx");
+            v.Post(new Dictionary<string, string> { { "code", "shnocode" } }, "Button1");
+            Assert.Contains("没有找到提取码对应的文件", v.Html);
+        }
+
+        [Fact]
+        public void PickCodesAreListedCancelledAndExpire()
+        {
+            Browser a = site.NewUser("sh_codes");
+            PutFile("sh_codes", "/old.txt", "old");
+            PutFile("sh_codes", "/gone.txt", "gone");
+            Select(a, "/old.txt", "code");
+            a.Post(new Dictionary<string, string> { { "pickcode", "shold1" } }, "Submit2");
+            Select(a, "/gone.txt", "code");
+            a.Post(new Dictionary<string, string> { { "pickcode", "shgone1" } }, "Submit2");
+            a.Get("codelist.aspx");
+            Assert.Contains("shold1", a.Html);
+            Assert.Contains("shgone1", a.Html);
+
+            // cancelling a code in codelist
+            a.Post(new Dictionary<string, string> { { "__EVENTTARGET", Regex.Match(a.Html, @"shgone1</td><td><a href=""javascript:__doPostBack\(&#39;([^&]+)&#39;").Groups[1].Value }, { "__EVENTARGUMENT", "" } });
+            Assert.DoesNotContain("shgone1", a.Html);
+            Browser v = site.Browser();
+            v.Get("pick.aspx");
+            v.Post(new Dictionary<string, string> { { "code", "shgone1" } }, "Button1");
+            Assert.Contains("没有找到提取码对应的文件", v.Html);
+
+            // a code older than the configured days is refused and dropped
+            site.Sql("update AllPath set PickTime='2000-01-01 00:00:00' where PickCode='shold1'");
+            v.Get("pick.aspx");
+            v.Post(new Dictionary<string, string> { { "code", "shold1" } }, "Button1");
+            Assert.Contains("提取码已过期", v.Get(Regex.Match(v.Html, "href='(pick.aspx\\?down=ok[^']*)'").Groups[1].Value));
+            Assert.Equal("0", site.Sql("select count(*) from AllPath where PickCode='shold1'"));
+        }
+
+        [Fact]
+        public void UploadCodeLetsAnotherUserUploadIntoTheFolder()
+        {
+            Browser a = site.NewUser("sh_drop");
+            NewFolder(a, "inbox");
+            Share(a, "/inbox/", "2", "uploadcode", "shup55");
+            Assert.Contains("共享设置成功", a.Html);
+
+            Browser b = site.NewUser("sh_dropv");
+            b.Get("uploadfile.aspx");
+            b.Post(new Dictionary<string, string> { { "code", "shup55" } }, "Button1");
+            Assert.Contains("sh_drop/inbox", b.Html);
+            b.PostFile("m_file", "from_b.txt", "hello from b", "btn_upload");
+            Assert.Equal("hello from b", File.ReadAllText(site.Dir + "/userfiles/sh_drop/inbox/from_b.txt"));
+
+            b.Get("uploadfile.aspx");
+            b.Post(new Dictionary<string, string> { { "code", "shnocode" } }, "Button1");
+            Assert.Contains("上传码错误", b.Html);
+            NewFolder(b, "mine");
+            Share(b, "/mine/", "2", "uploadcode", "shup55");
+            Assert.Contains("上传码已被使用", b.Html);
+        }
+
+        [Fact]
+        public void FileSentByMailIsDownloadedWithItsCode()
+        {
+            Browser a = site.NewUser("sh_mail");
+            PutFile("sh_mail", "/letter.txt", "dear friend");
+            Select(a, "/letter.txt", "send");
+            Smtp smtp = new Smtp();
+            a.Post(new Dictionary<string, string> { { "title", "a file for you" }, { "mailurl", "friend@example.com" }, { "memo", "have a look" } }, "Button3");
+            Assert.Contains("邮件发送成功", a.Html);
+            string mail = smtp.Message;
+            Assert.Contains("friend@example.com", mail);
+            string link = Regex.Match(mail, "href='([^']*send.aspx\\?code=[^']*)'").Groups[1].Value;
+
+            Browser v = site.Browser();
+            Assert.Equal("dear friend", v.Get(link));
+            Assert.Contains("下载码错误", v.Get(Regex.Replace(link, "code=(\\d+)", "code=1$1")));
+        }
+
+        [Fact]
+        public void FileSentToSiteUsersArrivesAsMessage()
+        {
+            Browser b = site.NewUser("sh_sendto");
+            Browser a = site.NewUser("sh_sender");
+            PutFile("sh_sender", "/memo.txt", "memo");
+            Select(a, "/memo.txt", "send");
+            a.Post(new Dictionary<string, string> { { "title", "memo for you" }, { "To_User", "sh_sendto," }, { "memo", "see" } }, "Button3");
+            Assert.Contains("转发成功", a.Html);
+            Assert.Contains("memo for you", b.Get("user_sms.aspx"));
+
+            Select(a, "/memo.txt", "send");
+            a.Post(new Dictionary<string, string> { { "title", "t" }, { "To_User", "sh_nobody," }, { "memo", "see" } }, "Button3");
+            Assert.Contains("sh_nobody用户不存在", a.Html);
+        }
+
+        [Fact]
+        public void HomeapplyScriptListsSharedFiles()
+        {
+            site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_kind,Skin_Head,Skin_Main,Skin_Footer) " +
+                "values ('sh_list','1',50,30,'0','0','','','<ul>','<li>{$filename} by {$user}</li>','</ul>')");
+            Browser a = site.NewUser("sh_embed");
+            PutFile("sh_embed", "/open.txt", "open");
+            PutFile("sh_embed", "/private.txt", "private");
+            Share(a, "/open.txt", "2");
+
+            string script = site.Browser().Get("homeapply.aspx?GetName=sh_list");
+            Assert.StartsWith("document.write('<ul>');", script);
+            Assert.Contains("<li>open.txt by sh_embed</li>", script);
+            Assert.DoesNotContain("private.txt", script);
+        }
+
+        [Fact]
+        public void HomeapplySnippetsFilterByUserAndLevel()
+        {
+            site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_level,Skin_Main) values " +
+                "('sh_byuser','1',50,30,'0','0','sh_embedb','','{$filename};'),('sh_nobody','1',50,30,'0','0','sh_nobody','','{$filename};'), " +
+                "('sh_users','3',100,30,'0','0','','Free','{$username};'),('sh_vips','3',100,30,'0','0','','VIP','{$username};')");
+            Browser a = site.NewUser("sh_embedb");
+            PutFile("sh_embedb", "/mine.txt", "mine");
+            Share(a, "/mine.txt", "2");
+
+            Assert.Contains("mine.txt;", site.Browser().Get("homeapply.aspx?GetName=sh_byuser"));
+            Assert.DoesNotContain("mine.txt", site.Browser().Get("homeapply.aspx?GetName=sh_nobody"));
+            Assert.Contains("sh_embedb;", site.Browser().Get("homeapply.aspx?GetName=sh_users"));
+            Assert.DoesNotContain("sh_embedb", site.Browser().Get("homeapply.aspx?GetName=sh_vips"));
+        }
+
+        [Fact]
+        public void ShortLinkLeadsBackToItsAddress()
+        {
+            string address = "http://127.0.0.1:" + site.Port + "/pick.aspx?code=sh_short";
+            Browser b = site.Browser();
+            b.Get("shorturl.aspx?txt=" + System.Uri.EscapeDataString(address) + "&url=%7Bfileurl%7D");
+            string shortUrl = Regex.Match(b.Html, "id=\"Hidden1\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
+            Assert.Matches(@"/\?\?\d+$", shortUrl);
+            b.Get(shortUrl);
+            Assert.Equal(address, b.Url);
+        }
+    }
+}

@@ -44,7 +44,7 @@ namespace Webdisk
 
                 if (Request.QueryString.Count == 1 && Request.QueryString.Keys[0] == null)
                 {
-                    if (!Request.QueryString[0].ToString().StartsWith("?"))
+                    if (Request.RawUrl.IndexOf("??") == -1)
                     {
                         Server.Transfer("myspace.aspx?username=" + Request.QueryString[0].ToString(), true);
                     }
@@ -52,7 +52,7 @@ namespace Webdisk
                     {
                         //短URL
                         DAL.Other shorturl = new DAL.Other();
-                        Response.Redirect(shorturl.GetShortUrlIDID(Request.QueryString[0].ToString().Substring(1)));
+                        Response.Redirect(shorturl.GetShortUrlIDID(Request.QueryString[0].ToString().TrimStart('?')));
                         Response.End();
                     }
                 }

@@ -52,7 +52,7 @@ namespace Webdisk {
 
       public void ListBind() 
       {
-         this.ViewState["where"]="";
+         this.ViewState["where"]="1=1";
          if(username.Value!="")
          {
             this.ViewState["where"]=this.ViewState["where"].ToString()+" and username='"+username.Value.Replace("'","''")+"'";

@@ -1,11 +1,13 @@
 <%@ Page Language="C#" Inherits="Webdisk.index" %>
 <%@ Register TagPrefix="uc" TagName="login1" Src="login1.ascx" %>
+<%@ Register TagPrefix="uc" TagName="template" Src="template/index.ascx" %>
 <html>
 <head><title><%= Title %></title></head>
 <body>
 <form id="Form1" method="post" runat="server">
 <h1><%= Title %></h1>
 <%= adv1 %>
+<uc:template ID="template1" runat="server" />
 <asp:Panel ID="Panel1" runat="server">
 <uc:login1 ID="login1" runat="server" />
 </asp:Panel>

@@ -80,9 +80,9 @@ namespace Webdisk {
 
 		private void _Submit1_Click(object sender, System.EventArgs e)
 		{
-			if (TeamPath.Text.EndsWith("\\")==false)
+			if (TeamPath.Text.EndsWith("/")==false)
 			{
-				TeamPath.Text+="\\";//当没输入斜杠时补一个斜杠
+				TeamPath.Text+="/";//当没输入斜杠时补一个斜杠
 			}
 			sqtmltmeam.Team=Team.Text.Trim();
 			sqtmltmeam.TeamPath=TeamPath.Text.Trim();

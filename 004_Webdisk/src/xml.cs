@@ -192,6 +192,7 @@ namespace Webdisk
 		/// <returns>执行情况</returns>
 		public bool CreatePath(string str)
 		{
+			str=str.Replace("/","\\");//'/' 分隔的路径(Linux)也逐级建目录
 			if(!str.EndsWith("\\"))
 			{
 				str=str+"\\";

@@ -65,8 +65,8 @@
 <tr><td>找回密码邮件内容</td><td><asp:TextBox ID="passmail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>
 <tr><td>激活邮件标题</td><td><asp:TextBox ID="markmailt" runat="server" Columns="50" /></td></tr>
 <tr><td>激活邮件内容</td><td><asp:TextBox ID="markmail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>
-<tr><td>到期提醒邮件标题</td><td><asp:TextBox ID="expirymailt" runat="server" Columns="50" /></td></tr>
-<tr id="Tr3" runat="server"><td>到期提醒邮件内容</td><td><asp:TextBox ID="expirymail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>
+<tr id="Tr3" runat="server"><td>到期提醒邮件标题</td><td><asp:TextBox ID="expirymailt" runat="server" Columns="50" /></td></tr>
+<tr><td>到期提醒邮件内容</td><td><asp:TextBox ID="expirymail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>
 <tr><td>注册成功发送邮件</td><td><asp:RadioButtonList ID="sendregsucc" runat="server" RepeatDirection="Horizontal"><asp:ListItem Value="1" Text="发送" /><asp:ListItem Value="0" Text="不发送" /></asp:RadioButtonList></td></tr>
 <tr><td>注册成功邮件标题</td><td><asp:TextBox ID="regsuccmailt" runat="server" Columns="50" /></td></tr>
 <tr><td>注册成功邮件内容</td><td><asp:TextBox ID="regsuccmail" runat="server" TextMode="MultiLine" Rows="3" Columns="60" /></td></tr>

@@ -93,6 +93,12 @@ namespace Webdisk.Tests
             return Html = r.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>GETs a file (a picture, a download) with this browser's cookies.</summary>
+        public byte[] GetBytes(string url)
+        {
+            return http.GetByteArrayAsync(url).Result;
+        }
+
         /// <summary>Posts the current page's form back with its hidden fields, the given fields and the named button.</summary>
         public string Post(Dictionary<string, string> fields, string button = null)
         {

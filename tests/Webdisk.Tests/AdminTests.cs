@@ -1,0 +1,329 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Web;
+using Xunit;
+
+namespace Webdisk.Tests
+{
+    [Collection("site")]
+    public class AdminTests
+    {
+        readonly Site site;
+        public AdminTests(Site site) { this.site = site; }
+
+        /// <summary>Logs in through admin/index.aspx, reading the captcha picture; a misread captcha is tried again.</summary>
+        Browser Admin(string name = "admin", string password = "admin888")
+        {
+            Browser b = null;
+            for (int i = 0; i < 5; i++)
+            {
+                b = site.Browser();
+                b.Get("admin/index.aspx");
+                string code = Captcha.Read(b.GetBytes("ValidateCode.aspx"));
+                b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", code } }, "Button");
+                if (!b.Html.Contains("验证码错误")) break;
+            }
+            return b;
+        }
+
+        /// <summary>The fields the current page's form sends as a browser would: text, the ticked radio (the last one
+        /// ticked in a group) and check boxes, text areas, the selected option.</summary>
+        static Dictionary<string, string> Form(string html)
+        {
+            var f = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(html, "<input[^>]*>", RegexOptions.IgnoreCase))
+            {
+                string name = Attr(m.Value, "name"), type = (Attr(m.Value, "type") ?? "text").ToLower(), value = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+                if (name == null) continue;
+                if (type == "text" || type == "password" || type == "hidden") f[name] = value;
+                else if ((type == "radio" || type == "checkbox") && m.Value.Contains("checked")) f[name] = value == "" ? "on" : value;
+            }
+            foreach (Match m in Regex.Matches(html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                f[m.Groups[1].Value] = Regex.Replace(HttpUtility.HtmlDecode(m.Groups[2].Value), "^\r?\n", "");
+            foreach (Match m in Regex.Matches(html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+            {
+                Match o = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
+                if (o.Success) f[m.Groups[1].Value] = HttpUtility.HtmlDecode(o.Groups[1].Value);
+            }
+            return f;
+        }
+
+        static string Attr(string tag, string name)
+        {
+            Match m = Regex.Match(tag, "\\b" + name + "=[\"']([^\"']*)[\"']", RegexOptions.IgnoreCase);
+            return m.Success ? m.Groups[1].Value : null;
+        }
+
+        /// <summary>Opens a page, changes some of its form's fields and posts it with the button.</summary>
+        static void Save(Browser b, string page, string button, Dictionary<string, string> changes)
+        {
+            b.Get(page);
+            var f = Form(b.Html);
+            foreach (var c in changes) f[c.Key] = c.Value;
+            b.Post(f, button);
+        }
+
+        /// <summary>Clicks the delete link of the grid row that shows the text.</summary>
+        static void DeleteRow(Browser b, string text)
+        {
+            Match m = Regex.Match(b.Html, ">" + Regex.Escape(text) + "<.*?__doPostBack\\(&#39;([^&]*)&#39;", RegexOptions.Singleline);
+            Assert.True(m.Success, b.Html);
+            b.Post(new Dictionary<string, string> { { "__EVENTTARGET", m.Groups[1].Value }, { "__EVENTARGUMENT", "" } });
+        }
+
+        [Fact]
+        public void AdministratorLogsInAndSeesTheFrames()
+        {
+            Browser b = Admin();
+            Assert.Contains("window.parent.location='admin_index.aspx'", b.Html);
+            string frames = b.Get("admin/admin_index.aspx");
+            Assert.Contains("src=\"front_Top.aspx\"", frames);
+            Assert.Contains("src=\"admin_main.aspx\"", frames);
+            string top = b.Get("admin/front_Top.aspx");
+            foreach (string page in new[] { "admin_config.aspx", "admin_level.aspx", "admin_team.aspx", "admin_log.aspx", "admin_exesql.aspx", "admin_info/info.aspx", "admin_editpass.aspx" })
+                Assert.Contains("href=\"" + page + "\" target=\"main\"", top);
+        }
+
+        [Fact]
+        public void ServerInformation()
+        {
+            Browser b = Admin();
+            string main = b.Get("admin/admin_main.aspx");
+            Assert.Contains(site.Dir, main);
+            Assert.Contains(".NET CLR", main);
+            string info = b.Get("admin/admin_info/info.aspx");
+            Assert.Contains("<span id=\"port\">" + site.Port + "</span>", info);
+            // COM components cannot be created under Mono: reported as not installed
+            Assert.Contains("<span id=\"jmail\"><font color=red><b>×</b></font></span>", info);
+            Assert.Contains("毫秒", info);
+        }
+
+        [Fact]
+        public void SettingsAreSavedAndUsedBySite()
+        {
+            Browser b = Admin();
+            string old = site.Sql("select Title from config");
+            Save(b, "admin/admin_config.aspx", "Button1", new Dictionary<string, string> { { "title", "adm_Site" } });
+            Assert.Contains("alert('保存成功')", b.Html);
+            Assert.Contains("<title>adm_Site</title>", site.Browser().Get("index.aspx"));
+            string saved = site.Sql("select * from config");
+            Save(b, "admin/admin_config.aspx", "Button1", new Dictionary<string, string> { { "title", old } });
+            // the form brings every other setting back as it was
+            Assert.Equal(saved.Replace("adm_Site", old), site.Sql("select * from config"));
+            Assert.Contains("<title>" + old + "</title>", site.Browser().Get("index.aspx"));
+        }
+
+        [Fact]
+        public void LevelIsAddedGivenToNewUserEditedAndDeleted()
+        {
+            Browser b = Admin();
+            Save(b, "admin/admin_level_add.aspx", "Submit1", new Dictionary<string, string> {
+                { "level", "adm_Gold" }, { "spacesize", "5000" }, { "uploadsize", "300" }, { "enddate", "30" }, { "money", "20" },
+                { "limit4", "on" }, { "limit13", "on" }, { "outlink", "0" }, { "fromurl1", "adm.example.com" } });
+            Assert.Contains("window.location='admin_level.aspx'", b.Html);
+            Assert.Equal("5000|300|30|20|1|1||0|adm.example.com", site.Sql("select spacesize, uploadsize, enddate, money, limit4, limit13, limit1, outlink, fromurl1 from Level where level='adm_Gold'"));
+
+            // new users get the default level the settings name
+            Save(b, "admin/admin_config.aspx", "Button1", new Dictionary<string, string> { { "level", "adm_Gold" } });
+            try { site.NewUser("adm_gold"); }
+            finally { Save(b, "admin/admin_config.aspx", "Button1", new Dictionary<string, string> { { "level", "Free" } }); }
+            Assert.Equal("adm_Gold", site.Sql("select level from reg where uusername='adm_gold'"));
+
+            string id = site.Sql("select id from Level where level='adm_Gold'");
+            Save(b, "admin/admin_level_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "level", "adm_Gold2" }, { "spacesize", "6000" } });
+            Assert.Equal("adm_Gold2|6000|1|adm.example.com", site.Sql("select level, spacesize, limit13, fromurl1 from Level where id=" + id));
+            Assert.Equal("adm_Gold2", site.Sql("select level from reg where uusername='adm_gold'"));
+
+            b.Get("admin/admin_level.aspx");
+            DeleteRow(b, "adm_Gold2");
+            Assert.Equal("0", site.Sql("select count(*) from Level where id=" + id));
+            Assert.DoesNotContain("adm_Gold2", b.Html);
+        }
+
+        [Fact]
+        public void StorageGroupIsAddedMovedAndDeleted()
+        {
+            Browser b = Admin();
+            string dir = site.Dir + "/adm_groups";
+            Save(b, "admin/admin_team_add.aspx", "Submit1", new Dictionary<string, string> { { "Team", "adm_T1" }, { "TeamMemo", "adm" }, { "TeamPath", dir + "/one" } });
+            Assert.Contains("window.location='admin_team.aspx'", b.Html);
+            Assert.True(Directory.Exists(dir + "/one"));
+
+            string id = site.Sql("select id from team where Team='adm_T1'");
+            Save(b, "admin/admin_team_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "TeamPath", dir + "/two" } });
+            Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
+            Assert.False(Directory.Exists(dir + "/one"));
+            Assert.True(Directory.Exists(dir + "/two"));
+
+            b.Get("admin/admin_team.aspx");
+            DeleteRow(b, "adm_T1");
+            Assert.Equal("0", site.Sql("select count(*) from team where id=" + id));
+        }
+
+        [Fact]
+        public void AuditLogListsSearchesAndDeletes()
+        {
+            Browser b = Admin();
+            Save(b, "admin/admin_team_add.aspx", "Submit1", new Dictionary<string, string> { { "Team", "adm_Logged" }, { "TeamPath", site.Dir + "/adm_logged" } });
+            b.Get("admin/admin_log.aspx");
+            Assert.Contains("添加分组adm_Logged", b.Html);
+            b.Post(new Dictionary<string, string> { { "key", "adm_Logged" }, { "type", "2" } }, "Submit1");
+            Assert.Contains("admin_log.aspx?type=2&key=adm_Logged", b.Url);
+            string[] ids = Regex.Matches(b.Html, "name=\"chk\" value='(\\d+)'").Cast<Match>().Select(m => m.Groups[1].Value).ToArray();
+            Assert.Equal(site.Sql("select group_concat(id) from (select id from Admin_Log where action like '%adm_Logged%' order by id desc)"), string.Join(",", ids));
+            Assert.Equal("admin", site.Sql("select actionuser from Admin_Log where id=" + ids[0]));
+
+            b.Post(new Dictionary<string, string> { { "HdnSelectedValues", "," + string.Join(",", ids) } }, "btndel");
+            Assert.Equal("0", site.Sql("select count(*) from Admin_Log where action like '%adm_Logged%'"));
+            Assert.DoesNotContain("添加分组adm_Logged", b.Html);
+        }
+
+        [Fact]
+        public void SqlConsoleShowsRowsAndCountsChanges()
+        {
+            Browser b = Admin();
+            b.Get("admin/admin_exesql.aspx");
+            b.Post(new Dictionary<string, string> { { "sqlstr", "select level, spacesize from Level where level in ('Free','VIP') order by id" } }, "Submit1");
+            Assert.Matches("<td>Free</td><td>1000</td>\\s*</tr><tr>\\s*<td>VIP</td><td>2000</td>", b.Html);
+            b.Post(new Dictionary<string, string> { { "sqlstr", "update Level set sm=sm where level in ('Free','VIP')" } }, "Submit1");
+            Assert.Contains("执行成功，影响记录数：2", b.Html);
+            b.Post(new Dictionary<string, string> { { "sqlstr", "select nosuch from Level" } }, "Submit1");
+            Assert.Contains("执行出错：", b.Html);
+        }
+
+        [Fact]
+        public void AdministratorChangesOwnPassword()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_chief', '" + Md5("first1") + "', '1', '')");
+            Browser b = Admin("adm_chief", "first1");
+            Assert.Contains("admin_index.aspx", b.Html);
+            b.Get("admin/admin_editpass.aspx");
+            b.Post(new Dictionary<string, string> { { "adminpass1", "second2" }, { "adminpass2", "second2" } }, "Submit1");
+            Assert.Contains("alert('密码修改成功')", b.Html);
+            Assert.Contains("管理员用户名或密码错误", Admin("adm_chief", "first1").Html);
+            Assert.Contains("admin_index.aspx", Admin("adm_chief", "second2").Html);
+        }
+
+        [Fact]
+        public void LoginRefusalsAndPagesBehindLogin()
+        {
+            Browser b = Admin("admin", "wrong88");
+            Assert.Contains("alert('管理员用户名或密码错误')", b.Html);
+            b.Get("admin/admin_config.aspx");
+            Assert.EndsWith("/admin/index.aspx", b.Url);
+
+            // the right password with a wrong captcha, and without the captcha cookie
+            b = site.Browser();
+            b.Get("admin/index.aspx");
+            b.GetBytes("ValidateCode.aspx");
+            b.Post(new Dictionary<string, string> { { "username", "admin" }, { "Password", "admin888" }, { "ValidateCode", "00000" } }, "Button");
+            Assert.Contains("alert('验证码错误')", b.Html);
+            b = site.Browser();
+            b.Get("admin/index.aspx");
+            b.Post(new Dictionary<string, string> { { "username", "admin" }, { "Password", "admin888" }, { "ValidateCode", "00000" } }, "Button");
+            Assert.Contains("验证码已失效", b.Html);
+
+            // leaving through the login page ends the session
+            b = Admin();
+            Assert.Contains("网站设置", b.Get("admin/admin_config.aspx"));
+            b.Get("admin/index.aspx");
+            b.Get("admin/admin_main.aspx");
+            Assert.EndsWith("/admin/index.aspx", b.Url);
+        }
+
+        [Fact]
+        public void AdministratorWithFlagsOpensOnlyTheirPages()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_levels', '" + Md5("levels1") + "', '0', 'b5')");
+            Browser b = Admin("adm_levels", "levels1");
+            Assert.Contains("Free", b.Get("admin/admin_level.aspx"));
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_team.aspx"));
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_exesql.aspx"));
+        }
+
+        static string Md5(string s)
+        {
+            using (var md5 = System.Security.Cryptography.MD5.Create())
+                return string.Concat(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(s)).Select(x => x.ToString("X2")));
+        }
+    }
+
+    /// <summary>Reads the captcha picture of ValidateCode.aspx as a person would: draws candidate texts in the page's font
+    /// (Arial 12 bold italic at 2,2) and keeps the text whose ink matches the picture best, one character at a time.</summary>
+    static class Captcha
+    {
+        const string Chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ123456789";
+
+        public static string Read(byte[] gif)
+        {
+            bool[,] seen;
+            using (var bmp = new Bitmap(new MemoryStream(gif))) seen = Ink(bmp);
+            int w = seen.GetLength(0), h = seen.GetLength(1);
+            var beam = new List<string> { "" };
+            for (int i = 0; i < 5; i++)
+            {
+                var next = new List<KeyValuePair<double, string>>();
+                foreach (string p in beam)
+                {
+                    int cut = i == 4 ? w : p == "" ? 0 : Right(Draw(p, w, h)) - 2;
+                    foreach (char c in Chars) next.Add(new KeyValuePair<double, string>(Score(Draw(p + c, w, h), seen, cut), p + c));
+                }
+                beam = next.OrderBy(k => k.Key).Take(10).Select(k => k.Value).ToList();
+            }
+            return beam[0];
+        }
+
+        // the text is blue to dark red; the noise lines are grey
+        static bool[,] Ink(Bitmap b)
+        {
+            var ink = new bool[b.Width, b.Height];
+            for (int x = 0; x < b.Width; x++)
+                for (int y = 0; y < b.Height; y++)
+                {
+                    Color c = b.GetPixel(x, y);
+                    ink[x, y] = c.G < 80 && System.Math.Max(c.R, c.B) - c.G > 60;
+                }
+            return ink;
+        }
+
+        static bool[,] Draw(string s, int w, int h)
+        {
+            using (var b = new Bitmap(w, h))
+            using (var g = Graphics.FromImage(b))
+            using (var f = new Font("Arial", 12, FontStyle.Bold | FontStyle.Italic))
+            {
+                g.Clear(Color.White);
+                g.DrawString(s, f, Brushes.Blue, 2, 2);
+                return Ink(b);
+            }
+        }
+
+        static int Right(bool[,] ink)
+        {
+            for (int x = ink.GetLength(0) - 1; x >= 0; x--)
+                for (int y = 0; y < ink.GetLength(1); y++)
+                    if (ink[x, y]) return x;
+            return 0;
+        }
+
+        // drawn ink the picture lacks counts double; picture ink left undrawn counts left of the cut (the next
+        // character starts there); ties go to the text that covers more
+        static double Score(bool[,] drawn, bool[,] seen, int cut)
+        {
+            double s = 0;
+            for (int x = 0; x < drawn.GetLength(0); x++)
+                for (int y = 0; y < drawn.GetLength(1); y++)
+                {
+                    if (drawn[x, y] && !seen[x, y]) s += 2;
+                    else if (!drawn[x, y] && seen[x, y] && x < cut) s += 1;
+                    else if (drawn[x, y]) s -= 0.01;
+                }
+            return s;
+        }
+    }
+}

@@ -14,7 +14,7 @@ namespace Webdisk.Tests
     public class Site : IDisposable
     {
         public static readonly string Root = FindRoot();
-        public readonly int Port = 18000 + Process.GetCurrentProcess().Id % 1000;
+        public readonly int Port = FreePort();
         public readonly string Dir;
 
         public Site()
@@ -23,6 +23,25 @@ namespace Webdisk.Tests
             if (Directory.Exists(Dir)) Directory.Delete(Dir, true);
             string output = Run("bash", Root + "/scripts/start.sh " + Port + " " + Dir);
             Assert.Contains("running", output);
+        }
+
+        /// <summary>A port free on 127.0.0.1 whose FastCGI twin (port + 10000, see scripts/start.sh) is free too.</summary>
+        static int FreePort()
+        {
+            for (int port = 18000 + Process.GetCurrentProcess().Id % 1000; ; port++)
+            {
+                try
+                {
+                    foreach (int p in new[] { port, port + 10000 })
+                    {
+                        var l = new System.Net.Sockets.TcpListener(IPAddress.Loopback, p);
+                        l.Start();
+                        l.Stop();
+                    }
+                    return port;
+                }
+                catch (System.Net.Sockets.SocketException) { }
+            }
         }
 
         static string FindRoot()
@@ -91,12 +110,6 @@ namespace Webdisk.Tests
             HttpResponseMessage r = http.GetAsync(url).Result;
             Url = r.RequestMessage.RequestUri.ToString();
             return Html = r.Content.ReadAsStringAsync().Result;
-        }
-
-        /// <summary>GETs a file (a picture, a download) with this browser's cookies.</summary>
-        public byte[] GetBytes(string url)
-        {
-            return http.GetByteArrayAsync(url).Result;
         }
 
         /// <summary>Posts the current page's form back with its hidden fields, the given fields and the named button.</summary>

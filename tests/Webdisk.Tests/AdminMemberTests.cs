@@ -21,24 +21,9 @@ namespace Webdisk.Tests
         /// </summary>
         public static Browser Admin(Site site, string name = "admin", string password = "admin888")
         {
-            Browser b = site.Browser();
-            b.Get("admin/index.aspx");
-            string page = b.Html, url = b.Url;
-            b.Get("ValidateCode.aspx");
-            b.Html = page; b.Url = url;
-            b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", Captcha(b.Cookie("CheckCode")) } }, "Button");
+            Browser b = site.Admin(name, password);
             Assert.Contains("admin_index.aspx", b.Html);
             return b;
-        }
-
-        static string Captcha(string cookie)
-        {
-            byte[] data = new byte[cookie.Length / 2];
-            for (int i = 0; i < data.Length; i++) data[i] = Convert.ToByte(cookie.Substring(i * 2, 2), 16);
-            byte[] key = Encoding.ASCII.GetBytes("CHANGEME");
-            using (DES des = DES.Create())
-            using (ICryptoTransform t = des.CreateDecryptor(key, key))
-                return Encoding.UTF8.GetString(t.TransformFinalBlock(data, 0, data.Length));
         }
 
         /// <summary>admin_user.aspx listing the users the advanced search's WHERE fragment picks.</summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
@@ -13,21 +12,6 @@ namespace Webdisk.Tests
     {
         readonly Site site;
         public AdminTests(Site site) { this.site = site; }
-
-        /// <summary>Logs in through admin/index.aspx, reading the captcha picture; a misread captcha is tried again.</summary>
-        Browser Admin(string name = "admin", string password = "admin888")
-        {
-            Browser b = null;
-            for (int i = 0; i < 5; i++)
-            {
-                b = site.Browser();
-                b.Get("admin/index.aspx");
-                string code = Captcha.Read(b.GetBytes("ValidateCode.aspx"));
-                b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", code } }, "Button");
-                if (!b.Html.Contains("验证码错误")) break;
-            }
-            return b;
-        }
 
         /// <summary>The fields the current page's form sends as a browser would: text, the ticked radio (the last one
         /// ticked in a group) and check boxes, text areas, the selected option.</summary>
@@ -78,7 +62,7 @@ namespace Webdisk.Tests
         [Fact]
         public void AdministratorLogsInAndSeesTheFrames()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             Assert.Contains("window.parent.location='admin_index.aspx'", b.Html);
             string frames = b.Get("admin/admin_index.aspx");
             Assert.Contains("src=\"front_Top.aspx\"", frames);
@@ -91,7 +75,7 @@ namespace Webdisk.Tests
         [Fact]
         public void ServerInformation()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string main = b.Get("admin/admin_main.aspx");
             Assert.Contains(site.Dir, main);
             Assert.Contains(".NET CLR", main);
@@ -105,7 +89,7 @@ namespace Webdisk.Tests
         [Fact]
         public void SettingsAreSavedAndUsedBySite()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string old = site.Sql("select Title from config");
             Save(b, "admin/admin_config.aspx", "Button1", new Dictionary<string, string> { { "title", "adm_Site" } });
             Assert.Contains("alert('保存成功')", b.Html);
@@ -120,7 +104,7 @@ namespace Webdisk.Tests
         [Fact]
         public void LevelIsAddedGivenToNewUserEditedAndDeleted()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             Save(b, "admin/admin_level_add.aspx", "Submit1", new Dictionary<string, string> {
                 { "level", "adm_Gold" }, { "spacesize", "5000" }, { "uploadsize", "300" }, { "enddate", "30" }, { "money", "20" },
                 { "limit4", "on" }, { "limit13", "on" }, { "outlink", "0" }, { "fromurl1", "adm.example.com" } });
@@ -147,7 +131,7 @@ namespace Webdisk.Tests
         [Fact]
         public void StorageGroupIsAddedMovedAndDeleted()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             string dir = site.Dir + "/adm_groups";
             Save(b, "admin/admin_team_add.aspx", "Submit1", new Dictionary<string, string> { { "Team", "adm_T1" }, { "TeamMemo", "adm" }, { "TeamPath", dir + "/one" } });
             Assert.Contains("window.location='admin_team.aspx'", b.Html);
@@ -167,7 +151,7 @@ namespace Webdisk.Tests
         [Fact]
         public void AuditLogListsSearchesAndDeletes()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             Save(b, "admin/admin_team_add.aspx", "Submit1", new Dictionary<string, string> { { "Team", "adm_Logged" }, { "TeamPath", site.Dir + "/adm_logged" } });
             b.Get("admin/admin_log.aspx");
             Assert.Contains("添加分组adm_Logged", b.Html);
@@ -185,7 +169,7 @@ namespace Webdisk.Tests
         [Fact]
         public void SqlConsoleShowsRowsAndCountsChanges()
         {
-            Browser b = Admin();
+            Browser b = site.Admin();
             b.Get("admin/admin_exesql.aspx");
             b.Post(new Dictionary<string, string> { { "sqlstr", "select level, spacesize from Level where level in ('Free','VIP') order by id" } }, "Submit1");
             Assert.Matches("<td>Free</td><td>1000</td>\\s*</tr><tr>\\s*<td>VIP</td><td>2000</td>", b.Html);
@@ -199,19 +183,19 @@ namespace Webdisk.Tests
         public void AdministratorChangesOwnPassword()
         {
             site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_chief', '" + Md5("first1") + "', '1', '')");
-            Browser b = Admin("adm_chief", "first1");
+            Browser b = site.Admin("adm_chief", "first1");
             Assert.Contains("admin_index.aspx", b.Html);
             b.Get("admin/admin_editpass.aspx");
             b.Post(new Dictionary<string, string> { { "adminpass1", "second2" }, { "adminpass2", "second2" } }, "Submit1");
             Assert.Contains("alert('密码修改成功')", b.Html);
-            Assert.Contains("管理员用户名或密码错误", Admin("adm_chief", "first1").Html);
-            Assert.Contains("admin_index.aspx", Admin("adm_chief", "second2").Html);
+            Assert.Contains("管理员用户名或密码错误", site.Admin("adm_chief", "first1").Html);
+            Assert.Contains("admin_index.aspx", site.Admin("adm_chief", "second2").Html);
         }
 
         [Fact]
         public void LoginRefusalsAndPagesBehindLogin()
         {
-            Browser b = Admin("admin", "wrong88");
+            Browser b = site.Admin("admin", "wrong88");
             Assert.Contains("alert('管理员用户名或密码错误')", b.Html);
             b.Get("admin/admin_config.aspx");
             Assert.EndsWith("/admin/index.aspx", b.Url);
@@ -228,7 +212,7 @@ namespace Webdisk.Tests
             Assert.Contains("验证码已失效", b.Html);
 
             // leaving through the login page ends the session
-            b = Admin();
+            b = site.Admin();
             Assert.Contains("网站设置", b.Get("admin/admin_config.aspx"));
             b.Get("admin/index.aspx");
             b.Get("admin/admin_main.aspx");
@@ -239,7 +223,7 @@ namespace Webdisk.Tests
         public void AdministratorWithFlagsOpensOnlyTheirPages()
         {
             site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_levels', '" + Md5("levels1") + "', '0', 'b5')");
-            Browser b = Admin("adm_levels", "levels1");
+            Browser b = site.Admin("adm_levels", "levels1");
             Assert.Contains("Free", b.Get("admin/admin_level.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_team.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
@@ -250,80 +234,6 @@ namespace Webdisk.Tests
         {
             using (var md5 = System.Security.Cryptography.MD5.Create())
                 return string.Concat(md5.ComputeHash(System.Text.Encoding.UTF8.GetBytes(s)).Select(x => x.ToString("X2")));
-        }
-    }
-
-    /// <summary>Reads the captcha picture of ValidateCode.aspx as a person would: draws candidate texts in the page's font
-    /// (Arial 12 bold italic at 2,2) and keeps the text whose ink matches the picture best, one character at a time.</summary>
-    static class Captcha
-    {
-        const string Chars = "ABCDEFGHIJKLMNOPQRSTUVWXYZ123456789";
-
-        public static string Read(byte[] gif)
-        {
-            bool[,] seen;
-            using (var bmp = new Bitmap(new MemoryStream(gif))) seen = Ink(bmp);
-            int w = seen.GetLength(0), h = seen.GetLength(1);
-            var beam = new List<string> { "" };
-            for (int i = 0; i < 5; i++)
-            {
-                var next = new List<KeyValuePair<double, string>>();
-                foreach (string p in beam)
-                {
-                    int cut = i == 4 ? w : p == "" ? 0 : Right(Draw(p, w, h)) - 2;
-                    foreach (char c in Chars) next.Add(new KeyValuePair<double, string>(Score(Draw(p + c, w, h), seen, cut), p + c));
-                }
-                beam = next.OrderBy(k => k.Key).Take(10).Select(k => k.Value).ToList();
-            }
-            return beam[0];
-        }
-
-        // the text is blue to dark red; the noise lines are grey
-        static bool[,] Ink(Bitmap b)
-        {
-            var ink = new bool[b.Width, b.Height];
-            for (int x = 0; x < b.Width; x++)
-                for (int y = 0; y < b.Height; y++)
-                {
-                    Color c = b.GetPixel(x, y);
-                    ink[x, y] = c.G < 80 && System.Math.Max(c.R, c.B) - c.G > 60;
-                }
-            return ink;
-        }
-
-        static bool[,] Draw(string s, int w, int h)
-        {
-            using (var b = new Bitmap(w, h))
-            using (var g = Graphics.FromImage(b))
-            using (var f = new Font("Arial", 12, FontStyle.Bold | FontStyle.Italic))
-            {
-                g.Clear(Color.White);
-                g.DrawString(s, f, Brushes.Blue, 2, 2);
-                return Ink(b);
-            }
-        }
-
-        static int Right(bool[,] ink)
-        {
-            for (int x = ink.GetLength(0) - 1; x >= 0; x--)
-                for (int y = 0; y < ink.GetLength(1); y++)
-                    if (ink[x, y]) return x;
-            return 0;
-        }
-
-        // drawn ink the picture lacks counts double; picture ink left undrawn counts left of the cut (the next
-        // character starts there); ties go to the text that covers more
-        static double Score(bool[,] drawn, bool[,] seen, int cut)
-        {
-            double s = 0;
-            for (int x = 0; x < drawn.GetLength(0); x++)
-                for (int y = 0; y < drawn.GetLength(1); y++)
-                {
-                    if (drawn[x, y] && !seen[x, y]) s += 2;
-                    else if (!drawn[x, y] && seen[x, y] && x < cut) s += 1;
-                    else if (drawn[x, y]) s -= 0.01;
-                }
-            return s;
         }
     }
 }

@@ -186,10 +186,7 @@ namespace Webdisk.Tests
         /// <summary>Logs in at admin/index.aspx as admin/admin888, reading the captcha from its cookie.</summary>
         Browser Admin()
         {
-            Browser a = site.Browser();
-            a.Get("ValidateCode.aspx");
-            a.Get("admin/index.aspx");
-            a.Post(new Dictionary<string, string> { { "username", "admin" }, { "Password", "admin888" }, { "ValidateCode", DesDecrypt(a.Cookie("CheckCode")) } }, "Button");
+            Browser a = site.Admin();
             Assert.Contains("admin_index.aspx", a.Html);
             return a;
         }
@@ -243,15 +240,6 @@ namespace Webdisk.Tests
         {
             Match m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
             return m.Success ? m.Groups[1].Value : null;
-        }
-
-        static string DesDecrypt(string hex)
-        {
-            using (DES des = DES.Create())
-            {
-                des.Key = des.IV = Encoding.ASCII.GetBytes("CHANGEME");
-                return Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(Hex(hex), 0, hex.Length / 2));
-            }
         }
 
         /// <summary>The CACECS stand-in's AES: 128 bits, key 'YOUR_AES_KEY' zero-padded, CBC with a zero IV (the text here is ASCII).</summary>

@@ -88,26 +88,10 @@ namespace Webdisk.Tests
 
         string Disk(string path) { return site.Dir + "/userfiles/" + path; }
 
-        /// <summary>Tools.Encrypt / Decrypt of the site (DES, key and IV "CHANGEME", hex).</summary>
-        static string Des(string text, bool encrypt)
-        {
-            DES des = new DESCryptoServiceProvider { Key = Encoding.ASCII.GetBytes("CHANGEME"), IV = Encoding.ASCII.GetBytes("CHANGEME") };
-            if (encrypt)
-            {
-                byte[] b = Encoding.UTF8.GetBytes(text);
-                return BitConverter.ToString(des.CreateEncryptor().TransformFinalBlock(b, 0, b.Length)).Replace("-", "");
-            }
-            byte[] h = Enumerable.Range(0, text.Length / 2).Select(i => Convert.ToByte(text.Substring(i * 2, 2), 16)).ToArray();
-            return Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(h, 0, h.Length));
-        }
-
         /// <summary>The administrator logged in through admin/index.aspx (the captcha read from its cookie).</summary>
         Browser Admin()
         {
-            Browser a = site.Browser();
-            a.Get("ValidateCode.aspx");
-            a.Get("admin/index.aspx");
-            a.Post(new Dictionary<string, string> { { "username", "admin" }, { "Password", "admin888" }, { "ValidateCode", Des(a.Cookie("CheckCode"), false) } }, "Button");
+            Browser a = site.Admin();
             Assert.Contains("admin_index.aspx", a.Html);
             return a;
         }
@@ -198,13 +182,13 @@ namespace Webdisk.Tests
             string id = site.Sql("select id from team where Team='ws_store'");
 
             Soap wrong = new Soap(site, "ServiceOut.asmx");
-            string bad = Des("admin|wrong", true);
+            string bad = Site.Des("admin|wrong", true);
             Assert.Equal("false", wrong.Text("Admin_Check", "add", bad));
             Assert.Equal("0", wrong.Text("Admin_ClearDir", "id", id, "add", bad));
             Assert.True(Directory.Exists(site.Dir + "/store/ws_gone"));
 
             Soap admin = new Soap(site, "ServiceOut.asmx");
-            string token = Des("admin|admin888", true);
+            string token = Site.Des("admin|admin888", true);
             Assert.Equal("true", admin.Text("Admin_Check", "add", token));
             Assert.Equal("1", admin.Text("Admin_ClearDir", "id", id, "add", token));
             Assert.False(Directory.Exists(site.Dir + "/store/ws_gone"));

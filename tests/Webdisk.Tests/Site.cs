@@ -67,6 +67,31 @@ namespace Webdisk.Tests
 
         public Browser Browser() { return new Browser("http://127.0.0.1:" + Port + "/"); }
 
+        /// <summary>Logs in at admin/index.aspx. The captcha picture's code travels in the CheckCode cookie, encrypted as
+        /// Tools.Encrypt does; the test reads it from there as a person reads it from the picture.</summary>
+        public Browser Admin(string name = "admin", string password = "admin888")
+        {
+            Browser b = Browser();
+            b.Get("ValidateCode.aspx");
+            b.Get("admin/index.aspx");
+            b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", Des(b.Cookie("CheckCode"), false) } }, "Button");
+            return b;
+        }
+
+        /// <summary>Tools.Encrypt / Tools.Decrypt of the site: DES with key and IV "CHANGEME", as hex.</summary>
+        public static string Des(string text, bool encrypt)
+        {
+            var des = new System.Security.Cryptography.DESCryptoServiceProvider { Key = System.Text.Encoding.ASCII.GetBytes("CHANGEME"), IV = System.Text.Encoding.ASCII.GetBytes("CHANGEME") };
+            if (encrypt)
+            {
+                byte[] b = System.Text.Encoding.UTF8.GetBytes(text);
+                return BitConverter.ToString(des.CreateEncryptor().TransformFinalBlock(b, 0, b.Length)).Replace("-", "");
+            }
+            byte[] h = new byte[text.Length / 2];
+            for (int i = 0; i < h.Length; i++) h[i] = Convert.ToByte(text.Substring(i * 2, 2), 16);
+            return System.Text.Encoding.UTF8.GetString(des.CreateDecryptor().TransformFinalBlock(h, 0, h.Length));
+        }
+
         /// <summary>Registers a user through reg.aspx and returns a browser logged in as that user.</summary>
         public Browser NewUser(string name, string password = "secret1")
         {

@@ -203,6 +203,18 @@ namespace Webdisk.DBUtility
                 CommandType.Text, OleDbString);
         }
 
+        /// <summary>
+        /// 行中某列的文本，没有该列或值为空时返回 ""
+        /// </summary>
+        public static string Str(DataRow row, string column)
+        {
+            if (row == null || !row.Table.Columns.Contains(column) || row.IsNull(column))
+            {
+                return "";
+            }
+            return row[column].ToString();
+        }
+
         public static string ostr(string str)
         {
             return str;

@@ -26,15 +26,6 @@ namespace Webdisk.DAL
 			return new OleDbParameter("@" + name, value == null ? (object)DBNull.Value : value);
 		}
 
-		internal static string Str(DataRow row, string column)
-		{
-			if (row == null || !row.Table.Columns.Contains(column) || row.IsNull(column))
-			{
-				return "";
-			}
-			return row[column].ToString();
-		}
-
 		/// <summary>
 		/// 目录统一成 "/a/b/" 的形式；"owner/a/" 形式去掉前面的用户名
 		/// </summary>
@@ -122,13 +113,13 @@ namespace Webdisk.DAL
 				return null;
 			}
 			Webdisk.Model.Allpath model = new Webdisk.Model.Allpath();
-			model.Share = Str(row, "Share");
-			model.OpenPass = Str(row, "OpenPass");
-			model.Kind = Str(row, "Kind");
-			model.UploadCode = Str(row, "UploadCode");
-			model.AddFile = Str(row, "AddFile");
-			model.EditFile = Str(row, "EditFile");
-			model.DelFile = Str(row, "DelFile");
+			model.Share = SQLHelperSQL.Str(row, "Share");
+			model.OpenPass = SQLHelperSQL.Str(row, "OpenPass");
+			model.Kind = SQLHelperSQL.Str(row, "Kind");
+			model.UploadCode = SQLHelperSQL.Str(row, "UploadCode");
+			model.AddFile = SQLHelperSQL.Str(row, "AddFile");
+			model.EditFile = SQLHelperSQL.Str(row, "EditFile");
+			model.DelFile = SQLHelperSQL.Str(row, "DelFile");
 			return model;
 		}
 
@@ -167,15 +158,15 @@ namespace Webdisk.DAL
 			{
 				return false;
 			}
-			string share = Str(row, "Share");
+			string share = SQLHelperSQL.Str(row, "Share");
 			switch (share)
 			{
 				case "1":
-					return (flag == "" || Str(row, flag) == "1") && IsFriend(my, owner);
+					return (flag == "" || SQLHelperSQL.Str(row, flag) == "1") && IsFriend(my, owner);
 				case "2":
-					return flag == "" || Str(row, flag) == "1";
+					return flag == "" || SQLHelperSQL.Str(row, flag) == "1";
 				case "3":
-					return InList(Str(row, list), my);
+					return InList(SQLHelperSQL.Str(row, list), my);
 				default:
 					return false;
 			}
@@ -191,7 +182,7 @@ namespace Webdisk.DAL
 		public bool GetIsReadAll(string limit1, string limit2)
 		{
 			DataRow row = GetFolderRow(limit2, limit1);
-			return row != null && Str(row, "Share") == "2";
+			return row != null && SQLHelperSQL.Str(row, "Share") == "2";
 		}
 
 		/// <summary>
@@ -267,7 +258,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public string GetNote(string username, string path1, string name, string type)
 		{
-			return Str(GetItemRow(username, path1, name, type), "Note");
+			return SQLHelperSQL.Str(GetItemRow(username, path1, name, type), "Note");
 		}
 
 		/// <summary>
@@ -385,13 +376,13 @@ namespace Webdisk.DAL
 				return;
 			}
 			DataRow row = ds.Tables[0].Rows[0];
-			string username = Str(row, "UserName");
-			string dirname = Str(row, "DirName");
+			string username = SQLHelperSQL.Str(row, "UserName");
+			string dirname = SQLHelperSQL.Str(row, "DirName");
 			if (username == "" || dirname == "")
 			{
 				return;
 			}
-			string path = Folder(Str(row, "Postion")) + dirname + "/";
+			string path = Folder(SQLHelperSQL.Str(row, "Postion")) + dirname + "/";
 			string disk = Other.GetPath(username + path);
 			if (Directory.Exists(disk))
 			{
@@ -412,13 +403,13 @@ namespace Webdisk.DAL
 				return;
 			}
 			DataRow row = ds.Tables[0].Rows[0];
-			string username = Str(row, "UserName");
-			string filename = Str(row, "FileName");
+			string username = SQLHelperSQL.Str(row, "UserName");
+			string filename = SQLHelperSQL.Str(row, "FileName");
 			if (username == "" || filename == "")
 			{
 				return;
 			}
-			string disk = Other.GetPath(username + Folder(Str(row, "Postion")) + filename);
+			string disk = Other.GetPath(username + Folder(SQLHelperSQL.Str(row, "Postion")) + filename);
 			if (File.Exists(disk))
 			{
 				File.Delete(disk);

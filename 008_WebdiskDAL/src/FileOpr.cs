@@ -24,11 +24,6 @@ namespace Webdisk.DAL
 			return AllPath.P(name, value);
 		}
 
-		private static string Str(DataRow row, string column)
-		{
-			return AllPath.Str(row, column);
-		}
-
 		private static string Folder(string path)
 		{
 			return AllPath.Folder(path);
@@ -82,7 +77,7 @@ namespace Webdisk.DAL
 			{
 				return;
 			}
-			string share = Str(parent, "Share");
+			string share = SQLHelperSQL.Str(parent, "Share");
 			if (share == "" || share == "0")
 			{
 				return;
@@ -91,10 +86,10 @@ namespace Webdisk.DAL
 			foreach (string name in names)
 			{
 				cols.Add(name);
-				vals.Add(Str(parent, name));
+				vals.Add(SQLHelperSQL.Str(parent, name));
 			}
 			cols.Add("Kind");
-			vals.Add(Str(parent, "Kind") == "" ? 0 : Convert.ToInt32(parent["Kind"]));
+			vals.Add(SQLHelperSQL.Str(parent, "Kind") == "" ? 0 : Convert.ToInt32(parent["Kind"]));
 			cols.Add("Root");
 			vals.Add("");
 		}
@@ -227,7 +222,7 @@ namespace Webdisk.DAL
 			List<DataRow> rows = new List<DataRow>();
 			foreach (DataRow row in ds.Tables[0].Rows)
 			{
-				if (Str(row, "Postion").StartsWith(oldFolder, StringComparison.Ordinal))
+				if (SQLHelperSQL.Str(row, "Postion").StartsWith(oldFolder, StringComparison.Ordinal))
 				{
 					rows.Add(row);
 				}
@@ -242,7 +237,7 @@ namespace Webdisk.DAL
 		{
 			foreach (DataRow row in Children(user1, oldFolder))
 			{
-				string postion = newFolder + Str(row, "Postion").Substring(oldFolder.Length);
+				string postion = newFolder + SQLHelperSQL.Str(row, "Postion").Substring(oldFolder.Length);
 				SQLHelperSQL.ExecuteSql("update AllPath set UserName=?,Postion=? where id=?",
 					P("UserName", user2), P("Postion", postion), P("id", Convert.ToInt64(row["id"])));
 			}
@@ -387,10 +382,10 @@ namespace Webdisk.DAL
 			}
 			foreach (DataRow row in children)
 			{
-				string postion = newFolder + Str(row, "Postion").Substring(oldFolder.Length);
-				bool exist = Str(row, "DirName") != ""
-					? IsExist(Fuser2, postion, Str(row, "DirName"))
-					: (Str(row, "FileName") != "" && IsExist1(Fuser2, postion, Str(row, "FileName")));
+				string postion = newFolder + SQLHelperSQL.Str(row, "Postion").Substring(oldFolder.Length);
+				bool exist = SQLHelperSQL.Str(row, "DirName") != ""
+					? IsExist(Fuser2, postion, SQLHelperSQL.Str(row, "DirName"))
+					: (SQLHelperSQL.Str(row, "FileName") != "" && IsExist1(Fuser2, postion, SQLHelperSQL.Str(row, "FileName")));
 				if (!exist)
 				{
 					CopyRow(row, Fuser2, postion);
@@ -564,7 +559,7 @@ namespace Webdisk.DAL
 			DataSet ds = SQLHelperSQL.Query("select UserName,Postion,FileName from AllPath where MailCode=? and MailCode<>''", P("MailCode", code));
 			foreach (DataRow row in ds.Tables[0].Rows)
 			{
-				if (string.Equals(Str(row, "UserName") + Str(row, "Postion") + Str(row, "FileName"), downpath, StringComparison.OrdinalIgnoreCase))
+				if (string.Equals(SQLHelperSQL.Str(row, "UserName") + SQLHelperSQL.Str(row, "Postion") + SQLHelperSQL.Str(row, "FileName"), downpath, StringComparison.OrdinalIgnoreCase))
 				{
 					return true;
 				}

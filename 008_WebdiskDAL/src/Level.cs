@@ -65,40 +65,40 @@ namespace Webdisk.DAL
                 return model;
             }
             DataRow row = ds.Tables[0].Rows[0];
-            model.Level1 = Str(row, "level");
+            model.Level1 = SQLHelperSQL.Str(row, "level");
             model.Spacesize = Int(row, "spacesize");
             model.Uploadsize = Int(row, "uploadsize");
-            model.Order = Str(row, "order");
+            model.Order = SQLHelperSQL.Str(row, "order");
             model.lEnddate = Int(row, "enddate");
-            model.TwoUrl = Str(row, "TwoUrl");
+            model.TwoUrl = SQLHelperSQL.Str(row, "TwoUrl");
             model.FriendCount = Int(row, "FriendCount");
             model.LyCount = Int(row, "LyCount");
             model.SmsCount = Int(row, "SmsCount");
             model.rate = Int(row, "rate");
             model.money = Int(row, "money");
-            model.jd = Str(row, "jd");
-            model.limit1 = Str(row, "limit1");
-            model.limit2 = Str(row, "limit2");
-            model.limit3 = Str(row, "limit3");
-            model.limit4 = Str(row, "limit4");
-            model.limit5 = Str(row, "limit5");
-            model.limit6 = Str(row, "limit6");
-            model.limit7 = Str(row, "limit7");
-            model.limit8 = Str(row, "limit8");
-            model.limit9 = Str(row, "limit9");
-            model.limit10 = Str(row, "limit10");
-            model.limit11 = Str(row, "limit11");
-            model.limit12 = Str(row, "limit12");
-            model.limit13 = Str(row, "limit13");
-            model.limit14 = Str(row, "limit14");
+            model.jd = SQLHelperSQL.Str(row, "jd");
+            model.limit1 = SQLHelperSQL.Str(row, "limit1");
+            model.limit2 = SQLHelperSQL.Str(row, "limit2");
+            model.limit3 = SQLHelperSQL.Str(row, "limit3");
+            model.limit4 = SQLHelperSQL.Str(row, "limit4");
+            model.limit5 = SQLHelperSQL.Str(row, "limit5");
+            model.limit6 = SQLHelperSQL.Str(row, "limit6");
+            model.limit7 = SQLHelperSQL.Str(row, "limit7");
+            model.limit8 = SQLHelperSQL.Str(row, "limit8");
+            model.limit9 = SQLHelperSQL.Str(row, "limit9");
+            model.limit10 = SQLHelperSQL.Str(row, "limit10");
+            model.limit11 = SQLHelperSQL.Str(row, "limit11");
+            model.limit12 = SQLHelperSQL.Str(row, "limit12");
+            model.limit13 = SQLHelperSQL.Str(row, "limit13");
+            model.limit14 = SQLHelperSQL.Str(row, "limit14");
             model.maxdown = Int(row, "maxdown");
-            model.ftp = Str(row, "ftp");
-            model.sm = Str(row, "sm");
-            model.hide = Str(row, "hide");
-            model.tools = Str(row, "tools");
-            model.outlink = Str(row, "outlink");
-            model.fromurl1 = Str(row, "fromurl1");
-            model.fromurl2 = Str(row, "fromurl2");
+            model.ftp = SQLHelperSQL.Str(row, "ftp");
+            model.sm = SQLHelperSQL.Str(row, "sm");
+            model.hide = SQLHelperSQL.Str(row, "hide");
+            model.tools = SQLHelperSQL.Str(row, "tools");
+            model.outlink = SQLHelperSQL.Str(row, "outlink");
+            model.fromurl1 = SQLHelperSQL.Str(row, "fromurl1");
+            model.fromurl2 = SQLHelperSQL.Str(row, "fromurl2");
             ds.Dispose();
             return model;
         }
@@ -184,15 +184,6 @@ namespace Webdisk.DAL
         private static OleDbParameter S(string name, string value)
         {
             return new OleDbParameter(name, value == null ? "" : value);
-        }
-
-        private static string Str(DataRow row, string column)
-        {
-            if (!row.Table.Columns.Contains(column) || row.IsNull(column))
-            {
-                return "";
-            }
-            return row[column].ToString();
         }
 
         private static int Int(DataRow row, string column)

@@ -74,12 +74,12 @@ namespace Webdisk.DAL
             }
             DataRow row = ds.Tables[0].Rows[0];
             Model.team model = new Model.team();
-            model.Team = Str(row, "Team");
-            model.TeamPath = Str(row, "TeamPath");
-            model.TeamFolder = Str(row, "TeamFolder");
-            model.TeamURL = Str(row, "TeamURL");
-            model.TeamHide = Str(row, "TeamHide");
-            model.TeamMemo = Str(row, "TeamMemo");
+            model.Team = SQLHelperSQL.Str(row, "Team");
+            model.TeamPath = SQLHelperSQL.Str(row, "TeamPath");
+            model.TeamFolder = SQLHelperSQL.Str(row, "TeamFolder");
+            model.TeamURL = SQLHelperSQL.Str(row, "TeamURL");
+            model.TeamHide = SQLHelperSQL.Str(row, "TeamHide");
+            model.TeamMemo = SQLHelperSQL.Str(row, "TeamMemo");
             ds.Dispose();
             return model;
         }
@@ -144,15 +144,6 @@ namespace Webdisk.DAL
             {
                 return "";
             }
-        }
-
-        private static string Str(DataRow row, string column)
-        {
-            if (!row.Table.Columns.Contains(column) || row.IsNull(column))
-            {
-                return "";
-            }
-            return row[column].ToString();
         }
 
         private static OleDbParameter P(string name, string value)

@@ -42,15 +42,6 @@ namespace Webdisk.DAL
 			return 0;
 		}
 
-		private static string Str(DataRow row, string column)
-		{
-			if (row == null || !row.Table.Columns.Contains(column) || row.IsNull(column))
-			{
-				return "";
-			}
-			return row[column].ToString();
-		}
-
 		private static DateTime ToDate(DataRow row, string column)
 		{
 			if (row == null || !row.Table.Columns.Contains(column) || row.IsNull(column))
@@ -185,9 +176,9 @@ namespace Webdisk.DAL
 			if (team != null && team != "")
 			{
 				DataRow row = FirstRow(SQLHelperSQL.Query("select TeamPath,TeamFolder from team where Team=?", P("Team", team)));
-				if (row != null && Str(row, "TeamPath").Trim() != "")
+				if (row != null && SQLHelperSQL.Str(row, "TeamPath").Trim() != "")
 				{
-					root = Str(row, "TeamPath").Trim() + Str(row, "TeamFolder").Trim();
+					root = SQLHelperSQL.Str(row, "TeamPath").Trim() + SQLHelperSQL.Str(row, "TeamFolder").Trim();
 				}
 			}
 			if (root == "")
@@ -496,44 +487,44 @@ namespace Webdisk.DAL
 				return null;
 			}
 			Model.reg m = new Model.reg();
-			m.Name = Str(row, "uusername");
-			m.Password = Str(row, "upassword");
-			m.Question = Str(row, "uquestion");
-			m.Answer = Str(row, "uanswer");
-			m.Mail = Str(row, "uemail");
-			m.Realname = Str(row, "realname");
-			m.Sex = Str(row, "sex");
-			m.Address = Str(row, "address");
-			m.Phone = Str(row, "phone");
-			m.QQ = Str(row, "qq");
-			m.Msn = Str(row, "msn");
-			m.Url = Str(row, "url");
-			m.Company = Str(row, "company");
-			m.BM = Str(row, "bm");
-			m.Recommend = Str(row, "recommend");
-			m.Level = Str(row, "level");
-			m.Team = Str(row, "team");
-			m.Lock = Str(row, "ulock");
-			m.Mark = Str(row, "umark");
-			m.Mailmark = Str(row, "mailmark");
+			m.Name = SQLHelperSQL.Str(row, "uusername");
+			m.Password = SQLHelperSQL.Str(row, "upassword");
+			m.Question = SQLHelperSQL.Str(row, "uquestion");
+			m.Answer = SQLHelperSQL.Str(row, "uanswer");
+			m.Mail = SQLHelperSQL.Str(row, "uemail");
+			m.Realname = SQLHelperSQL.Str(row, "realname");
+			m.Sex = SQLHelperSQL.Str(row, "sex");
+			m.Address = SQLHelperSQL.Str(row, "address");
+			m.Phone = SQLHelperSQL.Str(row, "phone");
+			m.QQ = SQLHelperSQL.Str(row, "qq");
+			m.Msn = SQLHelperSQL.Str(row, "msn");
+			m.Url = SQLHelperSQL.Str(row, "url");
+			m.Company = SQLHelperSQL.Str(row, "company");
+			m.BM = SQLHelperSQL.Str(row, "bm");
+			m.Recommend = SQLHelperSQL.Str(row, "recommend");
+			m.Level = SQLHelperSQL.Str(row, "level");
+			m.Team = SQLHelperSQL.Str(row, "team");
+			m.Lock = SQLHelperSQL.Str(row, "ulock");
+			m.Mark = SQLHelperSQL.Str(row, "umark");
+			m.Mailmark = SQLHelperSQL.Str(row, "mailmark");
 			m.Enddate = ToDate(row, "enddate");
-			m.Spacetotal = ToInt(Str(row, "spacetotal"));
-			m.cxnum = Str(row, "cxnum");
-			m.jf = Str(row, "jf");
-			m.Money = Str(row, "money");
-			m.IP = Str(row, "ip");
-			m.tjuser = Str(row, "tjuser");
-			m.mode = Str(row, "mode");
-			m.Allowadd = Str(row, "allowadd");
-			m.allowly = Str(row, "allowly");
-			m.allowurl = Str(row, "allowurl");
-			m.domain = Str(row, "domain");
-			m.GG = Str(row, "gg");
-			m.spacetitle = Str(row, "spacetitle");
-			m.spacepass = Str(row, "spacepass");
-			m.link = Str(row, "link");
-			m.Passcode = Str(row, "passcode");
-			m.role = Str(row, "role");
+			m.Spacetotal = ToInt(SQLHelperSQL.Str(row, "spacetotal"));
+			m.cxnum = SQLHelperSQL.Str(row, "cxnum");
+			m.jf = SQLHelperSQL.Str(row, "jf");
+			m.Money = SQLHelperSQL.Str(row, "money");
+			m.IP = SQLHelperSQL.Str(row, "ip");
+			m.tjuser = SQLHelperSQL.Str(row, "tjuser");
+			m.mode = SQLHelperSQL.Str(row, "mode");
+			m.Allowadd = SQLHelperSQL.Str(row, "allowadd");
+			m.allowly = SQLHelperSQL.Str(row, "allowly");
+			m.allowurl = SQLHelperSQL.Str(row, "allowurl");
+			m.domain = SQLHelperSQL.Str(row, "domain");
+			m.GG = SQLHelperSQL.Str(row, "gg");
+			m.spacetitle = SQLHelperSQL.Str(row, "spacetitle");
+			m.spacepass = SQLHelperSQL.Str(row, "spacepass");
+			m.link = SQLHelperSQL.Str(row, "link");
+			m.Passcode = SQLHelperSQL.Str(row, "passcode");
+			m.role = SQLHelperSQL.Str(row, "role");
 			m.Spacesize = GetUserLevelItem(m.Name, "spacesize");
 			return m;
 		}
@@ -654,12 +645,12 @@ namespace Webdisk.DAL
 				return null;
 			}
 			Model.team m = new Model.team();
-			m.Team = Str(row, "Team");
-			m.TeamPath = Str(row, "TeamPath");
-			m.TeamFolder = Str(row, "TeamFolder");
-			m.TeamURL = Str(row, "TeamURL");
-			m.TeamHide = Str(row, "TeamHide");
-			m.TeamMemo = Str(row, "TeamMemo");
+			m.Team = SQLHelperSQL.Str(row, "Team");
+			m.TeamPath = SQLHelperSQL.Str(row, "TeamPath");
+			m.TeamFolder = SQLHelperSQL.Str(row, "TeamFolder");
+			m.TeamURL = SQLHelperSQL.Str(row, "TeamURL");
+			m.TeamHide = SQLHelperSQL.Str(row, "TeamHide");
+			m.TeamMemo = SQLHelperSQL.Str(row, "TeamMemo");
 			return m;
 		}
 
@@ -879,8 +870,8 @@ namespace Webdisk.DAL
 			{
 				return;
 			}
-			string from = Str(row, "From_User");
-			string to = Str(row, "To_User");
+			string from = SQLHelperSQL.Str(row, "From_User");
+			string to = SQLHelperSQL.Str(row, "To_User");
 			if (p2 == "1" && !IsExistFriend(from, to))
 			{
 				AddFriend(from, to);
@@ -1022,8 +1013,8 @@ namespace Webdisk.DAL
 			{
 				return;
 			}
-			string name = Str(row, "uusername");
-			string oldTeam = Str(row, "team");
+			string name = SQLHelperSQL.Str(row, "uusername");
+			string oldTeam = SQLHelperSQL.Str(row, "team");
 			try
 			{
 				string from = TeamRoot(oldTeam) + name;

@@ -13,40 +13,11 @@ namespace Webdisk.Tests
         readonly Site site;
         public AdminTests(Site site) { this.site = site; }
 
-        /// <summary>The fields the current page's form sends as a browser would: text, the ticked radio (the last one
-        /// ticked in a group) and check boxes, text areas, the selected option.</summary>
-        static Dictionary<string, string> Form(string html)
-        {
-            var f = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(html, "<input[^>]*>", RegexOptions.IgnoreCase))
-            {
-                string name = Attr(m.Value, "name"), type = (Attr(m.Value, "type") ?? "text").ToLower(), value = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
-                if (name == null) continue;
-                if (type == "text" || type == "password" || type == "hidden") f[name] = value;
-                else if ((type == "radio" || type == "checkbox") && m.Value.Contains("checked")) f[name] = value == "" ? "on" : value;
-            }
-            foreach (Match m in Regex.Matches(html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
-                f[m.Groups[1].Value] = Regex.Replace(HttpUtility.HtmlDecode(m.Groups[2].Value), "^\r?\n", "");
-            foreach (Match m in Regex.Matches(html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
-            {
-                Match o = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
-                if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
-                if (o.Success) f[m.Groups[1].Value] = HttpUtility.HtmlDecode(o.Groups[1].Value);
-            }
-            return f;
-        }
-
-        static string Attr(string tag, string name)
-        {
-            Match m = Regex.Match(tag, "\\b" + name + "=[\"']([^\"']*)[\"']", RegexOptions.IgnoreCase);
-            return m.Success ? m.Groups[1].Value : null;
-        }
-
         /// <summary>Opens a page, changes some of its form's fields and posts it with the button.</summary>
         static void Save(Browser b, string page, string button, Dictionary<string, string> changes)
         {
             b.Get(page);
-            var f = Form(b.Html);
+            var f = b.Fields();
             foreach (var c in changes) f[c.Key] = c.Value;
             b.Post(f, button);
         }

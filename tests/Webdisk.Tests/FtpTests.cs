@@ -74,7 +74,7 @@ namespace Webdisk.Tests
             u.Post(new Dictionary<string, string> { { "__EVENTTARGET", "setftp" }, { "__EVENTARGUMENT", "" } });
             Browser a = Admin();
             a.Get("admin/admin_editftp.aspx?username=ftp_edit");
-            Dictionary<string, string> f = Fields(a.Html);
+            Dictionary<string, string> f = a.Fields();
             Assert.Equal("ftp_lv", f["Groups"]);
             f["HomeDir"] = "/srv/ftp/ftp_edit";
             f["MaxUsers"] = "3";
@@ -98,9 +98,11 @@ namespace Webdisk.Tests
             a.Get("admin/admin_plugin_ftpupload.aspx");
             a.Post(new Dictionary<string, string> { { "ip", "192.0.2.1" }, { "port", "21" }, { "username", "up" }, { "password", "pw1" } }, "Submit1");
             SaveTeamSettings(a);
-            Dictionary<string, string> f = Fields(a.Get("admin/admin_plugin_ftpupload.aspx"));
+            a.Get("admin/admin_plugin_ftpupload.aspx");
+            Dictionary<string, string> f = a.Fields();
             Assert.Equal("192.0.2.1|21|up|pw1", f["ip"] + "|" + f["port"] + "|" + f["username"] + "|" + f["password"]);
-            f = Fields(a.Get("admin/admin_plugin_ftpupload.aspx?id=Default"));
+            a.Get("admin/admin_plugin_ftpupload.aspx?id=Default");
+            f = a.Fields();
             Assert.Equal("192.0.2.2|2121|tu|tp", f["ip"] + "|" + f["port"] + "|" + f["username"] + "|" + f["password"]);
             Assert.Equal("192.0.2.2`2121`tu`tp", site.Sql("select ftpconfig from team where Team='Default'"));
         }
@@ -169,7 +171,7 @@ namespace Webdisk.Tests
                 a.Post(f, "Submit1");
             }
             a.Get("admin/admin_edituser.aspx?username=" + name);
-            Dictionary<string, string> fields = Fields(a.Html);
+            Dictionary<string, string> fields = a.Fields();
             fields["level"] = "ftp_lv";
             a.Post(fields, "Button1");
             Assert.Equal("ftp_lv", site.Sql("select level from reg where uusername='" + name + "'"));
@@ -214,32 +216,6 @@ namespace Webdisk.Tests
                 m.Headers.Add("X-AjaxPro-Method", "pro");
                 return http.SendAsync(m).Result.Content.ReadAsStringAsync().Result;
             }
-        }
-
-        /// <summary>The values a browser would send back for a page's text boxes, chosen options and checked radio buttons.</summary>
-        static Dictionary<string, string> Fields(string html)
-        {
-            var f = new Dictionary<string, string>();
-            foreach (Match m in Regex.Matches(html, "<input[^>]*>", RegexOptions.IgnoreCase))
-            {
-                string type = Attr(m.Value, "type") ?? "text", name = Attr(m.Value, "name");
-                if (name == null) continue;
-                if (type == "text" || type == "password" || (type == "radio" && m.Value.Contains("checked")))
-                    f[name] = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
-            }
-            foreach (Match m in Regex.Matches(html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.IgnoreCase | RegexOptions.Singleline))
-            {
-                Match o = Regex.Match(m.Groups[2].Value, "<option[^>]*selected[^>]*value=\"([^\"]*)\"");
-                if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
-                if (o.Success) f[m.Groups[1].Value] = HttpUtility.HtmlDecode(o.Groups[1].Value);
-            }
-            return f;
-        }
-
-        static string Attr(string tag, string name)
-        {
-            Match m = Regex.Match(tag, "\\b" + name + "=\"([^\"]*)\"", RegexOptions.IgnoreCase);
-            return m.Success ? m.Groups[1].Value : null;
         }
 
         /// <summary>The CACECS stand-in's AES: 128 bits, key 'YOUR_AES_KEY' zero-padded, CBC with a zero IV (the text here is ASCII).</summary>

@@ -182,6 +182,29 @@ namespace Webdisk.Tests
             return Html = r.Content.ReadAsStringAsync().Result;
         }
 
+        /// <summary>The fields the current page's form sends as a browser would: text, the ticked radio (the last one
+        /// ticked in a group) and check boxes, text areas, the selected option.</summary>
+        public Dictionary<string, string> Fields()
+        {
+            var f = new Dictionary<string, string>();
+            foreach (Match m in Regex.Matches(Html, "<input[^>]*>", RegexOptions.IgnoreCase))
+            {
+                string name = Attr(m.Value, "name"), type = (Attr(m.Value, "type") ?? "text").ToLower(), value = HttpUtility.HtmlDecode(Attr(m.Value, "value") ?? "");
+                if (name == null) continue;
+                if (type == "text" || type == "password" || type == "hidden") f[name] = value;
+                else if ((type == "radio" || type == "checkbox") && m.Value.Contains("checked")) f[name] = value == "" ? "on" : value;
+            }
+            foreach (Match m in Regex.Matches(Html, "<textarea[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</textarea>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+                f[m.Groups[1].Value] = Regex.Replace(HttpUtility.HtmlDecode(m.Groups[2].Value), "^\r?\n", "");
+            foreach (Match m in Regex.Matches(Html, "<select[^>]*name=\"([^\"]*)\"[^>]*>(.*?)</select>", RegexOptions.Singleline | RegexOptions.IgnoreCase))
+            {
+                Match o = Regex.Match(m.Groups[2].Value, "<option selected=\"selected\" value=\"([^\"]*)\"");
+                if (!o.Success) o = Regex.Match(m.Groups[2].Value, "<option[^>]*value=\"([^\"]*)\"");
+                if (o.Success) f[m.Groups[1].Value] = HttpUtility.HtmlDecode(o.Groups[1].Value);
+            }
+            return f;
+        }
+
         /// <summary>Logs in through the login box of index.aspx; true when the site goes on to the workspace.</summary>
         public bool Login(string name, string password, string save = "30")
         {

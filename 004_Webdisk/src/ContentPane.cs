@@ -92,7 +92,7 @@ namespace Webdisk
 		protected System.Web.UI.WebControls.Label lblPageCount;
 		protected System.Web.UI.WebControls.Label lblCurrentIndex;
 		/// <summary>
-		/// ImageButton1, 3, 4 and 5 all route to PageButton_Click, which has to tell them apart by
+		/// ImageButton1, 3, 4 and 5 all route to lb_Click, which has to tell them apart by
 		/// the sender.
 		/// </summary>
 		protected System.Web.UI.WebControls.ImageButton ImageButton1;

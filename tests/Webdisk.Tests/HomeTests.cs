@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using Xunit;
 
 namespace Webdisk.Tests
@@ -15,6 +16,26 @@ namespace Webdisk.Tests
             string html = site.Browser().Get("index.aspx");
             Assert.Contains("<title>" + title + "</title>", html);
             Assert.Contains("login1$ImageButton1", html);
+        }
+
+        [Fact]
+        public void NewVisitorsFromAddressesOutsideTheAllowedListAreTurnedAway()
+        {
+            Browser admin = site.Admin();
+            SetAllowedAddresses(admin, "127.0.0.2");
+            string refused = site.Browser().Get("index.aspx");
+            SetAllowedAddresses(admin, "");
+            Assert.DoesNotContain("login1$ImageButton1", refused);
+            Assert.Contains("您的IP地址不允许访问本站", refused);
+            Assert.Contains("login1$ImageButton1", site.Browser().Get("index.aspx"));
+        }
+
+        static void SetAllowedAddresses(Browser admin, string addresses)
+        {
+            admin.Get("admin/admin_config.aspx");
+            Dictionary<string, string> f = admin.Fields();
+            f["allowip"] = addresses;
+            admin.Post(f, "Button1");
         }
     }
 }

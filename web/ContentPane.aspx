@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Webdisk.ContentPane" AutoEventWireup="false" %>
 <html>
-<head><title>文件管理</title>
+<head><link rel="stylesheet" type="text/css" href="<%= Webdisk.xml.GetStyle() %>" /><title>文件管理</title>
 <script type="text/javascript">
 var linkset = new Array();
 <%= currstring %>

@@ -1,7 +1,7 @@
 <%@ Page Language="C#" Inherits="Webdisk.LeftTree" AutoEventWireup="false" %>
 <%@ Register TagPrefix="mytaoyuan" Namespace="Mytaoyuan.Com.UI" Assembly="Webdisk" %>
 <html>
-<head><title>菜单</title>
+<head><link rel="stylesheet" type="text/css" href="<%= Webdisk.xml.GetStyle() %>" /><title>菜单</title>
 <script type="text/javascript">
 function showContents(url) {
 	if (parent && parent.frames['content']) parent.frames['content'].location.href = url;

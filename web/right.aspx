@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Webdisk.right" AutoEventWireup="false" %>
 <html>
-<head><title><%= titlestr %></title></head>
+<head><link rel="stylesheet" type="text/css" href="<%= Webdisk.xml.GetStyle() %>" /><title><%= titlestr %></title></head>
 <body>
 <form id="Form1" method="post" runat="server">
 <%= newmail %>

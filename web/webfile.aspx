@@ -1,6 +1,6 @@
 <%@ Page Language="C#" Inherits="Webdisk.webfile" AutoEventWireup="false" %>
 <html>
-<head><title><%= Title %></title></head>
+<head><link rel="stylesheet" type="text/css" href="<%= Webdisk.xml.GetStyle() %>" /><title><%= Title %></title></head>
 <body>
 <table width="100%">
 <tr><td colspan="2"><b><%= Title %></b> <%= adv3 %></td></tr>

@@ -238,6 +238,7 @@ namespace Webdisk.Tests
             u.Get("mystyle.aspx");
             Assert.Contains("value='" + id + "' checked", u.Html);
             Assert.DoesNotContain("value='1' checked", u.Html);
+            Assert.Contains("href=\"style/ac_blue/style.css\"", u.Get("right.aspx"));
 
             a.Get("admin/admin_style_edit.aspx?id=" + id);
             a.Post(new Dictionary<string, string> { { "style", "body { color: navy; }" } }, "Button2");

@@ -215,6 +215,31 @@ namespace Webdisk.DBUtility
             return row[column].ToString();
         }
 
+        /// <summary>
+        /// 查询结果的第一行，没有时返回 null
+        /// </summary>
+        public static DataRow FirstRow(DataSet ds)
+        {
+            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+            {
+                return null;
+            }
+            return ds.Tables[0].Rows[0];
+        }
+
+        /// <summary>
+        /// 带参数查询单个值的文本，没有或为空时返回 ""
+        /// </summary>
+        public static string GetString(string sql, params OleDbParameter[] parms)
+        {
+            object obj = GetSingle(sql, parms);
+            if (obj == null || obj == DBNull.Value)
+            {
+                return "";
+            }
+            return obj.ToString();
+        }
+
         public static string ostr(string str)
         {
             return str;

@@ -25,23 +25,7 @@ namespace Webdisk.DAL
                 return false;
             }
             SQLHelperSQL.ExecuteSql("insert into login (username,password,limit1,limit2,limit3,limit4,limit5,limit6,limit7,limit8,limit9,limit10,limit11,limit12,limit13,limit14,limit15) values (?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?,?)",
-                new OleDbParameter("@username", models.username),
-                new OleDbParameter("@password", Str(models.password)),
-                new OleDbParameter("@limit1", Str(models.limit1)),
-                new OleDbParameter("@limit2", Str(models.limit2)),
-                new OleDbParameter("@limit3", Str(models.limit3)),
-                new OleDbParameter("@limit4", Str(models.limit4)),
-                new OleDbParameter("@limit5", Str(models.limit5)),
-                new OleDbParameter("@limit6", Str(models.limit6)),
-                new OleDbParameter("@limit7", Str(models.limit7)),
-                new OleDbParameter("@limit8", Str(models.limit8)),
-                new OleDbParameter("@limit9", Str(models.limit9)),
-                new OleDbParameter("@limit10", Str(models.limit10)),
-                new OleDbParameter("@limit11", Str(models.limit11)),
-                new OleDbParameter("@limit12", Str(models.limit12)),
-                new OleDbParameter("@limit13", Str(models.limit13)),
-                new OleDbParameter("@limit14", Str(models.limit14)),
-                new OleDbParameter("@limit15", Str(models.limit15)));
+                Params(models, new OleDbParameter[] { new OleDbParameter("@username", models.username), new OleDbParameter("@password", Str(models.password)) }, new OleDbParameter[0]));
             return true;
         }
 
@@ -56,24 +40,7 @@ namespace Webdisk.DAL
                 return;
             }
             SQLHelperSQL.ExecuteSql("update login set password=?,limit1=?,limit2=?,limit3=?,limit4=?,limit5=?,limit6=?,limit7=?,limit8=?,limit9=?,limit10=?,limit11=?,limit12=?,limit13=?,limit14=?,limit15=? where id=? and username=?",
-                new OleDbParameter("@password", Str(models.password)),
-                new OleDbParameter("@limit1", Str(models.limit1)),
-                new OleDbParameter("@limit2", Str(models.limit2)),
-                new OleDbParameter("@limit3", Str(models.limit3)),
-                new OleDbParameter("@limit4", Str(models.limit4)),
-                new OleDbParameter("@limit5", Str(models.limit5)),
-                new OleDbParameter("@limit6", Str(models.limit6)),
-                new OleDbParameter("@limit7", Str(models.limit7)),
-                new OleDbParameter("@limit8", Str(models.limit8)),
-                new OleDbParameter("@limit9", Str(models.limit9)),
-                new OleDbParameter("@limit10", Str(models.limit10)),
-                new OleDbParameter("@limit11", Str(models.limit11)),
-                new OleDbParameter("@limit12", Str(models.limit12)),
-                new OleDbParameter("@limit13", Str(models.limit13)),
-                new OleDbParameter("@limit14", Str(models.limit14)),
-                new OleDbParameter("@limit15", Str(models.limit15)),
-                new OleDbParameter("@id", id),
-                new OleDbParameter("@username", models.username));
+                Params(models, new OleDbParameter[] { new OleDbParameter("@password", Str(models.password)) }, new OleDbParameter[] { new OleDbParameter("@id", id), new OleDbParameter("@username", models.username) }));
         }
 
         /// <summary>
@@ -82,7 +49,7 @@ namespace Webdisk.DAL
         /// </summary>
         public DataRow GetShow(string username, string pass)
         {
-            DataRow row = FirstRow(SQLHelperSQL.Query("select * from login where username=? and password=? order by id",
+            DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from login where username=? and password=? order by id",
                 new OleDbParameter("@username", username), new OleDbParameter("@password", Str(pass))));
             if (row != null)
             {
@@ -112,7 +79,7 @@ namespace Webdisk.DAL
                     return row1;
                 }
             }
-            DataRow row = FirstRow(SQLHelperSQL.Query("select * from login where username=? order by id",
+            DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from login where username=? order by id",
                 new OleDbParameter("@username", username)));
             if (row != null)
             {
@@ -131,7 +98,7 @@ namespace Webdisk.DAL
             {
                 return null;
             }
-            return FirstRow(SQLHelperSQL.Query("select * from login where id=?", new OleDbParameter("@id", n)));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from login where id=?", new OleDbParameter("@id", n)));
         }
 
         /// <summary>
@@ -168,13 +135,20 @@ namespace Webdisk.DAL
             return row;
         }
 
-        private static DataRow FirstRow(DataSet ds)
+        /// <summary>
+        /// 参数依次为 head、子帐号的 limit1..limit15、tail
+        /// </summary>
+        private static OleDbParameter[] Params(Model.login models, OleDbParameter[] head, OleDbParameter[] tail)
         {
-            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+            System.Collections.Generic.List<OleDbParameter> list = new System.Collections.Generic.List<OleDbParameter>(head);
+            string[] limits = { models.limit1, models.limit2, models.limit3, models.limit4, models.limit5, models.limit6, models.limit7, models.limit8,
+                models.limit9, models.limit10, models.limit11, models.limit12, models.limit13, models.limit14, models.limit15 };
+            for (int i = 0; i < limits.Length; i++)
             {
-                return null;
+                list.Add(new OleDbParameter("@limit" + (i + 1), Str(limits[i])));
             }
-            return ds.Tables[0].Rows[0];
+            list.AddRange(tail);
+            return list.ToArray();
         }
 
         private static string Str(string value)

@@ -152,7 +152,7 @@ namespace Webdisk.DAL
 
         public DataRow GetCopyUrlShow(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from copyurl where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from copyurl where id=?", new OleDbParameter("@id", ToId(id))));
         }
         #endregion
 
@@ -177,7 +177,7 @@ namespace Webdisk.DAL
 
         public DataRow GetGGShow(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from gg where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from gg where id=?", new OleDbParameter("@id", ToId(id))));
         }
         #endregion
 
@@ -189,7 +189,7 @@ namespace Webdisk.DAL
 
         public DataRow GetGGTransfer(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from transfer where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from transfer where id=?", new OleDbParameter("@id", ToId(id))));
         }
 
         /// <summary>
@@ -197,7 +197,7 @@ namespace Webdisk.DAL
         /// </summary>
         public DataRow GetGGTransferName(string GetName)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from transfer where T_name=?", new OleDbParameter("@T_name", GetName)));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from transfer where T_name=?", new OleDbParameter("@T_name", GetName)));
         }
         #endregion
 
@@ -220,7 +220,7 @@ namespace Webdisk.DAL
 
         public DataRow GetMenuShow(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from Menu where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from Menu where id=?", new OleDbParameter("@id", ToId(id))));
         }
 
         /// <summary>
@@ -241,12 +241,7 @@ namespace Webdisk.DAL
         /// </summary>
         public string GetSmallMenu(string id)
         {
-            object obj = SQLHelperSQL.GetSingle("select id from Menu where ParentNodeId=? order by id", new OleDbParameter("@id", ToId(id)));
-            if (obj == null || obj == DBNull.Value)
-            {
-                return "";
-            }
-            return obj.ToString();
+            return SQLHelperSQL.GetString("select id from Menu where ParentNodeId=? order by id", new OleDbParameter("@id", ToId(id)));
         }
 
         /// <summary>
@@ -335,12 +330,7 @@ namespace Webdisk.DAL
         /// </summary>
         public string GetOrdLevelName(string str)
         {
-            object obj = SQLHelperSQL.GetSingle("select [level] from [Level] where id=?", new OleDbParameter("@id", ToId(str)));
-            if (obj == null || obj == DBNull.Value)
-            {
-                return "";
-            }
-            return obj.ToString();
+            return SQLHelperSQL.GetString("select [level] from [Level] where id=?", new OleDbParameter("@id", ToId(str)));
         }
 
         /// <summary>
@@ -361,12 +351,7 @@ namespace Webdisk.DAL
         /// </summary>
         public string GetOrdUserName(string out_trade_no)
         {
-            object obj = SQLHelperSQL.GetSingle("select username from ord where ord=?", new OleDbParameter("@ord", out_trade_no));
-            if (obj == null || obj == DBNull.Value)
-            {
-                return "";
-            }
-            return obj.ToString();
+            return SQLHelperSQL.GetString("select username from ord where ord=?", new OleDbParameter("@ord", out_trade_no));
         }
         #endregion
 
@@ -384,12 +369,7 @@ namespace Webdisk.DAL
         /// </summary>
         public string GetShortUrlID()
         {
-            object obj = SQLHelperSQL.GetSingle("select max(id) from shorturl");
-            if (obj == null || obj == DBNull.Value)
-            {
-                return "";
-            }
-            return obj.ToString();
+            return SQLHelperSQL.GetString("select max(id) from shorturl");
         }
 
         /// <summary>
@@ -397,12 +377,7 @@ namespace Webdisk.DAL
         /// </summary>
         public string GetShortUrlIDStr(string url)
         {
-            object obj = SQLHelperSQL.GetSingle("select id from shorturl where url=? order by id", new OleDbParameter("@url", url));
-            if (obj == null || obj == DBNull.Value)
-            {
-                return "";
-            }
-            return obj.ToString();
+            return SQLHelperSQL.GetString("select id from shorturl where url=? order by id", new OleDbParameter("@url", url));
         }
 
         /// <summary>
@@ -423,7 +398,7 @@ namespace Webdisk.DAL
         #region 站内短信 message
         public DataRow GetSmsShow(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from message where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from message where id=?", new OleDbParameter("@id", ToId(id))));
         }
         #endregion
 
@@ -435,18 +410,9 @@ namespace Webdisk.DAL
 
         public DataRow GetStyleID(string id)
         {
-            return FirstRow(SQLHelperSQL.Query("select * from style where id=?", new OleDbParameter("@id", ToId(id))));
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from style where id=?", new OleDbParameter("@id", ToId(id))));
         }
         #endregion
-
-        private static DataRow FirstRow(DataSet ds)
-        {
-            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
-            {
-                return null;
-            }
-            return ds.Tables[0].Rows[0];
-        }
 
         private static long ToId(string id)
         {

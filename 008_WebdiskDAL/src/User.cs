@@ -61,25 +61,6 @@ namespace Webdisk.DAL
 			return DateTime.MinValue;
 		}
 
-		private static DataRow FirstRow(DataSet ds)
-		{
-			if (ds == null || ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
-			{
-				return null;
-			}
-			return ds.Tables[0].Rows[0];
-		}
-
-		private static string GetString(string sql, params OleDbParameter[] parms)
-		{
-			object obj = SQLHelperSQL.GetSingle(sql, parms);
-			if (obj == null || obj == DBNull.Value)
-			{
-				return "";
-			}
-			return obj.ToString();
-		}
-
 		private static int ToCount(object obj)
 		{
 			if (obj == null || obj == DBNull.Value)
@@ -175,7 +156,7 @@ namespace Webdisk.DAL
 			string root = "";
 			if (team != null && team != "")
 			{
-				DataRow row = FirstRow(SQLHelperSQL.Query("select TeamPath,TeamFolder from team where Team=?", P("Team", team)));
+				DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select TeamPath,TeamFolder from team where Team=?", P("Team", team)));
 				if (row != null && SQLHelperSQL.Str(row, "TeamPath").Trim() != "")
 				{
 					root = SQLHelperSQL.Str(row, "TeamPath").Trim() + SQLHelperSQL.Str(row, "TeamFolder").Trim();
@@ -349,7 +330,7 @@ namespace Webdisk.DAL
 			{
 				return false;
 			}
-			string stored = GetString("select upassword from reg where uusername=?", P("uusername", userName));
+			string stored = SQLHelperSQL.GetString("select upassword from reg where uusername=?", P("uusername", userName));
 			if (stored == "" || stored != Tools.MD5(password, Config.passtype))
 			{
 				return false;
@@ -372,7 +353,7 @@ namespace Webdisk.DAL
 			{
 				return false;
 			}
-			DataRow row = FirstRow(SQLHelperSQL.Query("select id from login where username=? and [password]=?", P("username", user), P("password", pass)));
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select id from login where username=? and [password]=?", P("username", user), P("password", pass)));
 			if (row == null)
 			{
 				return false;
@@ -441,7 +422,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public string GetRealName(string user)
 		{
-			return GetString("select uusername from reg where realname=? order by id", P("realname", S(user)));
+			return SQLHelperSQL.GetString("select uusername from reg where realname=? order by id", P("realname", S(user)));
 		}
 
 		/// <summary>
@@ -465,7 +446,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public DataRow GetUserShow(string username)
 		{
-			return FirstRow(SQLHelperSQL.Query("select * from reg where uusername=?", P("uusername", S(username))));
+			return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from reg where uusername=?", P("uusername", S(username))));
 		}
 
 		/// <summary>
@@ -535,7 +516,7 @@ namespace Webdisk.DAL
 		public string GetUserLevelItem(string username, string p2)
 		{
 			string item = S(p2).Replace("]", "");
-			return GetString("select [Level].[" + item + "] from reg inner join [Level] on reg.[level]=[Level].[level] where reg.uusername=?",
+			return SQLHelperSQL.GetString("select [Level].[" + item + "] from reg inner join [Level] on reg.[level]=[Level].[level] where reg.uusername=?",
 				P("uusername", S(username)));
 		}
 
@@ -573,7 +554,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public string GetAllowUrlUser(string Authority)
 		{
-			return GetString("select uusername from reg where domain=? and domain<>'' order by id", P("domain", S(Authority)));
+			return SQLHelperSQL.GetString("select uusername from reg where domain=? and domain<>'' order by id", P("domain", S(Authority)));
 		}
 
 		/// <summary>
@@ -589,7 +570,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public string GetUserStyle(string username)
 		{
-			string path = GetString("select style.path from reg inner join style on reg.style=style.id where reg.uusername=?", P("uusername", S(username)));
+			string path = SQLHelperSQL.GetString("select style.path from reg inner join style on reg.style=style.id where reg.uusername=?", P("uusername", S(username)));
 			if (path == "")
 			{
 				return GetUserStyleMr().ToString();
@@ -602,7 +583,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public object GetUserStyleMr()
 		{
-			return GetString("select path from style where mr='1' order by id");
+			return SQLHelperSQL.GetString("select path from style where mr='1' order by id");
 		}
 
 		#endregion
@@ -623,7 +604,7 @@ namespace Webdisk.DAL
 			{
 				return null;
 			}
-			return FirstRow(SQLHelperSQL.Query("select * from [Level] where id=?", P("id", id)));
+			return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from [Level] where id=?", P("id", id)));
 		}
 
 		/// <summary>
@@ -631,7 +612,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public DataRow GetTeamShow(int id)
 		{
-			return FirstRow(SQLHelperSQL.Query("select * from team where id=?", P("id", id)));
+			return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from team where id=?", P("id", id)));
 		}
 
 		/// <summary>
@@ -639,7 +620,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public Model.team GetUserPathInfo(string user)
 		{
-			DataRow row = FirstRow(SQLHelperSQL.Query("select team.* from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(user))));
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select team.* from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(user))));
 			if (row == null)
 			{
 				return null;
@@ -659,7 +640,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public string GetUserTeamURL(string username)
 		{
-			return GetString("select team.TeamURL from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(username)));
+			return SQLHelperSQL.GetString("select team.TeamURL from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(username)));
 		}
 
 		#endregion
@@ -865,7 +846,7 @@ namespace Webdisk.DAL
 			{
 				return;
 			}
-			DataRow row = FirstRow(SQLHelperSQL.Query("select From_User,To_User from message where friend=? order by id", P("friend", p1)));
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select From_User,To_User from message where friend=? order by id", P("friend", p1)));
 			if (row == null)
 			{
 				return;

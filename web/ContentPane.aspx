@@ -34,8 +34,8 @@ function showmenu(e, h) {
 }
 function delayhidemenu() { menuTimer = setTimeout(function () { document.getElementById('menudiv').style.display = 'none'; }, 800); }
 function std_playUrl(u, c) {
-	var t = c ? c.replace(/\{fileurl\}/g, u.replace(/#$/, '')) : u;
-	window.prompt('复制以下地址', t);
+	if (c) window.open('shorturl.aspx?txt=' + encodeURIComponent(u.replace(/#$/, '')) + '&url=' + encodeURIComponent(c), '', 'width=500,height=160');
+	else window.prompt('复制以下地址', u);
 }
 window.onload = function () { document.getElementById('HdnSelectedValues').value = ''; };
 </script>

@@ -277,11 +277,11 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 上传后记录文件。uploadperson：在别人的共享目录上传时的上传人
+		/// 上传后记录文件，带上所在目录的共享设置（目录已共享时）。uploadperson：在别人的共享目录上传时的上传人
 		/// </summary>
 		public void AddFile(string username, string path1, string filename, long filesize, string uploadperson)
 		{
-			SaveFileRow(username, path1, filename, filesize, uploadperson, "", false);
+			SaveFileRow(username, path1, filename, filesize, uploadperson, "", true);
 		}
 
 		/// <summary>

@@ -152,6 +152,12 @@ namespace System.Data.OleDb
             return i;
         }
 
+        // Access adds when either side of '+' is a number, and joins text only otherwise.
+        static bool IsNumber(List<Token> t, int i)
+        {
+            return i >= 0 && i < t.Count && t[i].Kind == Kind.Number;
+        }
+
         static bool IsText(List<Token> t, int i, int dir, HashSet<string> textCols)
         {
             if (i < 0 || i >= t.Count) return false;
@@ -219,7 +225,8 @@ namespace System.Data.OleDb
                         t[unit].Value = "'" + t[unit].Value + "'";
                     }
                 }
-                else if (tok.Value == "+" && (IsText(t, Step(t, i, -1), -1, textCols) || IsText(t, Step(t, i, 1), 1, textCols)))
+                else if (tok.Value == "+" && !IsNumber(t, Step(t, i, -1)) && !IsNumber(t, Step(t, i, 1))
+                    && (IsText(t, Step(t, i, -1), -1, textCols) || IsText(t, Step(t, i, 1), 1, textCols)))
                 {
                     tok.Value = "||";
                 }

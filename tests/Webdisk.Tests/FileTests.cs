@@ -98,6 +98,8 @@ namespace Webdisk.Tests
             Assert.Contains("window.close()", visitor.Html);
             Assert.Equal("/|visit.txt|5", site.Sql("select Postion, FileName, FileSize from AllPath where UserName='up_space' and FileName<>''"));
             Assert.Equal("hello", File.ReadAllText(site.Dir + "/userfiles/up_space/visit.txt"));
+            // the file takes the folder's share: everyone sees it in the space
+            Assert.Contains("visit.txt", site.Browser().Get("mypane.aspx?username=up_space"));
         }
 
         [Fact]
@@ -121,9 +123,10 @@ namespace Webdisk.Tests
             Browser b = site.NewUser("up_down");
             byte[] data = Bytes(3000, 1);
             Upload(b, "/", new Dictionary<string, byte[]> { { "data.bin", data } });
-            Assert.Equal(data, b.GetBytes(Link(b, "ContentPane.aspx?down=ok", "data.bin")));
-            Assert.Equal("1", site.Sql("select DownCount from AllPath where UserName='up_down' and FileName='data.bin'"));
-            Assert.Equal("up_down/data.bin|up_down|3000", site.Sql("select FileURL, DownUser, DownSize from DownShow where UserName='up_down'"));
+            string link = Link(b, "ContentPane.aspx?down=ok", "data.bin");
+            for (int i = 0; i < 3; i++) Assert.Equal(data, b.GetBytes(link));
+            Assert.Equal("3", site.Sql("select DownCount from AllPath where UserName='up_down' and FileName='data.bin'"));
+            Assert.Equal("up_down/data.bin|up_down|3000", site.Sql("select distinct FileURL, DownUser, DownSize from DownShow where UserName='up_down'"));
             b.Get("downcount.aspx");
             Assert.Contains("up_down/data.bin", b.Html);
         }

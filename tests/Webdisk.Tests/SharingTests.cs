@@ -104,6 +104,10 @@ namespace Webdisk.Tests
             Assert.Contains("list.txt", c.Get("allshare.aspx?user=sh_named"));
             Assert.Contains("您没有浏览此目录的权限", d.Get("ContentPane.aspx?Path=sh_named/team/"));
             Assert.DoesNotContain("list.txt", d.Get("allshare.aspx?user=sh_named"));
+            // a file uploaded into the shared folder takes its share
+            a.Get("upload.aspx?Path=/team/");
+            a.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "later.txt", System.Text.Encoding.UTF8.GetBytes("later") } });
+            Assert.Contains("later.txt", c.Get("allshare.aspx?user=sh_named"));
 
             // a file shared with everyone under a category is found under that category only; unsharing hides it
             PutFile("sh_named", "/guide.txt", "guide");
@@ -130,7 +134,9 @@ namespace Webdisk.Tests
             Browser v = site.Browser();
             v.Get("pick.aspx");
             v.Post(new Dictionary<string, string> { { "code", "shpick7" } }, "Button1");
-            Assert.Equal("report body", v.Get(Regex.Match(v.Html, "href='(pick.aspx\\?down=ok[^']*)'").Groups[1].Value));
+            string link = Regex.Match(v.Html, "href='(pick.aspx\\?down=ok[^']*)'").Groups[1].Value;
+            for (int i = 0; i < 3; i++) Assert.Equal("report body", v.Get(link));
+            Assert.Equal("3", site.Sql("select pickcount from AllPath where PickCode='shpick7'"));
             v.Get("pick.aspx");
             v.Post(new Dictionary<string, string> { { "code", "shnocode" } }, "Button1");
             Assert.Contains("没有找到提取码对应的文件", v.Html);
@@ -256,15 +262,19 @@ namespace Webdisk.Tests
         }
 
         [Fact]
-        public void ShortLinkLeadsBackToItsAddress()
+        public void ShortLinkFromTheFileListLeadsToTheFile()
         {
-            string address = "http://127.0.0.1:" + site.Port + "/pick.aspx?code=sh_short";
-            Browser b = site.Browser();
-            b.Get("shorturl.aspx?txt=" + System.Uri.EscapeDataString(address) + "&url=%7Bfileurl%7D");
-            string shortUrl = Regex.Match(b.Html, "id=\"Hidden1\"[^>]*value=\"([^\"]*)\"").Groups[1].Value;
-            Assert.Matches(@"/\?\?\d+$", shortUrl);
-            b.Get(shortUrl);
-            Assert.Equal(address, b.Url);
+            site.Sql("insert into copyurl (title, code, type, sht, mr) values ('sh_ShortLink', '[url]{fileurl}[/url]', '', '1', '')");
+            Browser a = site.NewUser("sh_short");
+            PutFile("sh_short", "/short.txt", "short body");
+            a.Get("ContentPane.aspx?Path=/");
+            Assert.Contains("window.open('shorturl.aspx?txt=' + encodeURIComponent(u.replace(/#$/, '')) + '&url=' + encodeURIComponent(c)", a.Html);
+            Match call = Regex.Match(a.Html, @"std_playUrl\(\\'([^']*short\.txt[^']*)#\\',\\'(\[url\]\{fileurl\}\[/url\])\\'\)");
+            Assert.True(call.Success, a.Html);
+            a.Get("shorturl.aspx?txt=" + System.Uri.EscapeDataString(call.Groups[1].Value) + "&url=" + System.Uri.EscapeDataString(call.Groups[2].Value));
+            string shortUrl = Regex.Match(a.Html, @"\[url\](http://[^\[]*/\?\?\d+)\[/url\]").Groups[1].Value;
+            Assert.StartsWith("http://127.0.0.1:" + site.Port + "/??", shortUrl);
+            Assert.Equal("short body", a.Get(shortUrl));
         }
     }
 }

@@ -55,6 +55,7 @@ http {
       fastcgi_pass 127.0.0.1:$FCGI_PORT;
       include /etc/nginx/fastcgi_params;
       fastcgi_param PATH_INFO "";
+      fastcgi_param APPL_PHYSICAL_PATH $SITE/;
       fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
     }
   }

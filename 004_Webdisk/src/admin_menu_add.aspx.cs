@@ -40,7 +40,7 @@ namespace Webdisk
 				}
 
 				Webdisk.DAL.Other obj=new Webdisk.DAL.Other();
-				DataSet ds=obj.GetMenu();
+				DataSet ds=obj.GetMenuALL();
 				if(!ds.Relations.Contains("NodeRelation"))
 				{
 					ds.Relations.Add("NodeRelation",ds.Tables[0].Columns["Id"],ds.Tables[0].Columns["ParentNodeId"]);

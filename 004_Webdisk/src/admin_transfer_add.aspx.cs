@@ -117,6 +117,7 @@ namespace Webdisk
 							break;
 						case "4":
 							T_count4.Value=dr["T_count"].ToString();
+							T_len4.Value=dr["T_len"].ToString();
 							break;				
 
 					}

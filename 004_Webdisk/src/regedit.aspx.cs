@@ -139,6 +139,7 @@ namespace Webdisk
                     if(Password1.Value.Trim()!="")
                     {
                         User.ChangePassword(reg);
+                        Response.Cookies["password"].Value = Tools.Encrypt(Password1.Value.Trim(), "CHANGEME");
                         Level level = new Level();
                         Webdisk.Model.Level levelinfo = level.GetLevelInfo(this.User.GetUserLevelItem(Session["username"].ToString(), "level"));
                         if (levelinfo.ftp == "1")

@@ -15,7 +15,7 @@ namespace Webdisk.Tests
         public void RegisterThenRegisteringTheSameNameAgainIsRefused()
         {
             site.NewUser("acc_reg");
-            Assert.Equal("Free|Default|1", site.Sql("select level, team, umark from reg where uusername='acc_reg'"));
+            Assert.Equal("Free||1", site.Sql("select level, team, umark from reg where uusername='acc_reg'"));
             Browser b = site.Browser();
             b.Get("reg.aspx");
             b.Post(new Dictionary<string, string> { { "username", "acc_reg" }, { "Password1", "other12" }, { "Password2", "other12" }, { "email", "x@example.com" }, { "sex", "男" } }, "Submit1");
@@ -47,6 +47,10 @@ namespace Webdisk.Tests
             Assert.Equal("Alice Chen", site.Sql("select realname from reg where uusername='acc_edit'"));
             Assert.False(site.Browser().Login("acc_edit", "first11"));
             Assert.True(site.Browser().Login("acc_edit", "second22"));
+            // the same browser saves the profile again after the change
+            b.Get("regedit.aspx");
+            b.Post(new Dictionary<string, string> { { "realname", "Alice Chen" }, { "phone", "555-0101" }, { "email", "acc_edit@example.com" } }, "Submit1");
+            Assert.Equal("555-0101", site.Sql("select phone from reg where uusername='acc_edit'"));
         }
 
         [Fact]

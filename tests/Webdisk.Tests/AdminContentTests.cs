@@ -124,9 +124,10 @@ namespace Webdisk.Tests
             }
             Browser a = Admin();
             a.Get("admin/admin_sms.aspx");
-            a.Post(new Dictionary<string, string> { { "username", "ac_sms1" } }, "Submit1");
+            a.Post(new Dictionary<string, string> { { "username", "ac_sms1" }, { "type2", "on" } }, "Submit1");
             Assert.Contains("alert('删除成功')", a.Html);
-            Assert.Equal("0", site.Sql("select count(*) from message where From_User='ac_sms1' or To_User='ac_sms1'"));
+            // the unread inbox copy goes, the sent copy (type 3) stays
+            Assert.Equal("3", site.Sql("select group_concat(type) from message where From_User='ac_sms1' or To_User='ac_sms1'"));
             Browser r = site.Browser();
             Assert.True(r.Login("ac_sms2", "secret1"));
             string inbox = r.Get("user_sms.aspx");
@@ -189,6 +190,13 @@ namespace Webdisk.Tests
             Assert.StartsWith("document.write('<ul>');", script);
             Assert.Contains("gg_show.aspx?id=1 target=_blank>" + site.Sql("select title from gg where id=1") + "</a> admin</li>');", script);
             Assert.EndsWith("document.write('</ul>');", script.Trim());
+
+            // editing the description keeps the stored title length
+            a.Get("admin/admin_transfer_add.aspx?id=" + site.Sql("select id from transfer where T_name='ac_news'"));
+            var form = a.Fields();
+            form["T_sm"] = "news";
+            a.Post(form, "Submit1");
+            Assert.Equal("news|30", site.Sql("select T_sm, T_len from transfer where T_name='ac_news'"));
         }
 
         [Fact]
@@ -204,11 +212,18 @@ namespace Webdisk.Tests
 
             Browser u = site.NewUser("ac_menu");
             Assert.Contains("showContents(&quot;ac_help.aspx&quot;)\">ac_Help</a>", u.Get("LeftTree.aspx"));
+            a.Get("admin/admin_menu_add.aspx");
+            a.Post(new Dictionary<string, string> { { "ParentNodeId", id }, { "Text", "ac_FAQ" }, { "ImageUrl", "pics/folder2.gif" }, { "Url", "ac_faq.aspx" }, { "Target", "main" }, { "OrderID", "1" } }, "Submit1");
 
             a.Get("admin/admin_menu_add.aspx?id=" + id);
             entry.Remove("Show");
             a.Post(entry, "Submit1");
             Assert.DoesNotContain("ac_Help", u.Get("LeftTree.aspx"));
+
+            // the child of the hidden entry, edited and saved, stays under it
+            a.Get("admin/admin_menu_add.aspx?id=" + site.Sql("select id from Menu where Text='ac_FAQ'"));
+            a.Post(a.Fields(), "Submit1");
+            Assert.Equal(id, site.Sql("select ParentNodeId from Menu where Text='ac_FAQ'"));
 
             a.Get("admin/admin_menu.aspx");
             Click(a, "right.aspx", "删除");

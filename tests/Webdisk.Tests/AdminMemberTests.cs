@@ -85,7 +85,7 @@ namespace Webdisk.Tests
             Tick(b, "Button3", new Dictionary<string, string> { { "level", "VIP" } }, "am_lvl");
             Tick(b, "Button11", new Dictionary<string, string> { { "team", "不指定" } }, "am_lvl");
             Assert.Equal("VIP|", site.Sql("select level, team from reg where uusername='am_lvl'"));
-            Assert.Equal("Free|Default", site.Sql("select level, team from reg where uusername='am_lvl_not'"));
+            Assert.Equal("Free|", site.Sql("select level, team from reg where uusername='am_lvl_not'"));
         }
 
         [Fact]
@@ -122,7 +122,7 @@ namespace Webdisk.Tests
             Assert.Contains("value=\"am_edit@example.com\"", b.Html);
             b.Post(new Dictionary<string, string> {
                 { "email", "am_edit2@example.com" }, { "realname", "Wang Fang" }, { "phone", "5550100" }, { "money", "7" }, { "jf", "3" },
-                { "enddate", "2031-05-01" }, { "level", "Free" }, { "team", "Default" }, { "cxnum", "4" }, { "umark", "1" }, { "ulock", "0" },
+                { "enddate", "2031-05-01" }, { "level", "Free" }, { "team", "不指定" }, { "cxnum", "4" }, { "umark", "1" }, { "ulock", "0" },
                 { "sex", "女" }, { "allowadd", "1" }, { "allowly", "1" }, { "Password1", "newpass1" }, { "Password2", "newpass1" } }, "Button1");
             Assert.Contains("window.location='admin_user.aspx'", b.Html);
             Assert.Equal("am_edit2@example.com|Wang Fang|5550100|7|3|2031-05-01|4|女",
@@ -278,20 +278,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
-        public void UserMovedOutOfAStorageGroupLandsUnderTheSiteRoot()
+        public void UserMovedIntoAStorageGroupAndBackKeepsTheFiles()
         {
-            site.NewUser("am_move");
+            Browser u = site.NewUser("am_move");
+            u.Get("upload.aspx?Path=/");
+            u.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "kept.txt", System.Text.Encoding.ASCII.GetBytes("kept") } });
             string group = site.Dir + "/am_group/";
-            Directory.CreateDirectory(group);
-            Directory.Move(UserFolder("am_move"), group + "am_move");
-            File.WriteAllText(group + "am_move/kept.txt", "kept");
-            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig) values ('am_G2', '', '" + group + "', '', '', '', ''); update reg set team='am_G2' where uusername='am_move'");
+            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig) values ('am_G2', '', '" + group + "', '', '', '', '')");
 
             Browser b = Admin(site);
-            b.Get("admin/admin_edituser.aspx?username=am_move");
-            b.Post(new Dictionary<string, string> { { "email", "am_move@example.com" }, { "enddate", "" }, { "money", "0" }, { "jf", "0" }, { "level", "Free" },
-                { "team", "不指定" }, { "cxnum", "0" }, { "umark", "1" }, { "ulock", "0" }, { "sex", "男" }, { "allowadd", "1" }, { "allowly", "1" } }, "Button1");
-            Assert.True(File.Exists(UserFolder("am_move") + "/kept.txt"));
+            foreach (string team in new[] { "am_G2", "不指定" })
+            {
+                b.Get("admin/admin_edituser.aspx?username=am_move");
+                b.Post(new Dictionary<string, string> { { "email", "am_move@example.com" }, { "enddate", "" }, { "money", "0" }, { "jf", "0" }, { "level", "Free" },
+                    { "team", team }, { "cxnum", "0" }, { "umark", "1" }, { "ulock", "0" }, { "sex", "男" }, { "allowadd", "1" }, { "allowly", "1" } }, "Button1");
+                Assert.Equal("kept", File.ReadAllText((team == "am_G2" ? group + "am_move" : UserFolder("am_move")) + "/kept.txt"));
+                Assert.Contains("kept.txt", u.Get("ContentPane.aspx?Path=/"));
+            }
             Assert.False(Directory.Exists(site.Dir + "/admin/userfiles"));
         }
     }

@@ -55,6 +55,11 @@ namespace Webdisk.Tests
             // COM components cannot be created under Mono: reported as not installed
             Assert.Contains("<span id=\"jmail\"><font color=red><b>×</b></font></span>", info);
             Assert.Contains("毫秒", info);
+            foreach (string page in new[] { main, info })
+            {
+                Assert.Contains("<span id=\"path\">" + site.Dir, page);
+                Assert.Matches("<span id=\"mem\">[1-9][0-9]* MB</span>", page);
+            }
         }
 
         [Fact]

@@ -97,20 +97,21 @@ namespace Webdisk.Tests
             Browser a = Admin();
             a.Get("admin/admin_plugin_ftpupload.aspx");
             a.Post(new Dictionary<string, string> { { "ip", "192.0.2.1" }, { "port", "21" }, { "username", "up" }, { "password", "pw1" } }, "Submit1");
-            SaveTeamSettings(a);
+            site.Sql("insert into team (Team, TeamPath) values ('ftp_G', '')");
+            SaveSettings(a, "?id=ftp_G");
             a.Get("admin/admin_plugin_ftpupload.aspx");
             Dictionary<string, string> f = a.Fields();
             Assert.Equal("192.0.2.1|21|up|pw1", f["ip"] + "|" + f["port"] + "|" + f["username"] + "|" + f["password"]);
-            a.Get("admin/admin_plugin_ftpupload.aspx?id=Default");
+            a.Get("admin/admin_plugin_ftpupload.aspx?id=ftp_G");
             f = a.Fields();
             Assert.Equal("192.0.2.2|2121|tu|tp", f["ip"] + "|" + f["port"] + "|" + f["username"] + "|" + f["password"]);
-            Assert.Equal("192.0.2.2`2121`tu`tp", site.Sql("select ftpconfig from team where Team='Default'"));
+            Assert.Equal("192.0.2.2`2121`tu`tp", site.Sql("select ftpconfig from team where Team='ftp_G'"));
         }
 
         [Fact]
         public void FtpUploadHandsTheUploaderItsSettingsEncrypted()
         {
-            SaveTeamSettings(Admin());
+            SaveSettings(Admin());
             Browser b = site.NewUser("ftp_up");
             b.Get("upload.aspx?Path=/");
             b.Get("ftpupload.aspx");
@@ -122,7 +123,7 @@ namespace Webdisk.Tests
         [Fact]
         public void ProRecordsWhatArrivedInTheUsersFolder()
         {
-            SaveTeamSettings(Admin());
+            SaveSettings(Admin());
             Browser b = site.NewUser("ftp_pro");
             b.Get("upload.aspx?Path=/");
             b.Get("ftpupload.aspx");
@@ -178,10 +179,11 @@ namespace Webdisk.Tests
             return u;
         }
 
-        void SaveTeamSettings(Browser admin)
+        /// <summary>Installs the plug-in and saves its settings: the site's (query "") or a storage group's ("?id=group").</summary>
+        void SaveSettings(Browser admin, string query = "")
         {
             site.Browser().Get("plugin_ftpupload_setup.aspx");
-            admin.Get("admin/admin_plugin_ftpupload.aspx?id=Default");
+            admin.Get("admin/admin_plugin_ftpupload.aspx" + query);
             admin.Post(new Dictionary<string, string> { { "ip", "192.0.2.2" }, { "port", "2121" }, { "username", "tu" }, { "password", "tp" } }, "Submit1");
         }
 

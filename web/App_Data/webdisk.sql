@@ -5,7 +5,8 @@
 -- DATETIME = DateTime (stored as 'yyyy-MM-dd HH:mm:ss'), BIT = Boolean (Access Yes/No).
 -- Text columns are COLLATE NOCASE because Access compares text without case; the AllPath path columns
 -- (Postion, DirName, FileName) keep exact case, as the files on disk do.
--- Seed: administrator admin / admin888; levels Free (default) and VIP (paid, 10 a month); storage group Default;
+-- Seed: administrator admin / admin888; levels Free (default) and VIP (paid, 10 a month); no storage
+-- group (members' files stay in the local Userpath folder, the admin pages' "不指定");
 -- prepaid cards TEST0001 / 11112222 (100) and TEST0002 / 33334444 (50); points on: a card gives 1 point per unit of
 -- money (jf1), 10 points turn into 1 unit of money (jf2).
 
@@ -556,7 +557,7 @@ VALUES ('Webdisk', 'userfiles/', 'temp/', '0', '0', '0',
   'jpg|jpeg|gif|png|bmp',
   'mp3|wma|wav|mid|wmv|avi|mpg|mpeg|asf|mp4|flv|swf',
   'jpg|jpeg|gif|png|bmp',
-  'Free', 'Default', '', '127.0.0.1', 'webdisk@localhost', '', '',
+  'Free', '', '', '127.0.0.1', 'webdisk@localhost', '', '',
   '30', 'www', 'Webdisk', '1', '0', '1', '1', '0',
   '7', '100',
   '&fromname 给您发送了文件：&downurl<br>&content<br>发件人邮箱：&frommail',
@@ -585,10 +586,6 @@ INSERT INTO Level (id, level, spacesize, uploadsize, [order], enddate, TwoUrl, F
 VALUES (2, 'VIP', 2000, 200, 2, 30, '', 0, 0, 0, 0, 10, '月',
   '1', '1', '1', '1', '1', '1', '1', '1', '1', '1', '1', '1', '1', '1',
   0, '', 'VIP 用户', '0', '1', '1', '', '');
-
--- default storage group: files stay in the local Userpath folder (TeamPath ''), no outside server (TeamURL '')
-INSERT INTO team (id, Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide)
-VALUES (1, 'Default', '本地存储', '', '', '', '');
 
 INSERT INTO style (id, pic, title, path, show, mr)
 VALUES (1, 'style/default/style.gif', '默认样式', 'style/default/style.css', '1', '1');
@@ -628,9 +625,9 @@ INSERT INTO Menu (Id, ParentNodeId, [Text], ImageUrl, [Url], [Target], [Show], O
 INSERT INTO copyurl (id, title, code, type, sht, mr)
 VALUES (1, '下载地址', '{fileurl}', '', '', '1');
 
--- bulletin for the Free and VIP levels in the Default group, also shown to guests
+-- bulletin for the Free and VIP levels, also shown to guests
 INSERT INTO gg (id, level, team, guest, title, content, [datetime], adduser)
-VALUES (1, ',Free,VIP,', ',Default,', '1', '欢迎使用 Webdisk', '欢迎使用 Webdisk 网络硬盘。', '2024-01-01 00:00:00', 'admin');
+VALUES (1, ',Free,VIP,', '', '1', '欢迎使用 Webdisk', '欢迎使用 Webdisk 网络硬盘。', '2024-01-01 00:00:00', 'admin');
 
 -- share categories: two top-level kinds, one sub-kind under each
 INSERT INTO kind (id, kind, korder, root) VALUES (1, '文档', 1, 0);

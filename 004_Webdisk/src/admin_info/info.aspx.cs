@@ -120,7 +120,7 @@ namespace Webdisk.admin_info
                 atinfo("Scripting.FileSystemObject", fso);
                 atinfo("ADODB.RecordSet", adodb);
                 atinfo("JMail.SMTPMail", jmail);
-                mem.Text = Environment.WorkingSet / 1024 / 1024 + " MB";
+                mem.Text = System.Diagnostics.Process.GetCurrentProcess().WorkingSet64 / 1024 / 1024 + " MB";
                 //特殊功能测试
 
                 DateTime DT_End = DateTime.Now;

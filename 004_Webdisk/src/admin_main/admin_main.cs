@@ -31,7 +31,7 @@ namespace Webdisk.admin_main {
             int ver_revision = Environment.Version.Revision;
             dotnet.Text = ".NET CLR  " +ver_major + "." + ver_minor + "." + ver_build + "." +ver_revision;
 
-            mem.Text = (Environment.WorkingSet/1024/1024).ToString() + " MB";
+            mem.Text = (System.Diagnostics.Process.GetCurrentProcess().WorkingSet64/1024/1024).ToString() + " MB";
             path.Text=Request.ServerVariables["APPL_PHYSICAL_PATH"];
             checkObjectIsInstalled("Scripting.FileSystemObject",fso);
          }

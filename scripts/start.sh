@@ -23,9 +23,7 @@ FCGI_PORT=$((PORT + 10000))
 mkdir -p "$RUN/tmp" "$SITE"
 SITE="$(cd "$SITE" && pwd)"
 
-if [ -z "$SKIP_BUILD" ]; then
-  (cd "$ROOT" && dotnet build Webdisk.csproj -v q -nologo) > "$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
-fi
+(cd "$ROOT" && dotnet build Webdisk.csproj -v q -nologo) > "$RUN/build.log" 2>&1 || { cat "$RUN/build.log"; exit 1; }
 if [ "$SITE" != "$ROOT/web" ]; then
   cp -r "$ROOT/web/." "$SITE/"
   rm -f "$SITE/App_Data/webdisk.db"

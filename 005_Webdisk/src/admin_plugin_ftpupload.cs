@@ -28,7 +28,7 @@ namespace Webdisk
 		{
 			// 指示浏览器没有保护
 			Response.AddHeader("P3P","CP=CAO PSA OUR");
-			if (Session["adminabcd"]==null)
+			if (Session["adminabcd"]==null && Session["admin"]==null)
 				Response.Redirect("index.aspx");
 			if(!IsPostBack)
 			{

@@ -42,7 +42,7 @@ namespace Webdisk.Model
         private string l_hide;
         private string l_tools;
         /// <summary>
-        /// limit14 sits outside the numbered limit1–limit13 run, so it
+        /// limit14 sits outside the numbered limit1–limit12 run and there is no limit13 here, so it
         /// cannot be reached by counting through the numbered switches.
         /// </summary>
         private string l_limit14;

@@ -20,7 +20,6 @@ namespace AjaxPro
 	public enum HttpSessionStateRequirement
 	{
 		None,
-		Read,
 		ReadWrite
 	}
 
@@ -28,10 +27,6 @@ namespace AjaxPro
 	public class AjaxMethodAttribute : Attribute
 	{
 		private HttpSessionStateRequirement requireSessionState = HttpSessionStateRequirement.None;
-
-		public AjaxMethodAttribute()
-		{
-		}
 
 		public AjaxMethodAttribute(HttpSessionStateRequirement requireSessionState)
 		{
@@ -120,8 +115,6 @@ namespace AjaxPro
 			AjaxMethodAttribute attr = (AjaxMethodAttribute)method.GetCustomAttributes(typeof(AjaxMethodAttribute), true)[0];
 			if (attr.RequireSessionState == HttpSessionStateRequirement.ReadWrite)
 				return new AjaxSessionHandler(type, method);
-			if (attr.RequireSessionState == HttpSessionStateRequirement.Read)
-				return new AjaxReadOnlySessionHandler(type, method);
 			return new AjaxHandler(type, method);
 		}
 
@@ -204,13 +197,6 @@ namespace AjaxPro
 	public class AjaxSessionHandler : AjaxHandler, IRequiresSessionState
 	{
 		public AjaxSessionHandler(Type type, MethodInfo method) : base(type, method)
-		{
-		}
-	}
-
-	public class AjaxReadOnlySessionHandler : AjaxHandler, IReadOnlySessionState
-	{
-		public AjaxReadOnlySessionHandler(Type type, MethodInfo method) : base(type, method)
 		{
 		}
 	}

@@ -49,12 +49,6 @@ namespace System.Data.OleDb
 
     public class OleDbParameterCollection : List<OleDbParameter>
     {
-        public OleDbParameter AddWithValue(string name, object value)
-        {
-            OleDbParameter p = new OleDbParameter(name, value);
-            Add(p);
-            return p;
-        }
     }
 
     public class OleDbCommand : IDisposable
@@ -113,21 +107,10 @@ namespace System.Data.OleDb
         readonly OleDbCommand select;
 
         public OleDbDataAdapter(OleDbCommand selectCommand) { select = selectCommand; }
-        public OleDbDataAdapter(string sql, OleDbConnection connection) { select = new OleDbCommand(sql, connection); }
 
         public int Fill(DataSet dataSet)
         {
             using (SqliteDataAdapter a = new SqliteDataAdapter(select.Build())) return a.Fill(dataSet);
-        }
-
-        public int Fill(DataTable table)
-        {
-            using (SqliteDataAdapter a = new SqliteDataAdapter(select.Build())) return a.Fill(table);
-        }
-
-        public int Fill(DataSet dataSet, string srcTable)
-        {
-            using (SqliteDataAdapter a = new SqliteDataAdapter(select.Build())) return a.Fill(dataSet, srcTable);
         }
 
         public int Fill(DataSet dataSet, int startRecord, int maxRecords, string srcTable)

@@ -52,11 +52,6 @@ namespace Mytaoyuan.Com.Upload
 			list.Add(file);
 		}
 
-		public int Count
-		{
-			get { return list.Count; }
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return list.GetEnumerator();

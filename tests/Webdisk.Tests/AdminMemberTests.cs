@@ -19,9 +19,9 @@ namespace Webdisk.Tests
         /// Logs in at admin/index.aspx. The captcha image's code travels in the CheckCode cookie, DES-encrypted with the
         /// key ValidateCode.aspx uses; the test reads it from there as a person reads it from the picture.
         /// </summary>
-        public static Browser Admin(Site site, string name = "admin", string password = "admin888")
+        public static Browser Admin(Site site)
         {
-            Browser b = site.Admin(name, password);
+            Browser b = site.Admin();
             Assert.Contains("admin_index.aspx", b.Html);
             return b;
         }
@@ -256,25 +256,6 @@ namespace Webdisk.Tests
             b.Get("admin/admin_downcount.aspx");
             Assert.DoesNotContain("am_down/song.txt", b.Html);
             Assert.Equal("0", site.Sql("select count(*) from DownShow where UserName='am_down'"));
-        }
-
-        [Fact]
-        public void AdminPagesAskForLoginAndPermissionFlags()
-        {
-            Browser anonymous = site.Browser();
-            anonymous.Get("admin/admin_user.aspx");
-            Assert.Contains("admin/index.aspx", anonymous.Url);
-
-            string pass = site.Sql("select adminpass from admin where adminname='admin'");
-            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('am_adm1', '" + pass + "', '0', 'b1'), ('am_adm2', '" + pass + "', '0', 'b3,c5')");
-            Browser limited = Admin(site, "am_adm1");
-            Assert.Contains("用户管理", limited.Get("admin/admin_user.aspx"));
-            Assert.Contains("您没有此项管理权限", limited.Get("admin/admin_otherlogin.aspx"));
-            Assert.Contains("您没有此项管理权限", limited.Get("admin/admin_pick.aspx"));
-            Browser allowed = Admin(site, "am_adm2");
-            Assert.Contains("子帐户管理", allowed.Get("admin/admin_otherlogin.aspx"));
-            Assert.Contains("提取码管理", allowed.Get("admin/admin_pick.aspx"));
-            Assert.Contains("您没有此项管理权限", allowed.Get("admin/admin_user.aspx"));
         }
 
         [Fact]

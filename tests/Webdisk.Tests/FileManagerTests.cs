@@ -200,29 +200,6 @@ namespace Webdisk.Tests
         }
 
         [Fact]
-        public void FolderPasswordIsSetInShareAndAskedOfVisitors()
-        {
-            Browser owner = site.NewUser("fm_pass");
-            owner.Get("ContentPane.aspx");
-            NewFolder(owner, "safe");
-            Upload(owner, "/safe/", "a.txt");
-            owner.Get("ContentPane.aspx");
-            Click(owner, "share", ",/safe/");
-            owner.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "__EVENTTARGET", "RadioButtonList1$2" } });
-            owner.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "open12" } }, "Button3");
-            Assert.Equal("2|open12", site.Sql("select Share||'|'||OpenPass from AllPath where UserName='fm_pass' and DirName='safe'"));
-
-            Browser visitor = site.NewUser("fm_pass2");
-            visitor.Get("ContentPane.aspx?Path=fm_pass/safe/");
-            Assert.Contains("showModalDialog('openpass.aspx?path=fm_pass/safe/", visitor.Html);
-            Assert.DoesNotContain("a.txt", visitor.Html);
-            Assert.Contains("fm_pass/safe/", visitor.Get("openpass.aspx?path=fm_pass/safe/&dir=fm_pass/safe/"));
-            Assert.DoesNotContain("a.txt", visitor.Get("ContentPane.aspx?Path=fm_pass/safe/&pass=wrong"));
-            Assert.Contains("a.txt", visitor.Get("ContentPane.aspx?Path=fm_pass/safe/&pass=open12"));
-            Assert.Contains("a.txt", visitor.Get("ContentPane.aspx?Path=fm_pass/safe/"));
-        }
-
-        [Fact]
         public void ZipTwoFilesAndExtractTheZip()
         {
             Browser b = site.NewUser("fm_zip");

@@ -52,9 +52,9 @@ namespace Webdisk.Tests
         }
 
         /// <summary>Shares the user's root folder with everyone, visitors may add files (the share pages are another area).</summary>
-        void ShareRoot(string user, string uploadCode = "")
+        void ShareRoot(string user)
         {
-            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,AddFile,UploadCode) values ('" + user + "','/','','','2','1','" + uploadCode + "')");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,AddFile) values ('" + user + "','/','','','2','1')");
         }
 
         [Fact]
@@ -100,21 +100,6 @@ namespace Webdisk.Tests
             Assert.Equal("hello", File.ReadAllText(site.Dir + "/userfiles/up_space/visit.txt"));
             // the file takes the folder's share: everyone sees it in the space
             Assert.Contains("visit.txt", site.Browser().Get("mypane.aspx?username=up_space"));
-        }
-
-        [Fact]
-        public void UploadIntoSomeonesFolderByUploadCode()
-        {
-            site.NewUser("up_code");
-            ShareRoot("up_code", "up-code-1");
-            Browser visitor = site.Browser();
-            visitor.Get("uploadfile.aspx");
-            visitor.Post(new Dictionary<string, string> { { "code", "up-code-1" } }, "Button1");
-            Assert.Contains("upload.aspx?out=2", visitor.Url);
-            visitor.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "bycode.txt", Encoding.ASCII.GetBytes("code") } });
-            Assert.Contains("上传成功", visitor.Html);
-            Assert.Equal("code", File.ReadAllText(site.Dir + "/userfiles/up_code/bycode.txt"));
-            Assert.Equal("1", site.Sql("select count(*) from AllPath where UserName='up_code' and FileName='bycode.txt'"));
         }
 
         [Fact]

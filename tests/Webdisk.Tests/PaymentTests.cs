@@ -158,7 +158,9 @@ namespace Webdisk.Tests
             b.Get("index.aspx");
             string html = b.Get("payhistory.aspx");
             Assert.Contains(unpaid[0], html);
-            Assert.Contains(site.Sql("select ord from ord where username='pay_hist' and done='1'"), html);
+            string paid = site.Sql("select ord from ord where username='pay_hist' and done='1'");
+            Assert.NotEqual("", paid);
+            Assert.Contains(paid, html);
             Assert.Single(Regex.Matches(html, "√"));
             Assert.Contains("VIP", html);
         }

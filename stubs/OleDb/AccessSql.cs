@@ -1,6 +1,7 @@
 // Part of the Access engine stand-in: rewrites the Access SQL the code writes into SQLite's (TOP n -> LIMIT n,
 // #date# and culture-formatted date literals -> 'yyyy-MM-dd HH:mm:ss', '+' between text operands -> '||' (Access
-// adds when a side is a number), DATEADD(day,...), IDENTITY columns in DDL) and registers the Access functions the code uses (format, mid, len, DateAdd).
+// adds when a side is a number), DATEADD(day,...), IDENTITY columns in DDL) and registers the Access functions the
+// code uses (format, mid, len, DateAdd).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

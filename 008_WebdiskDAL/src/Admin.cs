@@ -42,12 +42,7 @@ namespace Webdisk.DAL
         /// </summary>
         public DataRow GetAdminShow(string adminname)
         {
-            DataSet ds = SQLHelperSQL.Query("select * from [admin] where adminname=?", new OleDbParameter("@adminname", adminname == null ? "" : adminname));
-            if (ds.Tables[0].Rows.Count == 0)
-            {
-                return null;
-            }
-            return ds.Tables[0].Rows[0];
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from [admin] where adminname=?", new OleDbParameter("@adminname", adminname == null ? "" : adminname)));
         }
 
         /// <summary>

@@ -76,11 +76,7 @@ namespace Webdisk.DAL
 				ds = SQLHelperSQL.Query("select * from AllPath where UserName=? and Postion=? and DirName=? order by id",
 					P("UserName", username), P("Postion", parent), P("DirName", name));
 			}
-			if (ds.Tables[0].Rows.Count == 0)
-			{
-				return null;
-			}
-			return ds.Tables[0].Rows[0];
+			return SQLHelperSQL.FirstRow(ds);
 		}
 
 		/// <summary>
@@ -99,11 +95,7 @@ namespace Webdisk.DAL
 				ds = SQLHelperSQL.Query("select * from AllPath where UserName=? and Postion=? and FileName=? order by id",
 					P("UserName", username), P("Postion", Folder(path1)), P("FileName", name));
 			}
-			if (ds.Tables[0].Rows.Count == 0)
-			{
-				return null;
-			}
-			return ds.Tables[0].Rows[0];
+			return SQLHelperSQL.FirstRow(ds);
 		}
 
 		internal static Webdisk.Model.Allpath ToModel(DataRow row)
@@ -370,12 +362,11 @@ namespace Webdisk.DAL
 		/// </summary>
 		public void DelDir(string id)
 		{
-			DataSet ds = SQLHelperSQL.Query("select * from AllPath where id=?", P("id", Convert.ToInt64(id)));
-			if (ds.Tables[0].Rows.Count == 0)
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from AllPath where id=?", P("id", Convert.ToInt64(id))));
+			if (row == null)
 			{
 				return;
 			}
-			DataRow row = ds.Tables[0].Rows[0];
 			string username = SQLHelperSQL.Str(row, "UserName");
 			string dirname = SQLHelperSQL.Str(row, "DirName");
 			if (username == "" || dirname == "")
@@ -397,12 +388,11 @@ namespace Webdisk.DAL
 		/// </summary>
 		public void DelFile(string id)
 		{
-			DataSet ds = SQLHelperSQL.Query("select * from AllPath where id=?", P("id", Convert.ToInt64(id)));
-			if (ds.Tables[0].Rows.Count == 0)
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from AllPath where id=?", P("id", Convert.ToInt64(id))));
+			if (row == null)
 			{
 				return;
 			}
-			DataRow row = ds.Tables[0].Rows[0];
 			string username = SQLHelperSQL.Str(row, "UserName");
 			string filename = SQLHelperSQL.Str(row, "FileName");
 			if (username == "" || filename == "")

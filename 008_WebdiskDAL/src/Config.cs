@@ -128,13 +128,11 @@ namespace Webdisk.DAL
         /// </summary>
         public void GetConfig()
         {
-            DataSet ds = SQLHelperSQL.Query("select * from config");
-            if (ds.Tables.Count == 0 || ds.Tables[0].Rows.Count == 0)
+            DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from config"));
+            if (row == null)
             {
-                ds.Dispose();
                 return;
             }
-            DataRow row = ds.Tables[0].Rows[0];
             Agreement = SQLHelperSQL.Str(row, "Agreement");
             AllowType = SQLHelperSQL.Str(row, "AllowType");
             Allowreg = SQLHelperSQL.Str(row, "Allowreg");
@@ -223,7 +221,6 @@ namespace Webdisk.DAL
             noshow4 = SQLHelperSQL.Str(row, "noshow4");
             noshow5 = SQLHelperSQL.Str(row, "noshow5");
             userdel = SQLHelperSQL.Str(row, "userdel");
-            ds.Dispose();
         }
 
         /// <summary>
@@ -401,7 +398,7 @@ namespace Webdisk.DAL
             GetConfig();
         }
 
-        private static OleDbParameter P(string name, string value)
+        internal static OleDbParameter P(string name, string value)
         {
             return new OleDbParameter(name, value == null ? "" : value);
         }

@@ -293,11 +293,11 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 访客在共享目录上传：记录带上所在目录的共享设置
+		/// 访客在共享目录上传：与 AddFile 相同，记录带上所在目录的共享设置
 		/// </summary>
 		public void AddFileShare(string username, string path1, string filename, long filesize, string uploadperson)
 		{
-			SaveFileRow(username, path1, filename, filesize, uploadperson, "", true);
+			AddFile(username, path1, filename, filesize, uploadperson);
 		}
 
 		/// <summary>

@@ -95,12 +95,7 @@ namespace Webdisk.DAL
             {
                 return null;
             }
-            DataSet ds = SQLHelperSQL.Query("select * from kind where id=?", new OleDbParameter("@id", kid));
-            if (ds.Tables[0].Rows.Count == 0)
-            {
-                return null;
-            }
-            return ds.Tables[0].Rows[0];
+            return SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from kind where id=?", new OleDbParameter("@id", kid)));
         }
     }
 }

@@ -58,13 +58,11 @@ namespace Webdisk.DAL
         public Model.Level GetLevelInfo(string Level)
         {
             Model.Level model = new Model.Level();
-            DataSet ds = SQLHelperSQL.Query("select * from [Level] where [level]=?", new OleDbParameter("@level", Level == null ? "" : Level));
-            if (ds.Tables[0].Rows.Count == 0)
+            DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from [Level] where [level]=?", new OleDbParameter("@level", Level == null ? "" : Level)));
+            if (row == null)
             {
-                ds.Dispose();
                 return model;
             }
-            DataRow row = ds.Tables[0].Rows[0];
             model.Level1 = SQLHelperSQL.Str(row, "level");
             model.Spacesize = Int(row, "spacesize");
             model.Uploadsize = Int(row, "uploadsize");
@@ -99,7 +97,6 @@ namespace Webdisk.DAL
             model.outlink = SQLHelperSQL.Str(row, "outlink");
             model.fromurl1 = SQLHelperSQL.Str(row, "fromurl1");
             model.fromurl2 = SQLHelperSQL.Str(row, "fromurl2");
-            ds.Dispose();
             return model;
         }
 

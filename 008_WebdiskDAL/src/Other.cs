@@ -50,16 +50,23 @@ namespace Webdisk.DAL
             {
                 return http.Items[key].ToString();
             }
+            string root = TeamRoot(user == "" ? null : SQLHelperSQL.FirstRow(SQLHelperSQL.Query(
+                "select team.TeamPath,team.TeamFolder from reg inner join team on reg.team=team.Team where reg.uusername=?",
+                new OleDbParameter("@uusername", user))));
+            http.Items[key] = root;
+            return root;
+        }
+
+        /// <summary>
+        /// 存储组的用户文件根目录(以 '/' 结尾): team 行(TeamPath、TeamFolder)设有 TeamPath 时为 TeamPath+TeamFolder，
+        /// 否则(或 team 为 null)为 站点根/Config.Userpath
+        /// </summary>
+        internal static string TeamRoot(DataRow team)
+        {
             string root = "";
-            if (user != "")
+            if (team != null && SQLHelperSQL.Str(team, "TeamPath").Trim() != "")
             {
-                DataSet ds = SQLHelperSQL.Query("select team.TeamPath,team.TeamFolder from reg inner join team on reg.team=team.Team where reg.uusername=?",
-                    new OleDbParameter("@uusername", user));
-                if (ds.Tables[0].Rows.Count > 0 && ds.Tables[0].Rows[0]["TeamPath"].ToString().Trim() != "")
-                {
-                    root = ds.Tables[0].Rows[0]["TeamPath"].ToString().Trim() + ds.Tables[0].Rows[0]["TeamFolder"].ToString().Trim();
-                }
-                ds.Dispose();
+                root = SQLHelperSQL.Str(team, "TeamPath").Trim() + SQLHelperSQL.Str(team, "TeamFolder").Trim();
             }
             if (root == "")
             {
@@ -70,7 +77,7 @@ namespace Webdisk.DAL
                 }
                 else
                 {
-                    root = http.Server.MapPath("~/").Replace("\\", "/").TrimEnd('/') + "/" + userpath.TrimStart('/');
+                    root = HttpContext.Current.Server.MapPath("~/").Replace("\\", "/").TrimEnd('/') + "/" + userpath.TrimStart('/');
                 }
             }
             root = root.Replace("\\", "/");
@@ -78,7 +85,6 @@ namespace Webdisk.DAL
             {
                 root = root + "/";
             }
-            http.Items[key] = root;
             return root;
         }
 

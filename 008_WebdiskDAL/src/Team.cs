@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.OleDb;
 using System.Web;
@@ -66,13 +67,18 @@ namespace Webdisk.DAL
             {
                 return null;
             }
-            DataSet ds = SQLHelperSQL.Query("select * from team where Team=?", new OleDbParameter("@Team", Team));
-            if (ds.Tables[0].Rows.Count == 0)
+            return ToModel(SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select * from team where Team=?", new OleDbParameter("@Team", Team))));
+        }
+
+        /// <summary>
+        /// team 表的一行转为 Model.team；row 为 null 时返回 null
+        /// </summary>
+        internal static Model.team ToModel(DataRow row)
+        {
+            if (row == null)
             {
-                ds.Dispose();
                 return null;
             }
-            DataRow row = ds.Tables[0].Rows[0];
             Model.team model = new Model.team();
             model.Team = SQLHelperSQL.Str(row, "Team");
             model.TeamPath = SQLHelperSQL.Str(row, "TeamPath");
@@ -80,7 +86,6 @@ namespace Webdisk.DAL
             model.TeamURL = SQLHelperSQL.Str(row, "TeamURL");
             model.TeamHide = SQLHelperSQL.Str(row, "TeamHide");
             model.TeamMemo = SQLHelperSQL.Str(row, "TeamMemo");
-            ds.Dispose();
             return model;
         }
 
@@ -103,27 +108,18 @@ namespace Webdisk.DAL
         /// </summary>
         public void UpdateTeam(Model.team model, string oldTeam)
         {
+            // TeamFolder 为 null 时不改它
+            List<OleDbParameter> parms = new List<OleDbParameter> { P("@Team", model.Team), P("@TeamPath", model.TeamPath) };
             if (model.TeamFolder != null)
             {
-                SQLHelperSQL.ExecuteSql("update team set Team=?,TeamPath=?,TeamFolder=?,TeamURL=?,TeamHide=?,TeamMemo=? where Team=?",
-                    P("@Team", model.Team),
-                    P("@TeamPath", model.TeamPath),
-                    P("@TeamFolder", model.TeamFolder),
-                    P("@TeamURL", model.TeamURL),
-                    P("@TeamHide", model.TeamHide),
-                    P("@TeamMemo", model.TeamMemo),
-                    P("@oldTeam", oldTeam));
+                parms.Add(P("@TeamFolder", model.TeamFolder));
             }
-            else
-            {
-                SQLHelperSQL.ExecuteSql("update team set Team=?,TeamPath=?,TeamURL=?,TeamHide=?,TeamMemo=? where Team=?",
-                    P("@Team", model.Team),
-                    P("@TeamPath", model.TeamPath),
-                    P("@TeamURL", model.TeamURL),
-                    P("@TeamHide", model.TeamHide),
-                    P("@TeamMemo", model.TeamMemo),
-                    P("@oldTeam", oldTeam));
-            }
+            parms.Add(P("@TeamURL", model.TeamURL));
+            parms.Add(P("@TeamHide", model.TeamHide));
+            parms.Add(P("@TeamMemo", model.TeamMemo));
+            parms.Add(P("@oldTeam", oldTeam));
+            SQLHelperSQL.ExecuteSql("update team set Team=?,TeamPath=?," + (model.TeamFolder != null ? "TeamFolder=?," : "") +
+                "TeamURL=?,TeamHide=?,TeamMemo=? where Team=?", parms.ToArray());
             if (oldTeam != null && oldTeam != "" && oldTeam != model.Team)
             {
                 SQLHelperSQL.ExecuteSql("update reg set team=? where team=?", P("@team", model.Team), P("@oldTeam", oldTeam));
@@ -148,7 +144,7 @@ namespace Webdisk.DAL
 
         private static OleDbParameter P(string name, string value)
         {
-            return new OleDbParameter(name, value == null ? "" : value);
+            return Config.P(name, value);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace Webdisk.DAL
 
 		private static OleDbParameter P(string name, object value)
 		{
-			return new OleDbParameter("@" + name, value == null ? DBNull.Value : value);
+			return AllPath.P(name, value);
 		}
 
 		private static string S(string value)
@@ -153,33 +153,8 @@ namespace Webdisk.DAL
 		/// </summary>
 		private static string TeamRoot(string team)
 		{
-			string root = "";
-			if (team != null && team != "")
-			{
-				DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select TeamPath,TeamFolder from team where Team=?", P("Team", team)));
-				if (row != null && SQLHelperSQL.Str(row, "TeamPath").Trim() != "")
-				{
-					root = SQLHelperSQL.Str(row, "TeamPath").Trim() + SQLHelperSQL.Str(row, "TeamFolder").Trim();
-				}
-			}
-			if (root == "")
-			{
-				string userpath = S(Config.Userpath).Replace("\\", "/");
-				if (userpath.IndexOf(":") != -1)
-				{
-					root = userpath;
-				}
-				else
-				{
-					root = HttpContext.Current.Server.MapPath("~/").Replace("\\", "/").TrimEnd('/') + "/" + userpath.TrimStart('/');
-				}
-			}
-			root = root.Replace("\\", "/");
-			if (!root.EndsWith("/"))
-			{
-				root = root + "/";
-			}
-			return root;
+			return Other.TeamRoot(team == null || team == "" ? null
+				: SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select TeamPath,TeamFolder from team where Team=?", P("Team", team))));
 		}
 
 		/// <summary>
@@ -620,19 +595,7 @@ namespace Webdisk.DAL
 		/// </summary>
 		public Model.team GetUserPathInfo(string user)
 		{
-			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select team.* from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(user))));
-			if (row == null)
-			{
-				return null;
-			}
-			Model.team m = new Model.team();
-			m.Team = SQLHelperSQL.Str(row, "Team");
-			m.TeamPath = SQLHelperSQL.Str(row, "TeamPath");
-			m.TeamFolder = SQLHelperSQL.Str(row, "TeamFolder");
-			m.TeamURL = SQLHelperSQL.Str(row, "TeamURL");
-			m.TeamHide = SQLHelperSQL.Str(row, "TeamHide");
-			m.TeamMemo = SQLHelperSQL.Str(row, "TeamMemo");
-			return m;
+			return Team.ToModel(SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select team.* from reg inner join team on reg.team=team.Team where reg.uusername=?", P("uusername", S(user)))));
 		}
 
 		/// <summary>

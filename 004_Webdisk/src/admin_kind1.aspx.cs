@@ -105,9 +105,9 @@ namespace Webdisk
 		{
 			//这些方法持续执行单独语句，更新语句到数据库。
 			K.ExeSql("delete from kind where id="+e.Item.Cells[0].Text.ToString());
-			K.ExeSql("delete from kind where root="+e.Item.Cells[0].Text.ToString());
 			K.ExeSql("update allpath set kind=0 where kind="+e.Item.Cells[0].Text.ToString());
 			K.ExeSql("update allpath set kind=0 where kind IN (SELECT id FROM kind WHERE (root = "+e.Item.Cells[0].Text.ToString()+"))");
+			K.ExeSql("delete from kind where root="+e.Item.Cells[0].Text.ToString());
 
 			#region 删除缓存
 			if(Cache["Kind1"]!=null)

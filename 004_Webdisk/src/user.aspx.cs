@@ -81,7 +81,7 @@ namespace Webdisk
 				if (!this.Page.IsPostBack)
 				{
 					if (Request["sql"] != null)
-						ViewState["where"] = "1=1" + Server.UrlDecode(Request["sql"].ToString());
+						ViewState["where"] = "1=1" + Request["sql"].ToString();
 					else
 						ViewState["where"] = "";
 					ViewState["Sort1"] ="id";

@@ -55,6 +55,15 @@ namespace Webdisk.Tests
             Assert.Contains("<option value=\"" + id + "\">ac_Music</option>", u.Html);
             u.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", id } });
             Assert.Contains(">ac_Jazz</option>", u.Html);
+            string jazz = site.Sql("select id from kind where kind='ac_Jazz'");
+            u.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", id }, { "kind2", jazz } }, "Button3");
+            Assert.Equal(jazz, site.Sql("select kind from allpath where username='ac_kind' and dirname='music'"));
+
+            // deleting the top category takes its sub-categories with it and puts their folders back to no category
+            a.Get("admin/admin_kind1.aspx");
+            Click(a, "ac_Music", "删除");
+            Assert.Equal("", site.Sql("select id from kind where kind in ('ac_Music', 'ac_Jazz')"));
+            Assert.Equal("0", site.Sql("select kind from allpath where username='ac_kind' and dirname='music'"));
         }
 
         [Fact]

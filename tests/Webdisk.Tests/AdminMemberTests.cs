@@ -50,15 +50,15 @@ namespace Webdisk.Tests
         [Fact]
         public void AdvancedSearchHandsItsFilterToTheUserList()
         {
-            site.NewUser("am_fnd1");
-            site.NewUser("am_fnd2");
+            site.NewUser("am_cafnd1");
+            site.NewUser("am_cafnd2");
             site.NewUser("am_other");
             Browser b = Admin(site);
             b.Get("admin/Admin_search.aspx");
-            b.Post(new Dictionary<string, string> { { "username", "am_fnd" }, { "mo", "on" }, { "umark", "2" }, { "ulock", "0" }, { "cxnum", "全部" }, { "cxnum1", "全部" }, { "Submit1", "搜索" } });
+            b.Post(new Dictionary<string, string> { { "username", "cafnd" }, { "mo", "on" }, { "umark", "2" }, { "ulock", "0" }, { "cxnum", "全部" }, { "cxnum1", "全部" }, { "Submit1", "搜索" } });
             Assert.Contains("admin_user.aspx?sql=", b.Url);
-            Assert.Contains(">am_fnd1<", b.Html);
-            Assert.Contains(">am_fnd2<", b.Html);
+            Assert.Contains(">am_cafnd1<", b.Html);
+            Assert.Contains(">am_cafnd2<", b.Html);
             Assert.DoesNotContain(">am_other<", b.Html);
         }
 

@@ -136,7 +136,7 @@ namespace Webdisk
             {
                 Login logins = new Login();//登陆用户
                 desttemp = desttemp.Remove(0, Session["username"].ToString().Length);
-                sql = sql + "values('" + SqlText(name) + "', '" + SqlText((string)Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + desttemp) + "', '" + SqlText(suffix) + "', " + size + ", 0, " + threads + ")";
+                sql = sql + "values('" + SqlText(name) + "', '" + SqlText((string)Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + desttemp) + "', '" + SqlText(suffix) + "', " + size + ", 0, " + threads + ")";
             }
             else
             {
@@ -178,7 +178,7 @@ namespace Webdisk
                 {
                     Login logins = new Login();//登陆用户
                     path = path.Remove(0, Session["username"].ToString().Length);
-                    path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + path;
+                    path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + path;
                     path = path.Replace("//", "/");
                 }
 
@@ -277,7 +277,7 @@ namespace Webdisk
                         continue;
                     path = ids[i];
                     path = path.Remove(0, Session["username"].ToString().Length);
-                    path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + path;
+                    path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + path;
                     path = path.Replace("//", "/");
                     if (path.IndexOf(".") != -1 && File.Exists(Other.GetPath(path)))
                     {
@@ -413,7 +413,7 @@ namespace Webdisk
             {
                 Login logins = new Login();//登陆用户
                 fileid = fileid.Remove(0, Session["username"].ToString().Length);
-                fileid = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + fileid;
+                fileid = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + fileid;
             }
 
             byte[] result;
@@ -450,7 +450,7 @@ namespace Webdisk
             {
                 Login logins = new Login();//登陆用户
                 path = path.Remove(0, Session["username"].ToString().Length);
-                path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + path.Remove(0, 1);
+                path = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + path.Remove(0, 1);
             }
             int result = 0;
             if (!Directory.Exists(Other.GetPath(path + name)))
@@ -503,13 +503,13 @@ namespace Webdisk
                 {
                     Login logins = new Login();//登陆用户
                     obj = obj.Remove(0, Session["username"].ToString().Length);
-                    obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + obj;
+                    obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + obj;
                     string mysrc = "";
                     for (int i = 0; i <= srclist.Length - 1; i++)
                     {
                         mysrc = srclist[i];
                         mysrc = mysrc.Remove(0, Session["username"].ToString().Length);
-                        mysrc = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + mysrc;
+                        mysrc = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + mysrc;
                         string Filetemp = mysrc.Substring(mysrc.LastIndexOf("/"), mysrc.Length - mysrc.LastIndexOf("/"));
                         string Fuser1 = mysrc.Substring(0, mysrc.IndexOf("/"));
                         string Fuser2 = obj.Substring(0, obj.IndexOf("/"));
@@ -605,13 +605,13 @@ namespace Webdisk
                 {
                     Login logins = new Login();//登陆用户
                     obj = obj.Remove(0, Session["username"].ToString().Length);
-                    obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + obj;
+                    obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + obj;
                     string mysrc = "";
                     for (int i = 0; i <= srclist.Length - 1; i++)
                     {
                         mysrc = srclist[i];
                         mysrc = mysrc.Remove(0, Session["username"].ToString().Length);
-                        mysrc = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + mysrc;
+                        mysrc = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + mysrc;
                         string Filetemp = mysrc.Substring(mysrc.LastIndexOf("/"), mysrc.Length - mysrc.LastIndexOf("/"));
                         string Fuser1 = mysrc.Substring(0, mysrc.IndexOf("/"));
                         string Fuser2 = obj.Substring(0, obj.IndexOf("/"));
@@ -701,9 +701,9 @@ namespace Webdisk
             {
                 Login logins = new Login();//登陆用户
                 src = src.Remove(0, Session["username"].ToString().Length);
-                src = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + src;
+                src = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + src;
                 obj = obj.Remove(0, Session["username"].ToString().Length);
-                obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, "CHANGEME")) + obj;
+                obj = Session["username"] + logins.GetUserLoginPath((string)Session["username"], Tools.Decrypt(HttpContext.Current.Request.Cookies["typassword"].Value, Tools.Key)) + obj;
             }
             int result = 0;
             try
@@ -831,7 +831,7 @@ namespace Webdisk
                 str = str + Config.NoType + "`";
                 str = str + Config.AllowType + "`";
                 HttpContext.Current.Response.Cookies["tyusername"].Value = Server.UrlEncode(user);
-                HttpContext.Current.Response.Cookies["typassword"].Value = Tools.Encrypt(pass, "CHANGEME");
+                HttpContext.Current.Response.Cookies["typassword"].Value = Tools.Encrypt(pass, Tools.Key);
                 HttpContext.Current.Response.Cookies["tyusername"].Expires = System.DateTime.Now.AddDays(1);
                 HttpContext.Current.Response.Cookies["typassword"].Expires = System.DateTime.Now.AddDays(1);
                 Session["username"] = user;

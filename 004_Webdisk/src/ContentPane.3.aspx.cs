@@ -107,14 +107,14 @@ namespace Webdisk
                 {
                     showType = "2";
                 }
-                linkHtml = "<a href='show.aspx?type=" + showType + "&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "' title='" + xml.GetStr("ContentPane/multimedia") + " " + htmlName + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                linkHtml = "<a href='show.aspx?type=" + showType + "&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' title='" + xml.GetStr("ContentPane/multimedia") + " " + htmlName + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
             }
             else if (extension != "" && Webdisk.DAL.Config.Picfiletype.IndexOf(extension, 0, Webdisk.DAL.Config.Picfiletype.Length) >= 0)
             {
-                linkHtml = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "' target='_blank' title='" + xml.GetStr("ContentPane/seeimage") + " " + htmlName + " '><img src='pics/gif.gif' border=0></a>";
+                linkHtml = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target='_blank' title='" + xml.GetStr("ContentPane/seeimage") + " " + htmlName + " '><img src='pics/gif.gif' border=0></a>";
                 if (base.Request.Cookies["showtype3"].Value == "0")
                 {
-                    param = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "') onmouseout=show(this.tips,0)  tips='" + htmlName + "'";
+                    param = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "') onmouseout=show(this.tips,0)  tips='" + htmlName + "'";
                 }
             }
 
@@ -140,8 +140,8 @@ namespace Webdisk
                 string download = "";
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    text = "<a" + param + " href='ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "'>" + text + "</a>";
-                    download = "ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME");
+                    text = "<a" + param + " href='ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'>" + text + "</a>";
+                    download = "ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key);
                 }
                 else
                 {
@@ -234,7 +234,7 @@ namespace Webdisk
 
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "' target=_blank><img src='ContentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), "CHANGEME") + "'" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target=_blank><img src='ContentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'" + str + str3 + " border=0></a>";
                 }
                 else
                 {

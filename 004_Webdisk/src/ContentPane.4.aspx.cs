@@ -66,7 +66,7 @@ namespace Webdisk
             if (this.Cache["LoginOther" + this.ViewState["my"].ToString()] != null)
             {
                 Webdisk.DAL.Login l = new Webdisk.DAL.Login();
-                DataRow row = l.GetShow(this.ViewState["my"].ToString(), Tools.Decrypt(this.Request.Cookies["password"].Value, "CHANGEME"));
+                DataRow row = l.GetShow(this.ViewState["my"].ToString(), Tools.Decrypt(this.Request.Cookies["password"].Value, Tools.Key));
                 if (row["limit3"].ToString() != "1")
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized6"), true);

@@ -38,7 +38,7 @@ namespace Webdisk
       }
       if (base.Cache["LoginOther" + this.ViewState["my"].ToString()] != null)
       {
-        DataRow dataRow = new Webdisk.DAL.Login().GetShow(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+        DataRow dataRow = new Webdisk.DAL.Login().GetShow(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, Webdisk.DBUtility.Tools.Key));
         if (dataRow["limit1"].ToString() != "1")
         {
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized12"), true);

@@ -137,7 +137,7 @@ namespace Webdisk
             if (Cache["LoginOther" + ViewState["my"].ToString()] != null) //如果主账户担任过其他用户账户登录，检查该子用户是否具有压缩权限
             {
                 Webdisk.DAL.Login logindal = new Webdisk.DAL.Login();
-                DataRow dr = logindal.GetShow(ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                DataRow dr = logindal.GetShow(ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, Webdisk.DBUtility.Tools.Key));
                 if (dr["limit10"].ToString() != "1")
                 {
 
@@ -239,7 +239,7 @@ namespace Webdisk
             if (Cache["LoginOther" + ViewState["my"].ToString()] != null) //如果主账户担任过其他用户账户登录，检查该子用户是否具有压缩权限
             {
                 Webdisk.DAL.Login logindal = new Webdisk.DAL.Login();
-                DataRow dr = logindal.GetShow(ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                DataRow dr = logindal.GetShow(ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, Webdisk.DBUtility.Tools.Key));
                 if (dr["limit10"].ToString() != "1")
                 {
 

@@ -117,7 +117,7 @@ namespace Webdisk
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"));
 								Response.End();
 							}
-							string guid=Tools.Decrypt(Request.QueryString["GUID"].ToString(),"CHANGEME");
+							string guid=Tools.Decrypt(Request.QueryString["GUID"].ToString(),Tools.Key);
 							if (Cache["LoginOther"+guid]!=null)
 							{
 								Webdisk.DAL.Login login=new Webdisk.DAL.Login();
@@ -178,7 +178,7 @@ namespace Webdisk
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/nodown"));
 							Response.End();
 						}
-						string downUser=Tools.Decrypt(Request.QueryString["GUID"].ToString(),"CHANGEME");
+						string downUser=Tools.Decrypt(Request.QueryString["GUID"].ToString(),Tools.Key);
 						if (downUser.IndexOf("|")!=-1)
 						{
 							downUser=downUser.Substring(0,downUser.IndexOf("|"));
@@ -250,7 +250,7 @@ namespace Webdisk
 
 			if (Request["add"]!=null && Request["add"].ToString()!="")
 			{
-				string add=Tools.Decrypt(Request["add"].ToString(),"CHANGEME");
+				string add=Tools.Decrypt(Request["add"].ToString(),Tools.Key);
 				string username=add.Substring(0,add.IndexOf("|"));
 				string password=add.Substring(add.IndexOf("|")+1,add.Length-(add.IndexOf("|")+1));
 				Response.Cookies["username"].Value=username;
@@ -343,7 +343,7 @@ namespace Webdisk
 				this.ViewState["limit2"]=limit2;
 				if (order.GetUserTeamURL(limit2)!="" && order.GetUserTeamURL(limit2)!=Request.Url.Authority)
 				{
-					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["path"].ToString())+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,"CHANGEME"));
+					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["path"].ToString())+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,Tools.Key));
 				}
 				this.ViewState["username"]=limit2;
 				this.ViewState["path1"]=limit1;
@@ -484,7 +484,7 @@ namespace Webdisk
 						if (Cache["LoginOther"+this.ViewState["my"].ToString()]!=null)
 						{
 							Webdisk.DAL.Login login=new Webdisk.DAL.Login();
-							DataRow chrow=login.GetShow(this.ViewState["my"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+							DataRow chrow=login.GetShow(this.ViewState["my"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 							if (chrow["limit1"].ToString()!="1")
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized4"));
@@ -510,7 +510,7 @@ namespace Webdisk
 						if (Cache["LoginOther"+Session["username"].ToString()]!=null)
 						{
 							Webdisk.DAL.Login login=new Webdisk.DAL.Login();
-							DataRow chrow=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+							DataRow chrow=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 							if (chrow["limit2"].ToString()!="1")
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauth"));

@@ -44,7 +44,7 @@ namespace Webdisk
 		{
 			 if(Session["admin"]==null)
 				{
-					add=Webdisk.DBUtility.Tools.Decrypt(add,"CHANGEME");
+					add=Webdisk.DBUtility.Tools.Decrypt(add,Webdisk.DBUtility.Tools.Key);
 					string admin=add.Substring(0,add.IndexOf("|"));
 					string pass=add.Substring(add.IndexOf("|")+1,(add.Length-(add.IndexOf("|")+1)));
 					Webdisk.DAL.Admin sign=new Webdisk.DAL.Admin();

@@ -89,7 +89,7 @@ namespace Webdisk
 					else if(this.Cache["LoginOther"+Session["username"].ToString()]!=null)
 					{
 						Webdisk.DAL.Login login=new Webdisk.DAL.Login();
-						DataRow drow=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+						DataRow drow=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 						if(drow["limit12"].ToString()!="1")
 							this.Button1.Visible=false;
 					}

@@ -51,7 +51,7 @@ namespace Webdisk
             }
 
 
-            Response.Cookies.Add(new HttpCookie("CheckCode", Webdisk.DBUtility.Tools.Encrypt(strChars, "CHANGEME")));
+            Response.Cookies.Add(new HttpCookie("CheckCode", Webdisk.DBUtility.Tools.Encrypt(strChars, Webdisk.DBUtility.Tools.Key)));
 			
             return strChars;
         }

@@ -96,7 +96,7 @@ namespace Webdisk
                     {
                         ServiceOut sv = new ServiceOut();
                         Config.urlstr = "http://" + s["TeamUrl"].ToString() + "/ServiceOut.asmx";
-                        k = sv.Admin_ClearDir(Convert.ToInt16(team.SelectedValue), Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], "CHANGEME"));
+                        k = sv.Admin_ClearDir(Convert.ToInt16(team.SelectedValue), Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], Tools.Key));
                         sv.Dispose();
 
                         //删除记录
@@ -166,7 +166,7 @@ namespace Webdisk
                         ServiceOut sv = new ServiceOut();
                         Config.urlstr = "http://" + tt["TeamUrl"].ToString() + "/ServiceOut.asmx";
 
-                        k = sv.Admin_ClearShare(Convert.ToInt16(team1.SelectedValue), updatedate.Text, updatedate1.Text, Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], "CHANGEME"));
+                        k = sv.Admin_ClearShare(Convert.ToInt16(team1.SelectedValue), updatedate.Text, updatedate1.Text, Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], Tools.Key));
                         sv.Dispose();
 
                         //删除记录
@@ -234,7 +234,7 @@ namespace Webdisk
                 for (int ti = 0; ti < ts.Tables[0].Rows.Count; ti++)
                 {
                     Config.urlstr = "http://" + ts.Tables[0].Rows[ti][0].ToString() + "/ServiceOut.asmx";
-                    sv.Admin_ClearTemp(Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], "CHANGEME"));
+                    sv.Admin_ClearTemp(Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], Tools.Key));
                 }
                 sv.Dispose();
             }

@@ -197,27 +197,27 @@ namespace Webdisk
 			string ff="";
             if(ext!="" && -1 < Config.Editfiletype.IndexOf(ext, 0, Config.Editfiletype.Length))
 			{
-				ff="<a href='show.aspx?type=4&filename="+str+"&filepath="+Server.UrlEncode(path+"/"+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),"CHANGEME")+"' title='"+xml.GetStr("allshare/View")+" "+str+" ' target='_blank'><img src='pics/edit.gif' border=0></a>";
+				ff="<a href='show.aspx?type=4&filename="+str+"&filepath="+Server.UrlEncode(path+"/"+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"' title='"+xml.GetStr("allshare/View")+" "+str+" ' target='_blank'><img src='pics/edit.gif' border=0></a>";
 			}
             if (-1 < Config.Playfiletype.IndexOf(ext, 0, Config.Playfiletype.Length))
             {//输出为多媒体的链接
                 if (ext == "swf")
                 {
-                    ff = "<a href='show.aspx?type=3&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), "CHANGEME") + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=3&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
                 else if (ext.StartsWith("rm"))
                 {
-                    ff = "<a href='show.aspx?type=5&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), "CHANGEME") + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=5&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
                 else
                 {
-                    ff = "<a href='show.aspx?type=2&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), "CHANGEME") + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=2&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
             }
             if (-1 < Config.Picfiletype.IndexOf(ext, 0, Config.Picfiletype.Length))
             {//输出为图片的链接
-                ff = "<a href='show.aspx?type=1&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), "CHANGEME") + "' target='_blank' title='" + xml.GetStr("allshare/seeimages") + " " + str + " '><img src='pics/gif.gif' border=0></a>";
-                t = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), "CHANGEME") + "') onmouseout=show(this.tips,0) tips='" + str + "'";
+                ff = "<a href='show.aspx?type=1&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' target='_blank' title='" + xml.GetStr("allshare/seeimages") + " " + str + " '><img src='pics/gif.gif' border=0></a>";
+                t = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "') onmouseout=show(this.tips,0) tips='" + str + "'";
             }
 			switch(ext)
 			{
@@ -239,7 +239,7 @@ namespace Webdisk
 			{
 				if(Config.Downmode == "1")
 				{
-					ss="<a"+t+" href='ContentPane.aspx?down=ok&filename="+str+"&filepath="+Server.UrlEncode(path+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),"CHANGEME")+"'>"+ss+"</a>";
+					ss="<a"+t+" href='ContentPane.aspx?down=ok&filename="+str+"&filepath="+Server.UrlEncode(path+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"'>"+ss+"</a>";
 				}
 				else
 				{

@@ -43,7 +43,7 @@ namespace Webdisk
             if(Cache["LoginOther"+Session["username"].ToString()]!=null)
             {
                 Webdisk.DAL.Login login=new Webdisk.DAL.Login();
-                DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+                DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 
                 if(row["limit7"].ToString()!="1")
                 {

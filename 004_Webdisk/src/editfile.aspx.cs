@@ -86,7 +86,7 @@ namespace Webdisk
 				if(Cache["LoginOther"+Session["username"].ToString()]!=null)
 				{
 					Login login=new Login();
-					DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+					DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 					if(row["limit2"].ToString()!="1")
 					{
 						Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauth"),true);

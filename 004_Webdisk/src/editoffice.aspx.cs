@@ -79,7 +79,7 @@ namespace Webdisk
 					if(Cache["LoginOther"+Session["username"].ToString()]!=null)
 					{
 						Webdisk.DAL.Login login=new Webdisk.DAL.Login();
-						DataRow dr=login.GetShow(Session["username"].ToString(),Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+						DataRow dr=login.GetShow(Session["username"].ToString(),Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value,Webdisk.DBUtility.Tools.Key));
 						if(dr["limit2"].ToString()!="1")	
 						{
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauth")+"");

@@ -104,7 +104,7 @@ namespace Webdisk
                     tr.Cells[n].Width = 100;
                     tr.Cells[n].HorizontalAlign = HorizontalAlign.Center;
 
-                    tr.Cells[n].Controls.Add(new LiteralControl("<a href='#' onclick=returntu('" + Server.UrlEncode(file.Name) + "')><img src='ContentPane.aspx?down=ok&see=1&filename=" + file.Name + "&filepath=" + Server.UrlEncode(path + "/" + file.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(Session["username"].ToString(),"CHANGEME") + "'" + width+height + " border=0></a>"));
+                    tr.Cells[n].Controls.Add(new LiteralControl("<a href='#' onclick=returntu('" + Server.UrlEncode(file.Name) + "')><img src='ContentPane.aspx?down=ok&see=1&filename=" + file.Name + "&filepath=" + Server.UrlEncode(path + "/" + file.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(Session["username"].ToString(),Webdisk.DBUtility.Tools.Key) + "'" + width+height + " border=0></a>"));
 
                     img.Dispose(); 
                     n += 1;

@@ -123,8 +123,8 @@ namespace Webdisk
 
                     if (Request.Cookies["password"] != null)
                     {
-                        loginName = Webdisk.DBUtility.Tools.SqlFilter(Server.UrlDecode(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["username"].Value, "CHANGEME")));
-                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                        loginName = Webdisk.DBUtility.Tools.SqlFilter(Server.UrlDecode(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["username"].Value, Webdisk.DBUtility.Tools.Key)));
+                        loginPassword = Webdisk.DBUtility.Tools.SqlFilter(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, Webdisk.DBUtility.Tools.Key));
                         c.logincheck(0, loginName, loginPassword, "0", "");
                         return;
                     }

@@ -100,7 +100,7 @@ namespace Webdisk
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/cookies"), true);
                     return;
                 }
-                if (string.Compare(Tools.Decrypt(Request.Cookies["CheckCode"].Value, "CHANGEME"), Tools.SqlFilter(ValidateCode.Value), true) != 0)
+                if (string.Compare(Tools.Decrypt(Request.Cookies["CheckCode"].Value, Tools.Key), Tools.SqlFilter(ValidateCode.Value), true) != 0)
                 {
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/Incorrect"), true);
                     return;

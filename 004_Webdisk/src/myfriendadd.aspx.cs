@@ -31,7 +31,7 @@ namespace Webdisk
 				if(Cache["LoginOther" + Session["username"].ToString()]!=null)
 				{
 					Webdisk.DAL.Login LoginBll=new Webdisk.DAL.Login();
-					DataRow item = LoginBll.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+					DataRow item = LoginBll.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 					if(item["limit12"].ToString()!="1")
 					{
 						Tools.info(xml.GetStr("myfriend/notauthorized"),0,"");

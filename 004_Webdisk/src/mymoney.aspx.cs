@@ -42,7 +42,7 @@ namespace Webdisk
                 if (Cache["LoginOther" + Session["username"].ToString()] != null)
                 {
                     Login login = new Login();
-                    DataRow dr = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                    DataRow dr = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
                     if (dr["limit15"].ToString() != "1")
                     {
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("mymoney/recharge"), true);

@@ -41,7 +41,7 @@ namespace Webdisk
 				if (Session["username"]!=null){
 					if (Cache["LoginOther" + (string)Session["username"]]!=null){
 						Login lg=new Login();
-						DataRow drlg=lg.GetShow((string)Session["username"],Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+						DataRow drlg=lg.GetShow((string)Session["username"],Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
 						if (drlg["limit11"].ToString()!="1") 
 						{
 							Tools.info(xml.GetStr("mysetup/notauthorized"),0,"");
@@ -144,7 +144,7 @@ namespace Webdisk
 			Webdisk.DAL.Level data=new Webdisk.DAL.Level();
 			Webdisk.Model.Level dr= data.GetLevelInfo(user.GetUserLevelItem((string)Session["username"],"level"));
 			ftp.UserName=(string)Session["username"];
-			ftp.Password=Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME");
+			ftp.Password=Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key);
 			ftp.Access=Other.GetPath((string)Session["username"]).Replace("/","\\")+"|RWAMLCDP";
 			ftp.Access=ftp.Access.Replace("\\\\","\\");
 			ftp.HomeDir=Other.GetPath((string)Session["username"]).Replace("/","\\");

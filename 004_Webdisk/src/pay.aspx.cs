@@ -37,7 +37,7 @@ namespace Webdisk
 
 				if (Request.Cookies["username"] != null)
 				{
-					payuser.Value=Tools.SqlFilter(Server.UrlDecode(Tools.Decrypt(Request.Cookies["username"].Value,"CHANGEME")));
+					payuser.Value=Tools.SqlFilter(Server.UrlDecode(Tools.Decrypt(Request.Cookies["username"].Value,Tools.Key)));
 				}
 			}
 		}

@@ -105,7 +105,7 @@ namespace Webdisk
 				if(Cache["LoginOther"+session_username]!=null)
 				{
 					Login L=new Login();
-					DataRow Dr= L.GetShow(session_username,Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME"));
+					DataRow Dr= L.GetShow(session_username,Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value,Webdisk.DBUtility.Tools.Key));
 					if(Dr["limit15"].ToString()!="1")
 					{
 						Server.Transfer("message_err.aspx?info="+xml.GetStr("pay2/notupgrade"),true);

@@ -230,7 +230,7 @@ namespace Webdisk
 					Tools.info(xml.GetStr("admin/cookies"),0,"");
 					return;
 				}
-				if (String.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,"CHANGEME"),ValidateCode.Value,true)!=0)
+				if (String.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,Webdisk.DBUtility.Tools.Key),ValidateCode.Value,true)!=0)
 				{
 					Tools.info(xml.GetStr("admin/Incorrect"),0,"");
 					return;
@@ -247,7 +247,7 @@ namespace Webdisk
             }
             else if (Config.dupregtime != "0" && Request.Cookies["reg"] != null)
             {
-                DateTime DupCtrolTime = Convert.ToDateTime(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["reg"].Value, "CHANGEME"));
+                DateTime DupCtrolTime = Convert.ToDateTime(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["reg"].Value, Webdisk.DBUtility.Tools.Key));
                 if (DupCtrolTime.AddMinutes(Convert.ToInt16(Config.dupregtime)) >= DateTime.Now)
                 {
                     Tools.info(xml.GetStr("reg/notRepetitive"), 0, "");
@@ -350,7 +350,7 @@ namespace Webdisk
 			myUser.cxnum="0";
 			user.Add(myUser);
 
-			Response.Cookies["reg"].Value=Tools.Encrypt(DateTime.Now.ToString(),"CHANGEME");
+			Response.Cookies["reg"].Value=Tools.Encrypt(DateTime.Now.ToString(),Tools.Key);
 
 			if (flag != "1")
 			{
@@ -388,7 +388,7 @@ namespace Webdisk
             }
 
             Response.Cookies["username"].Value = Server.UrlEncode(Tools.SqlFilter(userName));
-			Response.Cookies["password"].Value=Tools.SqlFilter(Tools.Encrypt(((HtmlInputControl)Password1).Value.Trim(),"CHANGEME"));
+			Response.Cookies["password"].Value=Tools.SqlFilter(Tools.Encrypt(((HtmlInputControl)Password1).Value.Trim(),Tools.Key));
 
             if (Config.sendregsucc == "1")
 			{

@@ -115,7 +115,7 @@ namespace Webdisk
 
         private void useradd_Click(object sender, System.EventArgs e)
         {
-            if (this.User.Login(Server.UrlDecode(Tools.SqlFilter(Request.Cookies["username"].Value)), Tools.SqlFilter(Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"))))
+            if (this.User.Login(Server.UrlDecode(Tools.SqlFilter(Request.Cookies["username"].Value)), Tools.SqlFilter(Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key))))
             {
                 Level.GetLoginInfo();
                 Webdisk.Model.reg reg = new Webdisk.Model.reg();
@@ -139,7 +139,7 @@ namespace Webdisk
                     if(Password1.Value.Trim()!="")
                     {
                         User.ChangePassword(reg);
-                        Response.Cookies["password"].Value = Tools.Encrypt(Password1.Value.Trim(), "CHANGEME");
+                        Response.Cookies["password"].Value = Tools.Encrypt(Password1.Value.Trim(), Tools.Key);
                         Level level = new Level();
                         Webdisk.Model.Level levelinfo = level.GetLevelInfo(this.User.GetUserLevelItem(Session["username"].ToString(), "level"));
                         if (levelinfo.ftp == "1")

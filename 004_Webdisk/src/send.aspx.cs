@@ -112,7 +112,7 @@ namespace Webdisk
                 if (base.Cache["LoginOther" + Session["username"].ToString()] != null)
                 {
                     Webdisk.DAL.Login login = new Webdisk.DAL.Login();
-                    System.Data.DataRow dr = login.GetShow(Session["username"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+                    System.Data.DataRow dr = login.GetShow(Session["username"].ToString(), Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["password"].Value, Webdisk.DBUtility.Tools.Key));
                     if (dr["limit9"].ToString() != "1")
                     {
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("send/notauthorized2"), true);

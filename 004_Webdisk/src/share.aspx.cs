@@ -137,7 +137,7 @@ namespace Webdisk
                 if (base.Cache["LoginOther" + Session["username"].ToString()] != null)
                 {
                     Webdisk.DAL.Login l = new Webdisk.DAL.Login();
-                    DataRow dr = l.GetShow(Session["username"].ToString(), Tools.Decrypt(base.Request.Cookies["password"].Value, "CHANGEME"));
+                    DataRow dr = l.GetShow(Session["username"].ToString(), Tools.Decrypt(base.Request.Cookies["password"].Value, Tools.Key));
                     if (dr["limit5"].ToString() != "1")
                     {
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("share/notauthorizedtoshare2"), true);
@@ -151,7 +151,7 @@ namespace Webdisk
                 if (base.Cache["LoginOther" + Session["username"].ToString()] != null)
                 {
                     Webdisk.DAL.Login l = new Webdisk.DAL.Login();
-                    DataRow dr = l.GetShow(Session["username"].ToString(), Tools.Decrypt(base.Request.Cookies["password"].Value, "CHANGEME"));
+                    DataRow dr = l.GetShow(Session["username"].ToString(), Tools.Decrypt(base.Request.Cookies["password"].Value, Tools.Key));
                     if (dr["limit8"].ToString() != "1")
                     {
                         uploadcode.Disabled = true;

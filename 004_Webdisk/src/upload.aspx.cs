@@ -113,7 +113,7 @@ namespace Webdisk
           if (Cache["LoginOther" + Session["username"].ToString()] != null)
           {
             Webdisk.DAL.Login login = new Webdisk.DAL.Login();
-            DataRow userinfo = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, "CHANGEME"));
+            DataRow userinfo = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
             if (userinfo["limit4"].ToString() != "1")
             {
               Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/notauthorized2"), true);

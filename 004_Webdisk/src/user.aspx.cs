@@ -350,7 +350,7 @@ namespace Webdisk
 							else
 							{
 								Config.urlstr="http://"+userdal.GetUserTeamURL( userselect[i])+"/ServiceOut.asmx";
-								service.Admin_DelUser(userselect[i],Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"] , "CHANGEME"));
+								service.Admin_DelUser(userselect[i],Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"] , Tools.Key));
 							}
 						}
 						catch (IOException)
@@ -414,7 +414,7 @@ namespace Webdisk
 							else
 							{
 								Config.urlstr="http://"+userdal.GetUserTeamURL( userselect[i])+"/ServiceOut.asmx";
-								service.Admin_DelUser(userselect[i],Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"] , "CHANGEME"));
+								service.Admin_DelUser(userselect[i],Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"] , Tools.Key));
 							}
 						}
 						catch

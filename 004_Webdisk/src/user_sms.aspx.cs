@@ -30,7 +30,7 @@ namespace Webdisk
 				{
 					Login objUser = new Login();
 					DataRow dr;
-					dr=objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value,"CHANGEME")); 
+					dr=objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key)); 
 					if(dr["limit14"].ToString()!="1")
 					 {
 						Server.Transfer("message_err.aspx?info="+xml.GetStr("user_sms/notauthorized"),true);

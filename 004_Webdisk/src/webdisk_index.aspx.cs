@@ -60,7 +60,7 @@ namespace Webdisk
 			else
 			{
 
-				if (string.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,"CHANGEME"), ValidateCode.Value, true) == 0)
+				if (string.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,Webdisk.DBUtility.Tools.Key), ValidateCode.Value, true) == 0)
 				{
 					string str,chen;
 					str="";

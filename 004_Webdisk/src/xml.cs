@@ -261,7 +261,7 @@ namespace Webdisk
 						{
 							strValidateCode=code;
 						}
-						if(string.Compare(Tools.Decrypt(http.Request.Cookies["CheckCode"].Value,"CHANGEME"),Tools.SqlFilter(strValidateCode),true)!=0)
+						if(string.Compare(Tools.Decrypt(http.Request.Cookies["CheckCode"].Value,Tools.Key),Tools.SqlFilter(strValidateCode),true)!=0)
 						{
 							ClearLogin();
 							http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/Incorrect"),true);
@@ -347,7 +347,7 @@ namespace Webdisk
 					return;
 				}
 				http.Response.Cookies["username"].Value=http.Server.UrlEncode(usernamestr);
-				http.Response.Cookies["password"].Value=Tools.Encrypt(passstr,"CHANGEME");
+				http.Response.Cookies["password"].Value=Tools.Encrypt(passstr,Tools.Key);
 				//登陆成功后页面转向
 				http.Response.Write("<script>window.parent.location='webfile.aspx'</script>");
 			}

@@ -237,6 +237,9 @@ namespace Webdisk.DBUtility
             return Contents;
         }
 
+        //Cookie、链接与令牌的 DES 密钥，取自 Web.config 的 cookiekey
+        public static string Key { get { return System.Configuration.ConfigurationSettings.AppSettings["cookiekey"]; } }
+
         //密码加密函数，DES
         public static string Encrypt(string pToEncrypt, string sKey)
         {

@@ -59,25 +59,25 @@ namespace BLL
         #region 改造全局通用方法
         public DataTable UpdateFileRole(string userName, DataTable dataSource)
         {
-            string s1company = "0";
-            string s1dept = "0";
-            string s2dept = "0";
-            string s3dept = "0";
-            string s4dept = "0";
-            string s5dept = "0";
-            string s1workgroup = "0";
-            string s2workgroup = "0";
-            string s3workgroup = "0";
-            string s4workgroup = "0";
-            string s5workgroup = "0";
+            string s1company = ",0,";
+            string s1dept = ",0,";
+            string s2dept = ",0,";
+            string s3dept = ",0,";
+            string s4dept = ",0,";
+            string s5dept = ",0,";
+            string s1workgroup = ",0,";
+            string s2workgroup = ",0,";
+            string s3workgroup = ",0,";
+            string s4workgroup = ",0,";
+            string s5workgroup = ",0,";
 
             string s1suser = userName;
             DataTable newDt = dataSource.Clone();
             //获取该用户所在部门以及工作组
             DataTable dt = GetRegDataTable(userName);
+            userName = "," + userName + ",";
             if (dt != null && dt.Rows.Count > 0)
             {
-                userName = "," + userName + ",";
                 s1company = "," + dt.Rows[0]["company"].ToString() + ",";
                 s1dept = "," + dt.Rows[0]["dept"].ToString() + ",";
                 s2dept = "," + dt.Rows[0]["dept2"].ToString() + ",";

@@ -146,7 +146,7 @@ namespace JsonHelper
             else if (token.Type == Token.Types.Number)
             {
                 // Every number becomes a double, so 1 is stored as 1.0.
-                return Double.Parse(token.Value);
+                return Double.Parse(token.Value, System.Globalization.CultureInfo.InvariantCulture);
             }
 
             token = token_hold;

@@ -60,6 +60,8 @@ namespace JsonHelper
                     sb.Append("'" + o.ToString().Replace("\\", "\\\\").Replace("\r", "\\r").Replace("\n", "\\n").Replace("'", "\\'") + "'");
                 else if (type == typeof(Guid))
                     sb.Append("'" + o.ToString() + "'");
+                else if (type == typeof(DateTime))
+                    sb.Append("'" + ((DateTime)o).ToString("s") + "'");
                 else if (type.IsEnum)
                     sb.Append("'" + o.ToString() + "'");
                 else if (type.IsSerializable)

@@ -118,9 +118,14 @@ namespace Webdisk
 				string fName = "" ;
 				bool isFile = false;
 				str = str.Substring(str.LastIndexOf("\\")+1);
+				// 只登记自己的目录或允许他人上传的目录里的内容（同 upload.aspx 的检查）
+				string owner = path.StartsWith("/") ? username : path.Substring(0, path.IndexOf("/"));
+				string my = HttpContext.Current.Session["username"] == null ? owner : HttpContext.Current.Session["username"].ToString();
+				if (Array.IndexOf((path + str).Split('/'), "..") != -1 || (owner != Convert.ToString(HttpContext.Current.Session["username"]) && !new AllPath().GetAdd(my, path.Substring(path.IndexOf("/")), owner)))
+					return;
 				// 是文件夹
 				if(Directory.Exists(Webdisk.DAL.Other.GetPath(username + path + str )))
-					fName = Path.GetDirectoryName(str) ;
+					fName = Path.GetFileName(str.TrimEnd('/')) ;
 				// 是文件
 				else
 				{
@@ -142,7 +147,7 @@ namespace Webdisk
 						fullPath = fullPath.Replace(@"/",@"\").Trim();
 
 						FileInfo fi= new FileInfo(fullPath);
-						fo.AddFile(username,path,fName,Convert.ToInt32(fi.Length),"","",false);
+						fo.AddFile(username,path,fName,fi.Length,"","",false);
 					}
 					else
 					{
@@ -177,9 +182,9 @@ namespace Webdisk
 						FileInfo fi = new FileInfo(fullPath) ;
 						
 						if(System.Web.HttpContext.Current.Session["username"] != null)
-							fo.AddFile(User,linkPath,fName,Convert.ToInt32(fi.Length),System.Web.HttpContext.Current.Session["username"].ToString(),"",false);
+							fo.AddFile(User,linkPath,fName,fi.Length,System.Web.HttpContext.Current.Session["username"].ToString(),"",false);
                         else
-							fo.AddFile(User,linkPath,fName,Convert.ToInt32(fi.Length),"","",false);
+							fo.AddFile(User,linkPath,fName,fi.Length,"","",false);
 					}
 					else
 					{

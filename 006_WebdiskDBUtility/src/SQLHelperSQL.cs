@@ -127,7 +127,7 @@ namespace Webdisk.DBUtility
         {
 
             object obj = GetSingle("select max(" + FieldName + ")+1 from " + TableName + "");
-            if (obj == null)
+            if (obj == null || obj == DBNull.Value)
             {
                 return 1;
             }

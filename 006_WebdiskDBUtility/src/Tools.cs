@@ -107,7 +107,7 @@ namespace Webdisk.DBUtility
 
         public static string ToUrl(string inputString)
         {
-            return Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(inputString, @"\[url](?<x>[^\]]*)\[/url]", "<a href=\"$1\" target=\"_blank\">$1</a>", RegexOptions.IgnoreCase), @"\[flash=(?<width>\d+),(?<height>\d+)](?<x>[^\]]*)\[/flash]", "<embed src=\"$3\" width=\"${width}\" height=\"${height}\"></embed>", RegexOptions.IgnoreCase), @"\[flash](?<x>[^\]]*)\[/flash]", "<embed src=\"$1\"></embed>", RegexOptions.IgnoreCase), @"\[img](?<x>[^\]]*)\[/img]", "<a href=\"$1\" target=\"_blank\"><img src=\"$1\" onload=\"javascript:if(this.width>screen.width-220)this.width=screen.width-220\" border=1></a>", RegexOptions.IgnoreCase);
+            return Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(inputString, @"\[url](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/url]", "<a href=\"$1\" target=\"_blank\">$1</a>", RegexOptions.IgnoreCase), @"\[flash=(?<width>\d+),(?<height>\d+)](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/flash]", "<embed src=\"$3\" width=\"${width}\" height=\"${height}\"></embed>", RegexOptions.IgnoreCase), @"\[flash](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/flash]", "<embed src=\"$1\"></embed>", RegexOptions.IgnoreCase), @"\[img](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/img]", "<a href=\"$1\" target=\"_blank\"><img src=\"$1\" onload=\"javascript:if(this.width>screen.width-220)this.width=screen.width-220\" border=1></a>", RegexOptions.IgnoreCase);
         }
 
 
@@ -120,13 +120,13 @@ namespace Webdisk.DBUtility
             switch (type)
             {
                 case 0:
-                    context.Response.Write("<script>alert('" + name + "');history.back();</script>");
+                    context.Response.Write("<script>alert('" + HttpUtility.JavaScriptStringEncode(name) + "');history.back();</script>");
                     break;
                 case 1:
-                    context.Response.Write("<script>alert('" + name + "');window.close();</script>");
+                    context.Response.Write("<script>alert('" + HttpUtility.JavaScriptStringEncode(name) + "');window.close();</script>");
                     break;
                 case 2:
-                    context.Response.Write("<script>alert('" + name + "');window.location='" + url + "'</script>");
+                    context.Response.Write("<script>alert('" + HttpUtility.JavaScriptStringEncode(name) + "');window.location='" + HttpUtility.JavaScriptStringEncode(url) + "'</script>");
                     break;
                 default: ;
                     break;
@@ -355,7 +355,7 @@ namespace Webdisk.DBUtility
                     jsonString += "{";
                     for (int k = 0; k < ds.Columns.Count; k++)
                     {
-                        jsonString += "\"" + ds.Columns[k].ColumnName + "\":" + "\"" + ds.Rows[j][k].ToString() + "\"";
+                        jsonString += "\"" + ds.Columns[k].ColumnName + "\":" + "\"" + HttpUtility.JavaScriptStringEncode(ds.Rows[j][k].ToString()) + "\"";
                         if (k != ds.Columns.Count - 1)
                         {
                             jsonString += ",";
@@ -387,12 +387,16 @@ namespace Webdisk.DBUtility
                 jsonString = "[";
                 for (int i = 0; i < ds.Tables.Count; i++)
                 {
+                    if (jsonString != "[" && ds.Tables[i].Rows.Count > 0)
+                    {
+                        jsonString += ",";
+                    }
                     for (int j = 0; j < ds.Tables[i].Rows.Count; j++)
                     {
                         jsonString += "{";
                         for (int k = 0; k < ds.Tables[i].Columns.Count; k++)
                         {
-                            jsonString += "\"" + ds.Tables[i].Columns[k].ColumnName + "\":" + "\"" + ds.Tables[i].Rows[j][k].ToString() + "\"";
+                            jsonString += "\"" + ds.Tables[i].Columns[k].ColumnName + "\":" + "\"" + HttpUtility.JavaScriptStringEncode(ds.Tables[i].Rows[j][k].ToString()) + "\"";
                             if (k != ds.Tables[i].Columns.Count - 1)
                             {
                                 jsonString += ",";

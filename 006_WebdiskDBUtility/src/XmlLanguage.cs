@@ -19,8 +19,9 @@ namespace Webdisk.DBUtility
         {
             if (lang1 == null)
             {
-                lang1 = new DataSet();
-                lang1.ReadXml(HttpContext.Current.Server.MapPath("~/language/language.xml"));
+                DataSet ds = new DataSet();
+                ds.ReadXml(HttpContext.Current.Server.MapPath("~/language/language.xml"));
+                lang1 = ds;
             }
             return lang1.Tables[path.Substring(0, path.IndexOf("/"))].Rows[0][path.Substring(path.IndexOf("/") + 1, path.Length - (path.IndexOf("/") + 1))].ToString();
 

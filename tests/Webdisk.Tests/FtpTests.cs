@@ -106,6 +106,10 @@ namespace Webdisk.Tests
             f = a.Fields();
             Assert.Equal("192.0.2.2|2121|tu|tp", f["ip"] + "|" + f["port"] + "|" + f["username"] + "|" + f["password"]);
             Assert.Equal("192.0.2.2`2121`tu`tp", site.Sql("select ftpconfig from team where Team='ftp_G'"));
+            // installed again after its row was lost, the plug-in's row comes back
+            site.Sql("delete from PlugIn");
+            site.Browser().Get("plugin_ftpupload_setup.aspx");
+            Assert.Equal("1", site.Sql("select count(*) from PlugIn where Page='admin_plugin_ftpupload.aspx'"));
         }
 
         [Fact]
@@ -139,6 +143,25 @@ namespace Webdisk.Tests
             b.Get("ContentPane.aspx?Path=/");
             Assert.Contains("big.bin", b.Html);
             Assert.Contains("docs", b.Html);
+            // a folder named without a closing slash, and a file of 3 G (sparse), are recorded with their name and size
+            Directory.CreateDirectory(home + "pics");
+            using (FileStream huge = File.Create(home + "huge.iso")) huge.SetLength(3L << 30);
+            Pro(b, "C:\\upload\\pics", "/");
+            Pro(b, "C:\\upload\\huge.iso", "/");
+            Assert.Equal("pics\nhuge.iso|3221225472", site.Sql("select coalesce(nullif(DirName,''), FileName || '|' || FileSize) from AllPath where UserName='ftp_pro' and (DirName='pics' or FileName='huge.iso') order by id"));
+        }
+
+        [Fact]
+        public void ProRecordsNothingInAnotherUsersFolderThatTakesNoUploads()
+        {
+            SaveSettings(Admin());
+            Browser b = site.NewUser("ftp_pro2");
+            site.NewUser("ftp_else");
+            File.WriteAllText(site.Dir + "/userfiles/ftp_else/mine.txt", "not shared");
+            // by the path of the other's folder, and as an outside uploader naming the other as the space's owner
+            Pro(b, "mine.txt", "ftp_else/");
+            Pro(b, "mine.txt", "/", "outcook=1", "myusername=ftp_else");
+            Assert.Equal("0", site.Sql("select count(*) from AllPath where UserName='ftp_else' and FileName='mine.txt'"));
         }
 
         [Fact]
@@ -204,12 +227,13 @@ namespace Webdisk.Tests
         }
 
         /// <summary>Calls ftpupload's Ajax method pro as the page's script does (JSON POST to the AjaxPro handler), with the browser's cookies.</summary>
-        string Pro(Browser b, string str, string path)
+        string Pro(Browser b, string str, string path, params string[] more)
         {
             Uri site1 = new Uri("http://127.0.0.1:" + site.Port + "/");
             CookieContainer jar = new CookieContainer();
             foreach (string n in new[] { "ASP.NET_SessionId", "username", "password" })
                 if (b.Cookie(n) != null) jar.Add(site1, new Cookie(n, b.Cookie(n)));
+            foreach (string c in more) jar.Add(site1, new Cookie(c.Split('=')[0], c.Split('=')[1]));
             using (HttpClient http = new HttpClient(new HttpClientHandler { CookieContainer = jar }))
             {
                 string json = "{\"str\":\"" + HttpUtility.JavaScriptStringEncode(str) + "\",\"path\":\"" + HttpUtility.JavaScriptStringEncode(path) + "\"}";

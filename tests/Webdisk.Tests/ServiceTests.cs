@@ -232,7 +232,9 @@ namespace Webdisk.Tests
             // a page deriving from JsonHelper.JsonBasePage, put into the site as a program's page would be
             File.Copy(Site.Root + "/tests/Webdisk.Tests/json_echo.aspx", site.Dir + "/json_echo.aspx", true);
             Browser b = site.Browser();
-            Assert.Equal("{'name':'Li \\'Ming\\'','next':42,'ajax':true}", b.Get("json_echo.aspx?json=" + Uri.EscapeDataString("{\"act\":\"Echo\",\"name\":\"Li 'Ming'\",\"n\":41}")));
+            Assert.Equal("{'name':'Li \\'Ming\\'','next':42,'ajax':true,'at':'2020-01-02T03:04:05'}", b.Get("json_echo.aspx?json=" + Uri.EscapeDataString("{\"act\":\"Echo\",\"name\":\"Li 'Ming'\",\"n\":41}")));
+            // 41.5 is read as 41.5 (rounded to 42) under a culture whose decimal mark is a comma too
+            Assert.Contains("'next':43,", b.Get("json_echo.aspx?culture=de-DE&json=" + Uri.EscapeDataString("{\"act\":\"Echo\",\"n\":41.5}")));
             Assert.Contains("plain page, ajax=False", b.Get("json_echo.aspx"));
         }
     }

@@ -10,10 +10,13 @@ public class Answer
     public string name;
     public int next;
     public bool ajax;
+    public DateTime at = new DateTime(2020, 1, 2, 3, 4, 5);
 }
 
 protected override void OnLoad(EventArgs e)
 {
+    // the culture of a machine that writes decimals with a comma, when asked
+    if (Request["culture"] != null) System.Threading.Thread.CurrentThread.CurrentCulture = new System.Globalization.CultureInfo(Request["culture"]);
     base.OnLoad(e);
     if (Act == "echo")
     {

@@ -35,7 +35,7 @@ namespace Webdisk
         /// <param name="buffer">文件数据</param>
         /// <returns>返回：返回为0表示成功,-1：传入的路径值为空</returns>
         [WebMethod(Description = "描述信息:上传文件数据到服务器。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public int fileUPLoad(int fileid, int position, int threadid, byte[] buffer)
         {
@@ -106,7 +106,7 @@ namespace Webdisk
         /// <param name="size">需要储存文件的大小</param>
         /// <returns>文件传输服务器返回数据对象</returns>
         [WebMethod(Description = "描述信息:创建文件上传任务对象。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public FileResult fileCreate(string path, int threads, string name, string suffix, int size, bool covert)
         {
@@ -164,7 +164,7 @@ namespace Webdisk
         /// <param name="path">指定目录路径(如：Sid1/文档，多个值用“,”分开)</param>
         /// <returns>文件查询返回数据对象</returns>
         [WebMethod(Description = "描述信息:返回指定用户目录下的全部文件记录。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public FileQuery fileSummary(string path)
         {
@@ -259,7 +259,7 @@ namespace Webdisk
         /// <param name="filesid">删除的文件路径（多个值用“，”分开）</param>
         /// <returns>删除操作服务器返回数据</returns>
         [WebMethod(Description = "描述信息:批量删除文件。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public long filesDelete(string filesid)
         {
@@ -402,7 +402,7 @@ namespace Webdisk
         /// <param name="length">文件读取长度</param>
         /// <returns>文件数据</returns>
         [WebMethod(Description = "描述信息:下载文件到计算机。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public Byte[] fileDownload(string fileid, int position, int length)
         {
@@ -438,7 +438,7 @@ namespace Webdisk
         /// <param name="path">目录要建立的路径</param>
         /// <returns>返回：0表示成功,-1：创建失败</returns>
         [WebMethod(Description = "描述信息:新建目录。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public int NewDir(string path, string name)
         {
@@ -481,7 +481,7 @@ namespace Webdisk
         /// <param name="obj">移动到的目标路径</param>
         /// <returns>返回：0表示成功,-1失败</returns>
         [WebMethod(Description = "描述信息:批量移动目录或文件。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public int MoveFile(string src, string obj)
         {
@@ -584,7 +584,7 @@ namespace Webdisk
         /// <param name="obj">复制到的目标路径</param>
         /// <returns>返回：0表示成功,-1失败</returns>
         [WebMethod(Description = "描述信息:批量复制目录或文件。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public int CopyFile(string src, string obj)
         {
@@ -686,7 +686,7 @@ namespace Webdisk
         /// <param name="obj">目标名称（如：Sid1/新目录/文件名1.txt）</param>
         /// <returns>返回：0表示成功,-1:失败</returns>
         [WebMethod(Description = "描述信息:重命名目录或文件名。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public int RenameFile(string src, string obj)
         {
@@ -739,7 +739,7 @@ namespace Webdisk
         /// <param name="path">指定目录路径</param>
         /// <returns>服务器返回数据（目录大小）</returns>
         [WebMethod(Description = "描述信息:返回指定目录大小。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public Int64 GetDirSize(string path)
         {
@@ -773,7 +773,7 @@ namespace Webdisk
         /// <param name="pass">密码</param>
         /// <returns>验证状态</returns>
         [WebMethod(Description = "描述信息:验证用户名和密码，并返回用户信息。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public string UserLogin(string user, string pass)
         {
@@ -856,7 +856,7 @@ namespace Webdisk
         /// </summary>
         /// <returns>退出状态</returns>
         [WebMethod(Description = "描述信息:退出登录。",
-                BufferResponse = true, CacheDuration = 1000,
+                BufferResponse = true,
                 EnableSession = true)]
         public string Exit()
         {

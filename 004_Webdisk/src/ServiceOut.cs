@@ -39,7 +39,7 @@ namespace Webdisk
 		#region  后台管理
 		#region  安全验证
 		#region  管理员验证
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public bool Admin_Check(string add)
 		{
 			 if(Session["admin"]==null)
@@ -63,7 +63,7 @@ namespace Webdisk
 		#endregion
 
 		#region  用户管理
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public void Admin_DelUser(string str,string add)
 		{
 			if(Admin_Check(add))
@@ -81,7 +81,7 @@ namespace Webdisk
 				}
 			}
 		}
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public void Admin_DelUserDir(string str,string add)
 		{
 			if(Admin_Check(add))
@@ -99,7 +99,7 @@ namespace Webdisk
 			}
 	
 		}
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public void Admin_DelUserFile(string str,string add)
 		{
 			if(Admin_Check(add))
@@ -119,7 +119,7 @@ namespace Webdisk
 		#endregion
 		#region  系统设置
 		#region  清除缓存
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public void Admin_UpdateCache(string add)
 		{
 			if(Admin_Check(add))
@@ -135,7 +135,7 @@ namespace Webdisk
 		}
 		#endregion
 		#region  清空临时目录
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public void Admin_ClearTemp(string add)
 		{
 			if(Admin_Check(add))
@@ -155,7 +155,7 @@ namespace Webdisk
 
 		#region  文件管理
 		#region  文件冗余处理
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public int Admin_ClearDir(int id,string add)
 		{
 			int n=0;
@@ -190,7 +190,7 @@ namespace Webdisk
 			}
 			return n;
 		}
-		[WebMethod(CacheDuration=1000,BufferResponse=true,EnableSession=true)]
+		[WebMethod(BufferResponse=true,EnableSession=true)]
 		public int Admin_ClearShare(int id, string time1, string time2,string add)
 		{
 			int num=0;

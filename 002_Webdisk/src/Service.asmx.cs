@@ -24,6 +24,11 @@ namespace Webdisk
         /// </summary>
         FileOpr FileOpr = new FileOpr();
 
+        /// <summary>
+        /// 上传任务的新建（取最大编号）与合并各线程数据时加锁
+        /// </summary>
+        static readonly object TaskLock = new object();
+
         #region 文件上传
 
         /// <summary>
@@ -33,16 +38,17 @@ namespace Webdisk
         /// <param name="position">文件读取位置</param>
         /// <param name="threadid">线程ID编号</param>
         /// <param name="buffer">文件数据</param>
-        /// <returns>返回：返回为0表示成功,-1：传入的路径值为空</returns>
+        /// <returns>返回：返回为0表示成功,-1：任务不存在或不属于当前用户</returns>
         [WebMethod(Description = "描述信息:上传文件数据到服务器。",
                 BufferResponse = true,
                 EnableSession = true)]
         public int fileUPLoad(int fileid, int position, int threadid, byte[] buffer)
         {
             string sql;
+            Webdisk.DAL.User.GetLoginInfo();
             FileOpr FileOpr = new FileOpr();
             string path = GetTasksPath(fileid);
-            if (path == null || path.ToString().Trim() == "")
+            if (path == null || path.ToString().Trim() == "" || !IsOwnPath(path))
             {
                 return -1;
             }
@@ -54,39 +60,42 @@ namespace Webdisk
                 readStream.Position = position;
                 readStream.Write(buffer, 0, buffer.Length);
                 readStream.Close();
-                sql = "Update UPTasks Set [Loaded]=[Loaded]+" + buffer.Length + " Where ID=" + fileid;
-                FileOpr.ExeSql(sql);
-                sql = "Select Count(ID) From UPTasks Where ID=" + fileid + " and Loaded>=[Size]";
-                //没有传的个数
-                int Ids = GetTasksIDS(fileid);
-                if (Ids > 0)
+                lock (TaskLock)
                 {
-                    //文件大小 线程数
-                    DataSet dtadd = GetUPTasks(fileid);
-                    int Fsize = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[0]);
-                    int Fsizeth = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[1]);
-                    int leftsize = 0;
-                    byte[] buffertemp = new byte[Fsize];
-                    for (int i = 0; i < Fsizeth; i++)
-                    {
-                        FileStream readStreamz = new FileStream(Other.GetPath(path) + ".thd" + i, FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                        readStreamz.Position = 0;
-                        readStreamz.Read(buffertemp, leftsize, System.Convert.ToInt32(readStreamz.Length));
-                        leftsize += System.Convert.ToInt32(readStreamz.Length);
-                        readStreamz.Close();
-                        File.Delete(Other.GetPath(path) + ".thd" + i);
-                    }
-                    DataRow dr = GetUPTasksShow(fileid.ToString());
-                    string virualpath = dr["Virual"].ToString().Substring(dr["Virual"].ToString().IndexOf("/"));
-                    FileOpr.AddFile(dr["Virual"].ToString().Substring(0, dr["Virual"].ToString().IndexOf("/")),
-                        virualpath.Substring(0, virualpath.LastIndexOf("/") + 1).Replace("//", "/"),
-                        dr["name"].ToString(), long.Parse(dr["size"].ToString()), "", "", false);
-                    sql = "Delete From UPTasks Where ID=" + fileid;
+                    sql = "Update UPTasks Set [Loaded]=[Loaded]+" + buffer.Length + " Where ID=" + fileid;
                     FileOpr.ExeSql(sql);
-                    readStream = new FileStream(Other.GetPath(path), FileMode.OpenOrCreate, FileAccess.ReadWrite);
-                    readStream.Position = 0;
-                    readStream.Write(buffertemp, 0, buffertemp.Length);
-                    readStream.Close();
+                    sql = "Select Count(ID) From UPTasks Where ID=" + fileid + " and Loaded>=[Size]";
+                    //没有传的个数
+                    int Ids = GetTasksIDS(fileid);
+                    if (Ids > 0)
+                    {
+                        //文件大小 线程数
+                        DataSet dtadd = GetUPTasks(fileid);
+                        int Fsize = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[0]);
+                        int Fsizeth = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[1]);
+                        int leftsize = 0;
+                        byte[] buffertemp = new byte[Fsize];
+                        for (int i = 0; i < Fsizeth; i++)
+                        {
+                            FileStream readStreamz = new FileStream(Other.GetPath(path) + ".thd" + i, FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                            readStreamz.Position = 0;
+                            readStreamz.Read(buffertemp, leftsize, System.Convert.ToInt32(readStreamz.Length));
+                            leftsize += System.Convert.ToInt32(readStreamz.Length);
+                            readStreamz.Close();
+                            File.Delete(Other.GetPath(path) + ".thd" + i);
+                        }
+                        DataRow dr = GetUPTasksShow(fileid.ToString());
+                        string virualpath = dr["Virual"].ToString().Substring(dr["Virual"].ToString().IndexOf("/"));
+                        FileOpr.AddFile(dr["Virual"].ToString().Substring(0, dr["Virual"].ToString().IndexOf("/")),
+                            virualpath.Substring(0, virualpath.LastIndexOf("/") + 1).Replace("//", "/"),
+                            dr["name"].ToString(), long.Parse(dr["size"].ToString()), "", "", false);
+                        sql = "Delete From UPTasks Where ID=" + fileid;
+                        FileOpr.ExeSql(sql);
+                        readStream = new FileStream(Other.GetPath(path), FileMode.OpenOrCreate, FileAccess.ReadWrite);
+                        readStream.Position = 0;
+                        readStream.Write(buffertemp, 0, buffertemp.Length);
+                        readStream.Close();
+                    }
                 }
             }
 
@@ -115,7 +124,7 @@ namespace Webdisk
             path = path.Replace("\\", "/");
 
             string desttemp;
-            if (name.Substring(name.LastIndexOf("."), name.Length - name.LastIndexOf(".")).ToLower() == suffix.ToLower())
+            if (name.LastIndexOf(".") != -1 && name.Substring(name.LastIndexOf("."), name.Length - name.LastIndexOf(".")).ToLower() == suffix.ToLower())
             {
                 desttemp = path + "/" + name;
             }
@@ -124,7 +133,7 @@ namespace Webdisk
                 desttemp = path + "/" + name + suffix;
             }
             desttemp = desttemp.Replace("//", "/");
-            if (HasParentSegment(desttemp))
+            if (HasParentSegment(desttemp) || !IsOwnPath(desttemp))
             {
                 result.Ending = -1;
                 return result;
@@ -144,15 +153,18 @@ namespace Webdisk
             }
 
             FileOpr FileOpr = new FileOpr();
-            if (FileOpr.ExeSql(sql) > 0)
+            lock (TaskLock)
             {
-                int ids = this.GetMaxID();
-                result.Ending = ids;
-                result.ResultElement.ID = ids;
-            }
-            else
-            {
-                result.Ending = -1;
+                if (FileOpr.ExeSql(sql) > 0)
+                {
+                    int ids = this.GetMaxID();
+                    result.Ending = ids;
+                    result.ResultElement.ID = ids;
+                }
+                else
+                {
+                    result.Ending = -1;
+                }
             }
 
             return result;
@@ -273,7 +285,7 @@ namespace Webdisk
                 Login logins = new Login();//登陆用户
                 for (int i = 0; i < ids.Length; i++)
                 {
-                    if (HasParentSegment(ids[i]))
+                    if (HasParentSegment(ids[i]) || !IsOwnPath(ids[i]))
                         continue;
                     path = ids[i];
                     path = path.Remove(0, Session["username"].ToString().Length);
@@ -335,7 +347,7 @@ namespace Webdisk
             {
                 for (int i = 0; i < ids.Length; i++)
                 {
-                    if (HasParentSegment(ids[i]))
+                    if (HasParentSegment(ids[i]) || !IsOwnPath(ids[i]))
                         continue;
                     if (filesid.IndexOf(".") != -1 && File.Exists(Other.GetPath(ids[i])))
                     {
@@ -407,7 +419,7 @@ namespace Webdisk
         public Byte[] fileDownload(string fileid, int position, int length)
         {
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(fileid))
+            if (HasParentSegment(fileid) || !IsOwnPath(fileid))
                 return new byte[0];
             if (Session["LoginOther" + Session["username"].ToString()] != null)
             {
@@ -444,7 +456,7 @@ namespace Webdisk
         {
             path = path.Replace("//", "/");
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(path) || HasParentSegment(name))
+            if (HasParentSegment(path) || HasParentSegment(name) || !IsOwnPath(path + name))
                 return -1;
             if (Session["LoginOther" + Session["username"].ToString()] != null)
             {
@@ -486,7 +498,7 @@ namespace Webdisk
         public int MoveFile(string src, string obj)
         {
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(src) || HasParentSegment(obj))
+            if (HasParentSegment(src) || HasParentSegment(obj) || !Array.TrueForAll(src.Split(','), IsOwnPath) || !IsOwnPath(obj))
                 return -1;
             int result = 0;
             string[] srclist = null;
@@ -589,7 +601,7 @@ namespace Webdisk
         public int CopyFile(string src, string obj)
         {
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(src) || HasParentSegment(obj))
+            if (HasParentSegment(src) || HasParentSegment(obj) || !Array.TrueForAll(src.Split(','), IsOwnPath) || !IsOwnPath(obj))
                 return -1;
            
             int result = 0;
@@ -634,7 +646,7 @@ namespace Webdisk
                             {
                                 string destpath = obj.Substring(obj.IndexOf("/"));
                                 FileOpr.DupFile(Fuser1, oldpath.Substring(oldpath.IndexOf("/")), Path.GetFileName(mysrc), destpath.Substring(0, destpath.LastIndexOf("/") + 1), Fuser2);
-                                File.Copy(Other.GetPath(mysrc), Other.GetPath(obj), true);
+                                File.Copy(Other.GetPath(mysrc), Other.GetPath(obj.Substring(0, obj.LastIndexOf("/") + 1) + Filetemp), true);
                             }
                         }
                     }
@@ -665,7 +677,7 @@ namespace Webdisk
                             {
                                 string destpath = obj.Substring(obj.IndexOf("/"));
                                 FileOpr.DupFile(Fuser1, oldpath.Substring(oldpath.IndexOf("/")), Path.GetFileName(srclist[i]), destpath.Substring(0, destpath.LastIndexOf("/") + 1), Fuser2);
-                                File.Copy(Other.GetPath(srclist[i]), Other.GetPath(obj), true);
+                                File.Copy(Other.GetPath(srclist[i]), Other.GetPath(obj.Substring(0, obj.LastIndexOf("/") + 1) + Filetemp), true);
                             }
                         }
                     }
@@ -695,7 +707,7 @@ namespace Webdisk
             obj = obj.Replace("//", "/");
             obj = obj.Replace("//", "/");
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(src) || HasParentSegment(obj))
+            if (HasParentSegment(src) || HasParentSegment(obj) || !IsOwnPath(src) || !IsOwnPath(obj))
                 return -1;
             if (Session["LoginOther" + Session["username"].ToString()] != null)
             {
@@ -744,7 +756,7 @@ namespace Webdisk
         public Int64 GetDirSize(string path)
         {
             Webdisk.DAL.User.GetLoginInfo();
-            if (HasParentSegment(path))
+            if (HasParentSegment(path) || !IsOwnPath(path))
                 return 0;
             if (Directory.Exists(Webdisk.DAL.Other.GetPath(path)))
                 return IOTools.CountLength(Webdisk.DAL.Other.GetPath(path));
@@ -860,8 +872,8 @@ namespace Webdisk
                 EnableSession = true)]
         public string Exit()
         {
-            HttpContext.Current.Response.Cookies["username"].Expires = System.DateTime.Now.AddDays(-10);
-            HttpContext.Current.Response.Cookies["password"].Expires = System.DateTime.Now.AddDays(-10);
+            HttpContext.Current.Response.Cookies["tyusername"].Expires = System.DateTime.Now.AddDays(-10);
+            HttpContext.Current.Response.Cookies["typassword"].Expires = System.DateTime.Now.AddDays(-10);
             HttpContext.Current.Session.Clear();
             return "1";
         }
@@ -893,9 +905,9 @@ namespace Webdisk
         }
 
         /// <summary>
-        /// 创建路径
+        /// 创建文件所在的路径
         /// </summary>
-        /// <param name="str">路径</param>
+        /// <param name="str">文件路径（最后一段为文件名）</param>
         public void CPath(string str)
         {
             string mm = "";
@@ -904,7 +916,7 @@ namespace Webdisk
             string[] cc = str.Split(bb);
             for (int i = 0; i <= cc.Length - 1; i++)
             {
-                if (cc[i].IndexOf(".") == -1)
+                if (i < cc.Length - 1 && cc[i].IndexOf(".") == -1)
                 {
                     mm = mm + cc[i] + "/";
                     if (!Directory.Exists(Other.GetPath(mm)))
@@ -1026,6 +1038,19 @@ namespace Webdisk
                     return true;
             }
             return false;
+        }
+
+        /// <summary>
+        /// 判断路径是否在当前登录用户自己的目录内（第一段为 Session["username"]）
+        /// </summary>
+        /// <param name="path">路径（如：Sid1/文档/文件名.txt）</param>
+        /// <returns>是当前用户的路径时返回 true</returns>
+        private bool IsOwnPath(string path)
+        {
+            if (path == null)
+                return false;
+            string p = path.Replace("\\", "/");
+            return string.Compare(p.IndexOf("/") == -1 ? p : p.Substring(0, p.IndexOf("/")), Session["username"].ToString(), true) == 0;
         }
         #endregion
     }

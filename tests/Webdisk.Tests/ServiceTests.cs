@@ -27,9 +27,10 @@ namespace Webdisk.Tests
         {
             readonly HttpClient http;
             readonly string url;
+            public readonly CookieContainer Cookies = new CookieContainer();
             public Soap(Site site, string asmx)
             {
-                http = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer(), AllowAutoRedirect = false });
+                http = new HttpClient(new HttpClientHandler { CookieContainer = Cookies, AllowAutoRedirect = false });
                 url = "http://127.0.0.1:" + site.Port + "/" + asmx;
             }
 
@@ -112,6 +113,17 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ExitRemovesTheLoginCookies()
+        {
+            Soap c = Client("ws_bye");
+            Uri site1 = new Uri("http://127.0.0.1:" + site.Port + "/");
+            Assert.NotNull(c.Cookies.GetCookies(site1)["typassword"]);
+            Assert.Equal("1", c.Text("Exit"));
+            Assert.Null(c.Cookies.GetCookies(site1)["typassword"]);
+            Assert.Null(c.Cookies.GetCookies(site1)["tyusername"]);
+        }
+
+        [Fact]
         public void UploadInTwoChunksAndDownloadByteForByte()
         {
             Soap c = Client("ws_up");
@@ -122,6 +134,16 @@ namespace Webdisk.Tests
             Assert.Equal(3000, c.List("ws_up/docs")["data.bin"]);
             Assert.Equal(data, Convert.FromBase64String(c.Text("fileDownload", "fileid", "ws_up/docs/data.bin", "position", 0, "length", 3000)));
             Assert.Equal("3000", c.Text("GetDirSize", "path", "ws_up/docs"));
+        }
+
+        [Fact]
+        public void UploadAFileWhoseNameHasNoDot()
+        {
+            Soap c = Client("ws_nodot");
+            c.Text("NewDir", "path", "ws_nodot/", "name", "docs");
+            c.Upload("ws_nodot/docs", "README", Encoding.ASCII.GetBytes("read me"), 7);
+            Assert.Equal("read me", File.ReadAllText(Disk("ws_nodot/docs/README")));
+            Assert.Equal(7, c.List("ws_nodot/docs")["README"]);
         }
 
         [Fact]
@@ -139,6 +161,24 @@ namespace Webdisk.Tests
             Assert.Equal(new[] { "b.txt" }, c.List("ws_ren/keep").Keys);
             Assert.Equal(new[] { "b.txt" }, c.List("ws_ren/papers").Keys);
             Assert.Equal("hello", File.ReadAllText(Disk("ws_ren/keep/b.txt")));
+        }
+
+        [Fact]
+        public void CopyAFileIntoAFolder()
+        {
+            Soap c = Client("ws_cpy");
+            c.Text("NewDir", "path", "ws_cpy/", "name", "docs");
+            c.Text("NewDir", "path", "ws_cpy/", "name", "keep");
+            c.Upload("ws_cpy/docs", "a.txt", Encoding.ASCII.GetBytes("hello"), 5);
+            Assert.Equal("0", c.Text("CopyFile", "src", "ws_cpy/docs/a.txt", "obj", "ws_cpy/keep/"));
+            Assert.Equal("hello", File.ReadAllText(Disk("ws_cpy/keep/a.txt")));
+            Assert.Equal(new[] { "a.txt" }, c.List("ws_cpy/keep").Keys);
+            Assert.Equal("hello", File.ReadAllText(Disk("ws_cpy/docs/a.txt")));
+            // the target's last part is dropped as the record's folder drops it: the listed copy is the one on disk
+            c.Text("NewDir", "path", "ws_cpy/", "name", "more");
+            Assert.Equal("0", c.Text("CopyFile", "src", "ws_cpy/docs/a.txt", "obj", "ws_cpy/more/b.txt"));
+            Assert.Equal(new[] { "a.txt" }, c.List("ws_cpy/more").Keys);
+            Assert.Equal("hello", File.ReadAllText(Disk("ws_cpy/more/a.txt")));
         }
 
         [Fact]
@@ -161,6 +201,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void MovingAFolderOntoOneOfTheSameNameLeavesItAndItsRecords()
+        {
+            Soap c = Client("ws_same");
+            c.Text("NewDir", "path", "ws_same/", "name", "docs");
+            c.Text("NewDir", "path", "ws_same/", "name", "arch");
+            c.Text("NewDir", "path", "ws_same/docs/", "name", "sub");
+            c.Text("NewDir", "path", "ws_same/arch/", "name", "sub");
+            c.Upload("ws_same/docs/sub", "a.txt", Encoding.ASCII.GetBytes("one"), 3);
+            c.Text("MoveFile", "src", "ws_same/docs/sub", "obj", "ws_same/arch");
+            Assert.True(File.Exists(Disk("ws_same/docs/sub/a.txt")));
+            Assert.Equal(new[] { "sub" }, c.List("ws_same/docs").Keys);
+            Assert.Equal(new[] { "a.txt" }, c.List("ws_same/docs/sub").Keys);
+            Assert.Equal(new[] { "sub" }, c.List("ws_same/arch").Keys);
+            Assert.Empty(c.List("ws_same/arch/sub"));
+        }
+
+        [Fact]
         public void CallsWithoutLoginOrWithPathsOutsideTheSpaceAreRefused()
         {
             Assert.Null(new Soap(site, "Service.asmx").Call("NewDir", "path", "ws_out/", "name", "docs"));
@@ -169,6 +226,33 @@ namespace Webdisk.Tests
             Assert.False(Directory.Exists(Disk("evil")));
             Assert.Equal("", c.Text("fileDownload", "fileid", "ws_out/../../Web.config", "position", 0, "length", 10));
             Assert.Equal("-1", c.Text("RenameFile", "src", "ws_out/..", "obj", "ws_out/x"));
+        }
+
+        [Fact]
+        public void CallsOnAnotherUsersFilesOrUploadTasksAreRefused()
+        {
+            Soap owner = Client("ws_mine");
+            owner.Text("NewDir", "path", "ws_mine/", "name", "docs");
+            owner.Upload("ws_mine/docs", "a.txt", Encoding.ASCII.GetBytes("mine"), 4);
+            XElement task = owner.Call("fileCreate", "path", "ws_mine/docs", "threads", 1, "name", "b.txt", "suffix", ".txt", "size", 4, "covert", false);
+            int id = int.Parse(task.Element(Ns + "ResultElement").Element(Ns + "ID").Value);
+
+            Assert.Null(new Soap(site, "Service.asmx").Call("fileUPLoad", "fileid", id, "position", 0, "threadid", 0, "buffer", Encoding.ASCII.GetBytes("anon")));
+            Soap other = Client("ws_other");
+            Assert.Equal("-1", other.Text("fileUPLoad", "fileid", id, "position", 0, "threadid", 0, "buffer", Encoding.ASCII.GetBytes("othr")));
+            Assert.False(File.Exists(Disk("ws_mine/docs/b.txt.thd0")));
+            Assert.Equal("0", site.Sql("select Loaded from UPTasks where ID=" + id));
+
+            Assert.Equal("", other.Text("fileDownload", "fileid", "ws_mine/docs/a.txt", "position", 0, "length", 4));
+            other.Text("filesDelete", "filesid", "ws_mine/docs/a.txt");
+            Assert.True(File.Exists(Disk("ws_mine/docs/a.txt")));
+            Assert.Equal("-1", other.Text("RenameFile", "src", "ws_mine/docs/a.txt", "obj", "ws_mine/docs/c.txt"));
+            Assert.Equal("-1", other.Text("MoveFile", "src", "ws_mine/docs/a.txt", "obj", "ws_other/"));
+            Assert.Equal("-1", other.Text("NewDir", "path", "ws_mine/", "name", "x"));
+            Assert.Equal("-1", other.Call("fileCreate", "path", "ws_mine/docs", "threads", 1, "name", "d.txt", "suffix", ".txt", "size", 4, "covert", false).Element(Ns + "Ending").Value);
+            Assert.True(File.Exists(Disk("ws_mine/docs/a.txt")));
+            Assert.Equal("mine", File.ReadAllText(Disk("ws_mine/docs/a.txt")));
+            Assert.Equal(new[] { "a.txt" }, owner.List("ws_mine/docs").Keys);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Data;
+using System.Data.OleDb;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
@@ -94,10 +95,9 @@ namespace Webdisk
         {
             Level.GetLoginInfo();
 
-            if (card.checkcard(Tools.SqlFilter(Tools.FilterStrLogin(cardcode.Value)), Tools.SqlFilter(Tools.FilterStrLogin(cardpass.Value))))
+            if (SQLHelperSQL.ExecuteSql("update card set [username]=?,[datetime]=? where cardcode=? and cardpass=? and ([username] is null or [username]='')", new OleDbParameter("@username", Session["username"].ToString()), new OleDbParameter("@datetime", System.DateTime.Now), new OleDbParameter("@cardcode", Tools.SqlFilter(Tools.FilterStrLogin(cardcode.Value))), new OleDbParameter("@cardpass", Tools.SqlFilter(Tools.FilterStrLogin(cardpass.Value)))) > 0)
             {
                 user.ExeSql("update reg set [money]=[money]+" + card.GetInfo(Tools.FilterStrLogin(cardcode.Value), Tools.SqlFilter(Tools.FilterStrLogin(cardpass.Value))) + " where uusername='" + Session["username"].ToString() + "'");
-                user.ExeSql("update card set [username]='" + Session["username"].ToString() + "',[datetime]='" + System.DateTime.Now + "' where cardcode='" + Tools.SqlFilter(Tools.FilterStrLogin(cardcode.Value)).Replace("'", "''") + "' and cardpass='" + Tools.SqlFilter(Tools.FilterStrLogin(cardpass.Value)).Replace("'", "''") + "'");
                 user.ExeSql("update reg set jf=jf+" + System.Convert.ToString(int.Parse(card.GetInfo(Tools.FilterStrLogin(cardcode.Value), Tools.SqlFilter(Tools.FilterStrLogin(cardpass.Value)))) * int.Parse(Config.jf1)) + " where uusername='" + Session["username"].ToString() + "'");
 
                 //如果缓存里有用户信息
@@ -126,9 +126,8 @@ namespace Webdisk
         {
             Level.GetLoginInfo();
 
-            if (int.Parse(dh.Value) > 0 && int.Parse(dh.Value) <= (int.Parse(jf.Text) / int.Parse(yuan.Text)))
+            if (int.Parse(dh.Value) > 0 && SQLHelperSQL.ExecuteSql("update reg set jf=jf-? where uusername=? and jf>=?", new OleDbParameter("@jf", int.Parse(yuan.Text) * int.Parse(dh.Value)), new OleDbParameter("@uusername", Session["username"].ToString()), new OleDbParameter("@jf2", int.Parse(yuan.Text) * int.Parse(dh.Value))) > 0)
             {
-                user.ExeSql("update reg set jf=jf-" + System.Convert.ToString(int.Parse(yuan.Text) * int.Parse(dh.Value)) + " where uusername='" + Session["username"].ToString() + "'");
                 user.ExeSql("update reg set [money]=[money]+" + dh.Value + " where uusername='" + Session["username"].ToString() + "'");
 
                 //如果缓存里有用户信息

@@ -69,7 +69,7 @@ namespace Webdisk
 					Panel3.Visible=true;
 				}
 
-				if(Request["paycount"]==null || Request["paycount"]=="0")
+				if(Request["paycount"]==null || !(int.TryParse(Request["paycount"].ToString(), out int count) && count>0))
 				{
 					Server.Transfer("message_err.aspx?info="+xml.GetStr("pay2/quantity"),true);
 					return;
@@ -130,7 +130,7 @@ namespace Webdisk
 				}
 
                 DataRow dr1= user.GetUserShow(session_username);
-                string paydec = dr1["money"].ToString();
+                string paydec = Session["username"]!=null ? dr1["money"].ToString() : "0";
 
                 dr1=user.GetUserShow(username);
                 string usable1 = dr1["enddate"].ToString();
@@ -169,18 +169,19 @@ namespace Webdisk
 				{
 					TimeSpan sss = System.DateTime.Parse(usable1).Subtract(System.DateTime.Parse(System.DateTime.Today.ToString()));
 					int leftdays = sss.Days;
-					if(leftdays>=0)
+					if(leftdays>=0 && olddays>0)
 					{
 						int dec=System.Convert.ToInt32(oldmoney/olddays*leftdays);
 						v_info=xml.GetStr("pay2/Origina") + v_amount + xml.GetStr("pay2/Yuanno") + dec + xml.GetStr("pay2/Yuan");
 						v_amount=System.Convert.ToString(System.Convert.ToInt16(v_amount)-dec);
 						ViewState["v_amount"]=v_amount;
 						v_info=v_info + xml.GetStr("pay2/Current") + v_amount + xml.GetStr("pay2/Yuan");
-						user.ExeSql("update reg set enddate='" + System.Convert.ToDateTime(usable1).AddDays(-leftdays) + "' where uusername='" + username + "'");
+						if (Session["username"]!=null && System.Convert.ToInt32(paydec) >= System.Convert.ToInt32(v_amount)) // paid from the balance below; a gateway order's return page takes the days off when paid
+							user.ExeSql("update reg set enddate='" + System.Convert.ToDateTime(usable1).AddDays(-leftdays) + "' where uusername='" + username + "'");
 					}
 				}
 
-				if (System.Convert.ToInt32(paydec) < System.Convert.ToInt32(v_amount))
+				if (Session["username"]==null || System.Convert.ToInt32(paydec) < System.Convert.ToInt32(v_amount))
 				{
 					v_amount =System.Convert.ToString(System.Convert.ToInt32(v_amount)-System.Convert.ToInt32(paydec));
 					ViewState["v_amount"]=v_amount;

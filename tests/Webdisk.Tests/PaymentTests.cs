@@ -42,19 +42,19 @@ namespace Webdisk.Tests
         }
 
         /// <summary>Orders months of VIP for a user on pay.aspx, which goes on to pay2.aspx.</summary>
-        string Order(Browser b, string payuser, int months)
+        string Order(Browser b, string payuser, int months, string level = "VIP")
         {
             b.Get("index.aspx");
             b.Get("pay.aspx");
-            string vip = site.Sql("select id from Level where level='VIP'");
+            string vip = site.Sql("select id from Level where level='" + level + "'");
             return b.Post(new Dictionary<string, string> { { "rad", vip }, { "paycount", months.ToString() }, { "payuser", payuser } }, "Submit1");
         }
 
         /// <summary>Orders through the gateway (too little money); returns the order number and amount pay2.aspx shows.</summary>
-        string[] GatewayOrder(Browser b, string payuser, int months)
+        string[] GatewayOrder(Browser b, string payuser, int months, string level = "VIP")
         {
             Thread.Sleep(1000); // order numbers go by the second: let the last test's order's second pass
-            string html = Order(b, payuser, months);
+            string html = Order(b, payuser, months, level);
             return new[] { Regex.Match(html, "name=\"v_oid\" value=\"(\\d+)\"").Groups[1].Value, Regex.Match(html, "name=\"v_amount\" value=\"(\\d+)\"").Groups[1].Value };
         }
 
@@ -68,6 +68,16 @@ namespace Webdisk.Tests
             b.Post(new Dictionary<string, string> { { "cardcode", "TEST0001" }, { "cardpass", "11112222" } }, "Button1");
             Assert.Contains("充值卡号或密码无效", b.Html);
             Assert.Equal("100", User("pay_card", "money"));
+        }
+
+        [Fact]
+        public void CardSentFromSeveralPagesAtOnceChargesOnce()
+        {
+            site.Sql("insert into card (cardcode, cardpass, money, username) values ('PAYC0001', 'pPAYC0001', 30, '')");
+            Browser[] pages = { site.NewUser("pay_once1"), site.NewUser("pay_once2"), site.NewUser("pay_once3"), site.NewUser("pay_once4") };
+            foreach (Browser b in pages) b.Get("mymoney.aspx");
+            Parallel.ForEach(pages, b => b.Post(new Dictionary<string, string> { { "cardcode", "PAYC0001" }, { "cardpass", "pPAYC0001" } }, "Button1"));
+            Assert.Equal("30|30", site.Sql("select sum(money), sum(jf) from reg where uusername like 'pay_once%'"));
         }
 
         [Fact]
@@ -87,6 +97,21 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void PointsExchangedFromTwoOpenPagesAreTakenOnce()
+        {
+            Browser b = site.NewUser("pay_points2");
+            ChargeNewCard(b, "PAYP0001", 50);
+            b.Get("mymoney.aspx");
+            string page = b.Html, url = b.Url; // a second tab, opened before the first exchange
+            b.Post(new Dictionary<string, string> { { "dh", "5" } }, "Button2");
+            Assert.Contains("积分兑换成功", b.Html);
+            b.Html = page; b.Url = url;
+            b.Post(new Dictionary<string, string> { { "dh", "5" } }, "Button2");
+            Assert.Contains("兑换数量无效", b.Html);
+            Assert.Equal("55|0", User("pay_points2", "money, jf"));
+        }
+
+        [Fact]
         public void PayForALevelFromTheAccountThenRenew()
         {
             Browser b = site.NewUser("pay_bal");
@@ -96,6 +121,36 @@ namespace Webdisk.Tests
             Assert.Contains("升级成功", Order(b, "pay_bal", 1));
             Assert.Equal("VIP|" + Day(60) + "|5", User("pay_bal", "level, date(enddate), money"));
             Assert.Equal("2", site.Sql("select count(*) from ord where username='pay_bal' and done='1' and money=10"));
+        }
+
+        [Fact]
+        public void VisitorNotLoggedInGetsAGatewayOrderAndNeverSpendsTheAccount()
+        {
+            Browser b = site.NewUser("pay_anon");
+            ChargeNewCard(b, "PAYA0001", 25);
+            Order(site.Browser(), "pay_anon", 1);
+            Assert.Equal("Free|25", User("pay_anon", "level, money"));
+            Assert.Equal("|10", site.Sql("select done, money from ord where username='pay_anon'"));
+        }
+
+        [Fact]
+        public void NegativeQuantityIsRefused()
+        {
+            Browser b = site.NewUser("pay_neg");
+            ChargeNewCard(b, "PAYN0001", 25);
+            Assert.Contains("请输入购买数量", Order(b, "pay_neg", -1));
+            Assert.Equal("Free|25", User("pay_neg", "level, money"));
+        }
+
+        [Fact]
+        public void LeavingAPaidLevelWithoutDayCountForAnother()
+        {
+            site.Sql("insert into Level (level, money, enddate, jd) values ('pay_forever', 5, 0, '月')");
+            Browser b = site.NewUser("pay_fr");
+            ChargeNewCard(b, "PAYF0001", 25);
+            site.Sql("update reg set level='pay_forever', enddate='" + Day(10) + " 00:00:00' where uusername='pay_fr'");
+            Assert.Contains("升级成功", Order(b, "pay_fr", 1));
+            Assert.Equal("VIP|" + Day(40) + "|15", User("pay_fr", "level, date(enddate), money"));
         }
 
         [Fact]
@@ -117,6 +172,17 @@ namespace Webdisk.Tests
 
             BankReturn(GatewayOrder(b, "pay_bank", 1), key); // a renewal adds to the end date
             Assert.Equal("VIP|" + Day(90), User("pay_bank", "level, date(enddate)"));
+        }
+
+        [Fact]
+        public void GatewayOrderForAnotherLevelKeepsTheDaysLeftUntilPaid()
+        {
+            site.Sql("insert into Level (level, money, enddate, jd) values ('pay_gold', 20, 30, '月')");
+            Browser b = site.NewUser("pay_days");
+            site.Sql("update reg set level='VIP', enddate='" + Day(20) + " 00:00:00' where uusername='pay_days'");
+            string[] order = GatewayOrder(b, "pay_days", 1, "pay_gold");
+            Assert.Equal("13", order[1]); // 20, less 10 a month for the 20 days left
+            Assert.Equal("VIP|" + Day(20), User("pay_days", "level, date(enddate)"));
         }
 
         /// <summary>ChinaBank's return for a paid order, signed with the given key.</summary>

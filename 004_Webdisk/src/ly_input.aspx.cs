@@ -28,43 +28,43 @@ namespace Webdisk
 
         private void Page_Load(object sender, System.EventArgs e)
         {
-            if (!Page.IsPostBack)
+            if (Request["username"] == null)
             {
-                if (Request["username"] == null)
+                Response.End();
+            }
+
+            if (u.GetUserLevelItem(Tools.SqlFilter(Request["username"].ToString()), "LyCount") != "0")
+            {
+                if (int.Parse(u.GetUserLevelItem(Tools.SqlFilter(Request["username"].ToString()), "LyCount")) <= u.GetCount("3", Tools.SqlFilter(Request["username"].ToString())))
                 {
+                    Server.Transfer("message_err.aspx?info="+xml.GetStr("ly_input/Exceed"),true);
                     Response.End();
                 }
+            }
 
-                if (Config.ValidateCode2 != "1")
+            DataRow r = u.GetUserShow(Request["username"].ToString());
+            if (r["allowly"].ToString() == "0")
+            {
+                if (Session["username"] != null)
                 {
-                    vcode.Attributes.Add("style", "display:none");
-                }
-
-                if (u.GetUserLevelItem(Tools.SqlFilter(Request["username"].ToString()), "LyCount") != "0")
-                {
-                    if (int.Parse(u.GetUserLevelItem(Tools.SqlFilter(Request["username"].ToString()), "LyCount")) <= u.GetCount("3", Tools.SqlFilter(Request["username"].ToString())))
-                    {
-                        Server.Transfer("message_err.aspx?info="+xml.GetStr("ly_input/Exceed"),true);
-                        Response.End();
-                    }
-                }
-
-                DataRow r = u.GetUserShow(Request["username"].ToString());
-                if (r["allowly"].ToString() == "0")
-                {
-                    if (Session["username"] != null)
-                    {
-                        if (Session["username"].ToString() != Request["username"].ToString())
-                        {
-                            Server.Transfer("message_err.aspx?info="+xml.GetStr("ly_input/stopped"),true);
-                            Response.End();
-                        }
-                    }
-                    else
+                    if (Session["username"].ToString() != Request["username"].ToString())
                     {
                         Server.Transfer("message_err.aspx?info="+xml.GetStr("ly_input/stopped"),true);
                         Response.End();
                     }
+                }
+                else
+                {
+                    Server.Transfer("message_err.aspx?info="+xml.GetStr("ly_input/stopped"),true);
+                    Response.End();
+                }
+            }
+
+            if (!Page.IsPostBack)
+            {
+                if (Config.ValidateCode2 != "1")
+                {
+                    vcode.Attributes.Add("style", "display:none");
                 }
             }
         }

@@ -57,13 +57,14 @@ namespace Webdisk
 
 		private void Submit1_ServerClick(object sender, System.EventArgs e)
 		{
+			Level.GetLoginInfo();
 			int id;
 			if(!int.TryParse(Request["id"].ToString(), out id))
 			{
 				return;
 			}
 			User v=new User();
-			v.ExeSql("update ly set ly_reply='"+Tools.SqlFilter(ly_content.Value)+"',reply_time='"+System.DateTime.Now.ToString()+"' where id="+id);
+			v.ExeSql("update ly set ly_reply='"+Tools.SqlFilter(ly_content.Value)+"',reply_time='"+System.DateTime.Now.ToString()+"' where id="+id+" and username='"+Session["username"].ToString()+"'");
 			Response.Write ("<script>window.opener.location.reload();window.close();</script>");
 		}
 	}

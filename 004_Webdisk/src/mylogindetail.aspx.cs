@@ -42,6 +42,16 @@ namespace Webdisk
 		{
 			//在此处放置用户代码以初始化页面
 			Level.GetLoginInfo();
+			if (Cache["LoginOther" + Session["username"].ToString()] != null)
+			{
+				Server.Transfer("message_err.aspx?info=" + xml.GetStr("mylogin/notauthorized"), true);
+				Response.End();
+			}
+			if (bll.GetUserLevelItem(Session["username"].ToString(), "limit12") != "1")
+			{
+				Server.Transfer("message_err.aspx?info=" + xml.GetStr("mylogin/notauth"), true);
+				Response.End();
+			}
 			if ( !IsPostBack )
 			{
 				if(Request["id"]!=null) //修改
@@ -50,6 +60,10 @@ namespace Webdisk
 					Button1.Value=xml.GetStr("mylogindetail/Modify");
 			
                     DataRow item = lgbll.GetShowID(Tools.SqlFilter(Request["id"].ToString()));
+                    if (item == null || item["username"].ToString().ToLower() != Session["username"].ToString().ToLower())
+                    {
+                        Response.End();
+                    }
                     password.Value=item["password"].ToString();
 					if(item["limit1"].ToString()=="1")
 						limit1.Checked=true;

@@ -87,6 +87,11 @@ namespace Webdisk
 				{
 					Other obj = new Other();
 					DataRow rt = obj.GetSmsShow(Tools.SqlFilter(Request["id"].ToString()));
+					if(rt==null || rt["From_User"].ToString().ToLower()!=Session["username"].ToString().ToLower())
+					{
+						Server.Transfer("message_err.aspx?info="+xml.GetStr("sms_show/cannotread"),true);
+						Response.End();
+					}
 					To_User.Value = rt["To_User"].ToString();
 					Title.Value = rt["Title"].ToString();
 					Content.Value=rt["Content"].ToString();
@@ -139,7 +144,7 @@ namespace Webdisk
 			{
 				int id;
 				if(Int32.TryParse(Request.QueryString["id"].ToString(),out id))
-					MyUser.ExeSql("update message set To_User='"+Tools.SqlFilter(To_User.Value)+"',Title='"+Tools.SqlFilter(Title.Value)+"',Content='"+Tools.SqlFilter(Content.Value)+"' where id="+id);
+					MyUser.ExeSql("update message set To_User='"+Tools.SqlFilter(To_User.Value)+"',Title='"+Tools.SqlFilter(Title.Value)+"',Content='"+Tools.SqlFilter(Content.Value)+"' where id="+id+" and From_User='"+Session["username"].ToString()+"'");
 			}
 			else
 			{

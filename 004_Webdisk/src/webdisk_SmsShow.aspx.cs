@@ -70,7 +70,7 @@ namespace Webdisk
 				DataRow rt = obj.GetSmsShow(Tools.SqlFilter(Request["id"].ToString()));
 				From_User.Text=rt["From_User"].ToString();
 				Title.Text=Tools.ToUrl(rt["Title"].ToString());
-				if(rt["friend"]!=null)
+				if(rt["friend"].ToString()!="")
 					Content.Text = rt["Content"].ToString();	
 				else
 					Content.Text=Tools.ToUrl(rt["Content"].ToString());

@@ -106,6 +106,20 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void OnlyTheGuestbookOwnerAnswersAMessage()
+        {
+            site.NewUser("so_lyr");
+            site.Sql("insert into ly (username, ly_user, ly_content, ly_reply) values ('so_lyr', 'guest', 'Hello', '')");
+            string id = site.Sql("select id from ly where username='so_lyr'");
+            foreach (Browser other in new[] { site.NewUser("so_lyrx"), site.Browser() })
+            {
+                other.Get("ly_reply.aspx?id=" + id);
+                other.Post(new Dictionary<string, string> { { "ly_content", "Not mine to answer" } }, "Submit1");
+            }
+            Assert.Equal("", site.Sql("select ly_reply from ly where id=" + id));
+        }
+
+        [Fact]
         public void SiteMessagesAreSentReadAndAnswered()
         {
             Browser a = site.NewUser("so_msga");
@@ -128,6 +142,17 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void MessageLinksAreShownAsLinks()
+        {
+            Browser a = site.NewUser("so_msgurl");
+            site.NewUser("so_msgurlb");
+            a.Get("sms_input.aspx");
+            a.Post(new Dictionary<string, string> { { "To_User", "so_msgurl" }, { "Title", "Link" }, { "Content", "See [url]http://example.com/page[/url]" } }, "Submit2");
+            string id = Find(a.Get("user_sms.aspx"), "sms_show\\.aspx\\?id=(\\d+)'>Link");
+            Assert.Contains("<a href=\"http://example.com/page\" target=\"_blank\">http://example.com/page</a>", a.Get("sms_show.aspx?id=" + id));
+        }
+
+        [Fact]
         public void MailboxKeepsDraftsMovesToTrashAndShowsSystemMessagesWithoutReply()
         {
             Browser a = site.NewUser("so_box");
@@ -138,6 +163,15 @@ namespace Webdisk.Tests
             a.Get("sms_show.aspx?id=" + draft);
             Assert.Contains("sms_input.aspx?id=" + draft, a.Url);
             Assert.Contains("value=\"Draft note\"", a.Html);
+
+            // another member can neither open nor save over the draft
+            Browser x = site.NewUser("so_boxx");
+            Assert.Contains("您不能查看此短消息", x.Get("sms_input.aspx?id=" + draft));
+            Assert.DoesNotContain("Draft note", x.Html);
+            x.Get("sms_input.aspx");
+            x.Html = Regex.Replace(x.Html, "(<form[^>]*action=\"[^\"]*sms_input\\.aspx)", "$1?id=" + draft);
+            x.Post(new Dictionary<string, string> { { "To_User", "so_boxx" }, { "Title", "Taken" }, { "Content", "Taken" } }, "Submit3");
+            Assert.Equal("so_box|so_boxto|Draft note", site.Sql("select From_User, To_User, Title from message where id=" + draft));
 
             site.Sql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('系统消息','so_box','Maintenance','Tonight','2024-01-01 00:00:00','1')");
             string id = Find(a.Get("user_sms.aspx"), "sms_show\\.aspx\\?id=(\\d+)'>Maintenance");
@@ -217,6 +251,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SubAccountPageShowsOnlyMyOwnAndNotToASubAccount()
+        {
+            Browser owner = site.NewUser("so_subd");
+            owner.Get("mylogindetail.aspx");
+            owner.Post(new Dictionary<string, string> { { "password", "subd123" }, { "limit13", "on" } }, "Button1");
+            string id = site.Sql("select id from login where username='so_subd'");
+            Browser other = site.NewUser("so_subdx");
+            Assert.DoesNotContain("subd123", other.Get("mylogindetail.aspx?id=" + id));
+            Assert.Contains("value=\"subd123\"", owner.Get("mylogindetail.aspx?id=" + id));
+
+            Browser sub = site.Browser();
+            Assert.True(sub.Login("so_subd", "subd123"), sub.Html);
+            Assert.Contains("子帐号不能管理子帐号", sub.Get("mylogindetail.aspx?id=" + id));
+            Assert.DoesNotContain("subd123", sub.Html);
+        }
+
+        [Fact]
         public void SeededBulletinIsRead()
         {
             Browser b = site.NewUser("so_gg");
@@ -264,6 +315,19 @@ namespace Webdisk.Tests
             }
             Assert.Contains("so_lima的短消息数已达上限", b.Html);
             Assert.Equal("1", site.Sql("select count(*) from message where To_User='so_lima' and Type='1'"));
+        }
+
+        [Fact]
+        public void GuestbookClosedAfterThePageWasOpenedRefusesThePost()
+        {
+            Browser owner = site.NewUser("so_late");
+            Browser guest = site.NewUser("so_latex");
+            guest.Get("ly_input.aspx?username=so_late");
+            owner.Get("mysetup.aspx");
+            owner.Post(new Dictionary<string, string> { { "spacetitle", "Late" }, { "allowadd", "1" }, { "allowly", "0" } }, "Button1");
+            guest.Post(new Dictionary<string, string> { { "ly_user", "so_latex" }, { "ly_content", "Too late" } }, "Submit1");
+            Assert.Contains("该用户已关闭留言功能", guest.Html);
+            Assert.Equal("0", site.Sql("select count(*) from ly where username='so_late'"));
         }
 
         [Fact]

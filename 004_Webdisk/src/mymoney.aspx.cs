@@ -38,19 +38,19 @@ namespace Webdisk
         {
             Level.GetLoginInfo();
 
+            if (Cache["LoginOther" + Session["username"].ToString()] != null)
+            {
+                Login login = new Login();
+                DataRow dr = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
+                if (dr["limit15"].ToString() != "1")
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("mymoney/recharge"), true);
+                    Response.End();
+                }
+            }
+
             if (!this.Page.IsPostBack)
             {
-                if (Cache["LoginOther" + Session["username"].ToString()] != null)
-                {
-                    Login login = new Login();
-                    DataRow dr = login.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
-                    if (dr["limit15"].ToString() != "1")
-                    {
-                        Server.Transfer("message_err.aspx?info=" + xml.GetStr("mymoney/recharge"), true);
-                        Response.End();
-                    }
-                }
-
                 if (Session["username"] != null)
                 {
                     DataRow dtusers = user.GetUserShow(Session["username"].ToString());

@@ -25,19 +25,19 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			Level.GetLoginInfo();
+            if (Cache["LoginOther" + Session["username"].ToString()] != null)
+            {
+                Login objUser = new Login();
+                DataRow dr;
+                dr = objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
+                if (dr["limit13"].ToString() != "1")
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("user_ly/notauthorized"), true);
+                    Response.End();
+                }
+            }
 			if (!this.Page.IsPostBack)
 			{
-                if (Cache["LoginOther" + Session["username"].ToString()] != null)
-                {
-                    Login objUser = new Login();
-                    DataRow dr;
-                    dr = objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value, Tools.Key));
-                    if (dr["limit13"].ToString() != "1")
-                    {
-                        Server.Transfer("message_err.aspx?info=" + xml.GetStr("user_ly/notauthorized"), true);
-                        Response.End();
-                    }
-                }
 				// 载入本页面时的事件处理代码
 				this.ViewState["Sort1"] ="id";
 				this.ViewState["Sort2"]="DESC";

@@ -23,20 +23,20 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			Level.GetLoginInfo();
+			//检查是否有权限
+			if (Cache["LoginOther" + Session["username"].ToString()] != null)
+			{
+				Login objUser = new Login();
+				DataRow dr;
+				dr=objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key)); 
+				if(dr["limit14"].ToString()!="1")
+				 {
+					Server.Transfer("message_err.aspx?info="+xml.GetStr("user_sms/notauthorized"),true);
+					Response.End();
+				 }
+			}
 			if (!this.Page.IsPostBack)
 			{
-				//检查是否有权限
-				if (Cache["LoginOther" + Session["username"].ToString()] != null)
-				{
-					Login objUser = new Login();
-					DataRow dr;
-					dr=objUser.GetShow(Session["username"].ToString(), Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key)); 
-					if(dr["limit14"].ToString()!="1")
-					 {
-						Server.Transfer("message_err.aspx?info="+xml.GetStr("user_sms/notauthorized"),true);
-						Response.End();
-					 }
-				}
 				// 载入本页面时的事件处理代码
 				this.ViewState["Sort1"] ="SendTime";
 				this.ViewState["Sort2"]="DESC";

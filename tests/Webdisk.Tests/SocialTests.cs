@@ -268,6 +268,24 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SubAccountPostingAPageItHasNoRightForIsRefused()
+        {
+            Browser owner = site.NewUser("so_subp");
+            owner.Get("mylogindetail.aspx");
+            owner.Post(new Dictionary<string, string> { { "password", "subp123" }, { "limit13", "on" } }, "Button1");
+            site.Sql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('so_subd','so_subp','Keep','Keep me','2024-01-01 00:00:00','1')");
+            string id = site.Sql("select id from message where To_User='so_subp'");
+
+            Browser sub = site.Browser();
+            Assert.True(sub.Login("so_subp", "subp123"), sub.Html);
+            Assert.Contains("您没有使用短消息的权限", sub.Get("user_sms.aspx"));
+            sub.Html = ""; // the form posted straight to the page
+            sub.Url = "http://127.0.0.1:" + site.Port + "/user_sms.aspx";
+            sub.Post(new Dictionary<string, string> { { "__EVENTTARGET", "" }, { "HdnSelectedValues", "," + id } }, "Submit1");
+            Assert.Equal("1", site.Sql("select Type from message where id=" + id));
+        }
+
+        [Fact]
         public void SeededBulletinIsRead()
         {
             Browser b = site.NewUser("so_gg");

@@ -46,21 +46,20 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// 在此处放置用户代码以初始化页面
+			//检查权限
+			if(Session["adminabcdflag"]!=null)
+			{
+			if (Session["adminabcdflag"].ToString()!="")
+			{ if (Session["adminabcdflag"].ToString().IndexOf("b4")==-1)
+			  {
+				  Response.Write(xml.GetStr("admin/notauthorized"));
+				  Response.End();
+			  }
+			}
+			}
 			if (!IsPostBack)
 			{
 				
-				//检查权限
-				if(Session["adminabcdflag"]!=null)
-				{
-				if (Session["adminabcdflag"].ToString()!="")
-				{ if (Session["adminabcdflag"].ToString().IndexOf("b4")==-1)
-				  {
-					  Response.Write(xml.GetStr("admin/notauthorized"));
-					  Response.End();
-				  }
-				}
-				}
-
 				Expiration.Attributes.Add("onClick","CalendarWebControl.show(this,this.value);");
 				
 				DataSet userinfodesp;

@@ -41,18 +41,17 @@ namespace Webdisk
 			DataGrid.DataBind();
 			ds.Dispose();
 
+			if((Session["adminabcdflag"]==null)||(Session["adminabcdflag"].ToString()==""))
+				;
+			else if(Session["adminabcdflag"].ToString().IndexOf("c3")!=-1)
+				;
+			else
+			{
+				Response.Write(xml.GetStr("admin/notauthorized"));
+				Response.End();
+			}
 			if(!IsPostBack)
 			{
-				if((Session["adminabcdflag"]==null)||(Session["adminabcdflag"].ToString()==""))
-					;
-				else if(Session["adminabcdflag"].ToString().IndexOf("c3")!=-1)
-					;
-				else
-				{
-					Response.Write(xml.GetStr("admin/notauthorized"));
-					Response.End();
-				}
-
 				#region 首次编辑判断
 				if(!(Request.QueryString["id"]==null))
 					if(!(Request.QueryString["id"]==""))

@@ -20,20 +20,19 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			
-			if (!IsPostBack)
+			if (Session["adminabcdflag"]!=null)
 			{
-				if (Session["adminabcdflag"]!=null)
+				if (Session["adminabcdflag"].ToString()!="")
 				{
-					if (Session["adminabcdflag"].ToString()!="")
+					if (Session["adminabcdflag"].ToString().IndexOf("b5")==-1)
 					{
-						if (Session["adminabcdflag"].ToString().IndexOf("b5")==-1)
-						{
-							Response.Write(xml.GetStr("admin/notauthorized"));
-							Response.End();
-						}
+						Response.Write(xml.GetStr("admin/notauthorized"));
+						Response.End();
 					}
 				}
-
+			}
+			if (!IsPostBack)
+			{
 				if (Request["id"]!=null)
 				{
 					add.Text=xml.GetStr("admin_level_add/edit");

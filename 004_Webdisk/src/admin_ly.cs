@@ -22,16 +22,18 @@ namespace Webdisk {
       protected Wuqi.Webdiyer.AspNetPager Pager;
       protected System.Web.UI.WebControls.Button Submit1;
       private void Page_Load(object sender, System.EventArgs e) {
+         if(Session["adminabcd"]==null||Session["adminabcd"].ToString()=="")
+            Response.Redirect("index.aspx");
+         if(Session["adminabcdflag"]!=null)
+         {
+            if(Session["adminabcdflag"].ToString()!="")
+            { 
+               if (Session["adminabcdflag"].ToString().IndexOf("a7")==-1)
+               {Response.Write(xml.GetStr("admin/notauthorized"));Response.End(); }
+            }
+         }
          if(!this.Page.IsPostBack)
          {
-            if(Session["adminabcdflag"]!=null)
-            {
-               if(Session["adminabcdflag"].ToString()!="")
-               { 
-                  if (Session["adminabcdflag"].ToString().IndexOf("a7")==-1)
-                  {Response.Write(xml.GetStr("admin/notauthorized"));Response.End(); }
-               }
-            }
             this.ViewState["Sort1"]="id";
             this.ViewState["Sort2"]="DESC";                 
             this.ViewState["where"]="";

@@ -29,16 +29,15 @@ namespace Webdisk
 		
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			if((Session["adminabcdflag"]!=null)			
+				&&(Session["adminabcdflag"].ToString()!="")
+				&&(Session["adminabcdflag"].ToString().IndexOf("f1")==-1))	
+			{
+				Response.Write(Webdisk.xml.GetStr("admin/notauthorized"));
+				Response.End();				
+			}
 			if(!IsPostBack)
 			{
-				if((Session["adminabcdflag"]!=null)			
-					&&(Session["adminabcdflag"].ToString()!="")
-					&&(Session["adminabcdflag"].ToString().IndexOf("f1")==-1))	
-				{
-					Response.Write(Webdisk.xml.GetStr("admin/notauthorized"));
-					Response.End();				
-				}
-
 				Webdisk.DAL.Other obj=new Webdisk.DAL.Other();
 				DataSet ds=obj.GetMenuALL();
 				if(!ds.Relations.Contains("NodeRelation"))

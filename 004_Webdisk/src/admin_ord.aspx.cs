@@ -33,19 +33,19 @@ namespace Webdisk
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			if(Session["adminabcdflag"]!=null)
+			{
+				if ((Session["adminabcdflag"].ToString() != "") && (Session["adminabcdflag"].ToString().IndexOf("a3") == -1))
+				{
+					Response.Write(Webdisk.xml.GetStr("admin/notauthorized"));
+					Response.End();
+				}
+			}
 			if(!this.Page.IsPostBack)
 			{
 				date1.Attributes.Add("onClick","CalendarWebControl.show(this,this.value);");
 				date2.Attributes.Add("onClick","CalendarWebControl.show(this,this.value);");
 				
-				if(Session["adminabcdflag"]!=null)
-				{
-					if ((Session["adminabcdflag"].ToString() != "") && (Session["adminabcdflag"].ToString().IndexOf("a3") == -1))
-					{
-						Response.Write(Webdisk.xml.GetStr("admin/notauthorized"));
-						Response.End();
-					}
-				}
 				this.ViewState["Sort1"] ="id" ;
                 this.ViewState["Sort2"] ="DESC";
                 this.ViewState["where"] ="";

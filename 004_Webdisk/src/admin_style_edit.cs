@@ -24,19 +24,19 @@ namespace Webdisk
 
 		void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Page.IsPostBack)
+			 if (Session["adminabcdflag"]!=null)
 			{
-				 if (Session["adminabcdflag"]!=null)
+				if (Session["adminabcdflag"].ToString()!="")
 				{
-					if (Session["adminabcdflag"].ToString()!="")
+					if (Session["adminabcdflag"].ToString().IndexOf("e1")==-1)
 					{
-						if (Session["adminabcdflag"].ToString().IndexOf("e1")==-1)
-						{
-							Response.Write(xml.GetStr("admin/notauthorized"));
-							Response.End();
-						}
+						Response.Write(xml.GetStr("admin/notauthorized"));
+						Response.End();
 					}
 				}
+			}
+			if (!Page.IsPostBack)
+			{
 				DataRow ds=dal_other.GetStyleID(Request["id"].ToString());
 				pic.Text=ds["pic"].ToString();
 				title.Text=ds["title"].ToString();

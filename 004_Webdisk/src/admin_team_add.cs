@@ -30,19 +30,19 @@ namespace Webdisk {
 
 		void Page_Load(object sender, System.EventArgs e)
 		{
-			if (!Page.IsPostBack)
+			 if (Session["adminabcdflag"]!=null)
 			{
-				 if (Session["adminabcdflag"]!=null)
+				if (Session["adminabcdflag"].ToString()!="")
 				{
-					if (Session["adminabcdflag"].ToString()!="")
+					if (Session["adminabcdflag"].ToString().IndexOf("b6")==-1)
 					{
-						if (Session["adminabcdflag"].ToString().IndexOf("b6")==-1)
-						{
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-							Response.End();
-						}
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+						Response.End();
 					}
 				}
+			}
+			if (!Page.IsPostBack)
+			{
 				if (Request["id"]!=null)
 				{
                     add.Text = xml.GetStr("admin_level_add/edit");

@@ -54,19 +54,19 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// 在此处放置用户代码以初始化页面
-			if(!IsPostBack)
+			if (Session["adminabcdflag"]!=null)
 			{
-				if (Session["adminabcdflag"]!=null)
+				if(Session["adminabcdflag"].ToString()!="")
 				{
-					if(Session["adminabcdflag"].ToString()!="")
+					if(Session["adminabcdflag"].ToString().IndexOf("f3")==-1)
 					{
-						if(Session["adminabcdflag"].ToString().IndexOf("f3")==-1)
-						{
-							Response.Write(xml.GetStr("admin/notauthorized"));
-							Response.End();
-						}
+						Response.Write(xml.GetStr("admin/notauthorized"));
+						Response.End();
 					}
 				}
+			}
+			if(!IsPostBack)
+			{
 				if(Request["id"]!=null)
 				{
 					add.Text=xml.GetStr("admin_transfer/edit");

@@ -24,10 +24,10 @@ namespace Webdisk
 
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!this.Page.IsPostBack)
+            // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
+            if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("b3") != -1)
             {
-                // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
-                if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("b3") != -1)
+                if (!this.Page.IsPostBack)
                 {
                     ViewState["Sort1"] = "id";
                     ViewState["Sort2"] = "DESC";
@@ -36,11 +36,11 @@ namespace Webdisk
                     ViewState["where"] = "root='1'";
                     BindGrid();
                 }
-                else
-                {
-                    Response.Write(xml.GetStr("admin/notauthorized"));
-                    Response.End();
-                }
+            }
+            else
+            {
+                Response.Write(xml.GetStr("admin/notauthorized"));
+                Response.End();
             }
         }
 

@@ -26,10 +26,10 @@ namespace Webdisk
         private Webdisk.DAL.User user = new Webdisk.DAL.User();
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!this.Page.IsPostBack)
+            // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
+            if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("c5") != -1)
             {
-                // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
-                if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("c5") != -1)
+                if (!this.Page.IsPostBack)
                 {
                     ViewState["Sort1"] = "id";
                     ViewState["Sort2"] = "DESC";
@@ -39,11 +39,11 @@ namespace Webdisk
                     BindGrid();
                     enddate.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
                 }
-                else
-                {
-                    Response.Write(xml.GetStr("admin/notauthorized"));
-                    Response.End();
-                }
+            }
+            else
+            {
+                Response.Write(xml.GetStr("admin/notauthorized"));
+                Response.End();
             }
         }
 

@@ -23,16 +23,16 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// 在此处放置用户代码以初始化页面
+			if(Session["adminabcdflag"]!=null && Session["adminabcdflag"].ToString()!="")
+			{
+				if(Session["adminabcdflag"].ToString().IndexOf("e1")==-1)
+				{
+					Response.Write(xml.GetStr("admin/notauthorized"));
+					Response.End();
+				}
+			}
 			if (!this.IsPostBack)
 			{
-				if(Session["adminabcdflag"]!=null && Session["adminabcdflag"].ToString()!="")
-				{
-					if(Session["adminabcdflag"].ToString().IndexOf("e1")==-1)
-					{
-						Response.Write(xml.GetStr("admin/notauthorized"));
-						Response.End();
-					}
-				}
 			
 				StreamReader m=new StreamReader(TemplatePath(Request["path"].ToString()),System.Text.Encoding.Default);
 				template.Value=m.ReadToEnd().ToString();

@@ -114,7 +114,13 @@ namespace Webdisk.Tests
             a.Post(new Dictionary<string, string> { { "username", "ac_ly" } }, "Button1");
             Assert.Contains("ac first note", a.Html);
             Assert.DoesNotContain("ac other note", a.Html);
-            a.Get("admin/admin_ly.aspx?id=" + Field(a.Html, "admin_ly\\.aspx\\?id=(\\d+)'>删除"));
+            string id = Field(a.Html, "admin_ly\\.aspx\\?id=(\\d+)'>删除");
+            // a visitor without an administrator's session is sent to the login and deletes nothing
+            Browser v = site.Browser();
+            v.Get("admin/admin_ly.aspx?id=" + id);
+            Assert.EndsWith("/admin/index.aspx", v.Url);
+            Assert.Equal("1", site.Sql("select count(*) from ly where username='ac_ly'"));
+            a.Get("admin/admin_ly.aspx?id=" + id);
             Assert.Equal("0", site.Sql("select count(*) from ly where username='ac_ly'"));
             Assert.Equal("1", site.Sql("select count(*) from ly where username='ac_ly2'"));
         }

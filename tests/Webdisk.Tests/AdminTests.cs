@@ -204,6 +204,25 @@ namespace Webdisk.Tests
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_team.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_exesql.aspx"));
+
+            // a form posted straight back to a page outside the rights changes nothing
+            Browser full = site.Admin();
+            full.Get("admin/admin_team_add.aspx");
+            var team = full.Fields();
+            team["Team"] = "adm_NoRight";
+            team["TeamPath"] = site.Dir + "/adm_noright";
+            b.Get("admin/admin_team_add.aspx");
+            b.Post(team, "Submit1");
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("0", site.Sql("select count(*) from team where Team='adm_NoRight'"));
+
+            site.Sql("insert into ly (username, ly_user, ly_content) values ('adm_ly', 'visitor', 'adm note')");
+            string ly = site.Sql("select id from ly where username='adm_ly'");
+            full.Get("admin/admin_ly.aspx");
+            b.Get("admin/admin_ly.aspx?id=" + ly);
+            b.Post(full.Fields());
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("1", site.Sql("select count(*) from ly where id=" + ly));
         }
 
         static string Md5(string s)

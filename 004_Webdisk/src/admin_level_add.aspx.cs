@@ -512,7 +512,7 @@ namespace Webdisk
 						Webdisk.DAL.Ftp ftp_=new Webdisk.DAL.Ftp();
 						if (spacesize.Text!="0")
 						{
-							ftp_.ExeSql("update UserAccounts set QuotaMax="+int.Parse(spacesize.Text)*1024*1024+" where [groups]='"+SqlQuote(hidlevel.Value)+"'");
+							ftp_.ExeSql("update UserAccounts set QuotaMax="+int.Parse(spacesize.Text)*1024L*1024+" where [groups]='"+SqlQuote(hidlevel.Value)+"'");
 						}
 						else
 						{

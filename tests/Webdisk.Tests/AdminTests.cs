@@ -105,6 +105,22 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void LevelOfSomeGigabytesGivesItsFtpAccountsTheWholeQuota()
+        {
+            Browser b = site.Admin();
+            Save(b, "admin/admin_level_add.aspx", "Submit1", new Dictionary<string, string> {
+                { "level", "adm_Big" }, { "spacesize", "1000" }, { "uploadsize", "300" }, { "enddate", "30" }, { "money", "20" }, { "ftp", "on" } });
+            site.Sql("insert into UserAccounts (UserName, Groups, QuotaEnable, QuotaMax) values ('adm_big', 'adm_Big', 1, 1048576000)");
+            string id = site.Sql("select id from Level where level='adm_Big'");
+            // the level's FTP box is offered on edit where the ActiveX folder of the FTP client is
+            Directory.CreateDirectory(site.Dir + "/ActiveX");
+            try { Save(b, "admin/admin_level_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "spacesize", "3000" }, { "ftp", "on" } }); }
+            finally { Directory.Delete(site.Dir + "/ActiveX"); }
+            Assert.Contains("window.location='admin_level.aspx'", b.Html);
+            Assert.Equal("3145728000.0", site.Sql("select QuotaMax from UserAccounts where UserName='adm_big'"));
+        }
+
+        [Fact]
         public void StorageGroupIsAddedMovedAndDeleted()
         {
             Browser b = site.Admin();

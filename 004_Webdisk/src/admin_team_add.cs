@@ -117,6 +117,11 @@ namespace Webdisk {
 					}
 					catch
 					{
+						if (Directory.Exists(((HtmlInputControl)Hidpath).Value))//目录没有移走时不保存新路径
+						{
+							Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/failed"),0);
+							return;
+						}
 						break;
 					}
 				}

@@ -135,6 +135,12 @@ namespace Webdisk.Tests
             Assert.False(Directory.Exists(dir + "/one"));
             Assert.True(Directory.Exists(dir + "/two"));
 
+            // a folder that cannot be moved (the new path's parent is missing) keeps the group's path where its files are
+            Save(b, "admin/admin_team_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "TeamPath", dir + "/none/three" } });
+            Assert.Contains("alert('创建分组目录失败，请检查路径')", b.Html);
+            Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
+            Assert.True(Directory.Exists(dir + "/two"));
+
             b.Get("admin/admin_team.aspx");
             DeleteRow(b, "adm_T1");
             Assert.Equal("0", site.Sql("select count(*) from team where id=" + id));

@@ -190,6 +190,7 @@ namespace Webdisk {
             }
 
             Where = strWhere.ToString();
+            Session["adminsearch"] = Where;
             Response.Redirect("admin_user.aspx?sql=" + Server.UrlEncode(Where));
 		}
 	}

@@ -105,6 +105,22 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void LevelOfSomeGigabytesGivesItsFtpAccountsTheWholeQuota()
+        {
+            Browser b = site.Admin();
+            Save(b, "admin/admin_level_add.aspx", "Submit1", new Dictionary<string, string> {
+                { "level", "adm_Big" }, { "spacesize", "1000" }, { "uploadsize", "300" }, { "enddate", "30" }, { "money", "20" }, { "ftp", "on" } });
+            site.Sql("insert into UserAccounts (UserName, Groups, QuotaEnable, QuotaMax) values ('adm_big', 'adm_Big', 1, 1048576000)");
+            string id = site.Sql("select id from Level where level='adm_Big'");
+            // the level's FTP box is offered on edit where the ActiveX folder of the FTP client is
+            Directory.CreateDirectory(site.Dir + "/ActiveX");
+            try { Save(b, "admin/admin_level_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "spacesize", "3000" }, { "ftp", "on" } }); }
+            finally { Directory.Delete(site.Dir + "/ActiveX"); }
+            Assert.Contains("window.location='admin_level.aspx'", b.Html);
+            Assert.Equal("3145728000.0", site.Sql("select QuotaMax from UserAccounts where UserName='adm_big'"));
+        }
+
+        [Fact]
         public void StorageGroupIsAddedMovedAndDeleted()
         {
             Browser b = site.Admin();
@@ -117,6 +133,12 @@ namespace Webdisk.Tests
             Save(b, "admin/admin_team_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "TeamPath", dir + "/two" } });
             Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
             Assert.False(Directory.Exists(dir + "/one"));
+            Assert.True(Directory.Exists(dir + "/two"));
+
+            // a folder that cannot be moved (the new path's parent is missing) keeps the group's path where its files are
+            Save(b, "admin/admin_team_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "TeamPath", dir + "/none/three" } });
+            Assert.Contains("alert('创建分组目录失败，请检查路径')", b.Html);
+            Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
             Assert.True(Directory.Exists(dir + "/two"));
 
             b.Get("admin/admin_team.aspx");
@@ -204,6 +226,25 @@ namespace Webdisk.Tests
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_team.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
             Assert.Contains("您没有此项管理权限", b.Get("admin/admin_exesql.aspx"));
+
+            // a form posted straight back to a page outside the rights changes nothing
+            Browser full = site.Admin();
+            full.Get("admin/admin_team_add.aspx");
+            var team = full.Fields();
+            team["Team"] = "adm_NoRight";
+            team["TeamPath"] = site.Dir + "/adm_noright";
+            b.Get("admin/admin_team_add.aspx");
+            b.Post(team, "Submit1");
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("0", site.Sql("select count(*) from team where Team='adm_NoRight'"));
+
+            site.Sql("insert into ly (username, ly_user, ly_content) values ('adm_ly', 'visitor', 'adm note')");
+            string ly = site.Sql("select id from ly where username='adm_ly'");
+            full.Get("admin/admin_ly.aspx");
+            b.Get("admin/admin_ly.aspx?id=" + ly);
+            b.Post(full.Fields());
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("1", site.Sql("select count(*) from ly where id=" + ly));
         }
 
         static string Md5(string s)

@@ -28,7 +28,7 @@ namespace Webdisk
 		/// </summary>
 		private void InitializeComponent()
 		{    
-			this.Load += new System.EventHandler(this.Page_Load);
+			this.Init += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
 		private void Page_Load(object sender, System.EventArgs e)

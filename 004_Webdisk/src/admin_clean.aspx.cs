@@ -39,16 +39,16 @@ namespace Webdisk
 
         protected void Page_Load(object sender, EventArgs e)
         {
+            if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
+            {
+                if (Session["adminabcdflag"].ToString().IndexOf("a5") == -1)
+                {
+                    Response.Write(xml.GetStr("admin/notauthorized"));
+                    Response.End();
+                }
+            }
             if (!Page.IsPostBack)
             {
-                if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
-                {
-                    if (Session["adminabcdflag"].ToString().IndexOf("a5") == -1)
-                    {
-                        Response.Write(xml.GetStr("admin/notauthorized"));
-                        Response.End();
-                    }
-                }
 
                 updatedate.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
                 updatedate1.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");

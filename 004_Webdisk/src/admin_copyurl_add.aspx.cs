@@ -24,22 +24,22 @@ namespace Webdisk
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
+			if (Session["adminabcdflag"] == null)
+			{
+			}
+			else
+			{
+			    if (Session["adminabcdflag"].ToString() != "")
+			    {
+			        if (Session["adminabcdflag"].ToString().IndexOf("f4") == -1)
+			        {
+			            Response.Write(xml.GetStr("admin/notauthorized"));
+			            Response.End();
+			        }
+			    }
+			}
 			if (!IsPostBack)
 			{
-                if (Session["adminabcdflag"] == null)
-                {
-                }
-                else
-                {
-                    if (Session["adminabcdflag"].ToString() != "")
-                    {
-                        if (Session["adminabcdflag"].ToString().IndexOf("f4") == -1)
-                        {
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-                            Response.End();
-                        }
-                    }
-                }
                 if (Request["id"] != null)
                 {
                     add.Text = xml.GetStr("admin_copyurl_add/Modify");

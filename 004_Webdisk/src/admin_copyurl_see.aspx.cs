@@ -23,22 +23,22 @@ namespace Webdisk
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
-            if (!Page.IsPostBack)
+            if (Session["adminabcdflag"] == null)
             {
-                if (Session["adminabcdflag"] == null)
+            }
+            else
+            {
+                if (Session["adminabcdflag"].ToString() != "")
                 {
-                }
-                else
-                {
-                    if (Session["adminabcdflag"].ToString() != "")
+                    if (Session["adminabcdflag"].ToString().IndexOf("a9") == -1)
                     {
-                        if (Session["adminabcdflag"].ToString().IndexOf("a9") == -1)
-                        {
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-                            Response.End();
-                        }
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+                        Response.End();
                     }
                 }
+            }
+            if (!Page.IsPostBack)
+            {
                 this.usetime.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
                 ViewState["Sort1"] = "id";
                 ViewState["Sort2"] = "DESC";

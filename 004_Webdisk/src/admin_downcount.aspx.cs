@@ -26,22 +26,22 @@ namespace Webdisk
 
 		private void Page_Load(object sender, System.EventArgs e)
         {
-            if (!Page.IsPostBack)
+            if (Session["adminabcdflag"] == null)
             {
-                if (Session["adminabcdflag"] == null)
+            }
+            else
+            {
+                if (Session["adminabcdflag"].ToString() != "")
                 {
-                }
-                else
-                {
-                    if (Session["adminabcdflag"].ToString() != "")
+                    if (Session["adminabcdflag"].ToString().IndexOf("c6") == -1)
                     {
-                        if (Session["adminabcdflag"].ToString().IndexOf("c6") == -1)
-                        {
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-                            Response.End();
-                        }
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+                        Response.End();
                     }
                 }
+            }
+            if (!Page.IsPostBack)
+            {
                 user.DelDownCount("", DAL.Config.Downcount);
                 this.date1.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
                 this.date2.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");

@@ -18,13 +18,13 @@ namespace Webdisk
 
         private void Page_Load(object sender, EventArgs e)
         {
+            if (((Session["adminabcdflag"] != null) && (Session["adminabcdflag"].ToString() != "")) && (Session["adminabcdflag"].ToString().IndexOf("f2") == -1))
+            {
+                base.Response.Write(xml.GetStr("admin/notauthorized"));
+                base.Response.End();
+            }
             if (!base.IsPostBack)
             {
-                if (((Session["adminabcdflag"] != null) && (Session["adminabcdflag"].ToString() != "")) && (Session["adminabcdflag"].ToString().IndexOf("f2") == -1))
-                {
-                    base.Response.Write(xml.GetStr("admin/notauthorized"));
-                    base.Response.End();
-                }
                 Webdisk.DAL.Level level = new Webdisk.DAL.Level();
                 DataSet set = level.LevelAll();
                 this.level.DataSource = set.Tables[0].DefaultView;

@@ -24,6 +24,11 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			
+			if(this.Page.IsPostBack && Session["adminabcdflag"]!=null && Session["adminabcdflag"].ToString()!="" && Session["adminabcdflag"].ToString().IndexOf("a6")==-1)
+			{
+				Response.Write(xml.GetStr("admin/notauthorized"));
+				Response.End();
+			}
 			if(!this.Page.IsPostBack)
 			{
 				if((Session["adminabcdflag"]==null)||(Session["adminabcdflag"].ToString()==""))

@@ -36,19 +36,19 @@ namespace Webdisk
 		{
 			DataSet ds;
 
+			if((Session["adminabcdflag"]==null)||(Session["adminabcdflag"].ToString()==""))
+				;
+			else if(Session["adminabcdflag"].ToString().IndexOf("c4")!=-1)
+				;
+			else
+			{
+				Response.Write(xml.GetStr("admin/notauthorized"));
+				Response.End();
+			}
 			if(!IsPostBack)
 			{
 				ds=K.Kind1All();
 
-				if((Session["adminabcdflag"]==null)||(Session["adminabcdflag"].ToString()==""))
-					;
-				else if(Session["adminabcdflag"].ToString().IndexOf("c4")!=-1)
-					;
-				else
-				{
-					Response.Write(xml.GetStr("admin/notauthorized"));
-					Response.End();
-				}
 
 				ds=K.Kind2All("");
 				DataGrid.DataSource=ds.Tables[0].DefaultView;

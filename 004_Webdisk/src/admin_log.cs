@@ -24,15 +24,15 @@ namespace Webdisk {
       User User = new User();
 		
       private void Page_Load(object sender, System.EventArgs e) {
-         if (!this.Page.IsPostBack) {         
-            if(Session["adminabcdflag"]!=null)
-            {
-               if(Session["adminabcdflag"].ToString()!="")
-               { 
-                  if (Session["adminabcdflag"].ToString().IndexOf("d2")==-1)
-                  {Response.Write(xml.GetStr("admin/notauthorized"));Response.End(); }
-               }
+         if(Session["adminabcdflag"]!=null)
+         {
+            if(Session["adminabcdflag"].ToString()!="")
+            { 
+               if (Session["adminabcdflag"].ToString().IndexOf("d2")==-1)
+               {Response.Write(xml.GetStr("admin/notauthorized"));Response.End(); }
             }
+         }
+         if (!this.Page.IsPostBack) {         
             string searchWhere="";
             if(Request.QueryString["key"]!=null && Request.QueryString["type"]!=null)
             {

@@ -22,8 +22,6 @@ namespace Webdisk {
       protected Wuqi.Webdiyer.AspNetPager Pager;
       protected System.Web.UI.WebControls.Button Submit1;
       private void Page_Load(object sender, System.EventArgs e) {
-         if(Session["adminabcd"]==null||Session["adminabcd"].ToString()=="")
-            Response.Redirect("index.aspx");
          if(Session["adminabcdflag"]!=null)
          {
             if(Session["adminabcdflag"].ToString()!="")

@@ -265,7 +265,7 @@ namespace Webdisk.Tests
             u.Get("upload.aspx?Path=/");
             u.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "kept.txt", System.Text.Encoding.ASCII.GetBytes("kept") } });
             string group = site.Dir + "/am_group/";
-            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig) values ('am_G2', '', '" + group + "', '', '', '', '')");
+            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide) values ('am_G2', '', '" + group + "', '', '', '')");
 
             Browser b = Admin(site);
             foreach (string team in new[] { "am_G2", "不指定" })

@@ -175,16 +175,17 @@ namespace Webdisk
 			string sz = "";
 			string s="";
 			str=str.Trim();
+			string h=HttpUtility.HtmlEncode(str);
 			switch(str2)
 			{
 				case "1":
 					sz = "<img src='pics/jhinfo.gif' border=0>&nbsp";
-					s="<font color=red>"+str+"</font>";
+					s="<font color=red>"+h+"</font>";
 					break;
 			}
 			if(s=="")
 			{
-				s=str;
+				s=h;
 			}
 			if(str1=="1")
 			{
@@ -197,27 +198,27 @@ namespace Webdisk
 			string ff="";
             if(ext!="" && -1 < Config.Editfiletype.IndexOf(ext, 0, Config.Editfiletype.Length))
 			{
-				ff="<a href='show.aspx?type=4&filename="+str+"&filepath="+Server.UrlEncode(path+"/"+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"' title='"+xml.GetStr("allshare/View")+" "+str+" ' target='_blank'><img src='pics/edit.gif' border=0></a>";
+				ff="<a href='show.aspx?type=4&filename="+Server.UrlEncode(str)+"&filepath="+Server.UrlEncode(path+"/"+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"' title='"+xml.GetStr("allshare/View")+" "+h+" ' target='_blank'><img src='pics/edit.gif' border=0></a>";
 			}
             if (-1 < Config.Playfiletype.IndexOf(ext, 0, Config.Playfiletype.Length))
             {//输出为多媒体的链接
                 if (ext == "swf")
                 {
-                    ff = "<a href='show.aspx?type=3&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=3&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + h + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
                 else if (ext.StartsWith("rm"))
                 {
-                    ff = "<a href='show.aspx?type=5&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=5&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + h + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
                 else
                 {
-                    ff = "<a href='show.aspx?type=2&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + str + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                    ff = "<a href='show.aspx?type=2&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' title='" + xml.GetStr("allshare/multimedias") + " " + h + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
                 }
             }
             if (-1 < Config.Picfiletype.IndexOf(ext, 0, Config.Picfiletype.Length))
             {//输出为图片的链接
-                ff = "<a href='show.aspx?type=1&filename=" + str + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' target='_blank' title='" + xml.GetStr("allshare/seeimages") + " " + str + " '><img src='pics/gif.gif' border=0></a>";
-                t = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "') onmouseout=show(this.tips,0) tips='" + str + "'";
+                ff = "<a href='show.aspx?type=1&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + "/" + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "' target='_blank' title='" + xml.GetStr("allshare/seeimages") + " " + h + " '><img src='pics/gif.gif' border=0></a>";
+                t = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path + str) + "&GUID=" + Tools.Encrypt(ViewState["username"].ToString(), Tools.Key) + "') onmouseout=show(this.tips,0) tips='" + h + "'";
             }
 			switch(ext)
 			{
@@ -228,7 +229,7 @@ namespace Webdisk
 						string str_temp=sInfo.ReadToEnd().ToString();
 						if(str_temp.IndexOf("URL=")>0)
 						{
-							ss="<a href=\""+str_temp.Substring(str_temp.LastIndexOf("URL=")+4,(str_temp.Length) - (str_temp.LastIndexOf("URL=")+4))+"\" target=_blank>"+ss+"</a>";
+							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(str_temp.Substring(str_temp.LastIndexOf("URL=")+4,(str_temp.Length) - (str_temp.LastIndexOf("URL=")+4)))+"\" target=_blank>"+ss+"</a>";
 							link=false;
 						}
 						sInfo.Close();
@@ -239,14 +240,14 @@ namespace Webdisk
 			{
 				if(Config.Downmode == "1")
 				{
-					ss="<a"+t+" href='ContentPane.aspx?down=ok&filename="+str+"&filepath="+Server.UrlEncode(path+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"'>"+ss+"</a>";
+					ss="<a"+t+" href='ContentPane.aspx?down=ok&filename="+Server.UrlEncode(str)+"&filepath="+Server.UrlEncode(path+str)+"&GUID="+Tools.Encrypt(ViewState["username"].ToString(),Tools.Key)+"'>"+ss+"</a>";
 				}
 				else
 				{
-					ss="<a"+t+" href=\""+Config.Userpath+path+str+"\" target=_blank>"+ss+"</a>";
+					ss="<a"+t+" href=\""+HttpUtility.HtmlAttributeEncode(Config.Userpath+path+str)+"\" target=_blank>"+ss+"</a>";
 				}
 			}
-			return sz+ss+ff+"&nbsp;<font color=#7F7F7F>"+str3+"</font>";
+			return sz+ss+ff+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(str3)+"</font>";
 		}
 		#endregion
 
@@ -278,7 +279,7 @@ namespace Webdisk
 		{
 			if(other.IndexOf("/")!=other.LastIndexOf("/"))
 			{
-				return "<a href='ContentPane.aspx?Path="+other+"' target=_blank>"+xml.GetStr("allshare/directories")+"</a>";
+				return "<a href='ContentPane.aspx?Path="+HttpUtility.HtmlAttributeEncode(other)+"' target=_blank>"+xml.GetStr("allshare/directories")+"</a>";
 			}
 			return "";
 		}

@@ -467,7 +467,7 @@ namespace Webdisk
                             string parent = dirpath.Substring(0, dirpath.LastIndexOf("/") + 1);
                             if (RadioButtonList1.SelectedValue == "0")
                             {
-                                user.ExeSql("delete from AllPath where username='" + Session["username"].ToString() + "' and ((Postion like '" + SqlQuote(ViewState["s" + i].ToString()) + "%') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "'))");
+                                user.ExeSql("delete from AllPath where username='" + Session["username"].ToString() + "' and ((mid(Postion,1," + ViewState["s" + i].ToString().Length + ")='" + SqlQuote(ViewState["s" + i].ToString()) + "') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "'))");
                             }
                             else
                             {
@@ -500,9 +500,9 @@ namespace Webdisk
                     }
 
                     kindid = "0";
-                    if (kind2.SelectedValue != "" && kind2.SelectedValue != xml.GetStr("share/Notspecified"))
+                    if (kind1.SelectedValue != "" && kind1.SelectedValue != xml.GetStr("share/Notspecified"))
                     {
-                        if (kind1.SelectedValue != "" && kind1.SelectedValue != xml.GetStr("share/Notspecified"))
+                        if (kind2.SelectedValue != "" && kind2.SelectedValue != xml.GetStr("share/Notspecified"))
                         {
                             kindid = kind2.SelectedValue;
                         }
@@ -514,9 +514,9 @@ namespace Webdisk
 
                     if (ViewState["s" + i].ToString().EndsWith("/"))
                     {
-                        user.ExeSql("update AllPath set Share='" + SqlQuote(RadioButtonList1.SelectedValue) + "',OpenPass='" + Tools.SqlFilter(TextBox3.Value) + "',ShareSee='" + see + "',ShareAdd='" + add + "',ShareEdit='" + edit + "',ShareDel='" + del + "',AddFile='" + fa + "',EditFile='" + fm + "',DelFile='" + fd + "',kind=" + Convert.ToInt64(kindid) + ",UploadCode='" + SqlQuote(uploadcode.Value) + "' where username='" + Session["username"].ToString() + "' and ((Postion like '" + SqlQuote(ViewState["s" + i].ToString()) + "%') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "'))");
+                        user.ExeSql("update AllPath set Share='" + SqlQuote(RadioButtonList1.SelectedValue) + "',OpenPass='" + Tools.SqlFilter(TextBox3.Value) + "',ShareSee='" + see + "',ShareAdd='" + add + "',ShareEdit='" + edit + "',ShareDel='" + del + "',AddFile='" + fa + "',EditFile='" + fm + "',DelFile='" + fd + "',kind=" + Convert.ToInt64(kindid) + ",UploadCode='" + SqlQuote(uploadcode.Value) + "' where username='" + Session["username"].ToString() + "' and ((mid(Postion,1," + ViewState["s" + i].ToString().Length + ")='" + SqlQuote(ViewState["s" + i].ToString()) + "') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "'))");
 
-                        user.ExeSql("update AllPath set root='' where username='" + Session["username"].ToString() + "' and ((Postion like '" + SqlQuote(ViewState["s" + i].ToString()) + "%') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "')) and root is null");
+                        user.ExeSql("update AllPath set root='' where username='" + Session["username"].ToString() + "' and ((mid(Postion,1," + ViewState["s" + i].ToString().Length + ")='" + SqlQuote(ViewState["s" + i].ToString()) + "') or (postion+DirName+'/'='" + SqlQuote(ViewState["s" + i].ToString()) + "')) and root is null");
                     }
                     else
                     {
@@ -586,6 +586,7 @@ namespace Webdisk
                 kind2.DataTextField = "rootkind1";
                 kind2.DataValueField = "rootkind3";
                 kind2.DataBind();
+                kind2.Items.Insert(0, xml.GetStr("share/Notspecified"));
                 ds8.Dispose();
             }
             else

@@ -141,7 +141,7 @@ namespace Webdisk
 			{
 				if(e.Item.Cells[2].Text!="&nbsp;")
 				{
-					u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion='"+SqlText(e.Item.Cells[1].Text)+"' and DirName='"+SqlText(e.Item.Cells[2].Text)+"') or (Postion like '"+SqlText(e.Item.Cells[1].Text+e.Item.Cells[2].Text)+"/%'))");
+					u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion='"+SqlText(e.Item.Cells[1].Text)+"' and DirName='"+SqlText(e.Item.Cells[2].Text)+"') or (mid(Postion,1,"+((e.Item.Cells[1].Text+e.Item.Cells[2].Text).Length+1)+")='"+SqlText(e.Item.Cells[1].Text+e.Item.Cells[2].Text)+"/'))");
 				}
 				else
 				{
@@ -324,7 +324,7 @@ namespace Webdisk
 						}
 						if(MultiIDs[i].ToString()!="/")
 						{
-							u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName='"+SqlText(MultiIDs[i].ToString())+"') or (Postion like '"+SqlText(MultiIDs[i].ToString().Trim())+"%'))");
+							u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName='"+SqlText(MultiIDs[i].ToString())+"') or (mid(Postion,1,"+(MultiIDs[i].ToString().Trim().Length+1)+")='"+SqlText(MultiIDs[i].ToString().Trim())+"/'))");
 						}
 						else
 						{

@@ -51,14 +51,17 @@ namespace Webdisk
                 DataGrid.Visible = true;
                 Pager.Visible = true;
             }
-            if (key.Value != "")
+            if (!Page.IsPostBack)
             {
-                ViewState["where"] = "uusername='" + QuoteText(key.Value) + "' and umark='1'";
-                BindGrid();
-            }
-            else
-            {
-                ViewState["where"] = "umark='1'";
+                if (key.Value != "")
+                {
+                    ViewState["where"] = "uusername='" + QuoteText(key.Value) + "' and umark='1'";
+                    BindGrid();
+                }
+                else
+                {
+                    ViewState["where"] = "umark='1'";
+                }
             }
             if (!Page.IsPostBack)
             {
@@ -156,7 +159,7 @@ namespace Webdisk
             if (key.Value != "")
             {
                 string text = QuoteText(key.Value);
-                ViewState["where"] = "1=1 and uusername ='" + text + "' or realname='" + text + "' or url='" + text + "' or qq='" + text + "' or msn='" + text + "' or recommend like '%" + text + "%'";
+                ViewState["where"] = "umark='1' and (uusername ='" + text + "' or realname='" + text + "' or url='" + text + "' or qq='" + text + "' or msn='" + text + "' or recommend like '%" + text + "%')";
             }
             else
             {

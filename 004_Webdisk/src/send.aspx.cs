@@ -35,15 +35,15 @@ namespace Webdisk
                 {
                     if (Request.QueryString["downpath"] != null && DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()) != "")
                     {
-                        if (System.IO.File.Exists(DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())))))
+                        if (System.IO.File.Exists(DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))))
                         {
                             //add 2007-8-13 修改IIS直接下载的问题
-                            if (Webdisk.DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))).StartsWith(Server.MapPath("bin")))
+                            if (Webdisk.DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())).StartsWith(Server.MapPath("bin")))
                             {
                                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/nodown"), true);
                                 Response.End();
                             }
-                            if (Webdisk.DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))).StartsWith(Server.MapPath("web.config")))
+                            if (Webdisk.DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())).StartsWith(Server.MapPath("web.config")))
                             {
                                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/nodown"), true);
                                 Response.End();
@@ -67,12 +67,12 @@ namespace Webdisk
                                             j = 102400;
                                         f.ExeSql("update allpath set MailCodecount=MailCodecount+1 where mailcode='" + DBUtility.Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
 
-                                        System.IO.FileInfo file = new System.IO.FileInfo(DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))));
+                                        System.IO.FileInfo file = new System.IO.FileInfo(DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())));
                                         //add 2006-4-29 修改下载速度和小文件crash的bug
                                         if (file.Length > 1024 * 512)
-                                            DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response, Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())), DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))), j);
+                                            DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response, DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()), DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())), j);
                                         else
-                                            DBUtility.IOTools.DownFile(DAL.Other.GetPath(Server.UrlDecode(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString()))));
+                                            DBUtility.IOTools.DownFile(DAL.Other.GetPath(DBUtility.Tools.SqlFilter(Request.QueryString["downpath"].ToString())));
                                     }
                                     else
                                     {
@@ -224,7 +224,7 @@ namespace Webdisk
                     file = new System.IO.FileInfo(Webdisk.DAL.Other.GetPath(Webdisk.DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text)));
 
                 f.AddMailCodeFile(username, Webdisk.DBUtility.Tools.SqlFilter(Request["path"].ToString()), Webdisk.DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text).Substring(Webdisk.DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text).LastIndexOf("/") + 1), file.Length, (file.Extension.Length > 0 ? file.Extension.ToLower().Remove(0, 1) : ""), Convert.ToString(DateTime.Now), mailstring);
-                tempstring = mailcontent + "<a href='" + DAL.Other.GetWebSite() + "/send.aspx?code=" + mailstring + "&downpath=" + Server.UrlEncode(username + Webdisk.DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text)) + "'>" + file.Name + "</a><br>";
+                tempstring = mailcontent + "<a href='" + DAL.Other.GetWebSite() + "/send.aspx?code=" + mailstring + "&downpath=" + Server.UrlEncode((ListBox1.Items[i].Text.StartsWith("/") ? username : "") + Webdisk.DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text)) + "'>" + file.Name + "</a><br>";
                 mailcontent = tempstring;
             }
 
@@ -236,7 +236,7 @@ namespace Webdisk
                 content = content.Replace("&content", memo.Value);
                 content = content.Replace("&downurl", mailcontent);
                 content = content.Replace("&downtime", Convert.ToString(DateTime.Now.AddDays(Convert.ToInt16(DAL.Config.maildowntime))));
-                content = content.Replace("&downcount", Convert.ToString(DateTime.Now.AddDays(Convert.ToInt16(DAL.Config.maildowncount))));
+                content = content.Replace("&downcount", DAL.Config.maildowncount);
                 content = content.Replace("&frommail", dr["uemail"].ToString());
             }
             else
@@ -258,7 +258,8 @@ namespace Webdisk
                         Webdisk.DBUtility.Tools.SendMail(Webdisk.DAL.Config.Mailname, strmail1[i], title.Value, content, Webdisk.DAL.Config.Mailip, Webdisk.DAL.Config.Mailusername, Webdisk.DAL.Config.Mailpassword);
                     }
                 }
-                Server.Transfer("message_ok.aspx?info=" + xml.GetStr("send/Emailsentsuccessfully") + "&url=" + Request["path"].ToString(), true);
+                if (To_User.Value == "")
+                    Server.Transfer("message_ok.aspx?info=" + xml.GetStr("send/Emailsentsuccessfully") + "&url=" + Request["path"].ToString(), true);
             }
 
             if (To_User.Value != "")

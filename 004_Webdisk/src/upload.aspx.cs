@@ -88,7 +88,16 @@ namespace Webdisk
           if (Request.QueryString["out"].ToString() == "1")
           {
             AllPath part = new AllPath();
-            if (part.GetAdd(ViewState["username"].ToString(), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
+            if (part.GetAdd(Convert.ToString(Session["username"]), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
+            {
+              Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/notallowed"), true);
+              return;
+            }
+          }
+          else
+          {
+            Webdisk.Model.Allpath folder = new AllPath().GetPathSharePass(ViewState["username"].ToString(), ViewState["limit1"].ToString());
+            if (folder == null || folder.UploadCode == "")
             {
               Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/notallowed"), true);
               return;

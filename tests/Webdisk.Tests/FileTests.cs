@@ -103,6 +103,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void NamedUserUploadsIntoASpaceSharedWithThemAndNoOneElse()
+        {
+            site.NewUser("up_named");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,ShareAdd) values ('up_named','/','','','3','up_namedv,')");
+            Browser named = site.NewUser("up_namedv");
+            named.Get("mypane.aspx?username=up_named");
+            Upload(named, "up_named/", new Dictionary<string, byte[]> { { "named.txt", Encoding.ASCII.GetBytes("named") } }, "&out=1");
+            Assert.Contains("window.close()", named.Html);
+            Assert.Equal("named", File.ReadAllText(site.Dir + "/userfiles/up_named/named.txt"));
+
+            Browser other = site.NewUser("up_namedo");
+            other.Get("mypane.aspx?username=up_named");
+            other.Get("upload.aspx?out=1&Path=up_named/");
+            Assert.Contains("您没有在此目录上传的权限", other.Html);
+        }
+
+        [Fact]
         public void DownloadGivesTheSameBytesCountedAndLogged()
         {
             Browser b = site.NewUser("up_down");
@@ -197,6 +214,9 @@ namespace Webdisk.Tests
             Browser visitor = site.Browser();
             visitor.Get("mypane.aspx?username=up_owner");
             visitor.Get("upload.aspx?out=1&Path=up_owner/");
+            Assert.Contains("您没有在此目录上传的权限", visitor.Html);
+            // the upload-code form leads to out=2; a folder without an upload code takes no files that way
+            visitor.Get("upload.aspx?out=2&Path=up_owner/");
             Assert.Contains("您没有在此目录上传的权限", visitor.Html);
             Assert.False(Directory.Exists(site.Dir + "/userfiles/up_owner") && Directory.GetFiles(site.Dir + "/userfiles/up_owner").Length > 0);
         }

@@ -66,6 +66,22 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SharedFileNamesAndShortcutTargetsAreShownAsText()
+        {
+            Browser a = site.NewUser("sh_names");
+            NewFolder(a, "odd");
+            PutFile("sh_names", "/odd/it's <b>.txt", "quoted");
+            PutFile("sh_names", "/odd/site.url", "[InternetShortcut]\r\nURL=http://example.com/?q=\"x\" y");
+            Share(a, "/odd/", "2");
+
+            Browser b = site.NewUser("sh_namesv");
+            b.Get("allshare.aspx?user=sh_names");
+            Assert.Contains("it&#39;s &lt;b&gt;.txt", b.Html);
+            Assert.DoesNotContain("it's <b>", b.Html);
+            Assert.Contains("href=\"http://example.com/?q=&quot;x&quot; y\"", b.Html);
+        }
+
+        [Fact]
         public void FolderPasswordStopsVisitorUntilGiven()
         {
             Browser a = site.NewUser("sh_lock");
@@ -81,6 +97,46 @@ namespace Webdisk.Tests
             Assert.DoesNotContain("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/&pass=wrong"));
             Assert.Contains("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/&pass=pw42"));
             Assert.Contains("plan.txt", b.Get("ContentPane.aspx?Path=sh_lock/locked/"));
+        }
+
+        [Fact]
+        public void SharingAFolderKeepsToThatFolder()
+        {
+            Browser a = site.NewUser("sh_under");
+            NewFolder(a, "d_1");
+            NewFolder(a, "dx1");
+            PutFile("sh_under", "/d_1/inner.txt", "inner");
+            PutFile("sh_under", "/dx1/other.txt", "other");
+            Share(a, "/dx1/", "2");
+            Browser b = site.NewUser("sh_underv");
+            Assert.Contains("other.txt", b.Get("allshare.aspx?user=sh_under"));
+
+            // a folder whose name holds '_' takes its password and its unsharing alone
+            Share(a, "/d_1/", "2", "TextBox3", "pw7");
+            Assert.Contains("other.txt", b.Get("allshare.aspx?user=sh_under"));
+            Share(a, "/d_1/", "0");
+            Assert.Contains("other.txt", b.Get("allshare.aspx?user=sh_under"));
+            Assert.Equal("2", site.Sql("select Share from AllPath where UserName='sh_under' and Postion='/dx1/' and FileName='other.txt'"));
+        }
+
+        [Fact]
+        public void UnsharingAFolderInTheShareListLeavesItsNamesakes()
+        {
+            Browser a = site.NewUser("sh_unlist");
+            NewFolder(a, "rep");
+            NewFolder(a, "report");
+            PutFile("sh_unlist", "/rep/r.txt", "r");
+            PutFile("sh_unlist", "/report/long.txt", "long");
+            Share(a, "/rep/", "2");
+            Share(a, "/report/", "2");
+            Browser b = site.NewUser("sh_unlistv");
+            Assert.Contains("long.txt", b.Get("allshare.aspx?user=sh_unlist"));
+
+            a.Get("sharesee.aspx?type=1");
+            a.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/rep" } }, "Button3");
+            b.Get("allshare.aspx?user=sh_unlist");
+            Assert.DoesNotContain("r.txt", b.Html);
+            Assert.Contains("long.txt", b.Html);
         }
 
         [Fact]
@@ -119,6 +175,39 @@ namespace Webdisk.Tests
             Assert.DoesNotContain("guide.txt", d.Get("allshare.aspx?user=sh_named&kind1=2"));
             Share(a, "/guide.txt", "0");
             Assert.DoesNotContain("guide.txt", d.Get("allshare.aspx?user=sh_named"));
+        }
+
+        [Fact]
+        public void UserPickerSearchHoldsWhenSortedAndSkipsUnapprovedUsers()
+        {
+            site.NewUser("sh_pickc");
+            site.Sql("update reg set realname='sh_pickname' where uusername='sh_pickc'");
+            site.NewUser("sh_pickun");
+            site.Sql("update reg set umark='0' where uusername='sh_pickun'");
+            Browser a = site.NewUser("sh_picka");
+            a.Get("share_user.aspx?type=1");
+            a.Post(new Dictionary<string, string> { { "key", "sh_pickname" } }, "Submit2");
+            Assert.Contains("value=\"sh_pickc\"", a.Html);
+            a.Post(new Dictionary<string, string> { { "key", "sh_pickname" }, { "__EVENTTARGET", PostBackTarget(a.Html, "用户名") }, { "__EVENTARGUMENT", "" } });
+            Assert.Contains("value=\"sh_pickc\"", a.Html);
+
+            a.Post(new Dictionary<string, string> { { "key", "sh_pickun" } }, "Submit2");
+            Assert.DoesNotMatch("<input[^>]*checkbox[^>]*sh_pickun", a.Html);
+        }
+
+        [Fact]
+        public void TopCategoryAloneIsKept()
+        {
+            Browser a = site.NewUser("sh_kind");
+            PutFile("sh_kind", "/tool.txt", "tool");
+            Select(a, "/tool.txt", "share");
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" } });
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", "2" } });
+            Assert.Matches("name=\"kind2\"[^>]*>\\s*<option[^>]*value=\"不指定\"", a.Html);
+            a.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "kind1", "2" }, { "kind2", "不指定" } }, "Button3");
+            Assert.Equal("2", site.Sql("select kind from AllPath where UserName='sh_kind' and FileName='tool.txt'"));
+            Browser d = site.NewUser("sh_kindv");
+            Assert.Contains("tool.txt", d.Get("allshare.aspx?user=sh_kind&kind1=2"));
         }
 
         [Fact]
@@ -214,6 +303,67 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void FileWithAPlusInItsNameSentByMailIsDownloaded()
+        {
+            Browser a = site.NewUser("sh_mailplus");
+            PutFile("sh_mailplus", "/a+b 100%.txt", "plus body");
+            Select(a, "/a+b 100%.txt", "send");
+            Smtp smtp = new Smtp();
+            a.Post(new Dictionary<string, string> { { "title", "plus" }, { "mailurl", "friend@example.com" }, { "memo", "see" } }, "Button3");
+            Assert.Contains("邮件发送成功", a.Html);
+            string link = Regex.Match(smtp.Message, "href='([^']*send.aspx\\?code=[^']*)'").Groups[1].Value;
+            Assert.Equal("plus body", site.Browser().Get(link));
+        }
+
+        [Fact]
+        public void SharedUsersFileSentByMailIsDownloaded()
+        {
+            Browser o = site.NewUser("sh_mailown");
+            NewFolder(o, "pub");
+            PutFile("sh_mailown", "/pub/their.txt", "their body");
+            Share(o, "/pub/", "2");
+
+            Browser a = site.NewUser("sh_mailfwd");
+            a.Get("ContentPane.aspx?Path=sh_mailown/pub/");
+            Assert.Contains("their.txt", a.Html);
+            a.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",sh_mailown/pub/their.txt" }, { "send.x", "1" }, { "send.y", "1" } });
+            Smtp smtp = new Smtp();
+            a.Post(new Dictionary<string, string> { { "title", "theirs" }, { "mailurl", "friend@example.com" }, { "memo", "see" } }, "Button3");
+            Assert.Contains("邮件发送成功", a.Html);
+            string link = Regex.Match(smtp.Message, "href='([^']*send.aspx\\?code=[^']*)'").Groups[1].Value;
+            Assert.Contains("downpath=sh_mailown%2fpub%2ftheir.txt", link);
+            Assert.Equal("their body", site.Browser().Get(link));
+        }
+
+        [Fact]
+        public void MailTemplateShowsTheDownloadCount()
+        {
+            Browser admin = site.Admin();
+            string content = site.Sql("select mailcontent from config"), count = site.Sql("select maildowncount from config");
+            try
+            {
+                SaveConfig(admin, "&fromname sends &downurl, good for &downcount downloads", "3");
+                Browser a = site.NewUser("sh_mailtpl");
+                PutFile("sh_mailtpl", "/tpl.txt", "tpl");
+                Select(a, "/tpl.txt", "send");
+                Smtp smtp = new Smtp();
+                a.Post(new Dictionary<string, string> { { "title", "tpl" }, { "mailurl", "friend@example.com" }, { "memo", "see" } }, "Button3");
+                Assert.Contains("good for 3 downloads", smtp.Message);
+            }
+            finally { SaveConfig(admin, content, count); }
+        }
+
+        /// <summary>Sets the mail template and the download count on the admin settings page (the admin pages are another area).</summary>
+        static void SaveConfig(Browser admin, string mailcontent, string maildowncount)
+        {
+            admin.Get("admin/admin_config.aspx");
+            var f = admin.Fields();
+            f["mailcontent"] = mailcontent;
+            f["maildowncount"] = maildowncount;
+            admin.Post(f, "Button1");
+        }
+
+        [Fact]
         public void FileSentToSiteUsersArrivesAsMessage()
         {
             Browser b = site.NewUser("sh_sendto");
@@ -227,6 +377,20 @@ namespace Webdisk.Tests
             Select(a, "/memo.txt", "send");
             a.Post(new Dictionary<string, string> { { "title", "t" }, { "To_User", "sh_nobody," }, { "memo", "see" } }, "Button3");
             Assert.Contains("sh_nobody用户不存在", a.Html);
+        }
+
+        [Fact]
+        public void FileSentByMailAndToSiteUsersReachesBoth()
+        {
+            Browser b = site.NewUser("sh_bothto");
+            Browser a = site.NewUser("sh_both");
+            PutFile("sh_both", "/both.txt", "both");
+            Select(a, "/both.txt", "send");
+            Smtp smtp = new Smtp();
+            a.Post(new Dictionary<string, string> { { "title", "both ways" }, { "mailurl", "friend@example.com" }, { "To_User", "sh_bothto," }, { "memo", "see" } }, "Button3");
+            Assert.Contains("friend@example.com", smtp.Message);
+            Assert.Contains("转发成功", a.Html);
+            Assert.Contains("both ways", b.Get("user_sms.aspx"));
         }
 
         [Fact]

@@ -217,6 +217,13 @@ namespace Webdisk
                 else
                 {
                     username = ListBox1.Items[i].Text.Substring(0, ListBox1.Items[i].Text.IndexOf("/"));
+                    string limit1 = ListBox1.Items[i].Text.Substring(username.Length, ListBox1.Items[i].Text.LastIndexOf("/") + 1 - username.Length);
+                    Webdisk.DAL.AllPath allpath = new Webdisk.DAL.AllPath();
+                    if (!allpath.GetIsReadAll(limit1, username) && !allpath.GetRead(Session["username"].ToString(), limit1, username) && username != Session["username"].ToString())
+                    {
+                        Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized2"), true);
+                        return;
+                    }
                 }
                 if (username == Session["username"].ToString())
                     file = new System.IO.FileInfo(Webdisk.DAL.Other.GetPath(username + DBUtility.Tools.SqlFilter(ListBox1.Items[i].Text)));

@@ -333,6 +333,14 @@ namespace Webdisk.Tests
             string link = Regex.Match(smtp.Message, "href='([^']*send.aspx\\?code=[^']*)'").Groups[1].Value;
             Assert.Contains("downpath=sh_mailown%2fpub%2ftheir.txt", link);
             Assert.Equal("their body", site.Browser().Get(link));
+
+            // a file of the owner's that is not shared is not sent
+            PutFile("sh_mailown", "/own.txt", "own body");
+            a.Get("ContentPane.aspx?Path=sh_mailown/pub/");
+            a.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",sh_mailown/own.txt" }, { "send.x", "1" }, { "send.y", "1" } });
+            a.Post(new Dictionary<string, string> { { "title", "theirs" }, { "mailurl", "friend@example.com" }, { "memo", "see" } }, "Button3");
+            Assert.Contains("您没有浏览此目录的权限", a.Html);
+            Assert.Equal("", site.Sql("select MailCode from AllPath where UserName='sh_mailown' and FileName='own.txt'"));
         }
 
         [Fact]

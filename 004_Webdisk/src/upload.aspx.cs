@@ -425,9 +425,9 @@ namespace Webdisk
             if (File.Exists(filepath) == true)
             {
               AllPath part = new AllPath();
-              if (part.GetEdit(ViewState["username"].ToString(), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
+              if (part.GetEdit(Convert.ToString(Session["username"]), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
               {
-                if (ViewState["limit2"].ToString() != ViewState["username"].ToString())
+                if (ViewState["limit2"].ToString() != Convert.ToString(Session["username"]))
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/thesamenameexists"), true);
                   return;

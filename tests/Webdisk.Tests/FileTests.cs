@@ -100,6 +100,10 @@ namespace Webdisk.Tests
             Assert.Equal("hello", File.ReadAllText(site.Dir + "/userfiles/up_space/visit.txt"));
             // the file takes the folder's share: everyone sees it in the space
             Assert.Contains("visit.txt", site.Browser().Get("mypane.aspx?username=up_space"));
+            // the share lets visitors add files, not overwrite them
+            Upload(visitor, "up_space/", new Dictionary<string, byte[]> { { "visit.txt", Encoding.ASCII.GetBytes("again") } }, "&out=1");
+            Assert.Contains("已存在同名文件，您没有覆盖的权限", visitor.Html);
+            Assert.Equal("hello", File.ReadAllText(site.Dir + "/userfiles/up_space/visit.txt"));
         }
 
         [Fact]

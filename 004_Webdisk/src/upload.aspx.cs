@@ -96,8 +96,8 @@ namespace Webdisk
           }
           else
           {
-            Webdisk.Model.Allpath folder = new AllPath().GetPathSharePass(ViewState["username"].ToString(), ViewState["limit1"].ToString());
-            if (folder == null || folder.UploadCode == "")
+            // out=2 only for the folder whose upload code this visitor gave on uploadfile.aspx
+            if (Convert.ToString(Session["uploadcodepath"]) != Request.QueryString["Path"].ToString())
             {
               Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/notallowed"), true);
               return;

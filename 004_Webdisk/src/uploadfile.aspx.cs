@@ -57,6 +57,7 @@ namespace Webdisk
 			Info =objInfo.GetHomeApply(strSql);
 			if(Info.Tables[0].Rows.Count>0)
 			{
+				Session["uploadcodepath"]=Info.Tables[0].Rows [0] ["username"].ToString()+Info.Tables[0].Rows [0] ["postion"].ToString()+Info.Tables[0].Rows [0] ["dirname"].ToString ();
 				Response.Redirect("upload.aspx?out=2&path="+Info.Tables[0].Rows [0] ["username"].ToString()+Info.Tables[0].Rows [0] ["postion"].ToString()+Info.Tables[0].Rows [0] ["dirname"].ToString ());
 				Info.Dispose();
 			}

@@ -275,6 +275,8 @@ namespace Webdisk.Tests
             Assert.Contains("sh_drop/inbox", b.Html);
             b.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "from_b.txt", System.Text.Encoding.UTF8.GetBytes("hello from b") } });
             Assert.Equal("hello from b", File.ReadAllText(site.Dir + "/userfiles/sh_drop/inbox/from_b.txt"));
+            // without giving the code, the folder's upload page stays shut
+            Assert.Contains("您没有在此目录上传的权限", site.NewUser("sh_dropw").Get("upload.aspx?out=2&Path=sh_drop/inbox"));
 
             b.Get("uploadfile.aspx");
             b.Post(new Dictionary<string, string> { { "code", "shnocode" } }, "Button1");

@@ -105,7 +105,7 @@ namespace Webdisk
 		{
 			if(Config.allowip!="")
 			{
-				string[] strip=Config.allowip.Split('\n');
+				string[] strip=Config.allowip.Split("\n\r".ToCharArray());
 				for(int i=0;i<strip.Length;i++)
 				{
 					if(strip[i].IndexOf("*")>-1)//如果是*客户端IP
@@ -125,8 +125,7 @@ namespace Webdisk
 						}
 						if(canLogin)
 						{
-							HttpContext.Current.Session.Abandon();
-							HttpContext.Current.Server.Transfer("message_err.aspx?info="+GetStr("DAL/IP"),true);
+							return;
 						}
 					}
 					else
@@ -240,35 +239,35 @@ namespace Webdisk
 			}
 			usernamestr=Tools.FilterStrLogin(usernamestr.Trim());
 			passstr=Tools.FilterStrLogin(passstr.Trim());
-			if(userinfo.Login(usernamestr,passstr) || userinfo.LoginOther(usernamestr,passstr))
+			//----------------检查用户验证码
+			if(Config.ValidateCode=="1")
 			{
-				//----------------检查用户验证码
-				if(Config.ValidateCode=="1")
+				if(type==2)
 				{
-					if(type==2)
+					if(http.Request.Cookies["CheckCode"]==null)
 					{
-						if(http.Request.Cookies["CheckCode"]==null)
-						{
-							http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/cookies"),true);
-							return;
-						}
-						string strValidateCode;
-						if(http.Request["ValidateCode"]!=null && Tools.SqlFilter(http.Request["ValidateCode"].ToString())!="")
-						{
-							strValidateCode=Tools.SqlFilter(http.Request["ValidateCode"].ToString());
-						}
-						else
-						{
-							strValidateCode=code;
-						}
-						if(string.Compare(Tools.Decrypt(http.Request.Cookies["CheckCode"].Value,Tools.Key),Tools.SqlFilter(strValidateCode),true)!=0)
-						{
-							ClearLogin();
-							http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/Incorrect"),true);
-							return;
-						}
+						http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/cookies"),true);
+						return;
+					}
+					string strValidateCode;
+					if(http.Request["ValidateCode"]!=null && Tools.SqlFilter(http.Request["ValidateCode"].ToString())!="")
+					{
+						strValidateCode=Tools.SqlFilter(http.Request["ValidateCode"].ToString());
+					}
+					else
+					{
+						strValidateCode=code;
+					}
+					if(string.Compare(Tools.Decrypt(http.Request.Cookies["CheckCode"].Value,Tools.Key),Tools.SqlFilter(strValidateCode),true)!=0)
+					{
+						ClearLogin();
+						http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/Incorrect"),true);
+						return;
 					}
 				}
+			}
+			if(userinfo.Login(usernamestr,passstr) || userinfo.LoginOther(usernamestr,passstr))
+			{
 				//----------------检查锁定、审核与到期
 				Model.reg userinfos = userinfo.GetUserInfo(usernamestr);
 				if(userinfos.Lock=="1")

@@ -30,6 +30,19 @@ namespace Webdisk.Tests
             Assert.Contains("login1$ImageButton1", site.Browser().Get("index.aspx"));
         }
 
+        [Fact]
+        public void NewVisitorsFromAWildcardOrCrLfListedAddressAreLetIn()
+        {
+            Browser admin = site.Admin();
+            SetAllowedAddresses(admin, "127.0.0.*");
+            string wildcard = site.Browser().Get("index.aspx");
+            SetAllowedAddresses(admin, "127.0.0.1\r\n127.0.0.2");
+            string crlf = site.Browser().Get("index.aspx");
+            SetAllowedAddresses(admin, "");
+            Assert.Contains("login1$ImageButton1", wildcard);
+            Assert.Contains("login1$ImageButton1", crlf);
+        }
+
         static void SetAllowedAddresses(Browser admin, string addresses)
         {
             admin.Get("admin/admin_config.aspx");

@@ -24,9 +24,10 @@ namespace Webdisk
 			}
 			if(Request["return"]!=null)
 			{
-				if(Request["return"].ToString()!="")
+				Uri target;//只转向本站内的地址
+				if(Request["return"].ToString()!="" && Uri.TryCreate(Request.Url,Request["return"].ToString(),out target) && target.GetLeftPart(UriPartial.Authority)==Request.Url.GetLeftPart(UriPartial.Authority))
 				{
-					Response.Redirect(Request["return"].ToString());
+					Response.Redirect(target.AbsoluteUri);
 				}
 			}
 

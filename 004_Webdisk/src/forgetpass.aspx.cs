@@ -136,7 +136,7 @@ namespace Webdisk
 					string xid1=xid.ToString();
 					user.UpdatePasscode(info,Tools.MD5(xid1,Config.passtype));
 					string xResponse=Config.passmail;
-					xResponse=xResponse.Replace("&url","http://"+Request.Url.Authority+Request.RawUrl+"?username="+username.Value+"&passcode="+xid1+"");
+					xResponse=xResponse.Replace("&url","http://"+Request.Url.Authority+Request.Path+"?username="+Server.UrlEncode(username.Value)+"&passcode="+xid1+"");
 					xResponse=xResponse.Replace("&username",username.Value);
 					if(Tools.SendMail(Config.Mailname,info.Mail,Config.passmailt,xResponse,Config.Mailip,Config.Mailusername,Config.Mailpassword))
 					{

@@ -144,7 +144,7 @@ namespace Webdisk
 									user.ExeSql("update reg set mailmark='',[umark]='1' where uusername='" + auser.Name.Replace("'", "''") + "'");
 									if (Cache[auser.Name] != null)
 										Cache.Remove(auser.Name);
-									user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + ((HtmlInputControl)tjuser).Value.Replace("'", "''") + "'");
+									user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + auser.tjuser.Replace("'", "''") + "'");
 									Server.Transfer("message_ok.aspx?info="+xml.GetStr("reg/validationsuccessful")+"&url=login.aspx",true);
 								}
 								else
@@ -254,7 +254,7 @@ namespace Webdisk
                     return;
                 }
             }
-            else if ((Config.mailval == "1") && (user.IsExistDupMail(email.Value.Trim())))
+            if ((Config.mailval == "1") && (user.IsExistDupMail(email.Value.Trim())))
             {
                 Tools.info(xml.GetStr("reg/notRepetitive"), 0, "");
                 return;
@@ -368,7 +368,7 @@ namespace Webdisk
 				String content;
 				String querystr;
 				content = Config.markmail;
-				querystr = "http://"  + Request.Url.Authority + Request.RawUrl + "?username=" +userName + "&passcode=" + rds;
+				querystr = "http://"  + Request.Url.Authority + Request.Path + "?username=" + Server.UrlEncode(userName) + "&passcode=" + rds;
 				content = content.Replace("&url",querystr);
 				content = content.Replace("&username",userName);
 				if (Tools.SendMail(Config.Mailname,myUser.Mail,Config.markmailt,content,Config.Mailip,Config.Mailusername,Config.Mailpassword))

@@ -56,9 +56,10 @@ namespace Webdisk
 			}
 			user.Add(reg);
 
-			if (Request["return"] != null && Request["return"].ToString() != "")
+			Uri target;//只转向本站内的地址
+			if (Request["return"] != null && Request["return"].ToString() != "" && Uri.TryCreate(Request.Url, Request["return"].ToString(), out target) && target.GetLeftPart(UriPartial.Authority) == Request.Url.GetLeftPart(UriPartial.Authority))
 			{
-				Response.Redirect(Request["return"].ToString());
+				Response.Redirect(target.AbsoluteUri);
 			}
 		}
 

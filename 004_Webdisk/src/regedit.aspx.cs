@@ -164,7 +164,7 @@ namespace Webdisk
                         string passcode = (BitConverter.ToInt32(randomBytes, 0) & int.MaxValue).ToString();
                         this.User.ExeSql("update reg set mailmark='" + Tools.MD5320(passcode) + "',umark='0' where uusername='" + Session["username"].ToString().Replace("'", "''") + "'");
                         new Other();
-                        string body = xml.GetStr("reg/Activation1") + Other.GetWebSite() + "/reg.aspx?username=" + Session["username"].ToString() + "&passcode=" + passcode;
+                        string body = xml.GetStr("reg/Activation1") + Other.GetWebSite() + "/reg.aspx?username=" + Server.UrlEncode(Session["username"].ToString()) + "&passcode=" + passcode;
                         if (Tools.SendMail(Config.Mailname, reg.Mail, xml.GetStr("reg/Activation"), body, Config.Mailip, Config.Mailusername, Config.Mailpassword))
                         {
                             if (Cache[reg.Name] != null)

@@ -230,7 +230,9 @@ namespace Webdisk
 					Tools.info(xml.GetStr("admin/cookies"),0,"");
 					return;
 				}
-				if (String.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,Webdisk.DBUtility.Tools.Key),ValidateCode.Value,true)!=0)
+				string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
+				Session.Remove("CheckCode");
+				if (shownCode == "" || String.Compare(shownCode,ValidateCode.Value,true)!=0)
 				{
 					Tools.info(xml.GetStr("admin/Incorrect"),0,"");
 					return;

@@ -258,7 +258,9 @@ namespace Webdisk
 					{
 						strValidateCode=code;
 					}
-					if(string.Compare(Tools.Decrypt(http.Request.Cookies["CheckCode"].Value,Tools.Key),Tools.SqlFilter(strValidateCode),true)!=0)
+					string shownCode=http.Session["CheckCode"]==null?"":http.Session["CheckCode"].ToString();
+					http.Session.Remove("CheckCode");
+					if(shownCode=="" || string.Compare(shownCode,Tools.SqlFilter(strValidateCode),true)!=0)
 					{
 						ClearLogin();
 						http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/Incorrect"),true);

@@ -103,6 +103,45 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ACaptchaPictureServesOneLoginOrRegistration()
+        {
+            site.NewUser("acc_once", "right11");
+            Browser admin = site.Admin();
+            SetConfig(admin, new Dictionary<string, string> { { "ValidateCode", "on" }, { "ValidateCode1", "on" } });
+            string again, registered;
+            try
+            {
+                Browser b = site.Browser();
+                b.Get("index.aspx");
+                b.Get("ValidateCode.aspx");
+                string shown = Site.Des(b.Cookie("CheckCode"), false);
+                var login = new Dictionary<string, string> { { "login1$username", "acc_once" }, { "login1$Password", "wrong99" }, { "login1$save", "0" }, { "login1$ValidateCode", shown }, { "login1$ImageButton1.x", "1" }, { "login1$ImageButton1.y", "1" } };
+                b.Get("index.aspx");
+                b.Post(login);
+                // the same picture's code again, now with the right password
+                b.Get("index.aspx");
+                login["login1$Password"] = "right11";
+                again = b.Post(login);
+
+                Browser r = site.Browser();
+                r.Get("reg.aspx");
+                r.Get("ValidateCode.aspx");
+                shown = Site.Des(r.Cookie("CheckCode"), false);
+                var form = new Dictionary<string, string> { { "username", "acc_once1" }, { "Password1", "secret1" }, { "Password2", "secret1" }, { "email", "acc_once1@example.com" }, { "sex", "男" }, { "ValidateCode", shown } };
+                r.Get("reg.aspx");
+                registered = r.Post(form, "Submit1");
+                r.Get("reg.aspx");
+                form["username"] = "acc_once2";
+                form["email"] = "acc_once2@example.com";
+                r.Post(form, "Submit1");
+            }
+            finally { SetConfig(admin, new Dictionary<string, string> { { "ValidateCode", null }, { "ValidateCode1", null } }); }
+            Assert.DoesNotContain("window.parent.location='webfile.aspx'", again);
+            Assert.Contains("注册成功", registered);
+            Assert.Equal("0", site.Sql("select count(*) from reg where uusername='acc_once2'"));
+        }
+
+        [Fact]
         public void ProfileEditAndPasswordChange()
         {
             Browser b = site.NewUser("acc_edit", "first11");

@@ -54,7 +54,10 @@ namespace Webdisk
 			{
 				reg.Enddate = DateTime.Now.AddDays(levelinfo.lEnddate);
 			}
-			user.Add(reg);
+			if (!user.IsExist1(reg.Name))
+			{
+				user.Add(reg);
+			}
 
 			Uri target;//只转向本站内的地址
 			if (Request["return"] != null && Request["return"].ToString() != "" && Uri.TryCreate(Request.Url, Request["return"].ToString(), out target) && target.GetLeftPart(UriPartial.Authority) == Request.Url.GetLeftPart(UriPartial.Authority))

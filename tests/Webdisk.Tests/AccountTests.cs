@@ -183,6 +183,15 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ARegistrationCallForATakenNameAddsNoSecondAccount()
+        {
+            site.Browser().Get("reg1.aspx?username=acc_twice&password=twice11&mail=t@example.com");
+            site.Browser().Get("reg1.aspx?username=acc_twice&password=twice22&mail=t@example.com");
+            Assert.Equal("1", site.Sql("select count(*) from reg where uusername='acc_twice'"));
+            Assert.False(site.Browser().Login("acc_twice", "twice22"));
+        }
+
+        [Fact]
         public void RegistrationAndPasswordChangeCallsFromOtherPrograms()
         {
             site.Browser().Get("reg1.aspx?username=acc_call&password=call111&mail=c@example.com");

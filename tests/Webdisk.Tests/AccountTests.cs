@@ -55,7 +55,7 @@ namespace Webdisk.Tests
                 Smtp smtp = new Smtp();
                 Browser b = site.Browser();
                 b.Get("reg.aspx?step=3");
-                b.Post(new Dictionary<string, string> { { "username", "acc_val" }, { "Password1", "secret1" }, { "Password2", "secret1" }, { "email", "acc_val@example.com" }, { "sex", "男" }, { "tjuser", "acc_ref" } }, "Submit1");
+                b.Post(new Dictionary<string, string> { { "username", "acc+val" }, { "Password1", "secret1" }, { "Password2", "secret1" }, { "email", "acc_val@example.com" }, { "sex", "男" }, { "tjuser", "acc_ref" } }, "Submit1");
                 mail = smtp.Message;
                 link = Regex.Match(mail ?? "", @"http://\S+?passcode=\d+");
                 validated = link.Success ? site.Browser().Get(link.Value) : "";
@@ -63,7 +63,7 @@ namespace Webdisk.Tests
             finally { SetConfig(admin, new Dictionary<string, string> { { "mailval", "0" }, { "jf_tj", "0" } }); }
             Assert.True(link.Success, mail);
             Assert.Contains("帐号激活成功", validated);
-            Assert.Equal("1", site.Sql("select umark from reg where uusername='acc_val'"));
+            Assert.Equal("1", site.Sql("select umark from reg where uusername='acc+val'"));
             Assert.Equal("5", site.Sql("select jf from reg where uusername='acc_ref'"));
         }
 
@@ -171,6 +171,22 @@ namespace Webdisk.Tests
             b.Get("forgetpass.aspx?username=acc_mail&passcode=" + link.Groups[2].Value);
             string newPassword = Regex.Match(b.Html, @"(\d{4,})").Groups[1].Value;
             Assert.True(site.Browser().Login("acc_mail", newPassword), b.Html);
+        }
+
+        [Fact]
+        public void PasswordRecoveryLinkFromAPageWithAQueryForANameWithAPlus()
+        {
+            site.NewUser("acc+rec");
+            Smtp smtp = new Smtp();
+            Browser b = site.Browser();
+            b.Get("forgetpass.aspx?from=login");
+            b.Post(new Dictionary<string, string> { { "username", "acc+rec" }, { "type", "2" } }, "Submit1");
+            string mail = smtp.Message;
+            Match link = Regex.Match(mail ?? "", @"http://\S+?passcode=\d+");
+            Assert.True(link.Success, mail);
+            b.Get(link.Value);
+            string newPassword = Regex.Match(b.Html, @"(\d{4,})").Groups[1].Value;
+            Assert.True(site.Browser().Login("acc+rec", newPassword), b.Html);
         }
 
         [Fact]

@@ -157,6 +157,27 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ANewMailAddressIsValidatedByTheLinkAlsoForANameWithAPlus()
+        {
+            Browser b = site.NewUser("acc+mail");
+            Browser admin = site.Admin();
+            SetConfig(admin, new Dictionary<string, string> { { "mailval", "1" } });
+            string mail, validated;
+            try
+            {
+                Smtp smtp = new Smtp();
+                b.Get("regedit.aspx");
+                b.Post(new Dictionary<string, string> { { "email", "acc_new@example.com" } }, "Submit1");
+                mail = smtp.Message;
+                Match link = Regex.Match(mail ?? "", @"http://\S+?passcode=\d+");
+                validated = link.Success ? site.Browser().Get(link.Value) : mail;
+            }
+            finally { SetConfig(admin, new Dictionary<string, string> { { "mailval", "0" } }); }
+            Assert.Contains("帐号激活成功", validated);
+            Assert.Equal("1", site.Sql("select umark from reg where uusername='acc+mail'"));
+        }
+
+        [Fact]
         public void PasswordRecoveryByMail()
         {
             site.NewUser("acc_mail");

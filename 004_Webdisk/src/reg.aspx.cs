@@ -144,7 +144,7 @@ namespace Webdisk
 									user.ExeSql("update reg set mailmark='',[umark]='1' where uusername='" + auser.Name.Replace("'", "''") + "'");
 									if (Cache[auser.Name] != null)
 										Cache.Remove(auser.Name);
-									user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + ((HtmlInputControl)tjuser).Value.Replace("'", "''") + "'");
+									user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + auser.tjuser.Replace("'", "''") + "'");
 									Server.Transfer("message_ok.aspx?info="+xml.GetStr("reg/validationsuccessful")+"&url=login.aspx",true);
 								}
 								else
@@ -230,7 +230,9 @@ namespace Webdisk
 					Tools.info(xml.GetStr("admin/cookies"),0,"");
 					return;
 				}
-				if (String.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,Webdisk.DBUtility.Tools.Key),ValidateCode.Value,true)!=0)
+				string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
+				Session.Remove("CheckCode");
+				if (shownCode == "" || String.Compare(shownCode,ValidateCode.Value,true)!=0)
 				{
 					Tools.info(xml.GetStr("admin/Incorrect"),0,"");
 					return;
@@ -254,7 +256,7 @@ namespace Webdisk
                     return;
                 }
             }
-            else if ((Config.mailval == "1") && (user.IsExistDupMail(email.Value.Trim())))
+            if ((Config.mailval == "1") && (user.IsExistDupMail(email.Value.Trim())))
             {
                 Tools.info(xml.GetStr("reg/notRepetitive"), 0, "");
                 return;
@@ -368,7 +370,7 @@ namespace Webdisk
 				String content;
 				String querystr;
 				content = Config.markmail;
-				querystr = "http://"  + Request.Url.Authority + Request.RawUrl + "?username=" +userName + "&passcode=" + rds;
+				querystr = "http://"  + Request.Url.Authority + Request.Path + "?username=" + Server.UrlEncode(userName) + "&passcode=" + rds;
 				content = content.Replace("&url",querystr);
 				content = content.Replace("&username",userName);
 				if (Tools.SendMail(Config.Mailname,myUser.Mail,Config.markmailt,content,Config.Mailip,Config.Mailusername,Config.Mailpassword))

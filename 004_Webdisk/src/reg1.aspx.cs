@@ -54,11 +54,15 @@ namespace Webdisk
 			{
 				reg.Enddate = DateTime.Now.AddDays(levelinfo.lEnddate);
 			}
-			user.Add(reg);
-
-			if (Request["return"] != null && Request["return"].ToString() != "")
+			if (!user.IsExist1(reg.Name))
 			{
-				Response.Redirect(Request["return"].ToString());
+				user.Add(reg);
+			}
+
+			Uri target;//只转向本站内的地址
+			if (Request["return"] != null && Request["return"].ToString() != "" && Uri.TryCreate(Request.Url, Request["return"].ToString(), out target) && target.GetLeftPart(UriPartial.Authority) == Request.Url.GetLeftPart(UriPartial.Authority))
+			{
+				Response.Redirect(target.AbsoluteUri);
 			}
 		}
 

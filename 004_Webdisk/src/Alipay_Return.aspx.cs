@@ -129,7 +129,7 @@ namespace Webdisk
                     int levelMoney = Convert.ToInt16(levelShow["money"].ToString());
                     string qq = Convert.ToString(Convert.ToInt16(levelShow["enddate"].ToString()) * Convert.ToInt16(xml_io.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString())));
 
-                    if (money != 0 && level_1 != newLevel)
+                    if (money != 0 && settleDate != 0 && level_1 != newLevel)
                     {
                         DateTime settleDate1 = DateTime.Parse(endDate);
                         DateTime now = DateTime.Parse(DateTime.Today.ToString());

@@ -122,7 +122,7 @@ namespace Webdisk
                     string res = drLevelShow["level"].ToString();
                     Convert.ToInt16(drLevelShow["money"].ToString());
                     string days = Convert.ToString(Convert.ToInt16(drLevelShow["enddate"].ToString()) * Convert.ToInt16(other.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString())));
-                    if (money != 0 && userLevel != res)
+                    if (money != 0 && enddate != 0 && userLevel != res)
                     {
                         //之前的会员还剩多久
                         TimeSpan balance;

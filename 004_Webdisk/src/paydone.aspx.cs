@@ -77,7 +77,7 @@ namespace Webdisk {
                 string uplevel = drl["level"].ToString();
 
                 //账户有余额且等级变更时，折算剩余时间
-                if (umoney != 0 && ulevid != upleveid) {
+                if (umoney != 0 && uend != 0 && ulevid != upleveid) {
                     DateTime DT1, DT2;
                     TimeSpan TS;
                     DT1 = System.DateTime.Parse(uenddate);

@@ -59,7 +59,7 @@ namespace Webdisk{
 
                 DateTime dtdate= new DateTime();
                 //变更级别时，原级别剩余时间折算为余额
-                if (levelMoney != 0 && levelId != orgLevelId)
+                if (levelMoney != 0 && levelDays != 0 && levelId != orgLevelId)
                 {
                     DateTime enddate1 = System.DateTime.Parse(enddate);
                     dtdate = DateTime.Today;

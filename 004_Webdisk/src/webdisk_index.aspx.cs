@@ -67,11 +67,9 @@ namespace Webdisk
 					chen="";
 					str = username.Value.Replace("'","");
 					str = str.Replace("=","");
-					str = str.Replace("or","");
 
 					chen = Password.Value.Replace("'","");
 					chen = chen.Replace("=","");
-					chen = chen.Replace("or","");
 					Webdisk.DAL.Admin admins = new Webdisk.DAL.Admin();
 					if (admins.Login(Webdisk.DBUtility.Tools.SqlFilter(str),Webdisk.DBUtility.Tools.SqlFilter(chen)))
 					{

@@ -169,6 +169,16 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void AdministratorWhoseNameAndPasswordHoldOrLogsIn()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_norma', '" + Md5("forward1") + "', '1', '')");
+            Browser b = site.Admin("adm_norma", "forward1");
+            Assert.Contains("admin_index.aspx", b.Html);
+            Assert.Contains("网站设置", b.Get("admin/admin_config.aspx"));
+            Assert.Contains("管理员用户名或密码错误", site.Admin("adm_norma", "fward1").Html);
+        }
+
+        [Fact]
         public void LoginRefusalsAndPagesBehindLogin()
         {
             Browser b = site.Admin("admin", "wrong88");

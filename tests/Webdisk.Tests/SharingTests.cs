@@ -143,6 +143,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void PickListShowsTheFileNameAsTextAndItsLinkKeepsTheCode()
+        {
+            Browser a = site.NewUser("sh_pickname");
+            PutFile("sh_pickname", "/R&D <v2>.txt", "r and d");
+            Select(a, "/R&D <v2>.txt", "code");
+            a.Post(new Dictionary<string, string> { { "pickcode", "sh&pick8" } }, "Submit2");
+            Assert.Contains("提取码设置成功", a.Html);
+
+            Browser v = site.Browser();
+            v.Get("pick.aspx");
+            v.Post(new Dictionary<string, string> { { "code", "sh&pick8" } }, "Button1");
+            Assert.Contains(">R&amp;D &lt;v2&gt;.txt</a>", v.Html);
+            Assert.DoesNotContain("<v2>", v.Html);
+            Assert.Equal("r and d", v.Get(Regex.Match(v.Html, "href='(pick.aspx\\?down=ok[^']*)'").Groups[1].Value));
+        }
+
+        [Fact]
         public void PickCodesAreListedCancelledAndExpire()
         {
             Browser a = site.NewUser("sh_codes");

@@ -31,19 +31,19 @@ namespace Webdisk {
     
         private void Page_Load(object sender, System.EventArgs e)
         {
-            if (!Page.IsPostBack)
+            if (Session["adminabcdflag"] != null)
             {
-                if (Session["adminabcdflag"] != null)
+                if (Session["adminabcdflag"].ToString() != "")
                 {
-                    if (Session["adminabcdflag"].ToString() != "")
+                    if (Session["adminabcdflag"].ToString().IndexOf("c1") == -1)
                     {
-                        if (Session["adminabcdflag"].ToString().IndexOf("c1") == -1)
-                        {
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-                            Response.End();
-                        }
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+                        Response.End();
                     }
                 }
+            }
+            if (!Page.IsPostBack)
+            {
                 ViewState["Sort1"] = "id";
                 ViewState["Sort2"] = "DESC";
                 ViewState["pagesize"] = int.Parse(Webdisk.DAL.Config.linecount);
@@ -269,7 +269,7 @@ namespace Webdisk {
         #endregion
         public string ShowDirName(string str, string str1, string str2)
         {
-            return "<a href='admin_share_file.aspx?username="+Server.UrlEncode(str)+"&path=" + Server.UrlEncode(str1 + str2 + "/") + "'>" + str2 + "</a>";
+            return "<a href='admin_share_file.aspx?username="+Server.UrlEncode(str)+"&path=" + Server.UrlEncode(str1 + str2 + "/") + "'>" + System.Web.HttpUtility.HtmlEncode(str2) + "</a>";
         }
     }
 }

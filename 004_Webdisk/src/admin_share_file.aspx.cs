@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text.RegularExpressions;
+using System.Web;
 using System.Web.UI.WebControls;
 using Webdisk.DAL;
 
@@ -47,7 +48,7 @@ namespace Webdisk
 			if (DBUtility.Tools.SqlFilter(Request["down"])=="ok")
 			{
 				string filePath=DBUtility.Tools.SqlFilter(Request["filePath"].ToString()).Replace("..","");
-				if(false==File.Exists(Other.GetPath(Server.UrlDecode(filePath))))
+				if(false==File.Exists(Other.GetPath(filePath)))
 				{
 					DBUtility.Tools.info(xml.GetStr("admin_share_file/notexist"),0,"");
 				}
@@ -59,7 +60,7 @@ namespace Webdisk
 					}
 					else
 					{							
-						DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response,filePath,Other.GetPath(Server.UrlDecode(filePath)), 1024*100);
+						DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response,filePath,Other.GetPath(filePath), 1024*100);
 					}
 				}
 			}
@@ -293,7 +294,7 @@ namespace Webdisk
 			string filetype=""; string str1=""; string str2=""; string tips="";
 
 			str=str.Trim();
-			str1=str;
+			str1=HttpUtility.HtmlEncode(str);
 
 			//取文件名
 			filetype=str.ToLower().Substring(str.LastIndexOf(".")+1,str.Length-(str.LastIndexOf(".")+1));
@@ -301,7 +302,7 @@ namespace Webdisk
 			//文档
 			if (Config.Editfiletype.IndexOf(filetype)>=0 && filetype!="")
 			{
-				str2="<a href='../show.aspx?type=4&filename=" + str + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/View") + " " + str + " ' target='_blank'><img src='../pics/edit.gif' border=0></a>";
+				str2="<a href='../show.aspx?type=4&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/View") + " " + str1 + " ' target='_blank'><img src='../pics/edit.gif' border=0></a>";
 			}
 
 			//音乐
@@ -310,16 +311,16 @@ namespace Webdisk
 				switch (filetype)
 				{
 					case"swf":
-						str2="<a href='../show.aspx?type=3&filename=" + str + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" " + str + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+						str2="<a href='../show.aspx?type=3&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" " + str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						break;
 					default:
 						if (filetype.StartsWith("rm"))
 						{
-							str2="<a href='../show.aspx?type=5&filename=" + str + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") + " " + str + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+							str2="<a href='../show.aspx?type=5&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") + " " + str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						}
 						else
 						{
-							str2="<a href='../show.aspx?type=2&filename=" + str + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" "+ str + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+							str2="<a href='../show.aspx?type=2&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" "+ str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						}
 						break;
 
@@ -329,8 +330,8 @@ namespace Webdisk
 			//图片
 			if (Config.Picfiletype.IndexOf(filetype)>=0)
 			{
-				str2="<a href='../show.aspx?type=1&filename=" + str + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' target='_blank' title='" + xml.GetStr("admin_share_file/images") + " " + str + " '><img src='../pics/gif.gif' border=0></a>";
-				tips=" onmousemove=show(this.tips,1,'admin_share_file.aspx?see=1&down=ok&filename=" + str + "&filepath=" + Server.UrlEncode(path+str) + "') onmouseout=show(this.tips,0) tips='" + str + "'";
+				str2="<a href='../show.aspx?type=1&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' target='_blank' title='" + xml.GetStr("admin_share_file/images") + " " + str1 + " '><img src='../pics/gif.gif' border=0></a>";
+				tips=" onmousemove=show(this.tips,1,'admin_share_file.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "') onmouseout=show(this.tips,0) tips='" + str1 + "'";
 			}
 
 			//网址
@@ -344,21 +345,27 @@ namespace Webdisk
 			
 				if (readcontent.IndexOf("URL=")>0)
 				{
-					str1="<a href=\"" + readcontent.Substring(readcontent.LastIndexOf("URL=")+4,readcontent.Length-(readcontent.LastIndexOf("URL=")+4))+"\" target=_blank>"+str1+"</a>";
+					//只链接 http、https、ftp、mailto 地址
+					string url=readcontent.Substring(readcontent.LastIndexOf("URL=")+4,readcontent.Length-(readcontent.LastIndexOf("URL=")+4));
+					Uri uri;
+					if (Uri.TryCreate(url.Trim(),UriKind.Absolute,out uri) && (uri.Scheme==Uri.UriSchemeHttp || uri.Scheme==Uri.UriSchemeHttps || uri.Scheme==Uri.UriSchemeFtp || uri.Scheme==Uri.UriSchemeMailto))
+					{
+						str1="<a href=\"" + HttpUtility.HtmlAttributeEncode(url) + "\" target=_blank>"+str1+"</a>";
+					}
 				}
 				sr.Close();
 			}
 
 			if (Config.Downmode=="1")
 			{
-				str1="<a" + tips + " href='admin_share_file.aspx?down=ok&filename=" + str + "&filepath=" + Server.UrlEncode(path+str) + "'>" + str1 + "</a>";
+				str1="<a" + tips + " href='admin_share_file.aspx?down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "'>" + str1 + "</a>";
 			}
 			else
 			{
-				str1="<a" + tips + " href=\"" + Config.Userpath + path + str + "\" target=_blank>" + str1 + "</a>";
+				str1="<a" + tips + " href=\"" + HttpUtility.HtmlAttributeEncode(Config.Userpath + path + str) + "\" target=_blank>" + str1 + "</a>";
 			}
 
-			return str1+str2+"&nbsp;<font color=#7F7F7F>"+str3+"</font>";
+			return str1+str2+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(str3)+"</font>";
 		}
 
 		

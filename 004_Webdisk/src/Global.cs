@@ -23,7 +23,8 @@ namespace Webdisk
         private static System.Timers.Timer timer3;
         private static System.Timers.Timer timer2;
         public static System.Timers.Timer timer4;
-        private string webpath = "";
+        private static string webpath = "";
+        private static string weburl = "";
 
         public Global()
         {
@@ -46,6 +47,8 @@ namespace Webdisk
             Team t = new Team();
             Config.OutTeam = t.IsExistOutTeam();
             config.GetAllLevel();
+            //站点目录：定时器运行时没有当前请求
+            webpath = Server.MapPath("~/");
 
             if (timer2 == null)
             {
@@ -75,7 +78,6 @@ namespace Webdisk
                 {
                     if (Config.time4 != "0")
                     {
-                        webpath = Server.MapPath("~/");
                         timer4 = new System.Timers.Timer();
                         timer4.Interval = 3600000 * int.Parse(Config.time4);
                         timer4.Elapsed += new System.Timers.ElapsedEventHandler(this.timer4_Elapsed);
@@ -97,7 +99,7 @@ namespace Webdisk
             for (int k = 0; k < ds.Tables[0].Rows.Count; k++)
             {
                 content = Config.expirymail;
-                content = content.Replace("&url", "http://" + Request.Url.Authority + Request.RawUrl);
+                content = content.Replace("&url", weburl);
                 content = content.Replace("&date", ds.Tables[0].Rows[k][2].ToString());
                 content = content.Replace("&username", ds.Tables[0].Rows[k][0].ToString());
                 Tools.SendMail(Config.Mailname, ds.Tables[0].Rows[k][1].ToString(), Config.expirymailt, content, Config.Mailip, Config.Mailusername, Config.Mailpassword);
@@ -113,7 +115,7 @@ namespace Webdisk
             User u = new User();
             u.DelExpiry(Config.time3);
         }
-        private void timer4_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
+        internal void timer4_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
             string s = Config.temppath;
             if (s.IndexOf(":") == -1)
@@ -139,7 +141,11 @@ namespace Webdisk
 
         protected void Application_BeginRequest(Object sender, EventArgs e)
         {
-
+            //站点地址记下给到期提醒邮件(定时器运行时没有当前请求)
+            if (weburl == "")
+            {
+                weburl = "http://" + Request.Url.Authority + Request.ApplicationPath;
+            }
         }
 
         protected void Application_EndRequest(Object sender, EventArgs e)

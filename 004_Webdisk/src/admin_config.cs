@@ -30,17 +30,17 @@ namespace Webdisk
         
         private void Page_Load(object sender, System.EventArgs e)
         {
+            if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
+            {
+                if (Session["adminabcdflag"].ToString().IndexOf("a1") == -1)
+                {
+                    Response.Write(xml.GetStr("admin/notauthorized"));
+                    Response.End();
+                }
+            }
+
             if (!IsPostBack)
             {
-                if (Session["adminabcdflag"] != null && Session["adminabcdflag"].ToString() != "")
-                {
-                    if (Session["adminabcdflag"].ToString().IndexOf("a1") == -1)
-                    {
-                        Response.Write(xml.GetStr("admin/notauthorized"));
-                        Response.End();
-                    }
-                }
-
                 Level bll = new Level();
                 DataSet ds = bll.LevelAll();
                 level.DataSource = ds.Tables[0].DefaultView;
@@ -465,6 +465,7 @@ namespace Webdisk
                         if (Global.timer4 == null)
                         {
                             Global.timer4 = new System.Timers.Timer();
+                            Global.timer4.Elapsed += new System.Timers.ElapsedEventHandler(((Global)Context.ApplicationInstance).timer4_Elapsed);
                             Global.timer4.Stop();
                         }
                         Global.timer4.Interval = 3600000 * int.Parse(Config.time4);

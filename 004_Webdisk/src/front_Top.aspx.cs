@@ -28,11 +28,12 @@ namespace Webdisk
 			{
 				Byte[] result = new Byte[38192];
 				HttpWebRequest Req = (HttpWebRequest)WebRequest.Create("http://vendor.example/checkinfo.asp?url="+Webdisk.DAL.Other.GetWebSite()+"&ip="+Request.ServerVariables["LOCAL_ADDR"].ToString()+"&var=4.1&title="+Server.UrlEncode(Webdisk.DAL.Config.Title));
-				HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse();
-				Stream stream = Resp.GetResponseStream();
-
-				int i = stream.Read(result, 0, result.Length);
-				info = System.Text.Encoding.Default.GetString(result, 0, i);
+				using (HttpWebResponse Resp = (HttpWebResponse)Req.GetResponse())
+				using (Stream stream = Resp.GetResponseStream())
+				{
+					int i = stream.Read(result, 0, result.Length);
+					info = System.Text.Encoding.Default.GetString(result, 0, i);
+				}
 			}
 			catch
 			{}

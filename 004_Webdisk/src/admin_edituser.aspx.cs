@@ -75,20 +75,20 @@ namespace Webdisk
         /// </summary>
         protected void Page_Load(object sender, EventArgs e)
         {
-            if (!IsPostBack)
+            if (Session["adminabcdflag"] != null)
             {
-                if (Session["adminabcdflag"] != null)
+                if (Session["adminabcdflag"].ToString() != "")
                 {
-                    if (Session["adminabcdflag"].ToString() != "")
+                    if (Session["adminabcdflag"].ToString().IndexOf("b1") == -1)
                     {
-                        if (Session["adminabcdflag"].ToString().IndexOf("b1") == -1)
-                        {
-                            Response.Write(xml.GetStr("admin/notauthorized"));
-                            Response.End();
-                        }
+                        Response.Write(xml.GetStr("admin/notauthorized"));
+                        Response.End();
                     }
                 }
+            }
 
+            if (!IsPostBack)
+            {
                 enddate.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
                 DataRow dr;
                 dr = user.GetUserShowNoCache(Request["username"].ToString());
@@ -279,12 +279,6 @@ namespace Webdisk
                     }
                 }
 
-                if (user.GetUserLevelItem(username.Value, "ftp") == "1")
-                {
-                    Ftp ftp1 = new Ftp();
-                    ftp1.ExeSql("update UserAccounts set Access='" + SqlText(newPath + username.Value) + @"|RWAMLCDP' where UserName='" + SqlText(username.Value) + "'");
-                }
-
                 string moveFileString = "";
                 IDictionaryEnumerator enumerator = Cache.GetEnumerator();
                 while (enumerator.MoveNext())
@@ -321,7 +315,17 @@ namespace Webdisk
                     }
                 }
                 catch
-                { }
+                {
+                    //文件夹没有移走：不保存新分组和 FTP 路径
+                    Tools.info(xml.GetStr("admin_edituser/Movefailed"), 0, "");
+                    return;
+                }
+
+                if (user.GetUserLevelItem(username.Value, "ftp") == "1")
+                {
+                    Ftp ftp1 = new Ftp();
+                    ftp1.ExeSql("update UserAccounts set Access='" + SqlText(newPath + username.Value) + @"|RWAMLCDP' where UserName='" + SqlText(username.Value) + "'");
+                }
             }
 
             string enddateText;
@@ -402,7 +406,7 @@ namespace Webdisk
                     Ftp ftp1 = new Ftp();
                     if (user.GetUserLevelItem(username.Value, "Spacesize") != "0")
                     {
-                        ftp1.ExeSql("update UserAccounts set MaxUp=" + user.GetUserLevelItem(username.Value, "rate") + ",MaxDown=" + user.GetUserLevelItem(username.Value, "rate") + ",QuotaEnable=1,QuotaMax=" + Convert.ToString(int.Parse(user.GetUserLevelItem(username.Value, "Spacesize")) * 1024 * 1024) + ",Groups='" + SqlText(level.SelectedValue) + "' where UserName='" + SqlText(username.Value) + "'");
+                        ftp1.ExeSql("update UserAccounts set MaxUp=" + user.GetUserLevelItem(username.Value, "rate") + ",MaxDown=" + user.GetUserLevelItem(username.Value, "rate") + ",QuotaEnable=1,QuotaMax=" + Convert.ToString(long.Parse(user.GetUserLevelItem(username.Value, "Spacesize")) * 1024 * 1024) + ",Groups='" + SqlText(level.SelectedValue) + "' where UserName='" + SqlText(username.Value) + "'");
                     }
                     else
                     {

@@ -576,9 +576,9 @@ namespace Webdisk
 			if(all.Checked)
 			{
 				if(ViewState["where"].ToString()!="")
-					udal.ExeSql("update reg set [level]='"+level.SelectedValue+"' where "+ViewState["where"].ToString());
+					udal.ExeSql("update reg set [level]='"+SqlSafe(level.SelectedValue)+"' where "+ViewState["where"].ToString());
 				else
-					udal.ExeSql("update reg set [level]='"+level.SelectedValue+"'");
+					udal.ExeSql("update reg set [level]='"+SqlSafe(level.SelectedValue)+"'");
 				RemoveAll();
 			}
 			else
@@ -595,7 +595,7 @@ namespace Webdisk
 					Webdisk.Model.Level      levelbll=new Webdisk.Model.Level();
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
-						udal.ExeSql("update reg set [level]='"+level.SelectedValue+"' where uusername='"+SqlSafe(userselect[i])+"'");
+						udal.ExeSql("update reg set [level]='"+SqlSafe(level.SelectedValue)+"' where uusername='"+SqlSafe(userselect[i])+"'");
 						RemoveCache(userselect[i]);
 						levelbll=leveldal.GetLevelInfo(level.SelectedValue);
 
@@ -603,11 +603,11 @@ namespace Webdisk
 							{
 								if(levelbll.Spacesize==0)
 								{
-									accountbll.ExeSql("update UserAccounts set MaxUp="+levelbll.rate+",MaxDown="+levelbll.rate+",QuotaEnable=0,Groups='"+level.SelectedValue+"' where UserName='"+SqlSafe(userselect[i])+"'");
+									accountbll.ExeSql("update UserAccounts set MaxUp="+levelbll.rate+",MaxDown="+levelbll.rate+",QuotaEnable=0,Groups='"+SqlSafe(level.SelectedValue)+"' where UserName='"+SqlSafe(userselect[i])+"'");
 								}
 								else
 								{
-									accountbll.ExeSql("update UserAccounts set MaxUp="+levelbll.rate+",MaxDown="+levelbll.rate+",QuotaEnable=1,QuotaMax="+Convert.ToString(int.Parse(levelbll.Spacesize.ToString())*1024*1024)+",Groups='"+level.SelectedValue+"' where UserName='"+SqlSafe(userselect[i])+"'");
+									accountbll.ExeSql("update UserAccounts set MaxUp="+levelbll.rate+",MaxDown="+levelbll.rate+",QuotaEnable=1,QuotaMax="+Convert.ToString(long.Parse(levelbll.Spacesize.ToString())*1024*1024)+",Groups='"+SqlSafe(level.SelectedValue)+"' where UserName='"+SqlSafe(userselect[i])+"'");
 								}
 							}	
 					}

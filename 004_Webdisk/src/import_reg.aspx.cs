@@ -102,12 +102,12 @@ namespace Webdisk
                 string allinfo = srdReader.ReadToEnd().ToString();
                 //关闭读取文件流
                 srdReader.Close();
-                //数据分行用换行\n分割，并生成字符数组
+                //数据分行用换行\r、\n分割(空行略过)，并生成字符数组
 
-                string result = "\n", result2;
+                string result = "\r\n", result2;
                 char[] splitChar = result.ToCharArray();
                 //用分割好的字符数组分割总数据
-                string[] infos = allinfo.Split(splitChar);
+                string[] infos = allinfo.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
                 //根据选择确定每行字段的分隔符
 
                 switch (sign.SelectedValue)
@@ -141,7 +141,7 @@ namespace Webdisk
                 //定义计数器 成功条数
                 int j = 0;
                 //开始新一个循环
-                for (int i = 0; i <= infos.Length - 2; i++)
+                for (int i = 0; i <= infos.Length - 1; i++)
                 {
                     //以每行分隔符分割要与字段对应的数据
                     string[] infos_ = infos[i].Split(splitChar1);

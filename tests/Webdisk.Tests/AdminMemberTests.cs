@@ -89,6 +89,32 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void FtpQuotaOfALevelOf3000MBIsWrittenWhole()
+        {
+            site.NewUser("am_quota1");
+            site.NewUser("am_quota2");
+            site.Sql("insert into UserAccounts (UserName) values ('am_quota1')");
+            site.Sql("insert into UserAccounts (UserName) values ('am_quota2')");
+            Browser b = Admin(site);
+            b.Get("admin/admin_level_add.aspx");
+            b.Post(new Dictionary<string, string> { { "level", "am_Big" }, { "sm", "FTP" }, { "spacesize", "3000" }, { "uploadsize", "50" }, { "enddate", "0" }, { "money", "0" },
+                { "FriendCount", "0" }, { "LyCount", "0" }, { "SmsCount", "0" }, { "rate", "0" }, { "maxdown", "0" }, { "order", "5" }, { "outlink", "1" }, { "ftp", "on" }, { "tools", "on" } }, "Submit1");
+            Assert.Equal("3000|1", site.Sql("select spacesize, ftp from Level where level='am_Big'"));
+
+            // the user list's level change
+            Tick(Users(b, " and uusername='am_quota1'"), "Button3", new Dictionary<string, string> { { "level", "am_Big" } }, "am_quota1");
+            Assert.Equal("am_Big|1|3145728000.0", site.Sql("select Groups, QuotaEnable, QuotaMax from UserAccounts where UserName='am_quota1'"));
+
+            // the user's own page
+            b.Get("admin/admin_edituser.aspx?username=am_quota2");
+            Dictionary<string, string> fields = b.Fields();
+            fields["level"] = "am_Big";
+            b.Post(fields, "Button1");
+            Assert.Contains("window.location='admin_user.aspx'", b.Html);
+            Assert.Equal("am_Big|1|3145728000.0", site.Sql("select Groups, QuotaEnable, QuotaMax from UserAccounts where UserName='am_quota2'"));
+        }
+
+        [Fact]
         public void MassMailReachesTheTickedUser()
         {
             site.NewUser("am_mail");
@@ -132,6 +158,25 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void GroupChangeWhoseFolderCannotMoveIsNotSaved()
+        {
+            Browser u = site.NewUser("am_nomove");
+            File.WriteAllText(UserFolder("am_nomove") + "/kept.txt", "kept");
+            // the group's folder is taken by a file, so the user's folder cannot be made there
+            File.WriteAllText(site.Dir + "/am_blocked", "a file");
+            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide) values ('am_G3', '', '" + site.Dir + "/am_blocked/', '', '', '')");
+
+            Browser b = Admin(site);
+            b.Get("admin/admin_edituser.aspx?username=am_nomove");
+            Dictionary<string, string> fields = b.Fields();
+            fields["team"] = "am_G3";
+            b.Post(fields, "Button1");
+            Assert.Contains("用户文件夹无法移到新的存储分组", b.Html);
+            Assert.Equal("", site.Sql("select team from reg where uusername='am_nomove'"));
+            Assert.Contains("kept.txt", u.Get("ContentPane.aspx?Path=/"));
+        }
+
+        [Fact]
         public void ImportedUsersCanLogIn()
         {
             File.WriteAllText(site.Dir + "/am_import.txt", "am_imp1,pass111,am_imp1@example.com\nam_imp2,pass222,am_imp2@example.com\n");
@@ -144,6 +189,21 @@ namespace Webdisk.Tests
             Assert.True(site.Browser().Login("am_imp1", "pass111"));
             Assert.True(site.Browser().Login("am_imp2", "pass222"));
             Assert.Equal("am_imp2@example.com|Free", site.Sql("select uemail, level from reg where uusername='am_imp2'"));
+        }
+
+        [Fact]
+        public void ImportFileWithWindowsLineEndsAndNoLastNewline()
+        {
+            File.WriteAllText(site.Dir + "/am_import_crlf.txt", "am_imp3,am_imp3@example.com,pass333\r\nam_imp4,am_imp4@example.com,pass444");
+            Browser b = Admin(site);
+            b.Get("admin/admin_import_user.aspx");
+            var fields = new Dictionary<string, string> { { "txtpath", "am_import_crlf.txt" }, { "sign", "3" }, { "o1", "1" }, { "o2", "3" }, { "type1", "0" }, { "o3", "2" }, { "type2", "0" } };
+            for (int i = 4; i <= 18; i++) fields["o" + i] = "0";
+            b.Post(fields, "Submit1");
+            Assert.Contains("成功导入2个用户", b.Html);
+            Assert.True(site.Browser().Login("am_imp3", "pass333"));
+            Assert.True(site.Browser().Login("am_imp4", "pass444"));
+            Assert.Equal("am_imp3@example.com", site.Sql("select uemail from reg where uusername='am_imp3'"));
         }
 
         [Fact]
@@ -189,6 +249,36 @@ namespace Webdisk.Tests
             Tick(b, "btncancel", id);
             Assert.DoesNotContain("am_pub", b.Html);
             Assert.Equal("0", site.Sql("select count(*) from allpath where id=" + id));
+        }
+
+        [Fact]
+        public void SharedNamesShowAsTextAndTheirFilesDownload()
+        {
+            Browser user = site.NewUser("am_names");
+            string dir = UserFolder("am_names") + "/R&D <x>";
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(dir + "/a&b <c>.txt", "ab");
+            File.WriteAllText(dir + "/1+1.txt", "two");
+            File.WriteAllText(dir + "/site.url", "[InternetShortcut]\r\nURL=http://example.com/say\"hi\"");
+            user.Get("ContentPane.aspx?path=/");
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/R&D <x>/" }, { "share.x", "1" }, { "share.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "" }, { "uploadcode", "" } }, "Button3");
+            site.Sql("update allpath set note='R&D <notes>' where username='am_names' and filename='a&b <c>.txt'");
+
+            Browser b = Admin(site);
+            b.Get("admin/Admin_sharemanage.aspx");
+            b.Post(new Dictionary<string, string> { { "key", "R&D" } }, "Button2");
+            Assert.Contains(">R&amp;D &lt;x&gt;</a>", b.Html);
+            Assert.DoesNotContain("<x>", b.Html);
+
+            string files = b.Get("admin/admin_share_file.aspx?username=am_names&path=" + HttpUtility.UrlEncode("/R&D <x>/"));
+            Assert.Contains(">a&amp;b &lt;c&gt;.txt</a>", files);
+            Assert.Contains("R&amp;D &lt;notes&gt;", files);
+            Assert.Contains("href=\"http://example.com/say&quot;hi&quot;\"", files);
+            Assert.DoesNotContain("<c>", files);
+            Assert.DoesNotContain("<notes>", files);
+            string link = HttpUtility.HtmlDecode(Regex.Match(files, "href='(admin_share_file.aspx\\?down=ok[^']*1%2b1.txt)'").Groups[1].Value);
+            Assert.Equal("two", b.Get("admin/" + link));
         }
 
         [Fact]
@@ -265,7 +355,7 @@ namespace Webdisk.Tests
             u.Get("upload.aspx?Path=/");
             u.PostFiles(new Dictionary<string, string> { { "__EVENTTARGET", "btn_upload" } }, "m_file", new Dictionary<string, byte[]> { { "kept.txt", System.Text.Encoding.ASCII.GetBytes("kept") } });
             string group = site.Dir + "/am_group/";
-            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide, ftpconfig) values ('am_G2', '', '" + group + "', '', '', '', '')");
+            site.Sql("insert into team (Team, TeamMemo, TeamPath, TeamFolder, TeamURL, TeamHide) values ('am_G2', '', '" + group + "', '', '', '')");
 
             Browser b = Admin(site);
             foreach (string team in new[] { "am_G2", "不指定" })

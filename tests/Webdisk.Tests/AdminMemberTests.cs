@@ -89,6 +89,18 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void LevelWhoseNameHasAnApostropheIsGivenToTickedUser()
+        {
+            site.NewUser("am_kid");
+            Browser b = Admin(site);
+            b.Get("admin/admin_level_add.aspx");
+            b.Post(new Dictionary<string, string> { { "level", "am_Kid's" }, { "spacesize", "100" }, { "uploadsize", "10" }, { "enddate", "0" }, { "money", "0" } }, "Submit1");
+            Assert.Equal("1", site.Sql("select count(*) from Level where level='am_Kid''s'"));
+            Tick(Users(b, " and uusername='am_kid'"), "Button3", new Dictionary<string, string> { { "level", "am_Kid's" } }, "am_kid");
+            Assert.Equal("am_Kid's", site.Sql("select level from reg where uusername='am_kid'"));
+        }
+
+        [Fact]
         public void FtpQuotaOfALevelOf3000MBIsWrittenWhole()
         {
             site.NewUser("am_quota1");
@@ -177,6 +189,18 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void AdministratorWithoutUserRightsCannotSaveAUser()
+        {
+            site.NewUser("am_guard");
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('am_shares', '" + Md5("shares1") + "', '0', 'c1')");
+            Browser b = site.Admin("am_shares", "shares1");
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_edituser.aspx?username=am_guard"));
+            b.Post(new Dictionary<string, string> { { "__VIEWSTATE", "" }, { "email", "am_other@example.com" }, { "level", "Free" }, { "team", "不指定" } }, "Button1");
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("am_guard@example.com", site.Sql("select uemail from reg where uusername='am_guard'"));
+        }
+
+        [Fact]
         public void ImportedUsersCanLogIn()
         {
             File.WriteAllText(site.Dir + "/am_import.txt", "am_imp1,pass111,am_imp1@example.com\nam_imp2,pass222,am_imp2@example.com\n");
@@ -249,6 +273,31 @@ namespace Webdisk.Tests
             Tick(b, "btncancel", id);
             Assert.DoesNotContain("am_pub", b.Html);
             Assert.Equal("0", site.Sql("select count(*) from allpath where id=" + id));
+        }
+
+        [Fact]
+        public void AdministratorWithoutShareRightsCannotCancelAShare()
+        {
+            Browser user = site.NewUser("am_keep");
+            Directory.CreateDirectory(UserFolder("am_keep") + "/am_kept");
+            user.Get("ContentPane.aspx?path=/");
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/am_kept/" }, { "share.x", "1" }, { "share.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "" }, { "uploadcode", "" } }, "Button3");
+            string id = site.Sql("select id from allpath where username='am_keep' and dirname='am_kept'");
+            Assert.NotEqual("", id);
+
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('am_levels', '" + Md5("levels1") + "', '0', 'b5')");
+            Browser b = site.Admin("am_levels", "levels1");
+            Assert.Contains("您没有此项管理权限", b.Get("admin/Admin_sharemanage.aspx"));
+            Tick(b, "btncancel", new Dictionary<string, string> { { "__VIEWSTATE", "" } }, id);
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal("1", site.Sql("select count(*) from allpath where id=" + id));
+        }
+
+        static string Md5(string s)
+        {
+            using (var md5 = MD5.Create())
+                return BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(s))).Replace("-", "");
         }
 
         [Fact]

@@ -78,6 +78,18 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void AdministratorWithoutSettingsRightsCannotSaveSettings()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_nocfg', '" + Md5("nocfg1") + "', '0', 'b5')");
+            string before = site.Sql("select * from config");
+            Browser b = site.Admin("adm_nocfg", "nocfg1");
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
+            b.Post(new Dictionary<string, string> { { "__VIEWSTATE", "" }, { "title", "adm_Other" } }, "Button1");
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal(before, site.Sql("select * from config"));
+        }
+
+        [Fact]
         public void LevelIsAddedGivenToNewUserEditedAndDeleted()
         {
             Browser b = site.Admin();

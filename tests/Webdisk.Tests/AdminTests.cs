@@ -78,6 +78,18 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void AdministratorWithoutSettingsRightsCannotSaveSettings()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_nocfg', '" + Md5("nocfg1") + "', '0', 'b5')");
+            string before = site.Sql("select * from config");
+            Browser b = site.Admin("adm_nocfg", "nocfg1");
+            Assert.Contains("您没有此项管理权限", b.Get("admin/admin_config.aspx"));
+            b.Post(new Dictionary<string, string> { { "__VIEWSTATE", "" }, { "title", "adm_Other" } }, "Button1");
+            Assert.Contains("您没有此项管理权限", b.Html);
+            Assert.Equal(before, site.Sql("select * from config"));
+        }
+
+        [Fact]
         public void LevelIsAddedGivenToNewUserEditedAndDeleted()
         {
             Browser b = site.Admin();
@@ -188,6 +200,16 @@ namespace Webdisk.Tests
             Assert.Contains("alert('密码修改成功')", b.Html);
             Assert.Contains("管理员用户名或密码错误", site.Admin("adm_chief", "first1").Html);
             Assert.Contains("admin_index.aspx", site.Admin("adm_chief", "second2").Html);
+        }
+
+        [Fact]
+        public void AdministratorWhoseNameAndPasswordHoldOrLogsIn()
+        {
+            site.Sql("insert into admin (adminname, adminpass, isadmin, flag) values ('adm_norma', '" + Md5("forward1") + "', '1', '')");
+            Browser b = site.Admin("adm_norma", "forward1");
+            Assert.Contains("admin_index.aspx", b.Html);
+            Assert.Contains("网站设置", b.Get("admin/admin_config.aspx"));
+            Assert.Contains("管理员用户名或密码错误", site.Admin("adm_norma", "fward1").Html);
         }
 
         [Fact]

@@ -80,8 +80,8 @@ namespace Webdisk
                 enddate.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
 				if (!this.Page.IsPostBack)
 				{
-					if (Request["sql"] != null)
-						ViewState["where"] = "1=1" + Request["sql"].ToString();
+					if (Request["sql"] != null && Session["adminsearch"] != null)
+						ViewState["where"] = "1=1" + Session["adminsearch"].ToString();
 					else
 						ViewState["where"] = "";
 					ViewState["Sort1"] ="id";

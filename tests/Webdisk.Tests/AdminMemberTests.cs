@@ -27,9 +27,13 @@ namespace Webdisk.Tests
         }
 
         /// <summary>admin_user.aspx listing the users the advanced search's WHERE fragment picks.</summary>
-        static Browser Users(Browser admin, string where)
+        /// <summary>The user list of an advanced search for a name (a part of a name when fuzzy).</summary>
+        static Browser Users(Browser admin, string name, bool fuzzy = false)
         {
-            admin.Get("admin/admin_user.aspx?sql=" + HttpUtility.UrlEncode(where));
+            admin.Get("admin/Admin_search.aspx");
+            var f = new Dictionary<string, string> { { "username", name }, { "umark", "2" }, { "ulock", "0" }, { "cxnum", "全部" }, { "cxnum1", "全部" }, { "Submit1", "搜索" } };
+            if (fuzzy) f["mo"] = "on";
+            admin.Post(f);
             return admin;
         }
 
@@ -60,13 +64,17 @@ namespace Webdisk.Tests
             Assert.Contains(">am_cafnd1<", b.Html);
             Assert.Contains(">am_cafnd2<", b.Html);
             Assert.DoesNotContain(">am_other<", b.Html);
+            // the list takes its filter from the search, not from the address
+            b.Get("admin/admin_user.aspx?sql=" + HttpUtility.UrlEncode(" and uusername='am_other'"));
+            Assert.Contains(">am_cafnd1<", b.Html);
+            Assert.DoesNotContain(">am_other<", b.Html);
         }
 
         [Fact]
         public void LockedUserCannotLogInUntilUnlocked()
         {
             site.NewUser("am_lock");
-            Browser b = Users(Admin(site), " and uusername='am_lock'");
+            Browser b = Users(Admin(site), "am_lock");
             Tick(b, "btnlock", "am_lock");
             Assert.Equal("1", site.Sql("select ulock from reg where uusername='am_lock'"));
             Browser user = site.Browser();
@@ -81,7 +89,7 @@ namespace Webdisk.Tests
         {
             site.NewUser("am_lvl");
             site.NewUser("am_lvl_not");
-            Browser b = Users(Admin(site), " and uusername like 'am_lvl%'");
+            Browser b = Users(Admin(site), "am_lvl", true);
             Tick(b, "Button3", new Dictionary<string, string> { { "level", "VIP" } }, "am_lvl");
             Tick(b, "Button11", new Dictionary<string, string> { { "team", "不指定" } }, "am_lvl");
             Assert.Equal("VIP|", site.Sql("select level, team from reg where uusername='am_lvl'"));
@@ -96,7 +104,7 @@ namespace Webdisk.Tests
             b.Get("admin/admin_level_add.aspx");
             b.Post(new Dictionary<string, string> { { "level", "am_Kid's" }, { "spacesize", "100" }, { "uploadsize", "10" }, { "enddate", "0" }, { "money", "0" } }, "Submit1");
             Assert.Equal("1", site.Sql("select count(*) from Level where level='am_Kid''s'"));
-            Tick(Users(b, " and uusername='am_kid'"), "Button3", new Dictionary<string, string> { { "level", "am_Kid's" } }, "am_kid");
+            Tick(Users(b, "am_kid"), "Button3", new Dictionary<string, string> { { "level", "am_Kid's" } }, "am_kid");
             Assert.Equal("am_Kid's", site.Sql("select level from reg where uusername='am_kid'"));
         }
 
@@ -114,7 +122,7 @@ namespace Webdisk.Tests
             Assert.Equal("3000|1", site.Sql("select spacesize, ftp from Level where level='am_Big'"));
 
             // the user list's level change
-            Tick(Users(b, " and uusername='am_quota1'"), "Button3", new Dictionary<string, string> { { "level", "am_Big" } }, "am_quota1");
+            Tick(Users(b, "am_quota1"), "Button3", new Dictionary<string, string> { { "level", "am_Big" } }, "am_quota1");
             Assert.Equal("am_Big|1|3145728000.0", site.Sql("select Groups, QuotaEnable, QuotaMax from UserAccounts where UserName='am_quota1'"));
 
             // the user's own page
@@ -130,7 +138,7 @@ namespace Webdisk.Tests
         public void MassMailReachesTheTickedUser()
         {
             site.NewUser("am_mail");
-            Browser b = Users(Admin(site), " and uusername='am_mail'");
+            Browser b = Users(Admin(site), "am_mail");
             Tick(b, "btnsend", "am_mail");
             Smtp smtp = new Smtp();
             Tick(b, "sendmail", new Dictionary<string, string> { { "Title", "Maintenance" }, { "Content", "Down on Sunday" } }, "am_mail");
@@ -144,7 +152,7 @@ namespace Webdisk.Tests
         {
             site.NewUser("am_del");
             Assert.True(Directory.Exists(UserFolder("am_del")));
-            Browser b = Users(Admin(site), " and uusername='am_del'");
+            Browser b = Users(Admin(site), "am_del");
             Tick(b, "btndelete", "am_del");
             Assert.Equal("0", site.Sql("select count(*) from reg where uusername='am_del'"));
             Assert.False(Directory.Exists(UserFolder("am_del")));

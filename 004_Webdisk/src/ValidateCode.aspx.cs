@@ -52,7 +52,7 @@ namespace Webdisk
 
 
             Response.Cookies.Add(new HttpCookie("CheckCode", Webdisk.DBUtility.Tools.Encrypt(strChars, Webdisk.DBUtility.Tools.Key)));
-            Session["CheckCode"] = strChars;//登录、注册按服务端这一份校验，用过一次即作废
+            Session["CheckCode"] = strChars;//登录、注册、留言按服务端这一份校验，用过一次即作废
 			
             return strChars;
         }

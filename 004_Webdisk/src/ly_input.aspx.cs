@@ -100,7 +100,9 @@ namespace Webdisk
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/cookies"), true);
                     return;
                 }
-                if (string.Compare(Tools.Decrypt(Request.Cookies["CheckCode"].Value, Tools.Key), Tools.SqlFilter(ValidateCode.Value), true) != 0)
+                string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
+                Session.Remove("CheckCode");
+                if (shownCode == "" || string.Compare(shownCode, Tools.SqlFilter(ValidateCode.Value), true) != 0)
                 {
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/Incorrect"), true);
                     return;

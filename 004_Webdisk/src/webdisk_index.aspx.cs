@@ -59,8 +59,9 @@ namespace Webdisk
 			}
 			else
 			{
-
-				if (string.Compare(Webdisk.DBUtility.Tools.Decrypt(Request.Cookies["CheckCode"].Value,Webdisk.DBUtility.Tools.Key), ValidateCode.Value, true) == 0)
+				string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
+				Session.Remove("CheckCode");
+				if (shownCode != "" && string.Compare(shownCode, ValidateCode.Value, true) == 0)
 				{
 					string str,chen;
 					str="";

@@ -237,6 +237,9 @@ namespace Webdisk.Tests
             b.Get("admin/index.aspx");
             b.Get("admin/admin_main.aspx");
             Assert.EndsWith("/admin/index.aspx", b.Url);
+            // the picture's code lets in once: the same code again is refused
+            b.Post(new Dictionary<string, string> { { "username", "admin" }, { "Password", "admin888" }, { "ValidateCode", Site.Des(b.Cookie("CheckCode"), false) } }, "Button");
+            Assert.Contains("alert('验证码错误')", b.Html);
         }
 
         [Fact]

@@ -72,8 +72,8 @@ namespace Webdisk.Tests
         public Browser Admin(string name = "admin", string password = "admin888")
         {
             Browser b = Browser();
-            b.Get("ValidateCode.aspx");
             b.Get("admin/index.aspx");
+            b.GetBytes("ValidateCode.aspx");
             b.Post(new Dictionary<string, string> { { "username", name }, { "Password", password }, { "ValidateCode", Des(b.Cookie("CheckCode"), false) } }, "Button");
             return b;
         }

@@ -832,11 +832,11 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 用户文件中是否已有此提取码
+		/// 其他用户的文件是否已用此提取码（提取码只对应一个用户的文件，pick.aspx 按它取用户）
 		/// </summary>
 		public bool IsExistPickCode(string username, string p2)
 		{
-			return SQLHelperSQL.Exists("select count(id) from AllPath where UserName=? and PickCode=?", P("UserName", S(username)), P("PickCode", S(p2)));
+			return SQLHelperSQL.Exists("select count(id) from AllPath where UserName<>? and PickCode=?", P("UserName", S(username)), P("PickCode", S(p2)));
 		}
 
 		#endregion

@@ -229,6 +229,12 @@ namespace Webdisk.Tests
             v.Get("pick.aspx");
             v.Post(new Dictionary<string, string> { { "code", "shnocode" } }, "Button1");
             Assert.Contains("没有找到提取码对应的文件", v.Html);
+            // another user cannot take the same pick code
+            Browser b = site.NewUser("sh_pick2");
+            PutFile("sh_pick2", "/other.txt", "other body");
+            Select(b, "/other.txt", "code");
+            b.Post(new Dictionary<string, string> { { "pickcode", "shpick7" } }, "Submit2");
+            Assert.Contains("提取码已被使用", b.Html);
         }
 
         [Fact]

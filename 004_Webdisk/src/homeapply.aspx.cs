@@ -99,37 +99,37 @@ namespace Webdisk
                         {
                             if (Config.Editfiletype.IndexOf(ext, 0, Config.Editfiletype.Length) >= 0)
                             {
-                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=4&filename=" + name + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/View") + " " + name + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/edit.gif border=0></a>";
+                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=4&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/View") + " " + ScriptText(name) + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/edit.gif border=0></a>";
                             }
                         }
                         if (Config.Playfiletype.IndexOf(ext, 0, Config.Playfiletype.Length) >= 0)
                         {
                             if (ext == "swf")
                             {
-                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=3&filename=" + name + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + name + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
+                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=3&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + ScriptText(name) + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
                             }
                             else if (ext.StartsWith("rm"))
                             {
-                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=5&filename=" + name + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + name + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
+                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=5&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + ScriptText(name) + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
                             }
                             else
                             {
-                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=2&filename=" + name + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + name + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
+                                ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=2&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' title=\\'" + xml.GetStr("allshare/multimedias") + " " + ScriptText(name) + " \\' target=_blank><img src=" + Other.GetWebSite() + root + "pics/music.gif border=0></a>";
                             }
                         }
                         if (Config.Picfiletype.IndexOf(ext, 0, Config.Picfiletype.Length) >= 0)
                         {
-                            ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=1&filename=" + name + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' target=_blank title=\\'" + xml.GetStr("allshare/seeimages") + " " + name + " \\'><img src=" + Other.GetWebSite() + root + "pics/gif.gif border=0></a>";
+                            ico = "<a href=\\'" + Other.GetWebSite() + root + "show.aspx?type=1&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(path + "/" + name) + "\\' target=_blank title=\\'" + xml.GetStr("allshare/seeimages") + " " + ScriptText(name) + " \\'><img src=" + Other.GetWebSite() + root + "pics/gif.gif border=0></a>";
                         }
 
                         result = skinMain.Replace("{$ico}", ShowType(ext));
                         if (name.Length > Int16.Parse(row["T_len"].ToString()))
                         {
-                            result = result.Replace("{$filename}", name.Substring(0, Int16.Parse(row["T_len"].ToString())) + "...");
+                            result = result.Replace("{$filename}", ScriptText(name.Substring(0, Int16.Parse(row["T_len"].ToString())) + "..."));
                         }
                         else
                         {
-                            result = result.Replace("{$filename}", name);
+                            result = result.Replace("{$filename}", ScriptText(name));
                         }
                         result = result.Replace("{$addico}", ico);
 
@@ -142,7 +142,7 @@ namespace Webdisk
                                 string content = reader.ReadToEnd().ToString();
                                 if (content.IndexOf("URL=") > 0)
                                 {
-                                    downUrl = content.Substring(content.LastIndexOf("URL=") + 4, content.Length - (content.LastIndexOf("URL=") + 4));
+                                    downUrl = ScriptText(content.Substring(content.LastIndexOf("URL=") + 4, content.Length - (content.LastIndexOf("URL=") + 4)).Split('\r', '\n')[0]);
                                 }
                                 reader.Close();
                             }
@@ -156,7 +156,7 @@ namespace Webdisk
                             result = result.Replace("{$down}", Other.GetWebSite() + url + "homeapply.aspx?down=ok&filename=" + Server.UrlEncode(name) + "&filepath=" + Server.UrlEncode(ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["Postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString() + name));
                         }
 
-                        result = result.Replace("{$note}", DBUtility.Tools.ConvertStr1(ds.Tables[0].Rows[i]["Note"].ToString()));
+                        result = result.Replace("{$note}", HttpUtility.JavaScriptStringEncode(DBUtility.Tools.ConvertStr1(ds.Tables[0].Rows[i]["Note"].ToString())));
                         result = result.Replace("{$user}", ds.Tables[0].Rows[i]["UserName"].ToString());
                         result = result.Replace("{$size}", ShowLen(int.Parse(ds.Tables[0].Rows[i]["FileSize"].ToString())));
                         result = result.Replace("{$time}", String.Format("{0:yyyy-MM-dd}", Convert.ToDateTime(ds.Tables[0].Rows[i]["LastTime"].ToString())));
@@ -216,14 +216,14 @@ namespace Webdisk
                     {
                         if (ds.Tables[0].Rows[j1]["dirName"].ToString().Length > Int16.Parse(row["T_len"].ToString()))
                         {
-                            result = skinMain.Replace("{$dirname}", ds.Tables[0].Rows[j1]["dirName"].ToString().Substring(0, Int16.Parse(row["T_len"].ToString())) + "...");
+                            result = skinMain.Replace("{$dirname}", ScriptText(ds.Tables[0].Rows[j1]["dirName"].ToString().Substring(0, Int16.Parse(row["T_len"].ToString())) + "..."));
                         }
                         else
                         {
-                            result = skinMain.Replace("{$dirname}", ds.Tables[0].Rows[j1]["DirName"].ToString());
+                            result = skinMain.Replace("{$dirname}", ScriptText(ds.Tables[0].Rows[j1]["DirName"].ToString()));
                         }
 
-                        result = result.Replace("{$note}", DBUtility.Tools.ConvertStr1(ds.Tables[0].Rows[j1]["Note"].ToString()));
+                        result = result.Replace("{$note}", HttpUtility.JavaScriptStringEncode(DBUtility.Tools.ConvertStr1(ds.Tables[0].Rows[j1]["Note"].ToString())));
                         result = result.Replace("{$user}", ds.Tables[0].Rows[j1]["UserName"].ToString());
                         result = result.Replace("{$time}", String.Format("{0:yyyy-MM-dd}", Convert.ToDateTime(ds.Tables[0].Rows[j1]["LastTime"].ToString())));
                         Response.Write("document.write('" + result + "');");
@@ -334,23 +334,23 @@ namespace Webdisk
                     string headCellClass = "";
                     if (Request["class1"] != null)
                     {
-                        tableClass = " class=" + Request["class1"];
+                        tableClass = " class=\"" + ScriptText(Request["class1"]) + "\"";
                     }
                     if (Request["class2"] != null)
                     {
-                        rowClass = " class=" + Request["class2"];
+                        rowClass = " class=\"" + ScriptText(Request["class2"]) + "\"";
                     }
                     if (Request["class3"] != null)
                     {
-                        cellClass = " class=" + Request["class3"];
+                        cellClass = " class=\"" + ScriptText(Request["class3"]) + "\"";
                     }
                     if (Request["headclass1"] != null)
                     {
-                        headRowClass = " class=" + Request["headclass1"];
+                        headRowClass = " class=\"" + ScriptText(Request["headclass1"]) + "\"";
                     }
                     if (Request["headclass2"] != null)
                     {
-                        headCellClass = " class=" + Request["headclass2"];
+                        headCellClass = " class=\"" + ScriptText(Request["headclass2"]) + "\"";
                     }
                     Response.Write("document.write('<table width=100%" + tableClass + ">');");
 
@@ -377,8 +377,8 @@ namespace Webdisk
                         foreach (FileInfo file in theFolder.GetFiles())
                         {
                             Response.Write("document.write('<tr" + rowClass + ">');");
-                            Response.Write("document.write('<td width=5" + cellClass + "><div align=center><input type=checkbox name=checkbox id=chkSelect onClick=AddRemoveValues(this) value=" + Request["where"].ToString() + "/" + Server.UrlEncode(file.Name) + "><div></td>');");
-                            Response.Write("document.write('<td" + cellClass + "><a href=" + folderUrl + "homeapply.aspx?down=ok&filename=" + Server.UrlEncode(file.Name) + "&filepath=" + Server.UrlEncode(Request["where"].ToString() + "/" + file.Name) + ">" + file.Name + "</a><div></td>');");
+                            Response.Write("document.write('<td width=5" + cellClass + "><div align=center><input type=checkbox name=checkbox id=chkSelect onClick=AddRemoveValues(this) value=\"" + ScriptText(Request["where"].ToString()) + "/" + Server.UrlEncode(file.Name) + "\"><div></td>');");
+                            Response.Write("document.write('<td" + cellClass + "><a href=" + folderUrl + "homeapply.aspx?down=ok&filename=" + Server.UrlEncode(file.Name) + "&filepath=" + Server.UrlEncode(Request["where"].ToString() + "/" + file.Name) + ">" + ScriptText(file.Name) + "</a><div></td>');");
                             if (Request["size"] != null && Request["size"] == "1")
                             {
                                 Response.Write("document.write('<td width=80" + cellClass + "><div align=right>" + ShowLen(file.Length) + "<div></td>');");
@@ -423,17 +423,31 @@ namespace Webdisk
                         Response.End();
                     }
 
+                    string sharedFile = Server.UrlDecode(http_url);
+                    Webdisk.Model.Allpath fileShare = pathservices.GetDirShareInfo(userName, sharedFile.Substring(0, sharedFile.LastIndexOf("/") + 1), "", sharedFile.Substring(sharedFile.LastIndexOf("/") + 1));
+                    if (fileShare == null || fileShare.Share != "2" || fileShare.OpenPass != "")
+                    {
+                        Server.Transfer("message_err.aspx?info=" + xml.GetStr("allshare/notview"), true);
+                        return;
+                    }
+
                     DataRow userRow = uservices.GetUserShow(userName);
 
                     if (userRow["allowurl"] != null && userRow["allowurl"].ToString() != "" && Request.UrlReferrer != null && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority) == -1)
                     {
+                        bool allowedUrl = false;
                         string[] allowUrls = userRow["allowurl"].ToString().Split(',');
                         for (int k = 0; k <= allowUrls.Length - 1; k++)
                         {
-                            if (Request.UrlReferrer.ToString().IndexOf(allowUrls[k]) == -1)
+                            if (Request.UrlReferrer.ToString().IndexOf(allowUrls[k]) != -1)
                             {
-                                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/noout"), true);
+                                allowedUrl = true;
+                                break;
                             }
+                        }
+                        if (!allowedUrl)
+                        {
+                            Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/noout"), true);
                         }
                     }
                     else if (uservices.GetUserLevelItem(userName, "outlink") == "0" && Session["adminabcd"] == null)
@@ -488,7 +502,7 @@ namespace Webdisk
                         }
                         if (Cache["MaxCount" + userName] == null)
                         {
-                            Cache["MaxCount" + userName] = fi.Length / 1024;
+                            Cache["MaxCount" + userName] = userRow["maxcount"];
                         }
 
                         if (Cache["MaxCountDate" + userName] != null && Cache["MaxCountDate" + userName].ToString() != "" && Convert.ToDateTime(Cache["MaxCountDate" + userName].ToString()).ToString("yyyy-MM-dd") == DateTime.Now.ToString("yyyy-MM-dd"))
@@ -512,6 +526,11 @@ namespace Webdisk
                     DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response, Request["filename"].ToString(), Other.GetPath(Server.UrlDecode(http_url)), BufferSize);
                 }
             }
+        }
+
+        private static string ScriptText(string text)
+        {
+            return HttpUtility.JavaScriptStringEncode(HttpUtility.HtmlEncode(text));
         }
 
         private static bool HasParentSegment(string path)

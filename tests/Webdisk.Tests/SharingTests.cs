@@ -246,6 +246,48 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void HomeapplyDownloadsSharedFilesOnlyAndKeepsNamesInsideTheScript()
+        {
+            site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_kind,Skin_Head,Skin_Main,Skin_Footer) " +
+                "values ('sh_down','1',50,30,'0','0','sh_embedd','','','<a href=\"{$down}\">{$filename}</a>','')");
+            Browser a = site.NewUser("sh_embedd");
+            PutFile("sh_embedd", "/open.txt", "open");
+            PutFile("sh_embedd", "/private.txt", "private");
+            PutFile("sh_embedd", "/it's.txt", "quoted");
+            PutFile("sh_embedd", "/site.url", "[InternetShortcut]\r\nURL=http://example.com/a\r\nIconIndex=0\r\n");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
+                "('sh_embedd','/','','open.txt',4,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','private.txt',7,'txt','2024-01-01 00:00:00','0')," +
+                "('sh_embedd','/','','it''s.txt',6,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','site.url',50,'url','2024-01-01 00:00:00','2')");
+
+            string script = site.Browser().Get("homeapply.aspx?GetName=sh_down");
+            // a quote in a name and the lines after a link file's address stay out of the script's strings
+            Assert.Contains(">it&#39;s.txt</a>", script);
+            Assert.Contains("<a href=\"http://example.com/a\">site.url</a>", script);
+            Assert.DoesNotContain("IconIndex", script);
+
+            string open = Regex.Match(script, "href=\"(http://[^\"]*homeapply\\.aspx\\?down=ok[^\"]*open\\.txt)\"").Groups[1].Value;
+            Assert.Equal("open", site.Browser().Get(open));
+            Assert.Contains("不允许您查看其共享", site.Browser().Get(open.Replace("open.txt", "private.txt")));
+            site.Sql("update AllPath set OpenPass='pw' where UserName='sh_embedd' and FileName='open.txt'");
+            Assert.Contains("不允许您查看其共享", site.Browser().Get(open));
+        }
+
+        [Fact]
+        public void HomeapplyFolderListingKeepsNamesAndClassesInsideTheScript()
+        {
+            site.NewUser("sh_embedf");
+            Directory.CreateDirectory(site.Dir + "/userfiles/sh_embedf/it's");
+            PutFile("sh_embedf", "/it's/o'x.txt", "x");
+            string script = site.Browser().Get("homeapply.aspx?type=4&where=" + System.Uri.EscapeDataString("sh_embedf/it's") + "&class1=" + System.Uri.EscapeDataString("wide list") + "&class3=" + System.Uri.EscapeDataString("a'b"));
+            Assert.Contains("<table width=100% class=\"wide list\">", script);
+            Assert.Contains("class=\"a&#39;b\"", script);
+            Assert.Contains("value=\"sh_embedf/it&#39;s/o%27x.txt\"", script);
+            Assert.Contains(">o&#39;x.txt</a>", script);
+            Assert.DoesNotContain("'b", script);
+            Assert.DoesNotContain("o'x", script);
+        }
+
+        [Fact]
         public void HomeapplySnippetsFilterByUserAndLevel()
         {
             site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_level,Skin_Main) values " +

@@ -227,7 +227,7 @@ namespace Webdisk
 				string content=reader.ReadToEnd().ToString();
 				if (content.IndexOf("URL=")>0)
 				{
-					showname="<a href=\""+content.Substring(content.LastIndexOf("URL=")+4,content.Length-(content.LastIndexOf("URL=")+4))+"\" target=_blank>"+showname+"</a>";
+					showname="<a href=\""+HttpUtility.HtmlEncode(content.Substring(content.LastIndexOf("URL=")+4,content.Length-(content.LastIndexOf("URL=")+4)).Split('\r','\n')[0])+"\" target=_blank>"+showname+"</a>";
 					makeLink=false;
 				}
 				reader.Close();
@@ -245,7 +245,7 @@ namespace Webdisk
 				}
 			}
 
-			if (Request.Cookies["showtype3"].Value=="1" && File.Exists(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName)))
+			if (Request.Cookies["showtype3"].Value=="1" && ext!="" && Webdisk.DAL.Config.Picfiletype.IndexOf(ext,0,Webdisk.DAL.Config.Picfiletype.Length)>=0 && File.Exists(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName)))
 			{
 				System.Drawing.Image img=System.Drawing.Image.FromFile(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName));
 				string imgwidth="";
@@ -410,10 +410,15 @@ namespace Webdisk
 						allowurl=userShow["allowurl"].ToString().Split(",".ToCharArray());
 						for(int i=0;i<allowurl.Length;i++)
 						{
-							if(Request.UrlReferrer.ToString().IndexOf(allowurl[i])==-1)
+							if(Request.UrlReferrer.ToString().IndexOf(allowurl[i])!=-1)
 							{
-								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"),true);
+								chk=true;
+								break;
 							}
+						}
+						if(!chk)
+						{
+							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"),true);
 						}
 					}
 					else if(user.GetUserLevelItem(owner,"outlink")=="0")
@@ -490,7 +495,7 @@ namespace Webdisk
 
 						if(user.GetUserTeamURL(owner)!="" && user.GetUserTeamURL(owner)!=Request.Url.Authority)
 						{
-							Response.Redirect("http://"+user.GetUserTeamURL(owner)+"/mypane.aspx?down=ok&filename="+Request["filename"].ToString()+"&filepath="+Request["filepath"].ToString()+"&GUID="+Request["GUID"].ToString());
+							Response.Redirect("http://"+user.GetUserTeamURL(owner)+"/mypane.aspx?down=ok&filename="+Request["filename"].ToString()+"&filepath="+Request["filepath"].ToString()+"&GUID="+Request["GUID"]);
 						}
 						else if(File.Exists(Webdisk.DAL.Other.GetPath(downfile)))
 						{
@@ -509,7 +514,7 @@ namespace Webdisk
 								}
 								if(Cache["MaxCount"+owner]==null)
 								{
-									Cache["MaxCount"+owner]=fileInfo.Length/1024L;
+									Cache["MaxCount"+owner]=userShow["maxcount"];
 								}
 								if(Cache["MaxCountDate"+owner]!=null && Cache["MaxCountDate"+owner].ToString()!="" && System.Convert.ToDateTime(Cache["MaxCountDate"+owner].ToString()).ToString("yyyy-MM-dd")==DateTime.Now.ToString("yyyy-MM-dd"))
 								{
@@ -829,7 +834,7 @@ namespace Webdisk
 				BindGrid();
 			}
 
-			Response.Write("<script>if (parent.document.getElementById('hidpath')) {parent.document.form1.hidpath.value='"+ViewState["username"].ToString()+ViewState["path1"].ToString()+"';parent.document.form1.hiduser.value='"+ViewState["username"].ToString()+"'};</script>");
+			Response.Write("<script>if (parent.document.getElementById('hidpath')) {parent.document.form1.hidpath.value='"+HttpUtility.JavaScriptStringEncode(ViewState["username"].ToString()+ViewState["path1"].ToString())+"';parent.document.form1.hiduser.value='"+HttpUtility.JavaScriptStringEncode(ViewState["username"].ToString())+"'};</script>");
 		}
 		#endregion
 
@@ -977,7 +982,7 @@ namespace Webdisk
 			{
 				if (Request.Form["toFind"]==null)
 				{
-					DataList.DataSource=Cache["m_"+path+"tu"];
+					DataList.DataSource=SortedView(Cache["m_"+path+"tu"]);
 				}
 				else
 				{
@@ -998,7 +1003,7 @@ namespace Webdisk
 			{
 				if(Request.Form["toFind"]==null)
 				{
-					DataGrid.DataSource=Cache["m_"+path];
+					DataGrid.DataSource=SortedView(Cache["m_"+path]);
 				}
 				else
 				{
@@ -1015,6 +1020,14 @@ namespace Webdisk
 			dtPath.Dispose();
 			BindIndexValue();
 		}
+		//缓存的表供所有访问者共用，按本次请求的排序另建视图
+		private DataView SortedView(object table)
+		{
+			DataView view=new DataView(table as DataTable ?? dtPath);
+			view.Sort=this.ViewState["Sort"].ToString();
+			return view;
+		}
+
 		#region DataGrid_SortCommand
 
 		private void DataGrid_SortCommand(object source, DataGridSortCommandEventArgs e)

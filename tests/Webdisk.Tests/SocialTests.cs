@@ -82,6 +82,38 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SpaceFileListSortsLinksAndSearchesInThumbnails()
+        {
+            site.NewUser("so_sort");
+            Directory.CreateDirectory(Path.Combine(site.Dir, "userfiles/so_sort"));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/a.txt"), "small");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/b.txt"), new string('b', 2000));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/site.url"), "[InternetShortcut]\r\nURL=http://example.com/a?b=1&c=\"d\"\r\nIconIndex=0\r\n");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
+                "('so_sort','/','','a.txt',5,'txt','2024-01-01 00:00:00','2'),('so_sort','/','','b.txt',2000,'txt','2024-01-01 00:00:00','2')," +
+                "('so_sort','/','','site.url',60,'url','2024-01-01 00:00:00','2')");
+
+            Browser visitor = site.Browser();
+            visitor.Get("mypane.aspx?username=so_sort");
+            // the link file opens its address, its text kept inside the attribute
+            Assert.Contains("href=\"http://example.com/a?b=1&amp;c=&quot;d&quot;\" target=_blank>site.url</a>", visitor.Html);
+            Assert.True(visitor.Html.IndexOf("a.txt") < visitor.Html.IndexOf("b.txt"));
+            // largest first
+            visitor.Post(new Dictionary<string, string> { { "__EVENTTARGET", "sort2" }, { "sort1", "size" }, { "sort2", "DESC" } });
+            Assert.True(visitor.Html.IndexOf("b.txt") < visitor.Html.IndexOf("a.txt"), visitor.Html);
+
+            // a search in the thumbnail view finds text files too
+            visitor.Post(new Dictionary<string, string> { { "__EVENTTARGET", "imglist" } });
+            visitor.Get("searchfile.aspx?path=so_sort/&action=mypane");
+            visitor.Post(new Dictionary<string, string> { { "txtname", "" } });
+            Assert.Contains("hiduser.value='so_sort'", visitor.Html);
+
+            // a name ending in a backslash stays inside the script's string
+            visitor.Get("mypane.aspx?username=" + System.Uri.EscapeDataString("so_sort\\"));
+            Assert.Contains("hiduser.value='so_sort\\\\'", visitor.Html);
+        }
+
+        [Fact]
         public void GuestbookMessageIsLeftReadAnsweredAndDeleted()
         {
             Browser owner = site.NewUser("so_ly");

@@ -214,7 +214,7 @@ namespace Webdisk
 								}
 								if (Cache["MaxCount"+fileUser]==null)
 								{
-									Cache["MaxCount"+fileUser]=fileInfo.Length/1024L;
+									Cache["MaxCount"+fileUser]=userRow["maxcount"];
 								}
 								if (Cache["MaxCountDate"+fileUser]!=null && Cache["MaxCountDate"+fileUser].ToString()!="" && Convert.ToDateTime(Cache["MaxCountDate"+fileUser].ToString()).ToString("yyyy-MM-dd")==DateTime.Now.ToString("yyyy-MM-dd"))
 								{
@@ -343,7 +343,7 @@ namespace Webdisk
 				this.ViewState["limit2"]=limit2;
 				if (order.GetUserTeamURL(limit2)!="" && order.GetUserTeamURL(limit2)!=Request.Url.Authority)
 				{
-					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["path"].ToString())+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,Tools.Key));
+					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Server.UrlEncode(path1)+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,Tools.Key));
 				}
 				this.ViewState["username"]=limit2;
 				this.ViewState["path1"]=limit1;

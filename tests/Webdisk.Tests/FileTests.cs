@@ -137,6 +137,40 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void DownloadFromOneOfTheOwnersAllowedSites()
+        {
+            foreach (string page in new[] { "ContentPane.aspx", "mypane.aspx", "homeapply.aspx" })
+            {
+                string user = "up_allow" + page.Substring(0, 2).ToLower();
+                Browser b = site.NewUser(user);
+                Upload(b, "/", new Dictionary<string, byte[]> { { "a.txt", Encoding.ASCII.GetBytes("allowed") } });
+                site.Sql("update reg set allowurl='one.example,two.example' where uusername='" + user + "'; update AllPath set Share='2' where UserName='" + user + "'");
+                string link = page + "?down=ok&filename=a.txt&filepath=" + user + "%2fa.txt&GUID=" + Site.Des(user, true);
+                Assert.Equal("allowed", Encoding.UTF8.GetString(b.GetBytes(link, "http://two.example/page.html")).TrimStart('\uFEFF'));
+                Assert.Contains("不允许从外部网站链接下载", Encoding.UTF8.GetString(b.GetBytes(link, "http://three.example/page.html")));
+            }
+        }
+
+        [Fact]
+        public void DailyQuotaCountsEachDownloadOnceFromTheStoredTotal()
+        {
+            foreach (string page in new[] { "ContentPane.aspx", "mypane.aspx", "homeapply.aspx" })
+            {
+                string user = "up_quota" + page.Substring(0, 2).ToLower();
+                Browser b = site.NewUser(user);
+                Level(user, user, "maxdown=1");
+                byte[] data = Bytes(600 * 1024, 4);
+                Upload(b, "/", new Dictionary<string, byte[]> { { "q.bin", data } });
+                // 300 KB downloaded earlier today (before the site's cache was filled); 1 MB a day
+                site.Sql("update reg set maxcount=300, maxcountdate=datetime('now','localtime') where uusername='" + user + "'; update AllPath set Share='2' where UserName='" + user + "'");
+                string link = page + "?down=ok&filename=q.bin&filepath=" + user + "%2fq.bin&GUID=" + Site.Des(user, true);
+                Assert.Equal(data, b.GetBytes(link));
+                Assert.Equal("900", site.Sql("select maxcount from reg where uusername='" + user + "'"));
+                Assert.Contains("今日下载流量已超过限制", Encoding.UTF8.GetString(b.GetBytes(link)));
+            }
+        }
+
+        [Fact]
         public void ViewAPictureAndItsThumbnail()
         {
             Browser b = site.NewUser("up_pic");

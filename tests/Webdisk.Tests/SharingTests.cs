@@ -66,6 +66,19 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void FolderOfAUserOnAnotherTeamHostOpenedFromTheCommandGoesThere()
+        {
+            site.NewUser("sh_far");
+            site.Sql("insert into team (Team,TeamURL) values ('sh_farteam','far.example'); update reg set team='sh_farteam' where uusername='sh_far'");
+            Browser b = site.NewUser("sh_near");
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:" + site.Port + "/ContentPane.aspx?cmd=" + System.Uri.EscapeDataString("open|x|sh_far/docs/"));
+            request.Headers.Add("Cookie", "ASP.NET_SessionId=" + b.Cookie("ASP.NET_SessionId") + "; username=" + b.Cookie("username") + "; password=" + b.Cookie("password"));
+            var r = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false }).SendAsync(request).Result;
+            Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);
+            Assert.StartsWith("http://far.example/ContentPane.aspx?Path=sh_far%2fdocs%2f&add=", r.Headers.Location.ToString());
+        }
+
+        [Fact]
         public void FolderPasswordStopsVisitorUntilGiven()
         {
             Browser a = site.NewUser("sh_lock");
@@ -292,7 +305,8 @@ namespace Webdisk.Tests
         {
             site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_level,Skin_Main) values " +
                 "('sh_byuser','1',50,30,'0','0','sh_embedb','','{$filename};'),('sh_nobody','1',50,30,'0','0','sh_nobody','','{$filename};'), " +
-                "('sh_users','3',100,30,'0','0','','Free','{$username};'),('sh_vips','3',100,30,'0','0','','VIP','{$username};')");
+                "('sh_users','3',100,30,'0','0','','Free','{$username};'),('sh_vips','3',100,30,'0','0','','VIP','{$username};'), " +
+                "('sh_dirsbyuser','2',50,30,'0','0','sh_embedb','','{$dirname};'),('sh_dirsnobody','2',50,30,'0','0','sh_nobody','','{$dirname};')");
             Browser a = site.NewUser("sh_embedb");
             PutFile("sh_embedb", "/mine.txt", "mine");
             Share(a, "/mine.txt", "2");
@@ -301,6 +315,9 @@ namespace Webdisk.Tests
             Assert.DoesNotContain("mine.txt", site.Browser().Get("homeapply.aspx?GetName=sh_nobody"));
             Assert.Contains("sh_embedb;", site.Browser().Get("homeapply.aspx?GetName=sh_users"));
             Assert.DoesNotContain("sh_embedb", site.Browser().Get("homeapply.aspx?GetName=sh_vips"));
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,LastTime,Share,Root) values ('sh_embedb','/','pubdir','','2024-01-01 00:00:00','2','1')");
+            Assert.Contains("pubdir;", site.Browser().Get("homeapply.aspx?GetName=sh_dirsbyuser"));
+            Assert.DoesNotContain("pubdir", site.Browser().Get("homeapply.aspx?GetName=sh_dirsnobody"));
         }
 
         [Fact]

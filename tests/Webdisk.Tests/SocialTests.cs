@@ -114,6 +114,17 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SpaceDownloadOfAFileKeptOnAnotherTeamHostGoesThere()
+        {
+            site.NewUser("so_far");
+            site.Sql("insert into team (Team,TeamURL) values ('so_farteam','far.example'); update reg set team='so_farteam' where uusername='so_far'");
+            var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            HttpResponseMessage r = client.GetAsync("http://127.0.0.1:" + site.Port + "/mypane.aspx?down=ok&filename=a.txt&filepath=so_far%2fa.txt").Result;
+            Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);
+            Assert.StartsWith("http://far.example/mypane.aspx?down=ok&filename=a.txt&filepath=so_far/a.txt", r.Headers.Location.ToString());
+        }
+
+        [Fact]
         public void GuestbookMessageIsLeftReadAnsweredAndDeleted()
         {
             Browser owner = site.NewUser("so_ly");

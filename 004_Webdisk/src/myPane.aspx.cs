@@ -469,6 +469,14 @@ namespace Webdisk
 						}
 					}
 
+					string shareFolder=downfile.Substring(owner.Length,downfile.LastIndexOf("/")+1-owner.Length);
+					Webdisk.Model.Allpath fileShare=allPath.GetDirShareInfo(owner,shareFolder,"",downfile.Substring(downfile.LastIndexOf("/")+1));
+					if(fileShare==null || fileShare.Share!="2" || (fileShare.OpenPass!="" && (Session[shareFolder]==null || Session[shareFolder].ToString()!=fileShare.OpenPass)))
+					{
+						Server.Transfer("message_err.aspx?info="+xml.GetStr("allshare/notview"),true);
+						return;
+					}
+
 					if(Request["down2"]!=null && Request["down2"].ToString()!="")
 					{
 						if(File.Exists(Webdisk.DAL.Other.GetPath(downfile)))

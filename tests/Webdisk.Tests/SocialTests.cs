@@ -82,6 +82,25 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SpaceDownloadsOnlySharedFilesAndAskedTheFolderPassword()
+        {
+            site.NewUser("so_only");
+            Directory.CreateDirectory(Path.Combine(site.Dir, "userfiles/so_only/locked"));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_only/secret.txt"), "secret");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_only/locked/inner.txt"), "inner");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share,OpenPass) values " +
+                "('so_only','/','','secret.txt',6,'txt','2024-01-01 00:00:00','0',''),('so_only','/','locked','',0,'','2024-01-01 00:00:00','2','pw')," +
+                "('so_only','/locked/','','inner.txt',5,'txt','2024-01-01 00:00:00','2','pw')");
+
+            Browser visitor = site.Browser();
+            Assert.Contains("不允许您查看其共享", visitor.Get("mypane.aspx?down=ok&filename=secret.txt&filepath=so_only%2fsecret.txt"));
+            string inner = "mypane.aspx?down=ok&filename=inner.txt&filepath=so_only%2flocked%2finner.txt";
+            Assert.Contains("不允许您查看其共享", visitor.Get(inner));
+            visitor.Get("mypane.aspx?Path=so_only/locked/&pass=pw");
+            Assert.Equal("inner", visitor.Get(inner));
+        }
+
+        [Fact]
         public void SpaceFileListSortsLinksAndSearchesInThumbnails()
         {
             site.NewUser("so_sort");
@@ -117,7 +136,8 @@ namespace Webdisk.Tests
         public void SpaceDownloadOfAFileKeptOnAnotherTeamHostGoesThere()
         {
             site.NewUser("so_far");
-            site.Sql("insert into team (Team,TeamURL) values ('so_farteam','far.example'); update reg set team='so_farteam' where uusername='so_far'");
+            site.Sql("insert into team (Team,TeamURL) values ('so_farteam','far.example'); update reg set team='so_farteam' where uusername='so_far'; " +
+                "insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,Share) values ('so_far','/','','a.txt',1,'txt','2')");
             var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
             HttpResponseMessage r = client.GetAsync("http://127.0.0.1:" + site.Port + "/mypane.aspx?down=ok&filename=a.txt&filepath=so_far%2fa.txt").Result;
             Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);

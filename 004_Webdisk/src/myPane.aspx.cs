@@ -155,7 +155,7 @@ namespace Webdisk
 			string ext;
 			bool makeLink=true;
 			drPath=dtPath.NewRow();
-			showname=FileName.Trim();
+			showname=HttpUtility.HtmlEncode(FileName.Trim());
 
 			switch(usergood)
 			{
@@ -209,15 +209,15 @@ namespace Webdisk
 				{
 					showtype="2";
 				}
-				extra="<a href='show.aspx?type="+showtype+"&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' title='"+xml.GetStr("mypane/multimedia")+" "+FileName+" ' target='_blank'><img src='pics/music.gif' border=0></a>";
+				extra="<a href='show.aspx?type="+showtype+"&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' title='"+xml.GetStr("mypane/multimedia")+" "+HttpUtility.HtmlEncode(FileName)+" ' target='_blank'><img src='pics/music.gif' border=0></a>";
 			}
 
 			if (Webdisk.DAL.Config.Picfiletype.IndexOf(ext,0,Webdisk.DAL.Config.Picfiletype.Length)>=0)
 			{
-				extra="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target='_blank' title='"+xml.GetStr("mypane/seeimage")+" "+FileName+" '><img src='pics/gif.gif' border=0></a>";
+				extra="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target='_blank' title='"+xml.GetStr("mypane/seeimage")+" "+HttpUtility.HtmlEncode(FileName)+" '><img src='pics/gif.gif' border=0></a>";
 				if (Request.Cookies["showtype3"].Value=="0")
 				{
-					tips=" onmousemove=show(this.tips,1,'mypane.aspx?see=1&down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"') onmouseout=show(this.tips,0) tips='"+FileName+"'";
+					tips=" onmousemove=show(this.tips,1,'mypane.aspx?see=1&down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"') onmouseout=show(this.tips,0) tips='"+HttpUtility.HtmlEncode(FileName)+"'";
 				}
 			}
 
@@ -237,11 +237,11 @@ namespace Webdisk
 			{
 				if (Webdisk.DAL.Config.Downmode=="1")
 				{
-					showname="<a"+tips+" href='mypane.aspx?down=ok&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'>"+showname+"</a>";
+					showname="<a"+tips+" href='mypane.aspx?down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'>"+showname+"</a>";
 				}
 				else
 				{
-					showname="<a"+tips+" href=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+FileName+"\" target=_blank>"+showname+"</a>";
+					showname="<a"+tips+" href=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+HttpUtility.HtmlEncode(FileName)+"\" target=_blank>"+showname+"</a>";
 				}
 			}
 
@@ -276,11 +276,11 @@ namespace Webdisk
 
 				if (Webdisk.DAL.Config.Downmode=="1")
 				{
-					drPath["link"]="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target=_blank><img src='mypane.aspx?down=ok&see=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'"+imgwidth+imgheight+" border=0></a>";
+					drPath["link"]="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target=_blank><img src='mypane.aspx?down=ok&see=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'"+imgwidth+imgheight+" border=0></a>";
 				}
 				else
 				{
-					drPath["link"]="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+"/"+FileName)+"' target=_blank><img src=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+FileName+"\""+imgwidth+imgheight+" border=0></a>";
+					drPath["link"]="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+"/"+FileName)+"' target=_blank><img src=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+HttpUtility.HtmlEncode(FileName)+"\""+imgwidth+imgheight+" border=0></a>";
 				}
 				drPath["newname"]=topimg+showname;
 			}

@@ -110,12 +110,17 @@ namespace Webdisk.Tests
             File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/site.url"), "[InternetShortcut]\r\nURL=http://example.com/a?b=1&c=\"d\"\r\nIconIndex=0\r\n");
             site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
                 "('so_sort','/','','a.txt',5,'txt','2024-01-01 00:00:00','2'),('so_sort','/','','b.txt',2000,'txt','2024-01-01 00:00:00','2')," +
-                "('so_sort','/','','site.url',60,'url','2024-01-01 00:00:00','2')");
+                "('so_sort','/','','site.url',60,'url','2024-01-01 00:00:00','2'),('so_sort','/','','o''x.txt',1,'txt','2024-01-01 00:00:00','2')");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/o'x.txt"), "x");
 
             Browser visitor = site.Browser();
             visitor.Get("mypane.aspx?username=so_sort");
             // the link file opens its address, its text kept inside the attribute
             Assert.Contains("href=\"http://example.com/a?b=1&amp;c=&quot;d&quot;\" target=_blank>site.url</a>", visitor.Html);
+            // a quote in a file name stays inside the link's attribute and text
+            Assert.Contains("filename=o%27x.txt&", visitor.Html);
+            Assert.Contains(">o&#39;x.txt</a>", visitor.Html);
+            Assert.DoesNotContain("o'x", visitor.Html);
             Assert.True(visitor.Html.IndexOf("a.txt") < visitor.Html.IndexOf("b.txt"));
             // largest first
             visitor.Post(new Dictionary<string, string> { { "__EVENTTARGET", "sort2" }, { "sort1", "size" }, { "sort2", "DESC" } });

@@ -51,10 +51,11 @@ namespace Webdisk.Tests
                 " update reg set level='" + level + "' where uusername='" + user + "'");
         }
 
-        /// <summary>Shares the user's root folder with everyone, visitors may add files (the share pages are another area).</summary>
+        /// <summary>Shares the user's root folder with everyone, visitors may add files (the share pages are another area;
+        /// the row is written as share.aspx writes a root row: no DirName or FileName).</summary>
         void ShareRoot(string user)
         {
-            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,AddFile) values ('" + user + "','/','','','2','1')");
+            site.Sql("insert into AllPath (UserName,Postion,LastTime,Share,AddFile) values ('" + user + "','/','2024-01-01 00:00:00','2','1')");
         }
 
         [Fact]

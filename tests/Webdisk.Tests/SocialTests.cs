@@ -142,7 +142,7 @@ namespace Webdisk.Tests
         {
             site.NewUser("so_far");
             site.Sql("insert into team (Team,TeamURL) values ('so_farteam','far.example'); update reg set team='so_farteam' where uusername='so_far'; " +
-                "insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,Share) values ('so_far','/','','a.txt',1,'txt','2')");
+                "insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values ('so_far','/','','a.txt',1,'txt','2024-01-01 00:00:00','2')");
             var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
             HttpResponseMessage r = client.GetAsync("http://127.0.0.1:" + site.Port + "/mypane.aspx?down=ok&filename=a.txt&filepath=so_far%2fa.txt").Result;
             Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);

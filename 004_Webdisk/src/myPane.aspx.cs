@@ -691,7 +691,7 @@ namespace Webdisk
 			string walked="";
 			if(path1.StartsWith("/"))
 			{
-				Postion="<a href='mypane.aspx?Path="+ViewState["username"].ToString()+"/'>"+ViewState["username"].ToString()+"</a>";
+				Postion="<a href='mypane.aspx?Path="+HttpUtility.HtmlEncode(ViewState["username"].ToString())+"/'>"+HttpUtility.HtmlEncode(ViewState["username"].ToString())+"</a>";
 				if(path1 != "/")
 				{
 					rest=path1.Remove(0,1);
@@ -706,7 +706,7 @@ namespace Webdisk
 			while(rest.IndexOf("/")!=-1 && rest!="/")
 			{
 				string dir=rest.Substring(0,rest.IndexOf("/",0,rest.Length));
-				Postion=Postion+" -> <a href='mypane.aspx?Path="+ViewState["username"].ToString()+prefix+"/"+walked+dir+"/'>"+dir+"</a>";
+				Postion=Postion+" -> <a href='mypane.aspx?Path="+HttpUtility.HtmlEncode(ViewState["username"].ToString()+prefix+"/"+walked+dir+"/")+"'>"+HttpUtility.HtmlEncode(dir)+"</a>";
 				walked=walked+dir+"/";
 				rest=rest.Remove(0,dir.Length+1);
 			}

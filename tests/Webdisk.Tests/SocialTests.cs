@@ -135,6 +135,10 @@ namespace Webdisk.Tests
             // a name ending in a backslash stays inside the script's string
             visitor.Get("mypane.aspx?username=" + System.Uri.EscapeDataString("so_sort\\"));
             Assert.Contains("hiduser.value='so_sort\\\\'", visitor.Html);
+            // and a name with markup is shown as text
+            visitor.Get("mypane.aspx?username=" + System.Uri.EscapeDataString("so_sort<i>"));
+            Assert.Contains(">so_sort&lt;i&gt;</a>", visitor.Html);
+            Assert.DoesNotContain("so_sort<i>", visitor.Html);
         }
 
         [Fact]

@@ -155,7 +155,7 @@ namespace Webdisk
 			string ext;
 			bool makeLink=true;
 			drPath=dtPath.NewRow();
-			showname=FileName.Trim();
+			showname=HttpUtility.HtmlEncode(FileName.Trim());
 
 			switch(usergood)
 			{
@@ -209,15 +209,15 @@ namespace Webdisk
 				{
 					showtype="2";
 				}
-				extra="<a href='show.aspx?type="+showtype+"&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' title='"+xml.GetStr("mypane/multimedia")+" "+FileName+" ' target='_blank'><img src='pics/music.gif' border=0></a>";
+				extra="<a href='show.aspx?type="+showtype+"&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' title='"+xml.GetStr("mypane/multimedia")+" "+HttpUtility.HtmlEncode(FileName)+" ' target='_blank'><img src='pics/music.gif' border=0></a>";
 			}
 
 			if (Webdisk.DAL.Config.Picfiletype.IndexOf(ext,0,Webdisk.DAL.Config.Picfiletype.Length)>=0)
 			{
-				extra="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target='_blank' title='"+xml.GetStr("mypane/seeimage")+" "+FileName+" '><img src='pics/gif.gif' border=0></a>";
+				extra="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target='_blank' title='"+xml.GetStr("mypane/seeimage")+" "+HttpUtility.HtmlEncode(FileName)+" '><img src='pics/gif.gif' border=0></a>";
 				if (Request.Cookies["showtype3"].Value=="0")
 				{
-					tips=" onmousemove=show(this.tips,1,'mypane.aspx?see=1&down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"') onmouseout=show(this.tips,0) tips='"+FileName+"'";
+					tips=" onmousemove=show(this.tips,1,'mypane.aspx?see=1&down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"') onmouseout=show(this.tips,0) tips='"+HttpUtility.HtmlEncode(FileName)+"'";
 				}
 			}
 
@@ -227,7 +227,7 @@ namespace Webdisk
 				string content=reader.ReadToEnd().ToString();
 				if (content.IndexOf("URL=")>0)
 				{
-					showname="<a href=\""+content.Substring(content.LastIndexOf("URL=")+4,content.Length-(content.LastIndexOf("URL=")+4))+"\" target=_blank>"+showname+"</a>";
+					showname="<a href=\""+HttpUtility.HtmlEncode(content.Substring(content.LastIndexOf("URL=")+4,content.Length-(content.LastIndexOf("URL=")+4)).Split('\r','\n')[0])+"\" target=_blank>"+showname+"</a>";
 					makeLink=false;
 				}
 				reader.Close();
@@ -237,15 +237,15 @@ namespace Webdisk
 			{
 				if (Webdisk.DAL.Config.Downmode=="1")
 				{
-					showname="<a"+tips+" href='mypane.aspx?down=ok&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'>"+showname+"</a>";
+					showname="<a"+tips+" href='mypane.aspx?down=ok&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'>"+showname+"</a>";
 				}
 				else
 				{
-					showname="<a"+tips+" href=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+FileName+"\" target=_blank>"+showname+"</a>";
+					showname="<a"+tips+" href=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+HttpUtility.HtmlEncode(FileName)+"\" target=_blank>"+showname+"</a>";
 				}
 			}
 
-			if (Request.Cookies["showtype3"].Value=="1" && File.Exists(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName)))
+			if (Request.Cookies["showtype3"].Value=="1" && ext!="" && Webdisk.DAL.Config.Picfiletype.IndexOf(ext,0,Webdisk.DAL.Config.Picfiletype.Length)>=0 && File.Exists(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName)))
 			{
 				System.Drawing.Image img=System.Drawing.Image.FromFile(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"\\"+FileName));
 				string imgwidth="";
@@ -276,11 +276,11 @@ namespace Webdisk
 
 				if (Webdisk.DAL.Config.Downmode=="1")
 				{
-					drPath["link"]="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target=_blank><img src='mypane.aspx?down=ok&see=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'"+imgwidth+imgheight+" border=0></a>";
+					drPath["link"]="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"' target=_blank><img src='mypane.aspx?down=ok&see=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+FileName)+"'"+imgwidth+imgheight+" border=0></a>";
 				}
 				else
 				{
-					drPath["link"]="<a href='show.aspx?type=1&filename="+FileName+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+"/"+FileName)+"' target=_blank><img src=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+FileName+"\""+imgwidth+imgheight+" border=0></a>";
+					drPath["link"]="<a href='show.aspx?type=1&filename="+Server.UrlEncode(FileName)+"&filepath="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+"/"+FileName)+"' target=_blank><img src=\""+Webdisk.DAL.Config.Userpath+ViewState["username"].ToString()+FilePath+HttpUtility.HtmlEncode(FileName)+"\""+imgwidth+imgheight+" border=0></a>";
 				}
 				drPath["newname"]=topimg+showname;
 			}
@@ -410,10 +410,15 @@ namespace Webdisk
 						allowurl=userShow["allowurl"].ToString().Split(",".ToCharArray());
 						for(int i=0;i<allowurl.Length;i++)
 						{
-							if(Request.UrlReferrer.ToString().IndexOf(allowurl[i])==-1)
+							if(Request.UrlReferrer.ToString().IndexOf(allowurl[i])!=-1)
 							{
-								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"),true);
+								chk=true;
+								break;
 							}
+						}
+						if(!chk)
+						{
+							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"),true);
 						}
 					}
 					else if(user.GetUserLevelItem(owner,"outlink")=="0")
@@ -464,6 +469,14 @@ namespace Webdisk
 						}
 					}
 
+					string shareFolder=downfile.Substring(owner.Length,downfile.LastIndexOf("/")+1-owner.Length);
+					Webdisk.Model.Allpath fileShare=allPath.GetDirShareInfo(owner,shareFolder,"",downfile.Substring(downfile.LastIndexOf("/")+1));
+					if(fileShare==null || fileShare.Share!="2" || (fileShare.OpenPass!="" && (Session[shareFolder]==null || Session[shareFolder].ToString()!=fileShare.OpenPass)))
+					{
+						Server.Transfer("message_err.aspx?info="+xml.GetStr("allshare/notview"),true);
+						return;
+					}
+
 					if(Request["down2"]!=null && Request["down2"].ToString()!="")
 					{
 						if(File.Exists(Webdisk.DAL.Other.GetPath(downfile)))
@@ -490,7 +503,7 @@ namespace Webdisk
 
 						if(user.GetUserTeamURL(owner)!="" && user.GetUserTeamURL(owner)!=Request.Url.Authority)
 						{
-							Response.Redirect("http://"+user.GetUserTeamURL(owner)+"/mypane.aspx?down=ok&filename="+Request["filename"].ToString()+"&filepath="+Request["filepath"].ToString()+"&GUID="+Request["GUID"].ToString());
+							Response.Redirect("http://"+user.GetUserTeamURL(owner)+"/mypane.aspx?down=ok&filename="+Request["filename"].ToString()+"&filepath="+Request["filepath"].ToString()+"&GUID="+Request["GUID"]);
 						}
 						else if(File.Exists(Webdisk.DAL.Other.GetPath(downfile)))
 						{
@@ -509,7 +522,7 @@ namespace Webdisk
 								}
 								if(Cache["MaxCount"+owner]==null)
 								{
-									Cache["MaxCount"+owner]=fileInfo.Length/1024L;
+									Cache["MaxCount"+owner]=userShow["maxcount"];
 								}
 								if(Cache["MaxCountDate"+owner]!=null && Cache["MaxCountDate"+owner].ToString()!="" && System.Convert.ToDateTime(Cache["MaxCountDate"+owner].ToString()).ToString("yyyy-MM-dd")==DateTime.Now.ToString("yyyy-MM-dd"))
 								{
@@ -678,7 +691,7 @@ namespace Webdisk
 			string walked="";
 			if(path1.StartsWith("/"))
 			{
-				Postion="<a href='mypane.aspx?Path="+ViewState["username"].ToString()+"/'>"+ViewState["username"].ToString()+"</a>";
+				Postion="<a href='mypane.aspx?Path="+HttpUtility.HtmlEncode(ViewState["username"].ToString())+"/'>"+HttpUtility.HtmlEncode(ViewState["username"].ToString())+"</a>";
 				if(path1 != "/")
 				{
 					rest=path1.Remove(0,1);
@@ -693,7 +706,7 @@ namespace Webdisk
 			while(rest.IndexOf("/")!=-1 && rest!="/")
 			{
 				string dir=rest.Substring(0,rest.IndexOf("/",0,rest.Length));
-				Postion=Postion+" -> <a href='mypane.aspx?Path="+ViewState["username"].ToString()+prefix+"/"+walked+dir+"/'>"+dir+"</a>";
+				Postion=Postion+" -> <a href='mypane.aspx?Path="+HttpUtility.HtmlEncode(ViewState["username"].ToString()+prefix+"/"+walked+dir+"/")+"'>"+HttpUtility.HtmlEncode(dir)+"</a>";
 				walked=walked+dir+"/";
 				rest=rest.Remove(0,dir.Length+1);
 			}
@@ -829,7 +842,7 @@ namespace Webdisk
 				BindGrid();
 			}
 
-			Response.Write("<script>if (parent.document.getElementById('hidpath')) {parent.document.form1.hidpath.value='"+ViewState["username"].ToString()+ViewState["path1"].ToString()+"';parent.document.form1.hiduser.value='"+ViewState["username"].ToString()+"'};</script>");
+			Response.Write("<script>if (parent.document.getElementById('hidpath')) {parent.document.form1.hidpath.value='"+HttpUtility.JavaScriptStringEncode(ViewState["username"].ToString()+ViewState["path1"].ToString())+"';parent.document.form1.hiduser.value='"+HttpUtility.JavaScriptStringEncode(ViewState["username"].ToString())+"'};</script>");
 		}
 		#endregion
 
@@ -977,7 +990,7 @@ namespace Webdisk
 			{
 				if (Request.Form["toFind"]==null)
 				{
-					DataList.DataSource=Cache["m_"+path+"tu"];
+					DataList.DataSource=SortedView(Cache["m_"+path+"tu"]);
 				}
 				else
 				{
@@ -998,7 +1011,7 @@ namespace Webdisk
 			{
 				if(Request.Form["toFind"]==null)
 				{
-					DataGrid.DataSource=Cache["m_"+path];
+					DataGrid.DataSource=SortedView(Cache["m_"+path]);
 				}
 				else
 				{
@@ -1015,6 +1028,14 @@ namespace Webdisk
 			dtPath.Dispose();
 			BindIndexValue();
 		}
+		//缓存的表供所有访问者共用，按本次请求的排序另建视图
+		private DataView SortedView(object table)
+		{
+			DataView view=new DataView(table as DataTable ?? dtPath);
+			view.Sort=this.ViewState["Sort"].ToString();
+			return view;
+		}
+
 		#region DataGrid_SortCommand
 
 		private void DataGrid_SortCommand(object source, DataGridSortCommandEventArgs e)

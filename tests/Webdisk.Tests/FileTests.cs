@@ -51,10 +51,11 @@ namespace Webdisk.Tests
                 " update reg set level='" + level + "' where uusername='" + user + "'");
         }
 
-        /// <summary>Shares the user's root folder with everyone, visitors may add files (the share pages are another area).</summary>
+        /// <summary>Shares the user's root folder with everyone, visitors may add files (the share pages are another area;
+        /// the row is written as share.aspx writes a root row: no DirName or FileName).</summary>
         void ShareRoot(string user)
         {
-            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,AddFile) values ('" + user + "','/','','','2','1')");
+            site.Sql("insert into AllPath (UserName,Postion,LastTime,Share,AddFile) values ('" + user + "','/','2024-01-01 00:00:00','2','1')");
         }
 
         [Fact]
@@ -155,6 +156,40 @@ namespace Webdisk.Tests
             // 6 MB a day: 5.2 MB + 1 MB is over
             Assert.Contains("今日下载流量已超过限制", Encoding.UTF8.GetString(b.GetBytes(smallLink, "ContentPane.aspx")));
             Assert.Equal("1", site.Sql("select count(*) from DownShow where UserName='up_rules'"));
+        }
+
+        [Fact]
+        public void DownloadFromOneOfTheOwnersAllowedSites()
+        {
+            foreach (string page in new[] { "ContentPane.aspx", "mypane.aspx", "homeapply.aspx" })
+            {
+                string user = "up_allow" + page.Substring(0, 2).ToLower();
+                Browser b = site.NewUser(user);
+                Upload(b, "/", new Dictionary<string, byte[]> { { "a.txt", Encoding.ASCII.GetBytes("allowed") } });
+                site.Sql("update reg set allowurl='one.example,two.example' where uusername='" + user + "'; update AllPath set Share='2' where UserName='" + user + "'");
+                string link = page + "?down=ok&filename=a.txt&filepath=" + user + "%2fa.txt&GUID=" + Site.Des(user, true);
+                Assert.Equal("allowed", Encoding.UTF8.GetString(b.GetBytes(link, "http://two.example/page.html")).TrimStart('\uFEFF'));
+                Assert.Contains("不允许从外部网站链接下载", Encoding.UTF8.GetString(b.GetBytes(link, "http://three.example/page.html")));
+            }
+        }
+
+        [Fact]
+        public void DailyQuotaCountsEachDownloadOnceFromTheStoredTotal()
+        {
+            foreach (string page in new[] { "ContentPane.aspx", "mypane.aspx", "homeapply.aspx" })
+            {
+                string user = "up_quota" + page.Substring(0, 2).ToLower();
+                Browser b = site.NewUser(user);
+                Level(user, user, "maxdown=1");
+                byte[] data = Bytes(600 * 1024, 4);
+                Upload(b, "/", new Dictionary<string, byte[]> { { "q.bin", data } });
+                // 300 KB downloaded earlier today (before the site's cache was filled); 1 MB a day
+                site.Sql("update reg set maxcount=300, maxcountdate=datetime('now','localtime') where uusername='" + user + "'; update AllPath set Share='2' where UserName='" + user + "'");
+                string link = page + "?down=ok&filename=q.bin&filepath=" + user + "%2fq.bin&GUID=" + Site.Des(user, true);
+                Assert.Equal(data, b.GetBytes(link));
+                Assert.Equal("900", site.Sql("select maxcount from reg where uusername='" + user + "'"));
+                Assert.Contains("今日下载流量已超过限制", Encoding.UTF8.GetString(b.GetBytes(link)));
+            }
         }
 
         [Fact]

@@ -82,6 +82,19 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void FolderOfAUserOnAnotherTeamHostOpenedFromTheCommandGoesThere()
+        {
+            site.NewUser("sh_far");
+            site.Sql("insert into team (Team,TeamURL) values ('sh_farteam','far.example'); update reg set team='sh_farteam' where uusername='sh_far'");
+            Browser b = site.NewUser("sh_near");
+            var request = new System.Net.Http.HttpRequestMessage(System.Net.Http.HttpMethod.Get, "http://127.0.0.1:" + site.Port + "/ContentPane.aspx?cmd=" + System.Uri.EscapeDataString("open|x|sh_far/docs/"));
+            request.Headers.Add("Cookie", "ASP.NET_SessionId=" + b.Cookie("ASP.NET_SessionId") + "; username=" + b.Cookie("username") + "; password=" + b.Cookie("password"));
+            var r = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { AllowAutoRedirect = false }).SendAsync(request).Result;
+            Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);
+            Assert.StartsWith("http://far.example/ContentPane.aspx?Path=sh_far%2fdocs%2f&add=", r.Headers.Location.ToString());
+        }
+
+        [Fact]
         public void FolderPasswordStopsVisitorUntilGiven()
         {
             Browser a = site.NewUser("sh_lock");
@@ -443,11 +456,54 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void HomeapplyDownloadsSharedFilesOnlyAndKeepsNamesInsideTheScript()
+        {
+            site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_kind,Skin_Head,Skin_Main,Skin_Footer) " +
+                "values ('sh_down','1',50,30,'0','0','sh_embedd','','','<a href=\"{$down}\">{$filename}</a>','')");
+            Browser a = site.NewUser("sh_embedd");
+            PutFile("sh_embedd", "/open.txt", "open");
+            PutFile("sh_embedd", "/private.txt", "private");
+            PutFile("sh_embedd", "/it's.txt", "quoted");
+            PutFile("sh_embedd", "/site.url", "[InternetShortcut]\r\nURL=http://example.com/a\r\nIconIndex=0\r\n");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
+                "('sh_embedd','/','','open.txt',4,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','private.txt',7,'txt','2024-01-01 00:00:00','0')," +
+                "('sh_embedd','/','','it''s.txt',6,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','site.url',50,'url','2024-01-01 00:00:00','2')");
+
+            string script = site.Browser().Get("homeapply.aspx?GetName=sh_down");
+            // a quote in a name and the lines after a link file's address stay out of the script's strings
+            Assert.Contains(">it&#39;s.txt</a>", script);
+            Assert.Contains("<a href=\"http://example.com/a\">site.url</a>", script);
+            Assert.DoesNotContain("IconIndex", script);
+
+            string open = Regex.Match(script, "href=\"(http://[^\"]*homeapply\\.aspx\\?down=ok[^\"]*open\\.txt)\"").Groups[1].Value;
+            Assert.Equal("open", site.Browser().Get(open));
+            Assert.Contains("不允许您查看其共享", site.Browser().Get(open.Replace("open.txt", "private.txt")));
+            site.Sql("update AllPath set OpenPass='pw' where UserName='sh_embedd' and FileName='open.txt'");
+            Assert.Contains("不允许您查看其共享", site.Browser().Get(open));
+        }
+
+        [Fact]
+        public void HomeapplyFolderListingKeepsNamesAndClassesInsideTheScript()
+        {
+            site.NewUser("sh_embedf");
+            Directory.CreateDirectory(site.Dir + "/userfiles/sh_embedf/it's");
+            PutFile("sh_embedf", "/it's/o'x.txt", "x");
+            string script = site.Browser().Get("homeapply.aspx?type=4&where=" + System.Uri.EscapeDataString("sh_embedf/it's") + "&class1=" + System.Uri.EscapeDataString("wide list") + "&class3=" + System.Uri.EscapeDataString("a'b"));
+            Assert.Contains("<table width=100% class=\"wide list\">", script);
+            Assert.Contains("class=\"a&#39;b\"", script);
+            Assert.Contains("value=\"sh_embedf/it&#39;s/o%27x.txt\"", script);
+            Assert.Contains(">o&#39;x.txt</a>", script);
+            Assert.DoesNotContain("'b", script);
+            Assert.DoesNotContain("o'x", script);
+        }
+
+        [Fact]
         public void HomeapplySnippetsFilterByUserAndLevel()
         {
             site.Sql("insert into transfer (T_name,T_type,T_count,T_len,T_order,T_filter,T_user,T_level,Skin_Main) values " +
                 "('sh_byuser','1',50,30,'0','0','sh_embedb','','{$filename};'),('sh_nobody','1',50,30,'0','0','sh_nobody','','{$filename};'), " +
-                "('sh_users','3',100,30,'0','0','','Free','{$username};'),('sh_vips','3',100,30,'0','0','','VIP','{$username};')");
+                "('sh_users','3',100,30,'0','0','','Free','{$username};'),('sh_vips','3',100,30,'0','0','','VIP','{$username};'), " +
+                "('sh_dirsbyuser','2',50,30,'0','0','sh_embedb','','{$dirname};'),('sh_dirsnobody','2',50,30,'0','0','sh_nobody','','{$dirname};')");
             Browser a = site.NewUser("sh_embedb");
             PutFile("sh_embedb", "/mine.txt", "mine");
             Share(a, "/mine.txt", "2");
@@ -456,6 +512,9 @@ namespace Webdisk.Tests
             Assert.DoesNotContain("mine.txt", site.Browser().Get("homeapply.aspx?GetName=sh_nobody"));
             Assert.Contains("sh_embedb;", site.Browser().Get("homeapply.aspx?GetName=sh_users"));
             Assert.DoesNotContain("sh_embedb", site.Browser().Get("homeapply.aspx?GetName=sh_vips"));
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,LastTime,Share,Root) values ('sh_embedb','/','pubdir','','2024-01-01 00:00:00','2','1')");
+            Assert.Contains("pubdir;", site.Browser().Get("homeapply.aspx?GetName=sh_dirsbyuser"));
+            Assert.DoesNotContain("pubdir", site.Browser().Get("homeapply.aspx?GetName=sh_dirsnobody"));
         }
 
         [Fact]

@@ -82,6 +82,78 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SpaceDownloadsOnlySharedFilesAndAskedTheFolderPassword()
+        {
+            site.NewUser("so_only");
+            Directory.CreateDirectory(Path.Combine(site.Dir, "userfiles/so_only/locked"));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_only/secret.txt"), "secret");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_only/locked/inner.txt"), "inner");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share,OpenPass) values " +
+                "('so_only','/','','secret.txt',6,'txt','2024-01-01 00:00:00','0',''),('so_only','/','locked','',0,'','2024-01-01 00:00:00','2','pw')," +
+                "('so_only','/locked/','','inner.txt',5,'txt','2024-01-01 00:00:00','2','pw')");
+
+            Browser visitor = site.Browser();
+            Assert.Contains("不允许您查看其共享", visitor.Get("mypane.aspx?down=ok&filename=secret.txt&filepath=so_only%2fsecret.txt"));
+            string inner = "mypane.aspx?down=ok&filename=inner.txt&filepath=so_only%2flocked%2finner.txt";
+            Assert.Contains("不允许您查看其共享", visitor.Get(inner));
+            visitor.Get("mypane.aspx?Path=so_only/locked/&pass=pw");
+            Assert.Equal("inner", visitor.Get(inner));
+        }
+
+        [Fact]
+        public void SpaceFileListSortsLinksAndSearchesInThumbnails()
+        {
+            site.NewUser("so_sort");
+            Directory.CreateDirectory(Path.Combine(site.Dir, "userfiles/so_sort"));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/a.txt"), "small");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/b.txt"), new string('b', 2000));
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/site.url"), "[InternetShortcut]\r\nURL=http://example.com/a?b=1&c=\"d\"\r\nIconIndex=0\r\n");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
+                "('so_sort','/','','a.txt',5,'txt','2024-01-01 00:00:00','2'),('so_sort','/','','b.txt',2000,'txt','2024-01-01 00:00:00','2')," +
+                "('so_sort','/','','site.url',60,'url','2024-01-01 00:00:00','2'),('so_sort','/','','o''x.txt',1,'txt','2024-01-01 00:00:00','2')");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_sort/o'x.txt"), "x");
+
+            Browser visitor = site.Browser();
+            visitor.Get("mypane.aspx?username=so_sort");
+            // the link file opens its address, its text kept inside the attribute
+            Assert.Contains("href=\"http://example.com/a?b=1&amp;c=&quot;d&quot;\" target=_blank>site.url</a>", visitor.Html);
+            // a quote in a file name stays inside the link's attribute and text
+            Assert.Contains("filename=o%27x.txt&", visitor.Html);
+            Assert.Contains(">o&#39;x.txt</a>", visitor.Html);
+            Assert.DoesNotContain("o'x", visitor.Html);
+            Assert.True(visitor.Html.IndexOf("a.txt") < visitor.Html.IndexOf("b.txt"));
+            // largest first
+            visitor.Post(new Dictionary<string, string> { { "__EVENTTARGET", "sort2" }, { "sort1", "size" }, { "sort2", "DESC" } });
+            Assert.True(visitor.Html.IndexOf("b.txt") < visitor.Html.IndexOf("a.txt"), visitor.Html);
+
+            // a search in the thumbnail view finds text files too
+            visitor.Post(new Dictionary<string, string> { { "__EVENTTARGET", "imglist" } });
+            visitor.Get("searchfile.aspx?path=so_sort/&action=mypane");
+            visitor.Post(new Dictionary<string, string> { { "txtname", "" } });
+            Assert.Contains("hiduser.value='so_sort'", visitor.Html);
+
+            // a name ending in a backslash stays inside the script's string
+            visitor.Get("mypane.aspx?username=" + System.Uri.EscapeDataString("so_sort\\"));
+            Assert.Contains("hiduser.value='so_sort\\\\'", visitor.Html);
+            // and a name with markup is shown as text
+            visitor.Get("mypane.aspx?username=" + System.Uri.EscapeDataString("so_sort<i>"));
+            Assert.Contains(">so_sort&lt;i&gt;</a>", visitor.Html);
+            Assert.DoesNotContain("so_sort<i>", visitor.Html);
+        }
+
+        [Fact]
+        public void SpaceDownloadOfAFileKeptOnAnotherTeamHostGoesThere()
+        {
+            site.NewUser("so_far");
+            site.Sql("insert into team (Team,TeamURL) values ('so_farteam','far.example'); update reg set team='so_farteam' where uusername='so_far'; " +
+                "insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values ('so_far','/','','a.txt',1,'txt','2024-01-01 00:00:00','2')");
+            var client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false });
+            HttpResponseMessage r = client.GetAsync("http://127.0.0.1:" + site.Port + "/mypane.aspx?down=ok&filename=a.txt&filepath=so_far%2fa.txt").Result;
+            Assert.Equal(System.Net.HttpStatusCode.Found, r.StatusCode);
+            Assert.StartsWith("http://far.example/mypane.aspx?down=ok&filename=a.txt&filepath=so_far/a.txt", r.Headers.Location.ToString());
+        }
+
+        [Fact]
         public void GuestbookMessageIsLeftReadAnsweredAndDeleted()
         {
             Browser owner = site.NewUser("so_ly");

@@ -282,7 +282,8 @@ namespace Webdisk
             return builder.ToString();
         }
 
-        private static string ShortcutUrl(string content)
+        /// <summary>快捷方式(.url)里的地址，只取 http、https、ftp、mailto 地址，否则为 null</summary>
+        internal static string ShortcutUrl(string content)
         {
             string value = content.Substring(content.LastIndexOf("URL=") + 4).Trim();
             int end = value.IndexOfAny(new char[] { '\r', '\n' });

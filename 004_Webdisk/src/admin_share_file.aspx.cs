@@ -346,9 +346,8 @@ namespace Webdisk
 				if (readcontent.IndexOf("URL=")>0)
 				{
 					//只链接 http、https、ftp、mailto 地址
-					string url=readcontent.Substring(readcontent.LastIndexOf("URL=")+4,readcontent.Length-(readcontent.LastIndexOf("URL=")+4));
-					Uri uri;
-					if (Uri.TryCreate(url.Trim(),UriKind.Absolute,out uri) && (uri.Scheme==Uri.UriSchemeHttp || uri.Scheme==Uri.UriSchemeHttps || uri.Scheme==Uri.UriSchemeFtp || uri.Scheme==Uri.UriSchemeMailto))
+					string url=ContentPane.ShortcutUrl(readcontent);
+					if (url!=null)
 					{
 						str1="<a href=\"" + HttpUtility.HtmlAttributeEncode(url) + "\" target=_blank>"+str1+"</a>";
 					}

@@ -227,9 +227,9 @@ namespace Webdisk
 					{
 						StreamReader sInfo = new StreamReader(Other.GetPath(path+"/"+str),System.Text.Encoding.GetEncoding(xml.GetCode()));
 						string str_temp=sInfo.ReadToEnd().ToString();
-						if(str_temp.IndexOf("URL=")>0)
+						if(str_temp.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(str_temp)!=null)
 						{
-							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(str_temp.Substring(str_temp.LastIndexOf("URL=")+4,(str_temp.Length) - (str_temp.LastIndexOf("URL=")+4)))+"\" target=_blank>"+ss+"</a>";
+							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(str_temp))+"\" target=_blank>"+ss+"</a>";
 							link=false;
 						}
 						sInfo.Close();

@@ -97,8 +97,12 @@ namespace Webdisk
                     fso.CreateFolder(Other.GetPath(path + dirname));
                     fso = null;
                     file.AddDir(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), dirname);
-                    Response.Redirect("ContentPane.aspx?Path=" + path1);
+                    Response.Redirect("ContentPane.aspx?Path=" + Server.UrlEncode(path1));
                 }
+            }
+            catch (System.Threading.ThreadAbortException)
+            {
+                throw;
             }
             catch (UnauthorizedAccessException ex)
             {
@@ -274,12 +278,12 @@ namespace Webdisk
             }
 
             __dr["rename"] =
-                "<a href='rename.aspx?path=" + dirpath +
+                "<a href='rename.aspx?path=" + Server.UrlEncode(dirpath) +
                 "&Folder=Folder&name=" + Server.UrlEncode(di.Name.ToString()) + "&name2=" +
                 Server.UrlEncode(dirpath + di.Name.ToString()) + "/' title=" + xml.GetStr("ContentPane/Rename") +
                 "" + di.Name.ToString() + "><img src='pics/rename.gif' border=0></a>";
             __dr["checked"] =
-                "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + path1 +
+                "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + dirpath +
                 di.Name.ToString() +
                 "/'>";
             __dr["size"] = "1111111111";
@@ -289,7 +293,7 @@ namespace Webdisk
                 di.Name.ToString().Replace("'", ""), "1"))
             {
                 __dr["note"] =
-                    "<a href='note.aspx?path=" + this.ViewState["path1"].ToString() + "&dirname=" +
+                    "<a href='note.aspx?path=" + Server.UrlEncode(this.ViewState["path1"].ToString()) + "&dirname=" +
                     Server.UrlEncode(di.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/addcomments") +
                     di.Name.ToString() + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }

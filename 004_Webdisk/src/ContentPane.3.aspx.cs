@@ -254,7 +254,7 @@ namespace Webdisk
                 __dr["note"] = "<a href='note.aspx?path=" + QueryPart(this.ViewState["path1"].ToString()) + "&filename=" + urlName + "' title='" + xml.GetStr("ContentPane/addcomments") + htmlName + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }
             __dr["name"] = text + linkHtml + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2");
-            __dr["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path1 + myfile.Name.ToString()) + "'>";
+            __dr["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path + myfile.Name.ToString()) + "'>";
             __dt.Rows.Add(__dr);
         }
 

@@ -22,12 +22,12 @@ namespace Webdisk
 
         private void BtnUp_Click(object sender, ImageClickEventArgs e)
         {
-            Server.Transfer("ContentPane.aspx?Path=" + IOTools.getParentDirectory(this.path1));
+            Server.Transfer("ContentPane.aspx?Path=" + Server.UrlEncode(IOTools.getParentDirectory(this.path1)));
         }
 
         private void btn_InfoSearch_Click(object sender, ImageClickEventArgs e)
         {
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void btn_InfoDel_Click(object sender, ImageClickEventArgs e)
@@ -77,6 +77,11 @@ namespace Webdisk
             string text1 = ",";
             char[] chArray1 = text1.ToCharArray();
             this.data = this.HdnSelectedValues.Value.Split(chArray1);
+            if (Array.FindIndex(this.data, 1, entry => !IsInCurrentFolder(entry)) != -1)
+            {
+                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
+                Response.End();
+            }
             for (int num1 = 1; num1 <= (this.data.Length - 1); num1++)
             {
                 string text2;
@@ -130,7 +135,7 @@ namespace Webdisk
                 myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
                 this.order.UpdateSize(myreg);
             }
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void ImageButton2_Click(object sender, ImageClickEventArgs e)
@@ -145,6 +150,11 @@ namespace Webdisk
                 string text1 = ",";
                 char[] chArray1 = text1.ToCharArray();
                 string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+                if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized2"), true);
+                    return;
+                }
                 for (int num1 = 1; num1 <= (array.Length - 1); num1++)
                 {
                     this.Session["a" + num1.ToString()] = array[num1].ToString();
@@ -152,7 +162,7 @@ namespace Webdisk
                 this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
                 this.Session["seltype"] = "2";
             }
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void ImageButton3_Click(object sender, ImageClickEventArgs e)
@@ -183,6 +193,11 @@ namespace Webdisk
             string text1 = ",";
             char[] chArray1 = text1.ToCharArray();
             string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+            if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
+            {
+                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
+                return;
+            }
             for (int num1 = 1; num1 <= (array.Length - 1); num1++)
             {
                 this.Session["a" + num1.ToString()] = array[num1].ToString();
@@ -191,7 +206,7 @@ namespace Webdisk
             this.Session["seltype"] = "1";
             this.Session["srcpath"] = path;
 
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
         public void copydir(string srcPath, string aimPath)
         {

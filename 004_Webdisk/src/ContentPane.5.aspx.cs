@@ -86,10 +86,13 @@ namespace Webdisk
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/cannotbeitssub-directorycut"), true);
                     return;
                   }
-                  Model.reg model = new Model.reg();
-                  model.Name = targetUser;
-                  model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
-                  order.UpdateSize(model);
+                  if (sourceUser != targetUser && !Directory.Exists(Other.GetPath(target)))
+                  {
+                    Model.reg model = new Model.reg();
+                    model.Name = targetUser;
+                    model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
+                    order.UpdateSize(model);
+                  }
                   string from = Other.GetPath(source).Remove(Other.GetPath(source).Length - 1, 1);
                   string to = Other.GetPath(target).Remove(Other.GetPath(target).Length - 1, 1);
                   FileSystemObjectClass fileSystem = new FileSystemObjectClass();
@@ -98,6 +101,8 @@ namespace Webdisk
                   fileSystem = null;
                   if (sourceUser == targetUser)
                     file.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
+                  else
+                    order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
                 }
               }
             }
@@ -130,13 +135,18 @@ namespace Webdisk
                 }
                 if (File.Exists(Other.GetPath(target)) && !allpath.GetEdit(sourceUser, folder, targetUser) && sourceUser != targetUser)
                   Server.Transfer("message_err.aspx?info=" + fileInfo.Name + xml.GetStr("ContentPane/notauthorized13"), true);
-                Model.reg model = new Model.reg();
-                model.Name = targetUser;
-                model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
-                order.UpdateSize(model);
+                if (sourceUser != targetUser && !File.Exists(Other.GetPath(target)))
+                {
+                  Model.reg model = new Model.reg();
+                  model.Name = targetUser;
+                  model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
+                  order.UpdateSize(model);
+                }
                 file.MoveFile(sourceUser, this.ViewState["path1"].ToString(), folder, folder.Length + 1, name, targetUser);
                 if (File.Exists(Other.GetPath(source)) && !File.Exists(Other.GetPath(target)))
                   File.Move(Other.GetPath(source), Other.GetPath(target));
+                if (sourceUser != targetUser)
+                  order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
               }
             }
             Session["a" + (object) index] = (object) "";
@@ -242,7 +252,7 @@ namespace Webdisk
         base.Cache.Remove(path);
       if (base.Cache[path + "tu"] != null)
         base.Cache.Remove(path + "tu");
-      Server.Transfer("ContentPane.aspx?path=" + currentPathTxt.Text);
+      Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(currentPathTxt.Text));
     }
   }
 }

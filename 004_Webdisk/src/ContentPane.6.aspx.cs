@@ -37,7 +37,7 @@ namespace Webdisk
                 Session["sharecount"] = "1";
                 Session["s1"] = path1;
             }
-            Server.Transfer("share.aspx?path=" + path1);
+            Server.Transfer("share.aspx?path=" + Server.UrlEncode(path1));
 
         }
         #endregion
@@ -45,14 +45,14 @@ namespace Webdisk
         #region 事件_上传
         private void upload_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            Response.Redirect("upload.aspx?Path=" + path1);
+            Response.Redirect("upload.aspx?Path=" + Server.UrlEncode(path1));
         }
         #endregion
 
         #region 事件_搜索
         private void searchfile_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            Server.Transfer("searchfile.aspx?Path=" + path1 + "&action=ContentPane");
+            Server.Transfer("searchfile.aspx?Path=" + Server.UrlEncode(path1) + "&action=ContentPane");
         }
         #endregion
 
@@ -69,7 +69,7 @@ namespace Webdisk
                 Session["s" + i.ToString()] = temp[i].ToString();
             }
 
-            Server.Transfer("code.aspx?path=" + path1);       
+            Server.Transfer("code.aspx?path=" + Server.UrlEncode(path1));       
         }
         #endregion
 
@@ -85,7 +85,7 @@ namespace Webdisk
             {
                 Session["s" + i.ToString()] = temp[i].ToString();
             }
-            Server.Transfer("send.aspx?path=" + path1);  
+            Server.Transfer("send.aspx?path=" + Server.UrlEncode(path1));  
         }
         #endregion
 
@@ -95,12 +95,12 @@ namespace Webdisk
             if (Request.Cookies["showtype3"].Value == "0")
             {
                 Response.Cookies["showtype3"].Value = "1";
-                Response.Redirect("ContentPane.aspx?path=" + currentPathTxt.Text);
+                Response.Redirect("ContentPane.aspx?path=" + Server.UrlEncode(currentPathTxt.Text));
             }
             else
             {
                 Response.Cookies["showtype3"].Value = "0";
-                Response.Redirect("ContentPane.aspx?path=" + currentPathTxt.Text);
+                Response.Redirect("ContentPane.aspx?path=" + Server.UrlEncode(currentPathTxt.Text));
             }
         }
         #endregion
@@ -116,7 +116,7 @@ namespace Webdisk
             
             if (Request["path"].ToString() != "")
             {
-                Server.Transfer("newdir.aspx?path=" + Request["path"].ToString(),true);
+                Server.Transfer("newdir.aspx?path=" + Server.UrlEncode(Request["path"].ToString()),true);
             }
             else
             {
@@ -223,7 +223,7 @@ namespace Webdisk
             {
                 Cache.Remove(path + "tu");
             }
-            Server.Transfer("ContentPane.aspx?path=" + currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(currentPathTxt.Text));
         }
         #endregion
 
@@ -323,7 +323,7 @@ namespace Webdisk
             {
                 Cache.Remove(path + "tu");
             }
-            Server.Transfer("ContentPane.aspx?path=" + currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(currentPathTxt.Text));
 
         }
         #endregion

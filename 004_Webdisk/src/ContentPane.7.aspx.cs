@@ -74,7 +74,7 @@ namespace Webdisk
 				case "prev":
 					if(Request.Cookies["showtype3"].Value !="0")
 					{
-						if(int.Parse( ViewState["CurrentPage"].ToString())>0 ) 
+						if(int.Parse( ViewState["CurrentPage"].ToString())>1 ) 
 							ViewState["CurrentPage"] = (int.Parse( ViewState["CurrentPage"].ToString()) - 1);
 					}
 					else
@@ -141,7 +141,7 @@ namespace Webdisk
 		private void sort3_SelectedIndexChanged(object sender, System.EventArgs e)
 		{
 			Response.Cookies["Columns"].Value=this.sort3.SelectedValue;
-			Response.Redirect("ContentPane.aspx?path="+this.currentPathTxt.Text,true) ;
+			Response.Redirect("ContentPane.aspx?path="+Server.UrlEncode(this.currentPathTxt.Text),true) ;
 		}
 
 		#endregion

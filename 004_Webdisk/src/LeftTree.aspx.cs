@@ -106,9 +106,9 @@ namespace Webdisk
 
         void addRootNode(Mytaoyuan.Com.UI.TreeViewNode parentNode, string path)
         {
-            if (Directory.Exists(Other.GetPath(user.Text + path)))
+            if (Directory.Exists(Other.GetPath(Session["username"].ToString() + path)))
             {
-                DirectoryInfo childSearchDir = new DirectoryInfo(Other.GetPath(user.Text + path));
+                DirectoryInfo childSearchDir = new DirectoryInfo(Other.GetPath(Session["username"].ToString() + path));
                 DirectoryInfo[] di = childSearchDir.GetDirectories();
                 for (int i = 0; i < di.Length; i++)
                 {

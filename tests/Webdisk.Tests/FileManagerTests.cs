@@ -50,6 +50,18 @@ namespace Webdisk.Tests
             return b.Post(new Dictionary<string, string> { { "newname", newName }, { "cmd", "Rename|" + name + "|" + dir + "|" + kind + "|" + oldPath + "|" + newName } });
         }
 
+        /// <summary>The site's answer to a GET with the browser's login cookies, redirects not followed: "status body".</summary>
+        string RawGet(Browser b, string url)
+        {
+            var jar = new System.Net.CookieContainer();
+            var root = new System.Uri("http://127.0.0.1:" + site.Port + "/");
+            foreach (string n in new[] { "ASP.NET_SessionId", "username", "password" })
+                if (b.Cookie(n) != null) jar.Add(root, new System.Net.Cookie(n, b.Cookie(n)));
+            var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = jar, AllowAutoRedirect = false }) { BaseAddress = root };
+            var r = http.GetAsync(url).Result;
+            return (int)r.StatusCode + " " + r.Content.ReadAsStringAsync().Result;
+        }
+
         [Fact]
         public void WorkspaceShowsFramesMenuFolderTreeAndDashboard()
         {
@@ -71,6 +83,18 @@ namespace Webdisk.Tests
             Assert.Contains("<span id=\"currlevel\">Free</span>", dash);
             Assert.Contains("gg_show.aspx?id=1", dash);
             Assert.Contains("user_sms.aspx", dash);
+        }
+
+        [Fact]
+        public void FolderTreeOfASubAccountShowsTheFolders()
+        {
+            Browser b = site.NewUser("fm_wsub");
+            Directory.CreateDirectory(Disk("fm_wsub", "/photos"));
+            b.Get("mylogindetail.aspx");
+            b.Post(new Dictionary<string, string> { { "password", "subpass1" }, { "limit6", "on" } }, "Button1");
+            Browser sub = site.Browser();
+            Assert.True(sub.Login("fm_wsub", "subpass1"));
+            Assert.Contains("ContentPane.aspx?path=/photos", sub.Get("LeftTree.aspx"));
         }
 
         [Fact]
@@ -108,6 +132,25 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ThumbnailPagesAndColumnsKeepTheFolder()
+        {
+            Browser b = site.NewUser("fm_pages");
+            Directory.CreateDirectory(Disk("fm_pages", "/a&b #1"));
+            File.WriteAllBytes(Disk("fm_pages", "/a&b #1/p.png"), System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGP4z8AARAwQCgAf7gP9i18U1AAAAABJRU5ErkJggg=="));
+            b.Get("ContentPane.aspx?Path=" + System.Uri.EscapeDataString("/a&b #1/"));
+            Click(b, "pic");
+            Assert.Contains("p.png", b.Html);
+            Click(b, "RefreshBtn");
+            Assert.Contains("p.png", b.Html);
+            Click(b, "ImageButton3");
+            Assert.Contains("<span id=\"lblCurrentIndex\">第 1 页</span>", b.Html);
+            Assert.Contains("p.png", b.Html);
+            b.Post(new Dictionary<string, string> { { "__EVENTTARGET", "sort3" }, { "sort3", "3" } });
+            Assert.Equal("3", b.Cookie("Columns"));
+            Assert.Contains("p.png", b.Html);
+        }
+
+        [Fact]
         public void NewFolderAndRenameOfFolderAndFile()
         {
             Browser b = site.NewUser("fm_new");
@@ -125,6 +168,18 @@ namespace Webdisk.Tests
             Assert.Contains("b.txt", b.Html);
             Assert.True(File.Exists(Disk("fm_new", "/papers/b.txt")));
             Assert.Equal(Lines("/|papers|", "/papers/||b.txt"), Rows("fm_new"));
+        }
+
+        [Fact]
+        public void NewFolderAnswersWithTheListingOnly()
+        {
+            Browser b = site.NewUser("fm_made");
+            b.Get("ContentPane.aspx");
+            string answer = RawGet(b, "ContentPane.aspx?cmd=" + System.Uri.EscapeDataString("newFolder|made|/"));
+            Assert.True(Directory.Exists(Disk("fm_made", "/made")));
+            Assert.StartsWith("302 ", answer);
+            Assert.DoesNotContain(">没有权限创建文件夹", answer);
+            Assert.DoesNotContain("无法访问目录", answer);
         }
 
         [Fact]
@@ -155,6 +210,26 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void MovingWithinOwnSpaceKeepsTheStoredUsage()
+        {
+            Browser b = site.NewUser("fm_size");
+            foreach (string d in new[] { "/one/big", "/one/dup", "/two/dup" }) Directory.CreateDirectory(Disk("fm_size", d));
+            File.WriteAllBytes(Disk("fm_size", "/one/big/a.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/one/dup/c.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/one/b.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/two/b.bin"), new byte[1 << 20]);
+            string before = site.Sql("select spacetotal from reg where uusername='fm_size'");
+            b.Get("ContentPane.aspx?Path=/one/");
+            Click(b, "cut", ",/one/big/,/one/dup/,/one/b.bin");
+            b.Get("ContentPane.aspx?Path=/two/");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_size", "/two/big/a.bin")));
+            Assert.True(File.Exists(Disk("fm_size", "/one/dup/c.bin")));
+            Assert.True(File.Exists(Disk("fm_size", "/one/b.bin")));
+            Assert.Equal(before, site.Sql("select spacetotal from reg where uusername='fm_size'"));
+        }
+
+        [Fact]
         public void DeleteRemovesFolderWithItsContentsAndFile()
         {
             Browser b = site.NewUser("fm_del");
@@ -171,18 +246,40 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void DeleteCopyAndCutTakeOnlyItemsOfTheFolderShown()
+        {
+            Browser owner = site.NewUser("fm_keep");
+            Upload(owner, "/", "keep.txt");
+            Browser b = site.NewUser("fm_take");
+            foreach (string button in new[] { "del", "copy", "cut" })
+                foreach (string item in new[] { ",fm_keep/keep.txt", ",/../fm_keep/keep.txt" })
+                {
+                    b.Get("ContentPane.aspx");
+                    Click(b, button, item);
+                    b.Get("ContentPane.aspx");
+                    Click(b, "pas");
+                }
+            Assert.True(File.Exists(Disk("fm_keep", "/keep.txt")));
+            Assert.False(File.Exists(Disk("fm_take", "/keep.txt")));
+            Assert.Equal("/||keep.txt", Rows("fm_keep"));
+        }
+
+        [Fact]
         public void SearchFindsAFileInASubfolder()
         {
             Browser b = site.NewUser("fm_find");
             b.Get("ContentPane.aspx");
             NewFolder(b, "deep");
             Upload(b, "/deep/", "report.txt", "other.txt");
+            Directory.CreateDirectory(Disk("fm_find", "/deep/repo2"));
             b.Get("ContentPane.aspx");
             Click(b, "search");
             Assert.Contains("name=\"txtname\"", b.Html);
             b.Post(new Dictionary<string, string> { { "txtname", "repo" }, { "zi", "1" }, { "txttime1", "" }, { "txttime2", "" }, { "txtsize1", "" }, { "txtsize2", "" }, { "txttype", "" } });
             Assert.Contains("report.txt", b.Html);
             Assert.DoesNotContain("other.txt", b.Html);
+            Assert.Contains("value='/deep/report.txt'", b.Html);
+            Assert.Contains("value='/deep/repo2/'", b.Html);
         }
 
         [Fact]

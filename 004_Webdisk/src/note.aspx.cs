@@ -22,49 +22,48 @@ namespace Webdisk
 			
 			// 在此处放置初始化页的用户代码
 			Level.GetLoginInfo();
-			if (this.Page.IsPostBack==false)
+			if (Request.QueryString["Path"].Substring(0,1)!="/")
 			{
 		
-				if (Request.QueryString["Path"].Substring(0,1)!="/")
+				string path=Tools.SqlFilter(Request.QueryString["Path"]).Substring(Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
+				string username=Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
+
+				ViewState["username"]=username;
+				ViewState["path1"]=path;
+
+				if (ap.GetEdit(Session["username"].ToString(),path,username))
 				{
-			
-					string path=Tools.SqlFilter(Request.QueryString["Path"]).Substring(Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
-					string username=Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
-
-					ViewState["username"]=username;
-					ViewState["path1"]=path;
-
-					if (ap.GetEdit(Session["username"].ToString(),path,username))
+					
+				}
+				else
+				{
+					if (ap.GetAdd(Session["username"].ToString(),path,username) || username==Session["username"].ToString())
 					{
 						
 					}
 					else
 					{
-						if (ap.GetAdd(Session["username"].ToString(),path,username) || username==Session["username"].ToString())
-						{
-							
-						}
-						else
-						{
-							Response.Write("<script>alert('"+xml.GetStr("note/notauthorized")+"');window.close();</script>");
-							return;
-						}
+						Response.Write("<script>alert('"+xml.GetStr("note/notauthorized")+"');window.close();</script>");
+						Response.End();
 					}
-			
 				}
-				else
-				{
-					ViewState["username"]=Session["username"].ToString();
-					ViewState["path1"]=Tools.SqlFilter(Request.QueryString["Path"]);
-				}
+		
+			}
+			else
+			{
+				ViewState["username"]=Session["username"].ToString();
+				ViewState["path1"]=Tools.SqlFilter(Request.QueryString["Path"]);
+			}
+			if (this.Page.IsPostBack==false)
+			{
 				if (Request.QueryString["filename"]!=null)
 				{
-					lblnote.Text=Tools.SqlFilter(Request.QueryString["filename"].ToString());
+					lblnote.Text=HttpUtility.HtmlEncode(Tools.SqlFilter(Request.QueryString["filename"].ToString()));
 					content.Value=ap.GetNote(ViewState["username"].ToString(),ViewState["path1"].ToString(),Tools.SqlFilter(Request.QueryString["filename"].ToString()),"2");
 				}
 				else
 				{
-					lblnote.Text=Tools.SqlFilter(Request.QueryString["dirname"].ToString());
+					lblnote.Text=HttpUtility.HtmlEncode(Tools.SqlFilter(Request.QueryString["dirname"].ToString()));
 					content.Value=ap.GetNote(ViewState["username"].ToString(),ViewState["path1"].ToString(),Tools.SqlFilter(Request.QueryString["dirname"].ToString()),"1");
 				}
 			}

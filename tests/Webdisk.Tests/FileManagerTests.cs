@@ -297,6 +297,23 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void NoteOfAnotherUsersFileIsNotSavedAndItsNameIsShownAsText()
+        {
+            Browser owner = site.NewUser("fm_nown");
+            Directory.CreateDirectory(Disk("fm_nown", "/d"));
+            Upload(owner, "/d/", "a.txt");
+            Browser b = site.NewUser("fm_noth");
+            b.Get("note.aspx?path=fm_nown%2fd%2f&filename=a.txt");
+            Assert.Contains("您没有修改备注的权限", b.Html);
+            b.Post(new Dictionary<string, string> { { "content", "not mine" } }, "Submit1");
+            Assert.Equal("", site.Sql("select ifnull(Note,'') from AllPath where UserName='fm_nown' and FileName='a.txt'"));
+
+            b.Get("note.aspx?path=%2f&filename=" + System.Uri.EscapeDataString("<b>x</b>.txt"));
+            Assert.Contains("&lt;b&gt;x&lt;/b&gt;.txt", b.Html);
+            Assert.DoesNotContain("<b>x</b>", b.Html);
+        }
+
+        [Fact]
         public void ZipTwoFilesAndExtractTheZip()
         {
             Browser b = site.NewUser("fm_zip");

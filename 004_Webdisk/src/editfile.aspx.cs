@@ -25,8 +25,8 @@ namespace Webdisk
 		protected System.Web.UI.WebControls.ImageButton homeLink; //返回 
 		protected System.Web.UI.HtmlControls.HtmlInputText SaveAsTxt; //另存文本框
 		protected System.Web.UI.HtmlControls.HtmlInputButton SaveAs; //另存按钮
-		private static string filename;
-		private static string ExtensionName;
+		private string filename;
+		private string ExtensionName { get { return (string)ViewState["ExtensionName"]; } set { ViewState["ExtensionName"]=value; } }
 		User order=new User();//操作数据库
 		
 		protected System.Web.UI.WebControls.CheckBox CheckBox1;
@@ -40,60 +40,60 @@ namespace Webdisk
 			// 在此处放置用户代码以初始化页面
 			Level.GetLoginInfo();
 
-			if(!this.Page.IsPostBack)
+			AllPath allpath=new AllPath();
+			string path1,username1;
+			
+			//判断是否属于当前用户或当前用户是否有编辑权限
+			if((Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,1)=="/"))
 			{
-				AllPath allpath=new AllPath();
-				string path1,username1;
-				
-				//判断是否属于当前用户或当前用户是否有编辑权限
-				if((Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,1)=="/"))
+				ViewState["username"]=Session["username"].ToString();
+				ViewState["path1"]=Tools.SqlFilter(Request.QueryString["Path"].ToString());
+			}
+			else
+			{
+				path1="";
+				username1="";
+				if(Request.QueryString["Path"].IndexOf("/")==Request.QueryString["Path"].LastIndexOf("/"))
 				{
-					ViewState["username"]=Session["username"].ToString();
-					ViewState["path1"]=Tools.SqlFilter(Request.QueryString["Path"].ToString());
+					path1="/";
+					username1=Request.QueryString["Path"].Substring(0,Request.QueryString["Path"].IndexOf("/"));
 				}
 				else
 				{
-					path1="";
-					username1="";
-					if(Request.QueryString["Path"].IndexOf("/")==Request.QueryString["Path"].LastIndexOf("/"))
-					{
-						path1="/";
-						username1=Request.QueryString["Path"].Substring(0,Request.QueryString["Path"].IndexOf("/"));
-					}
-					else
-					{
-						path1=Tools.SqlFilter(Request.QueryString["Path"]).Substring(Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
-						username1=Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
-					}
-					ViewState["username"]=username1;
-					ViewState["path1"]=path1;
-					if(!allpath.GetEdit(Session["username"].ToString(),path1,username1)) //获得编辑权限
-					{
-						if(username1!=Session["username"].ToString())//判断是否属于当前用户
-						{
-							Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauthorized"),true);
-							return;
-						}
-					}
+					path1=Tools.SqlFilter(Request.QueryString["Path"]).Substring(Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
+					username1=Tools.SqlFilter(Request.QueryString["Path"]).Substring(0,Tools.SqlFilter(Request.QueryString["Path"]).IndexOf("/",0,Tools.SqlFilter(Request.QueryString["Path"]).Length-1));
 				}
-
-				if( order.GetUserLevelItem(Session["username"].ToString(),"limit2")!="1") //判断当前用户是否有编辑权限
+				ViewState["username"]=username1;
+				ViewState["path1"]=path1;
+				if(!allpath.GetEdit(Session["username"].ToString(),path1,username1)) //获得编辑权限
 				{
-					Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauthorized"),true);
-					Response.End();	//结束页面 
-				}
-
-				if(Cache["LoginOther"+Session["username"].ToString()]!=null)
-				{
-					Login login=new Login();
-					DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
-					if(row["limit2"].ToString()!="1")
+					if(username1!=Session["username"].ToString())//判断是否属于当前用户
 					{
-						Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauth"),true);
-						Response.End();
+						Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauthorized"),true);
+						return;
 					}
 				}
+			}
 
+			if( order.GetUserLevelItem(Session["username"].ToString(),"limit2")!="1") //判断当前用户是否有编辑权限
+			{
+				Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauthorized"),true);
+				Response.End();	//结束页面 
+			}
+
+			if(Cache["LoginOther"+Session["username"].ToString()]!=null)
+			{
+				Login login=new Login();
+				DataRow row=login.GetShow(Session["username"].ToString(),Tools.Decrypt(Request.Cookies["password"].Value,Tools.Key));
+				if(row["limit2"].ToString()!="1")
+				{
+					Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauth"),true);
+					Response.End();
+				}
+			}
+
+			if(!this.Page.IsPostBack)
+			{
 				if(Request.QueryString["file"]==null)
 				{
 					Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/Invalidparameter"),true);

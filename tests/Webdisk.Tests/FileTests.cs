@@ -170,6 +170,29 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SaveAsKeepsItsOwnTypeAndFolder()
+        {
+            Browser a = site.NewUser("up_sa1");
+            Upload(a, "/", new Dictionary<string, byte[]> { { "a.txt", Encoding.ASCII.GetBytes("text a") } });
+            Browser b = site.NewUser("up_sa2");
+            Directory.CreateDirectory(site.Dir + "/userfiles/up_sa2/d");
+            Upload(b, "/", new Dictionary<string, byte[]> { { "b.html", Encoding.ASCII.GetBytes("text b") } });
+
+            a.Get(Link(a, "editfile.aspx", "a.txt"));
+            string page = a.Html;
+            b.Get(Link(b, "editfile.aspx", "b.html"));
+            a.Post(new Dictionary<string, string> { { "SaveAsTxt", "copy" } }, "SaveAs");
+            Assert.True(File.Exists(site.Dir + "/userfiles/up_sa1/copy.txt"));
+            Assert.False(File.Exists(site.Dir + "/userfiles/up_sa1/copy.html"));
+
+            // the same form posted back to another user's folder
+            a.Html = Regex.Replace(page, "action=\"[^\"]*\"", "action=\"editfile.aspx?file=up_sa2%2fd%2fa.txt&amp;path=up_sa2%2fd%2f\"");
+            a.Post(new Dictionary<string, string> { { "SaveAsTxt", "mine" } }, "SaveAs");
+            Assert.Contains("您没有编辑此文件的权限", a.Html);
+            Assert.Empty(Directory.GetFiles(site.Dir + "/userfiles/up_sa2/d"));
+        }
+
+        [Fact]
         public void EditAnOfficeDocumentThroughUsertmp()
         {
             Browser b = site.NewUser("up_office");

@@ -97,6 +97,10 @@ namespace Webdisk
 					}
 
                             string strname = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["file"].ToString());
+                            if (strname.Replace("\\", "/").IndexOf("../") >= 0 || (!strname.StartsWith("/") && !strname.StartsWith(this.ViewState["username"].ToString() + this.ViewState["path1"].ToString())))
+                            {
+                                Server.Transfer("message_err.aspx?info=" + xml.GetStr("editfile/save"));
+                            }
                             string ext = strname.Substring(strname.LastIndexOf(".", strname.Length - 1, strname.Length - 1),
                                 strname.Length - strname.LastIndexOf(".", strname.Length - 1, strname.Length - 1));
 					        ViewState["ext"] = ext;

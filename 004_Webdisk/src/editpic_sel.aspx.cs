@@ -56,7 +56,7 @@ namespace Webdisk
 
 
                     #region 
-                    if (file.Extension != ".gif" && file.Extension != ".bmp" && file.Extension != ".jpg" &&file.Extension != ".png" )
+                    if (file.Extension.ToLower() != ".gif" && file.Extension.ToLower() != ".bmp" && file.Extension.ToLower() != ".jpg" &&file.Extension.ToLower() != ".png" )
                     { continue; }
 
                     #endregion
@@ -104,7 +104,7 @@ namespace Webdisk
                     tr.Cells[n].Width = 100;
                     tr.Cells[n].HorizontalAlign = HorizontalAlign.Center;
 
-                    tr.Cells[n].Controls.Add(new LiteralControl("<a href='#' onclick=returntu('" + Server.UrlEncode(file.Name) + "')><img src='ContentPane.aspx?down=ok&see=1&filename=" + file.Name + "&filepath=" + Server.UrlEncode(path + "/" + file.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(Session["username"].ToString(),Webdisk.DBUtility.Tools.Key) + "'" + width+height + " border=0></a>"));
+                    tr.Cells[n].Controls.Add(new LiteralControl("<a href='#' onclick=returntu('" + Server.UrlEncode(file.Name) + "')><img src='ContentPane.aspx?down=ok&see=1&filename=" + Server.UrlEncode(file.Name) + "&filepath=" + Server.UrlEncode(path + "/" + file.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(Session["username"].ToString(),Webdisk.DBUtility.Tools.Key) + "'" + width+height + " border=0></a>"));
 
                     img.Dispose(); 
                     n += 1;

@@ -24,7 +24,7 @@ namespace Webdisk
 					string GUID="&GUID=";
 
 					if(Request["GUID"]!=null)
-						GUID="&GUID="+Request["GUID"].ToString();
+						GUID="&GUID="+Server.UrlEncode(Request["GUID"].ToString());
 
 					if(Request["type"]==null || Request["type"].ToString()=="")
 					{
@@ -43,43 +43,47 @@ namespace Webdisk
 					{
 						if(Config.Downmode=="1")
 						{
-							link1="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link1="ContentPane.aspx?down=ok&see=1&filename="+Server.UrlEncode(Request["filename"].ToString())+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{
-							link1=Config.Userpath+Request["filepath"].ToString();
+							link1=Config.Userpath+HttpUtility.HtmlEncode(Request["filepath"].ToString());
 						}
 						string GetFileName = Tools.SqlFilter(Request.QueryString["filename"].ToString());
 						string Extension = GetFileName.Substring(GetFileName.LastIndexOf(".",GetFileName.Length-1,GetFileName.Length-1),GetFileName.Length-GetFileName.LastIndexOf(".",GetFileName.Length-1,GetFileName.Length-1));
 						Extension=Extension.Remove(0,1).ToLower();
 						if(Config.editpictype.IndexOf(Extension)!=-1)						
-							editpic="<a href='editpic.aspx?filename="+Request["filename"].ToString()+"&filepath="+Request["filepath"].ToString()+"'>"+xml.GetStr("show/Editthisimage")+"</a>";
+							editpic="<a href='editpic.aspx?filename="+Server.UrlEncode(Request["filename"].ToString())+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+"'>"+xml.GetStr("show/Editthisimage")+"</a>";
 					}
 					else if(Tools.SqlFilter(Request["type"].ToString())=="2")
 					{					
 						if(Config.Downmode=="1")
 						{
-							link2="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link2="ContentPane.aspx?down=ok&see=1&filename="+Server.UrlEncode(Request["filename"].ToString())+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{
-							link2=Config.Userpath+Request["filepath"].ToString();
+							link2=Config.Userpath+HttpUtility.HtmlEncode(Request["filepath"].ToString());
 						}
 					}
 					else if(Tools.SqlFilter(Request["type"].ToString())=="3" || Tools.SqlFilter(Request["type"].ToString())=="5")
 					{
 						if(Webdisk.DAL.Config.Downmode=="1")
 						{
-							link3="ContentPane.aspx?down=ok&see=1&filename="+Request["filename"].ToString()+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
+							link3="ContentPane.aspx?down=ok&see=1&filename="+Server.UrlEncode(Request["filename"].ToString())+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+GUID;
 						}
 						else
 						{
-							link3=Config.Userpath+Request["filepath"].ToString();
+							link3=Config.Userpath+HttpUtility.HtmlEncode(Request["filepath"].ToString());
 						}
 					}
 					else if(Tools.SqlFilter(Request["type"].ToString())=="4")
 					{
 						string OFileTmp=Tools.SqlFilter(Request.QueryString["filepath"].ToString());
+						if(OFileTmp.Replace("\\","/").IndexOf("../")!=-1)
+						{
+							Response.Redirect("index.aspx");
+						}
 						string OFileTmp1=OFileTmp.Substring(OFileTmp.LastIndexOf(".",OFileTmp.Length-1,OFileTmp.Length-1),OFileTmp.Length-OFileTmp.LastIndexOf(".",OFileTmp.Length-1,OFileTmp.Length-1));
 						switch(OFileTmp1)
 						{

@@ -154,6 +154,26 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void PictureNamesAreShownAsTextAndUpperCaseTypesArePicked()
+        {
+            Browser b = site.NewUser("up_pname");
+            File.WriteAllBytes(site.Dir + "/userfiles/up_pname/it's.png", Png);
+            File.WriteAllBytes(site.Dir + "/userfiles/up_pname/UP.PNG", Png);
+            b.Get("editpic_sel.aspx?path=/");
+            Assert.Contains("filename=it%27s.png&", b.Html);
+            Assert.DoesNotContain("it's", b.Html);
+            Assert.Contains("returntu('UP.PNG')", b.Html);
+
+            b.Get("show.aspx?type=1&filename=" + Uri.EscapeDataString("<i>x</i>.png") + "&filepath=" + Uri.EscapeDataString("up_pname/<i>x</i>.png"));
+            Assert.Contains("filename=%3ci%3ex%3c%2fi%3e.png", b.Html);
+            Assert.DoesNotContain("<i>", b.Html);
+
+            // a text view stays inside the users' folders
+            b.Get("show.aspx?type=4&filename=a.txt&filepath=" + Uri.EscapeDataString("up_pname/../../Web.config"));
+            Assert.DoesNotContain("cookiekey", b.Html);
+        }
+
+        [Fact]
         public void EditATextFileAndReadTheNewTextBack()
         {
             Browser b = site.NewUser("up_edit");
@@ -207,6 +227,20 @@ namespace Webdisk.Tests
             Assert.Contains("ContentPane.aspx", b.Url);
             Assert.Equal("final", File.ReadAllText(site.Dir + "/userfiles/up_office/report.doc"));
             Assert.False(File.Exists(tmp));
+        }
+
+        [Fact]
+        public void OfficeEditorOpensOnlyTheFolderItWasAllowed()
+        {
+            Browser owner = site.NewUser("up_offa");
+            Upload(owner, "/", new Dictionary<string, byte[]> { { "report.doc", Encoding.ASCII.GetBytes("private") } });
+            Browser b = site.NewUser("up_offb");
+            foreach (string file in new[] { "up_offa/report.doc", "/../up_offa/report.doc" })
+            {
+                b.Get("editoffice.aspx?file=" + Uri.EscapeDataString(file) + "&path=%2f");
+                Assert.Contains("文件路径错误", b.Html);
+                Assert.False(File.Exists(site.Dir + "/usertmp/up_offbtmp.doc"));
+            }
         }
 
         [Fact]

@@ -94,15 +94,17 @@ namespace Webdisk
                 {
                     text2 = this.data[num1];
                 }
+                //条目所在目录在 AllPath 中的位置（搜索结果可在子目录中）
+                string postion = this.ViewState["path1"].ToString() + this.data[num1].Substring(path1.Length, this.data[num1].TrimEnd('/').LastIndexOf("/") + 1 - path1.Length);
 
                 if (this.data[num1].EndsWith("/"))
                 {
                     string dirName = data[num1].Substring(0, data[num1].Length - 1);
                     string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
 
                     //删除该目录的子目录和子文件
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion like '" + (path1 + shortName).Replace("'", "''") + "/%'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion like '" + (postion + shortName).Replace("'", "''") + "/%'");
                     try
                     {
                         Directory.Delete(Other.GetPath(text2), true);
@@ -114,7 +116,7 @@ namespace Webdisk
                 else
                 {
                     string fileName = data[num1].Substring(data[num1].LastIndexOf("/") + 1, data[num1].Length - (data[num1].LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
 
                     if (File.Exists(Other.GetPath(text2)))
                     {
@@ -129,9 +131,9 @@ namespace Webdisk
                     }
                 }
 
-                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["my"].ToString()));
+                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
                 Model.reg myreg = new Model.reg();
-                myreg.Name = this.ViewState["my"].ToString();
+                myreg.Name = this.ViewState["username"].ToString();
                 myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
                 this.order.UpdateSize(myreg);
             }

@@ -265,6 +265,31 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void DeleteDropsTheRowsOfTheItemDeleted()
+        {
+            // a search result in a subfolder, beside a namesake in the folder shown
+            Browser b = site.NewUser("fm_drow");
+            b.Get("ContentPane.aspx");
+            NewFolder(b, "deep");
+            Upload(b, "/", "report.txt");
+            Upload(b, "/deep/", "report.txt");
+            b.Get("ContentPane.aspx");
+            Click(b, "del", ",/deep/report.txt");
+            Assert.True(File.Exists(Disk("fm_drow", "/report.txt")));
+            Assert.False(File.Exists(Disk("fm_drow", "/deep/report.txt")));
+            Assert.Equal(Lines("/|deep|", "/||report.txt"), Rows("fm_drow"));
+
+            // an item of another user's folder shared with the right to delete
+            Browser owner = site.NewUser("fm_dsh");
+            Upload(owner, "/", "a.txt", "b.txt");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,DelFile) values ('fm_dsh','/','','','2','1')");
+            b.Get("ContentPane.aspx?Path=fm_dsh/");
+            Click(b, "del", ",fm_dsh/a.txt");
+            Assert.False(File.Exists(Disk("fm_dsh", "/a.txt")));
+            Assert.Equal(Lines("/||", "/||b.txt"), Rows("fm_dsh"));
+        }
+
+        [Fact]
         public void SearchFindsAFileInASubfolder()
         {
             Browser b = site.NewUser("fm_find");

@@ -230,6 +230,22 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void MovingOutOfAnotherUsersSharedFolderRecountsTheirUsage()
+        {
+            Browser owner = site.NewUser("fm_mvown");
+            File.WriteAllBytes(Disk("fm_mvown", "/big.bin"), new byte[3 << 20]);
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,DelFile) values ('fm_mvown','/','','','2','1'); update reg set spacetotal=3 where uusername='fm_mvown'");
+            Browser b = site.NewUser("fm_mvoth");
+            b.Get("ContentPane.aspx?Path=fm_mvown/");
+            Click(b, "cut", ",fm_mvown/big.bin");
+            b.Get("ContentPane.aspx");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_mvoth", "/big.bin")));
+            Assert.Equal("0", site.Sql("select spacetotal from reg where uusername='fm_mvown'"));
+            Assert.Equal("3", site.Sql("select spacetotal from reg where uusername='fm_mvoth'"));
+        }
+
+        [Fact]
         public void DeleteRemovesFolderWithItsContentsAndFile()
         {
             Browser b = site.NewUser("fm_del");

@@ -99,9 +99,8 @@ namespace Webdisk
                   if (!fileSystem.FolderExists(Other.GetPath(target)))
                     fileSystem.MoveFolder(from, to);
                   fileSystem = null;
-                  if (sourceUser == targetUser)
-                    file.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
-                  else
+                  file.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
+                  if (sourceUser != targetUser)
                     order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
                 }
               }

@@ -230,7 +230,7 @@ namespace Webdisk.Tests
         }
 
         [Fact]
-        public void MovingOutOfAnotherUsersSharedFolderRecountsTheirUsage()
+        public void MovingOutOfAnotherUsersSharedFolderMovesRowsAndRecountsUsage()
         {
             Browser owner = site.NewUser("fm_mvown");
             File.WriteAllBytes(Disk("fm_mvown", "/big.bin"), new byte[3 << 20]);
@@ -243,6 +243,18 @@ namespace Webdisk.Tests
             Assert.True(File.Exists(Disk("fm_mvoth", "/big.bin")));
             Assert.Equal("0", site.Sql("select spacetotal from reg where uusername='fm_mvown'"));
             Assert.Equal("3", site.Sql("select spacetotal from reg where uusername='fm_mvoth'"));
+
+            // a folder moves with its rows
+            owner.Get("ContentPane.aspx");
+            NewFolder(owner, "d");
+            Upload(owner, "/d/", "x.txt");
+            b.Get("ContentPane.aspx?Path=fm_mvown/");
+            Click(b, "cut", ",fm_mvown/d/");
+            b.Get("ContentPane.aspx");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_mvoth", "/d/x.txt")));
+            Assert.Equal("/||", Rows("fm_mvown"));
+            Assert.Equal(Lines("/|d|", "/d/||x.txt"), Rows("fm_mvoth"));
         }
 
         [Fact]

@@ -20,6 +20,10 @@ namespace Webdisk
     {
         private void searchDir(string dirpath)
         {
+            if (dirpath != path1 && !IsInCurrentFolder(dirpath))
+            {
+                return;
+            }
             DirectoryInfo dir;
             if (dirpath.StartsWith("/"))
             {

@@ -336,6 +336,21 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void SearchLooksOnlyInTheFolderShown()
+        {
+            Browser owner = site.NewUser("fm_fown");
+            Upload(owner, "/", "secret.txt");
+            Browser b = site.NewUser("fm_foth");
+            foreach (string where in new[] { "fm_fown/", "/../fm_fown/" })
+            {
+                b.Get("ContentPane.aspx");
+                Click(b, "search");
+                b.Post(new Dictionary<string, string> { { "Hidpath", where }, { "txtname", "secret" }, { "txttime1", "" }, { "txttime2", "" }, { "txtsize1", "" }, { "txtsize2", "" }, { "txttype", "" } });
+                Assert.DoesNotContain("secret.txt", b.Html);
+            }
+        }
+
+        [Fact]
         public void NoteOnAFileIsSavedAndShown()
         {
             Browser b = site.NewUser("fm_note");

@@ -188,7 +188,7 @@ namespace Webdisk
 		#region 返回按钮处理
 		private void homeLink_Click(object sender, System.Web.UI.ImageClickEventArgs e)
 		{
-			Response.Redirect("ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["Path"]));
+			Response.Redirect("ContentPane.aspx?Path="+Server.UrlEncode(Tools.SqlFilter(Request.QueryString["Path"])));
 		}
 		#endregion
 

@@ -160,7 +160,7 @@ namespace Webdisk
 
 			}
 			System.IO.File.Delete (Server.MapPath("usertmp")+"\\"+Session["username"].ToString()+"tmp"+ViewState["ext"].ToString());
-			Response.Redirect("ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["Path"])+"");
+			Response.Redirect("ContentPane.aspx?Path="+Server.UrlEncode(Tools.SqlFilter(Request.QueryString["Path"]))+"");
 
 		}
         #endregion

@@ -227,6 +227,14 @@ namespace Webdisk.Tests
             Assert.Contains("ContentPane.aspx", b.Url);
             Assert.Equal("final", File.ReadAllText(site.Dir + "/userfiles/up_office/report.doc"));
             Assert.False(File.Exists(tmp));
+
+            // in a folder whose name has '&' and '#', saving comes back to that folder
+            Directory.CreateDirectory(site.Dir + "/userfiles/up_office/a&b #1");
+            Upload(b, Uri.EscapeDataString("/a&b #1/"), new Dictionary<string, byte[]> { { "memo.doc", Encoding.ASCII.GetBytes("memo") } });
+            b.Get("ContentPane.aspx?Path=" + Uri.EscapeDataString("/a&b #1/"));
+            b.Get(Link(b, "editoffice.aspx", "memo.doc"));
+            b.Post(new Dictionary<string, string>(), "Button1");
+            Assert.Contains("memo.doc", b.Html);
         }
 
         [Fact]

@@ -118,7 +118,7 @@ namespace Webdisk
                     newNode.ImageUrl = "pics/folder2.gif";
 
                     newNode.ExpandedImageUrl = "pics/folderopen2.gif";
-                    newNode.NavigateUrl = "javascript:showContents(\"ContentPane.aspx?path=" + path + childDir.Name + "\")";
+                    newNode.NavigateUrl = "javascript:showContents(\"ContentPane.aspx?path=" + Server.UrlEncode(path + childDir.Name).Replace("%2f", "/") + "\")";
                     parentNode.Nodes.Add(newNode);
                     addRootNode(newNode, path + childDir.Name + "/");
                 }

@@ -95,6 +95,9 @@ namespace Webdisk.Tests
             Browser sub = site.Browser();
             Assert.True(sub.Login("fm_wsub", "subpass1"));
             Assert.Contains("ContentPane.aspx?path=/photos", sub.Get("LeftTree.aspx"));
+
+            Directory.CreateDirectory(Disk("fm_wsub", "/photos/a&b #1"));
+            Assert.Contains("ContentPane.aspx?path=/photos/a%26b+%231", b.Get("LeftTree.aspx"));
         }
 
         [Fact]

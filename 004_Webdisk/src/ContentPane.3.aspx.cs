@@ -59,7 +59,7 @@ namespace Webdisk
                 }
                 else if (Webdisk.DAL.Config.Uploadmode == "1")
                 {
-                    if (Webdisk.DAL.Config.NoType.IndexOf(extension, 0, Webdisk.DAL.Config.NoType.Length) >= 0)
+                    if (("|" + Webdisk.DAL.Config.NoType + "|").IndexOf("|" + extension + "|") >= 0)
                     {
                         myfile.Delete();
                         return;

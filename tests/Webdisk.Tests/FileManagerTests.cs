@@ -135,6 +135,17 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ListingKeepsFilesWhoseTypeIsOnlyPartOfAForbiddenOne()
+        {
+            Browser b = site.NewUser("fm_ctype");
+            Upload(b, "/", "main.c", "util.h");
+            b.Get("ContentPane.aspx");
+            Assert.Contains("main.c", b.Html);
+            Assert.True(File.Exists(Disk("fm_ctype", "/main.c")));
+            Assert.True(File.Exists(Disk("fm_ctype", "/util.h")));
+        }
+
+        [Fact]
         public void ThumbnailPagesAndColumnsKeepTheFolder()
         {
             Browser b = site.NewUser("fm_pages");

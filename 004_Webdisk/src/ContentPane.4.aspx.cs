@@ -22,12 +22,12 @@ namespace Webdisk
 
         private void BtnUp_Click(object sender, ImageClickEventArgs e)
         {
-            Server.Transfer("ContentPane.aspx?Path=" + IOTools.getParentDirectory(this.path1));
+            Server.Transfer("ContentPane.aspx?Path=" + Server.UrlEncode(IOTools.getParentDirectory(this.path1)));
         }
 
         private void btn_InfoSearch_Click(object sender, ImageClickEventArgs e)
         {
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void btn_InfoDel_Click(object sender, ImageClickEventArgs e)
@@ -77,6 +77,11 @@ namespace Webdisk
             string text1 = ",";
             char[] chArray1 = text1.ToCharArray();
             this.data = this.HdnSelectedValues.Value.Split(chArray1);
+            if (Array.FindIndex(this.data, 1, entry => !IsInCurrentFolder(entry)) != -1)
+            {
+                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
+                Response.End();
+            }
             for (int num1 = 1; num1 <= (this.data.Length - 1); num1++)
             {
                 string text2;
@@ -89,15 +94,17 @@ namespace Webdisk
                 {
                     text2 = this.data[num1];
                 }
+                //条目所在目录在 AllPath 中的位置（搜索结果可在子目录中）
+                string postion = this.ViewState["path1"].ToString() + this.data[num1].Substring(path1.Length, this.data[num1].TrimEnd('/').LastIndexOf("/") + 1 - path1.Length);
 
                 if (this.data[num1].EndsWith("/"))
                 {
                     string dirName = data[num1].Substring(0, data[num1].Length - 1);
                     string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
 
                     //删除该目录的子目录和子文件
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion like '" + (path1 + shortName).Replace("'", "''") + "/%'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion like '" + (postion + shortName).Replace("'", "''") + "/%'");
                     try
                     {
                         Directory.Delete(Other.GetPath(text2), true);
@@ -109,7 +116,7 @@ namespace Webdisk
                 else
                 {
                     string fileName = data[num1].Substring(data[num1].LastIndexOf("/") + 1, data[num1].Length - (data[num1].LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["my"].ToString().Replace("'", "''") + "' and Postion='" + this.path1.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
+                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
 
                     if (File.Exists(Other.GetPath(text2)))
                     {
@@ -124,13 +131,13 @@ namespace Webdisk
                     }
                 }
 
-                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["my"].ToString()));
+                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
                 Model.reg myreg = new Model.reg();
-                myreg.Name = this.ViewState["my"].ToString();
+                myreg.Name = this.ViewState["username"].ToString();
                 myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
                 this.order.UpdateSize(myreg);
             }
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void ImageButton2_Click(object sender, ImageClickEventArgs e)
@@ -145,6 +152,11 @@ namespace Webdisk
                 string text1 = ",";
                 char[] chArray1 = text1.ToCharArray();
                 string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+                if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
+                {
+                    Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized2"), true);
+                    return;
+                }
                 for (int num1 = 1; num1 <= (array.Length - 1); num1++)
                 {
                     this.Session["a" + num1.ToString()] = array[num1].ToString();
@@ -152,7 +164,7 @@ namespace Webdisk
                 this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
                 this.Session["seltype"] = "2";
             }
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
         private void ImageButton3_Click(object sender, ImageClickEventArgs e)
@@ -183,6 +195,11 @@ namespace Webdisk
             string text1 = ",";
             char[] chArray1 = text1.ToCharArray();
             string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+            if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
+            {
+                Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
+                return;
+            }
             for (int num1 = 1; num1 <= (array.Length - 1); num1++)
             {
                 this.Session["a" + num1.ToString()] = array[num1].ToString();
@@ -191,7 +208,7 @@ namespace Webdisk
             this.Session["seltype"] = "1";
             this.Session["srcpath"] = path;
 
-            Server.Transfer("ContentPane.aspx?path=" + this.currentPathTxt.Text);
+            Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
         public void copydir(string srcPath, string aimPath)
         {

@@ -106,9 +106,9 @@ namespace Webdisk
 
         void addRootNode(Mytaoyuan.Com.UI.TreeViewNode parentNode, string path)
         {
-            if (Directory.Exists(Other.GetPath(user.Text + path)))
+            if (Directory.Exists(Other.GetPath(Session["username"].ToString() + path)))
             {
-                DirectoryInfo childSearchDir = new DirectoryInfo(Other.GetPath(user.Text + path));
+                DirectoryInfo childSearchDir = new DirectoryInfo(Other.GetPath(Session["username"].ToString() + path));
                 DirectoryInfo[] di = childSearchDir.GetDirectories();
                 for (int i = 0; i < di.Length; i++)
                 {
@@ -118,7 +118,7 @@ namespace Webdisk
                     newNode.ImageUrl = "pics/folder2.gif";
 
                     newNode.ExpandedImageUrl = "pics/folderopen2.gif";
-                    newNode.NavigateUrl = "javascript:showContents(\"ContentPane.aspx?path=" + path + childDir.Name + "\")";
+                    newNode.NavigateUrl = "javascript:showContents(\"ContentPane.aspx?path=" + Server.UrlEncode(path + childDir.Name).Replace("%2f", "/") + "\")";
                     parentNode.Nodes.Add(newNode);
                     addRootNode(newNode, path + childDir.Name + "/");
                 }

@@ -50,6 +50,18 @@ namespace Webdisk.Tests
             return b.Post(new Dictionary<string, string> { { "newname", newName }, { "cmd", "Rename|" + name + "|" + dir + "|" + kind + "|" + oldPath + "|" + newName } });
         }
 
+        /// <summary>The site's answer to a GET with the browser's login cookies, redirects not followed: "status body".</summary>
+        string RawGet(Browser b, string url)
+        {
+            var jar = new System.Net.CookieContainer();
+            var root = new System.Uri("http://127.0.0.1:" + site.Port + "/");
+            foreach (string n in new[] { "ASP.NET_SessionId", "username", "password" })
+                if (b.Cookie(n) != null) jar.Add(root, new System.Net.Cookie(n, b.Cookie(n)));
+            var http = new System.Net.Http.HttpClient(new System.Net.Http.HttpClientHandler { CookieContainer = jar, AllowAutoRedirect = false }) { BaseAddress = root };
+            var r = http.GetAsync(url).Result;
+            return (int)r.StatusCode + " " + r.Content.ReadAsStringAsync().Result;
+        }
+
         [Fact]
         public void WorkspaceShowsFramesMenuFolderTreeAndDashboard()
         {
@@ -71,6 +83,21 @@ namespace Webdisk.Tests
             Assert.Contains("<span id=\"currlevel\">Free</span>", dash);
             Assert.Contains("gg_show.aspx?id=1", dash);
             Assert.Contains("user_sms.aspx", dash);
+        }
+
+        [Fact]
+        public void FolderTreeOfASubAccountShowsTheFolders()
+        {
+            Browser b = site.NewUser("fm_wsub");
+            Directory.CreateDirectory(Disk("fm_wsub", "/photos"));
+            b.Get("mylogindetail.aspx");
+            b.Post(new Dictionary<string, string> { { "password", "subpass1" }, { "limit6", "on" } }, "Button1");
+            Browser sub = site.Browser();
+            Assert.True(sub.Login("fm_wsub", "subpass1"));
+            Assert.Contains("ContentPane.aspx?path=/photos", sub.Get("LeftTree.aspx"));
+
+            Directory.CreateDirectory(Disk("fm_wsub", "/photos/a&b #1"));
+            Assert.Contains("ContentPane.aspx?path=/photos/a%26b+%231", b.Get("LeftTree.aspx"));
         }
 
         [Fact]
@@ -108,6 +135,36 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void ListingKeepsFilesWhoseTypeIsOnlyPartOfAForbiddenOne()
+        {
+            Browser b = site.NewUser("fm_ctype");
+            Upload(b, "/", "main.c", "util.h");
+            b.Get("ContentPane.aspx");
+            Assert.Contains("main.c", b.Html);
+            Assert.True(File.Exists(Disk("fm_ctype", "/main.c")));
+            Assert.True(File.Exists(Disk("fm_ctype", "/util.h")));
+        }
+
+        [Fact]
+        public void ThumbnailPagesAndColumnsKeepTheFolder()
+        {
+            Browser b = site.NewUser("fm_pages");
+            Directory.CreateDirectory(Disk("fm_pages", "/a&b #1"));
+            File.WriteAllBytes(Disk("fm_pages", "/a&b #1/p.png"), System.Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAIAAAACCAIAAAD91JpzAAAAEElEQVR4nGP4z8AARAwQCgAf7gP9i18U1AAAAABJRU5ErkJggg=="));
+            b.Get("ContentPane.aspx?Path=" + System.Uri.EscapeDataString("/a&b #1/"));
+            Click(b, "pic");
+            Assert.Contains("p.png", b.Html);
+            Click(b, "RefreshBtn");
+            Assert.Contains("p.png", b.Html);
+            Click(b, "ImageButton3");
+            Assert.Contains("<span id=\"lblCurrentIndex\">第 1 页</span>", b.Html);
+            Assert.Contains("p.png", b.Html);
+            b.Post(new Dictionary<string, string> { { "__EVENTTARGET", "sort3" }, { "sort3", "3" } });
+            Assert.Equal("3", b.Cookie("Columns"));
+            Assert.Contains("p.png", b.Html);
+        }
+
+        [Fact]
         public void NewFolderAndRenameOfFolderAndFile()
         {
             Browser b = site.NewUser("fm_new");
@@ -125,6 +182,18 @@ namespace Webdisk.Tests
             Assert.Contains("b.txt", b.Html);
             Assert.True(File.Exists(Disk("fm_new", "/papers/b.txt")));
             Assert.Equal(Lines("/|papers|", "/papers/||b.txt"), Rows("fm_new"));
+        }
+
+        [Fact]
+        public void NewFolderAnswersWithTheListingOnly()
+        {
+            Browser b = site.NewUser("fm_made");
+            b.Get("ContentPane.aspx");
+            string answer = RawGet(b, "ContentPane.aspx?cmd=" + System.Uri.EscapeDataString("newFolder|made|/"));
+            Assert.True(Directory.Exists(Disk("fm_made", "/made")));
+            Assert.StartsWith("302 ", answer);
+            Assert.DoesNotContain(">没有权限创建文件夹", answer);
+            Assert.DoesNotContain("无法访问目录", answer);
         }
 
         [Fact]
@@ -155,6 +224,54 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void MovingWithinOwnSpaceKeepsTheStoredUsage()
+        {
+            Browser b = site.NewUser("fm_size");
+            foreach (string d in new[] { "/one/big", "/one/dup", "/two/dup" }) Directory.CreateDirectory(Disk("fm_size", d));
+            File.WriteAllBytes(Disk("fm_size", "/one/big/a.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/one/dup/c.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/one/b.bin"), new byte[3 << 20]);
+            File.WriteAllBytes(Disk("fm_size", "/two/b.bin"), new byte[1 << 20]);
+            string before = site.Sql("select spacetotal from reg where uusername='fm_size'");
+            b.Get("ContentPane.aspx?Path=/one/");
+            Click(b, "cut", ",/one/big/,/one/dup/,/one/b.bin");
+            b.Get("ContentPane.aspx?Path=/two/");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_size", "/two/big/a.bin")));
+            Assert.True(File.Exists(Disk("fm_size", "/one/dup/c.bin")));
+            Assert.True(File.Exists(Disk("fm_size", "/one/b.bin")));
+            Assert.Equal(before, site.Sql("select spacetotal from reg where uusername='fm_size'"));
+        }
+
+        [Fact]
+        public void MovingOutOfAnotherUsersSharedFolderMovesRowsAndRecountsUsage()
+        {
+            Browser owner = site.NewUser("fm_mvown");
+            File.WriteAllBytes(Disk("fm_mvown", "/big.bin"), new byte[3 << 20]);
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,DelFile) values ('fm_mvown','/','','','2','1'); update reg set spacetotal=3 where uusername='fm_mvown'");
+            Browser b = site.NewUser("fm_mvoth");
+            b.Get("ContentPane.aspx?Path=fm_mvown/");
+            Click(b, "cut", ",fm_mvown/big.bin");
+            b.Get("ContentPane.aspx");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_mvoth", "/big.bin")));
+            Assert.Equal("0", site.Sql("select spacetotal from reg where uusername='fm_mvown'"));
+            Assert.Equal("3", site.Sql("select spacetotal from reg where uusername='fm_mvoth'"));
+
+            // a folder moves with its rows
+            owner.Get("ContentPane.aspx");
+            NewFolder(owner, "d");
+            Upload(owner, "/d/", "x.txt");
+            b.Get("ContentPane.aspx?Path=fm_mvown/");
+            Click(b, "cut", ",fm_mvown/d/");
+            b.Get("ContentPane.aspx");
+            Click(b, "pas");
+            Assert.True(File.Exists(Disk("fm_mvoth", "/d/x.txt")));
+            Assert.Equal("/||", Rows("fm_mvown"));
+            Assert.Equal(Lines("/|d|", "/d/||x.txt"), Rows("fm_mvoth"));
+        }
+
+        [Fact]
         public void DeleteRemovesFolderWithItsContentsAndFile()
         {
             Browser b = site.NewUser("fm_del");
@@ -171,18 +288,80 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void DeleteCopyAndCutTakeOnlyItemsOfTheFolderShown()
+        {
+            Browser owner = site.NewUser("fm_keep");
+            Upload(owner, "/", "keep.txt");
+            Browser b = site.NewUser("fm_take");
+            foreach (string button in new[] { "del", "copy", "cut" })
+                foreach (string item in new[] { ",fm_keep/keep.txt", ",/../fm_keep/keep.txt" })
+                {
+                    b.Get("ContentPane.aspx");
+                    Click(b, button, item);
+                    b.Get("ContentPane.aspx");
+                    Click(b, "pas");
+                }
+            Assert.True(File.Exists(Disk("fm_keep", "/keep.txt")));
+            Assert.False(File.Exists(Disk("fm_take", "/keep.txt")));
+            Assert.Equal("/||keep.txt", Rows("fm_keep"));
+        }
+
+        [Fact]
+        public void DeleteDropsTheRowsOfTheItemDeleted()
+        {
+            // a search result in a subfolder, beside a namesake in the folder shown
+            Browser b = site.NewUser("fm_drow");
+            b.Get("ContentPane.aspx");
+            NewFolder(b, "deep");
+            Upload(b, "/", "report.txt");
+            Upload(b, "/deep/", "report.txt");
+            b.Get("ContentPane.aspx");
+            Click(b, "del", ",/deep/report.txt");
+            Assert.True(File.Exists(Disk("fm_drow", "/report.txt")));
+            Assert.False(File.Exists(Disk("fm_drow", "/deep/report.txt")));
+            Assert.Equal(Lines("/|deep|", "/||report.txt"), Rows("fm_drow"));
+
+            // an item of another user's folder shared with the right to delete
+            Browser owner = site.NewUser("fm_dsh");
+            Upload(owner, "/", "a.txt", "b.txt");
+            site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,Share,DelFile) values ('fm_dsh','/','','','2','1')");
+            b.Get("ContentPane.aspx?Path=fm_dsh/");
+            Click(b, "del", ",fm_dsh/a.txt");
+            Assert.False(File.Exists(Disk("fm_dsh", "/a.txt")));
+            Assert.Equal(Lines("/||", "/||b.txt"), Rows("fm_dsh"));
+        }
+
+        [Fact]
         public void SearchFindsAFileInASubfolder()
         {
             Browser b = site.NewUser("fm_find");
             b.Get("ContentPane.aspx");
             NewFolder(b, "deep");
             Upload(b, "/deep/", "report.txt", "other.txt");
+            Directory.CreateDirectory(Disk("fm_find", "/deep/repo2"));
             b.Get("ContentPane.aspx");
             Click(b, "search");
             Assert.Contains("name=\"txtname\"", b.Html);
             b.Post(new Dictionary<string, string> { { "txtname", "repo" }, { "zi", "1" }, { "txttime1", "" }, { "txttime2", "" }, { "txtsize1", "" }, { "txtsize2", "" }, { "txttype", "" } });
             Assert.Contains("report.txt", b.Html);
             Assert.DoesNotContain("other.txt", b.Html);
+            Assert.Contains("value='/deep/report.txt'", b.Html);
+            Assert.Contains("value='/deep/repo2/'", b.Html);
+        }
+
+        [Fact]
+        public void SearchLooksOnlyInTheFolderShown()
+        {
+            Browser owner = site.NewUser("fm_fown");
+            Upload(owner, "/", "secret.txt");
+            Browser b = site.NewUser("fm_foth");
+            foreach (string where in new[] { "fm_fown/", "/../fm_fown/" })
+            {
+                b.Get("ContentPane.aspx");
+                Click(b, "search");
+                b.Post(new Dictionary<string, string> { { "Hidpath", where }, { "txtname", "secret" }, { "txttime1", "" }, { "txttime2", "" }, { "txtsize1", "" }, { "txtsize2", "" }, { "txttype", "" } });
+                Assert.DoesNotContain("secret.txt", b.Html);
+            }
         }
 
         [Fact]
@@ -197,6 +376,23 @@ namespace Webdisk.Tests
             Assert.Contains("window.opener.location.reload()", b.Html);
             Assert.Equal("first draft", site.Sql("select Note from AllPath where UserName='fm_note' and FileName='a.txt'"));
             Assert.Contains("first draft", b.Get("ContentPane.aspx"));
+        }
+
+        [Fact]
+        public void NoteOfAnotherUsersFileIsNotSavedAndItsNameIsShownAsText()
+        {
+            Browser owner = site.NewUser("fm_nown");
+            Directory.CreateDirectory(Disk("fm_nown", "/d"));
+            Upload(owner, "/d/", "a.txt");
+            Browser b = site.NewUser("fm_noth");
+            b.Get("note.aspx?path=fm_nown%2fd%2f&filename=a.txt");
+            Assert.Contains("您没有修改备注的权限", b.Html);
+            b.Post(new Dictionary<string, string> { { "content", "not mine" } }, "Submit1");
+            Assert.Equal("", site.Sql("select ifnull(Note,'') from AllPath where UserName='fm_nown' and FileName='a.txt'"));
+
+            b.Get("note.aspx?path=%2f&filename=" + System.Uri.EscapeDataString("<b>x</b>.txt"));
+            Assert.Contains("&lt;b&gt;x&lt;/b&gt;.txt", b.Html);
+            Assert.DoesNotContain("<b>x</b>", b.Html);
         }
 
         [Fact]

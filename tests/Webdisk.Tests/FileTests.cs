@@ -210,6 +210,26 @@ namespace Webdisk.Tests
         }
 
         [Fact]
+        public void PictureNamesAreShownAsTextAndUpperCaseTypesArePicked()
+        {
+            Browser b = site.NewUser("up_pname");
+            File.WriteAllBytes(site.Dir + "/userfiles/up_pname/it's.png", Png);
+            File.WriteAllBytes(site.Dir + "/userfiles/up_pname/UP.PNG", Png);
+            b.Get("editpic_sel.aspx?path=/");
+            Assert.Contains("filename=it%27s.png&", b.Html);
+            Assert.DoesNotContain("it's", b.Html);
+            Assert.Contains("returntu('UP.PNG')", b.Html);
+
+            b.Get("show.aspx?type=1&filename=" + Uri.EscapeDataString("<i>x</i>.png") + "&filepath=" + Uri.EscapeDataString("up_pname/<i>x</i>.png"));
+            Assert.Contains("filename=%3ci%3ex%3c%2fi%3e.png", b.Html);
+            Assert.DoesNotContain("<i>", b.Html);
+
+            // a text view stays inside the users' folders
+            b.Get("show.aspx?type=4&filename=a.txt&filepath=" + Uri.EscapeDataString("up_pname/../../Web.config"));
+            Assert.DoesNotContain("cookiekey", b.Html);
+        }
+
+        [Fact]
         public void EditATextFileAndReadTheNewTextBack()
         {
             Browser b = site.NewUser("up_edit");
@@ -223,6 +243,29 @@ namespace Webdisk.Tests
             Assert.Contains("new&nbsp;text", b.Html);
             b.Get("ContentPane.aspx?Path=/");
             Assert.Equal("new text", Encoding.UTF8.GetString(b.GetBytes(Link(b, "ContentPane.aspx?down=ok", "note.txt"))).TrimStart('\uFEFF'));
+        }
+
+        [Fact]
+        public void SaveAsKeepsItsOwnTypeAndFolder()
+        {
+            Browser a = site.NewUser("up_sa1");
+            Upload(a, "/", new Dictionary<string, byte[]> { { "a.txt", Encoding.ASCII.GetBytes("text a") } });
+            Browser b = site.NewUser("up_sa2");
+            Directory.CreateDirectory(site.Dir + "/userfiles/up_sa2/d");
+            Upload(b, "/", new Dictionary<string, byte[]> { { "b.html", Encoding.ASCII.GetBytes("text b") } });
+
+            a.Get(Link(a, "editfile.aspx", "a.txt"));
+            string page = a.Html;
+            b.Get(Link(b, "editfile.aspx", "b.html"));
+            a.Post(new Dictionary<string, string> { { "SaveAsTxt", "copy" } }, "SaveAs");
+            Assert.True(File.Exists(site.Dir + "/userfiles/up_sa1/copy.txt"));
+            Assert.False(File.Exists(site.Dir + "/userfiles/up_sa1/copy.html"));
+
+            // the same form posted back to another user's folder
+            a.Html = Regex.Replace(page, "action=\"[^\"]*\"", "action=\"editfile.aspx?file=up_sa2%2fd%2fa.txt&amp;path=up_sa2%2fd%2f\"");
+            a.Post(new Dictionary<string, string> { { "SaveAsTxt", "mine" } }, "SaveAs");
+            Assert.Contains("您没有编辑此文件的权限", a.Html);
+            Assert.Empty(Directory.GetFiles(site.Dir + "/userfiles/up_sa2/d"));
         }
 
         [Fact]
@@ -240,6 +283,28 @@ namespace Webdisk.Tests
             Assert.Contains("ContentPane.aspx", b.Url);
             Assert.Equal("final", File.ReadAllText(site.Dir + "/userfiles/up_office/report.doc"));
             Assert.False(File.Exists(tmp));
+
+            // in a folder whose name has '&' and '#', saving comes back to that folder
+            Directory.CreateDirectory(site.Dir + "/userfiles/up_office/a&b #1");
+            Upload(b, Uri.EscapeDataString("/a&b #1/"), new Dictionary<string, byte[]> { { "memo.doc", Encoding.ASCII.GetBytes("memo") } });
+            b.Get("ContentPane.aspx?Path=" + Uri.EscapeDataString("/a&b #1/"));
+            b.Get(Link(b, "editoffice.aspx", "memo.doc"));
+            b.Post(new Dictionary<string, string>(), "Button1");
+            Assert.Contains("memo.doc", b.Html);
+        }
+
+        [Fact]
+        public void OfficeEditorOpensOnlyTheFolderItWasAllowed()
+        {
+            Browser owner = site.NewUser("up_offa");
+            Upload(owner, "/", new Dictionary<string, byte[]> { { "report.doc", Encoding.ASCII.GetBytes("private") } });
+            Browser b = site.NewUser("up_offb");
+            foreach (string file in new[] { "up_offa/report.doc", "/../up_offa/report.doc" })
+            {
+                b.Get("editoffice.aspx?file=" + Uri.EscapeDataString(file) + "&path=%2f");
+                Assert.Contains("文件路径错误", b.Html);
+                Assert.False(File.Exists(site.Dir + "/usertmp/up_offbtmp.doc"));
+            }
         }
 
         [Fact]

@@ -56,6 +56,17 @@ namespace Webdisk
 			
             return strChars;
         }
+
+        /// <summary>
+        /// code 是否与最近一张验证码图片上的码相同（不分大小写）；每张图片的码只能比较一次
+        /// </summary>
+        public static bool IsShown(string code)
+        {
+            System.Web.SessionState.HttpSessionState session = HttpContext.Current.Session;
+            string shown = session["CheckCode"] == null ? "" : session["CheckCode"].ToString();
+            session.Remove("CheckCode");
+            return shown != "" && string.Compare(shown, code, true) == 0;
+        }
         #endregion
 
         #region 生成验证码图像，并输出

@@ -100,9 +100,7 @@ namespace Webdisk
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/cookies"), true);
                     return;
                 }
-                string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
-                Session.Remove("CheckCode");
-                if (shownCode == "" || string.Compare(shownCode, Tools.SqlFilter(ValidateCode.Value), true) != 0)
+                if (!Webdisk.ValidateCode.IsShown(Tools.SqlFilter(ValidateCode.Value)))
                 {
                     Server.Transfer("message_err.aspx?info="+xml.GetStr("admin/Incorrect"), true);
                     return;

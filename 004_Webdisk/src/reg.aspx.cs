@@ -230,9 +230,7 @@ namespace Webdisk
 					Tools.info(xml.GetStr("admin/cookies"),0,"");
 					return;
 				}
-				string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
-				Session.Remove("CheckCode");
-				if (shownCode == "" || String.Compare(shownCode,ValidateCode.Value,true)!=0)
+				if (!Webdisk.ValidateCode.IsShown(ValidateCode.Value))
 				{
 					Tools.info(xml.GetStr("admin/Incorrect"),0,"");
 					return;

@@ -59,9 +59,7 @@ namespace Webdisk
 			}
 			else
 			{
-				string shownCode = Session["CheckCode"] == null ? "" : Session["CheckCode"].ToString();
-				Session.Remove("CheckCode");
-				if (shownCode != "" && string.Compare(shownCode, ValidateCode.Value, true) == 0)
+				if (Webdisk.ValidateCode.IsShown(ValidateCode.Value))
 				{
 					string str,chen;
 					str="";

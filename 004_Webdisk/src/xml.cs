@@ -258,9 +258,7 @@ namespace Webdisk
 					{
 						strValidateCode=code;
 					}
-					string shownCode=http.Session["CheckCode"]==null?"":http.Session["CheckCode"].ToString();
-					http.Session.Remove("CheckCode");
-					if(shownCode=="" || string.Compare(shownCode,Tools.SqlFilter(strValidateCode),true)!=0)
+					if(!ValidateCode.IsShown(Tools.SqlFilter(strValidateCode)))
 					{
 						ClearLogin();
 						http.Response.Redirect("~/message_err.aspx?info="+GetStr("admin/Incorrect"),true);

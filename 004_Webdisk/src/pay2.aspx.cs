@@ -176,7 +176,7 @@ namespace Webdisk
 						v_amount=System.Convert.ToString(System.Convert.ToInt16(v_amount)-dec);
 						ViewState["v_amount"]=v_amount;
 						v_info=v_info + xml.GetStr("pay2/Current") + v_amount + xml.GetStr("pay2/Yuan");
-						if (Session["username"]!=null && System.Convert.ToInt32(paydec) >= System.Convert.ToInt32(v_amount)) // paid from the balance below; a gateway order's return page takes the days off when paid
+						if (Session["username"]!=null && System.Convert.ToInt32(paydec) >= System.Convert.ToInt32(v_amount)) //余额付清时在此扣除；网关订单由付款后的返回页扣除
 							user.ExeSql("update reg set enddate='" + System.Convert.ToDateTime(usable1).AddDays(-leftdays) + "' where uusername='" + username + "'");
 					}
 				}

@@ -96,7 +96,7 @@ namespace Webdisk
           }
           else
           {
-            // out=2 only for the folder whose upload code this visitor gave on uploadfile.aspx
+            // out=2 只打开此访客在 uploadfile.aspx 输入上传码的目录
             if (Convert.ToString(Session["uploadcodepath"]) != Request.QueryString["Path"].ToString())
             {
               Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/notallowed"), true);

@@ -13,8 +13,10 @@
 <asp:DataGrid ID="DataGrid" runat="server" AutoGenerateColumns="False" AllowSorting="True">
 <Columns>
 <asp:BoundColumn DataField="UserName" HeaderText="共享者" SortExpression="UserName" />
-<asp:BoundColumn DataField="Postion" HeaderText="位置" SortExpression="Postion" />
-<asp:BoundColumn DataField="DirName" HeaderText="目录" SortExpression="DirName" />
+<asp:BoundColumn DataField="Postion" Visible="False" />
+<asp:BoundColumn DataField="DirName" Visible="False" />
+<asp:TemplateColumn HeaderText="位置" SortExpression="Postion"><ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "Postion"))) %></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="目录" SortExpression="DirName"><ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem, "DirName"))) %></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="说明">
 <ItemTemplate><%# showdir(Convert.ToString(DataBinder.Eval(Container.DataItem, "DirName")), Convert.ToString(DataBinder.Eval(Container.DataItem, "top")), Convert.ToString(DataBinder.Eval(Container.DataItem, "good")), Convert.ToString(DataBinder.Eval(Container.DataItem, "note")), Convert.ToString(DataBinder.Eval(Container.DataItem, "OpenPass")) != "" ? "1" : "") %></ItemTemplate>
 </asp:TemplateColumn>

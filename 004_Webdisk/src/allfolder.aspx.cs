@@ -115,7 +115,7 @@ namespace Webdisk
 				case "see":
 				if(e.Item.Cells[2].Text!="&nbsp;")
 				{
-					Server.Transfer("ContentPane.aspx?Path="+e.Item.Cells[0].Text+e.Item.Cells[1].Text+e.Item.Cells[2].Text+"/");
+					Server.Transfer("ContentPane.aspx?Path="+Server.UrlEncode(e.Item.Cells[0].Text+e.Item.Cells[1].Text+e.Item.Cells[2].Text+"/"));
 				}
 				else
 				{
@@ -139,7 +139,7 @@ namespace Webdisk
 			{
 				dirname="/";
 			}
-			dirname=dirname.Trim();
+			dirname=HttpUtility.HtmlEncode(dirname.Trim());
 			switch (filenaminvite)
 			{
 				case "1":
@@ -163,7 +163,7 @@ namespace Webdisk
 					topstr="<img src='pics/lock2.gif' border=0>&nbsp";
 					break;
 			}
-		return topstr+tmpstr+"&nbsp;<font color=#7F7F7F>"+filenam+"</font>";
+		return topstr+tmpstr+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(filenam)+"</font>";
 		}
 
 		public void BindGrid()

@@ -244,14 +244,14 @@ namespace Webdisk
 					{
 						FileStream fs ;
 						//判断路径是从用户根目录来的还是从网盘的根目录来的。
-						//如果用户从包含用户名的目录中来，则按用户名的根目录计算路径。否则认为是从网盘根目录开始的。
+						//如果用户从包含用户名的目录中来，则按用户名的根目录计算路径。否则认为是从网盘根目录开始的（即上面核对过的用户名+目录）。
 						if(Tools.SqlFilter(Request.QueryString["file"].ToString()).StartsWith("/"))
 						{
 							fs=new FileStream(Other.GetPath(Session["username"].ToString()+"/"+SaveAsTxt.Value+ExtensionName),FileMode.Create,FileAccess.Write,FileShare.None);
 						}
 						else
 						{	
-							fs=new FileStream(Other.GetPath(Tools.SqlFilter(Request.QueryString["path"].ToString())+SaveAsTxt.Value+ExtensionName),FileMode.Create,FileAccess.Write,FileShare.None);
+							fs=new FileStream(Other.GetPath(ViewState["username"].ToString()+ViewState["path1"].ToString()+SaveAsTxt.Value+ExtensionName),FileMode.Create,FileAccess.Write,FileShare.None);
 						}
 
 						StreamWriter f=new StreamWriter(fs,System.Text.Encoding.GetEncoding(xml.GetCode()));//声明一个文件流对象

@@ -320,12 +320,17 @@ namespace Webdisk.Tests
             user.Get("ContentPane.aspx?path=/");
             user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/R&D <x>/" }, { "share.x", "1" }, { "share.y", "1" } });
             user.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "" }, { "uploadcode", "" } }, "Button3");
+            Directory.CreateDirectory(dir + "/R&D sub");
+            user.Get("ContentPane.aspx?path=" + HttpUtility.UrlEncode("/R&D <x>/"));
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/R&D <x>/R&D sub/" }, { "share.x", "1" }, { "share.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "RadioButtonList1", "2" }, { "TextBox3", "" }, { "uploadcode", "" } }, "Button3");
             site.Sql("update allpath set note='R&D <notes>' where username='am_names' and filename='a&b <c>.txt'");
 
             Browser b = Admin(site);
             b.Get("admin/Admin_sharemanage.aspx");
             b.Post(new Dictionary<string, string> { { "key", "R&D" } }, "Button2");
             Assert.Contains(">R&amp;D &lt;x&gt;</a>", b.Html);
+            Assert.Contains(">R&amp;D sub</a>", b.Html);
             Assert.DoesNotContain("<x>", b.Html);
 
             string files = b.Get("admin/admin_share_file.aspx?username=am_names&path=" + HttpUtility.UrlEncode("/R&D <x>/"));
@@ -334,6 +339,7 @@ namespace Webdisk.Tests
             Assert.Contains("href=\"http://example.com/say&quot;hi&quot;\"", files);
             Assert.DoesNotContain("<c>", files);
             Assert.DoesNotContain("<notes>", files);
+            Assert.DoesNotContain("<x>", files);
             string link = HttpUtility.HtmlDecode(Regex.Match(files, "href='(admin_share_file.aspx\\?down=ok[^']*1%2b1.txt)'").Groups[1].Value);
             Assert.Equal("two", b.Get("admin/" + link));
         }
@@ -350,11 +356,19 @@ namespace Webdisk.Tests
             visitor.Get("pick.aspx");
             visitor.Post(new Dictionary<string, string> { { "code", "48151623" } }, "Button1");
             Assert.Contains("report.txt", visitor.Html);
+            // a file in a folder whose name holds markup: the list shows the name as text
+            Directory.CreateDirectory(UserFolder("am_pick") + "/d <z>");
+            File.WriteAllText(UserFolder("am_pick") + "/d <z>/memo <z>.txt", "memo");
+            user.Get("ContentPane.aspx?path=" + HttpUtility.UrlEncode("/d <z>/"));
+            user.Post(new Dictionary<string, string> { { "HdnSelectedValues", ",/d <z>/memo <z>.txt" }, { "code.x", "1" }, { "code.y", "1" } });
+            user.Post(new Dictionary<string, string> { { "pickcode", "27182818" } }, "Submit2");
 
             Browser b = Admin(site);
             b.Get("admin/admin_pick.aspx");
             b.Post(new Dictionary<string, string> { { "key", "am_pick" } }, "Button2");
             Assert.Contains("48151623", b.Html);
+            Assert.Contains("/d &lt;z&gt;/", b.Html);
+            Assert.DoesNotContain("<z>", b.Html);
             Tick(b, "btncancel", new Dictionary<string, string> { { "key", "am_pick" } }, site.Sql("select id from allpath where pickcode='48151623'"));
             Assert.DoesNotContain("48151623", b.Html);
 

@@ -266,6 +266,10 @@ namespace Webdisk.Tests
             a.Post(new Dictionary<string, string> { { "SaveAsTxt", "mine" } }, "SaveAs");
             Assert.Contains("您没有编辑此文件的权限", a.Html);
             Assert.Empty(Directory.GetFiles(site.Dir + "/userfiles/up_sa2/d"));
+            // a folder path led by '/' is one's own: a file named without it saves there, not in the other user's folder
+            a.Html = Regex.Replace(page, "action=\"[^\"]*\"", "action=\"editfile.aspx?file=a.txt&amp;path=%2fup_sa2%2fd%2f\"");
+            a.Post(new Dictionary<string, string> { { "SaveAsTxt", "mine" } }, "SaveAs");
+            Assert.Empty(Directory.GetFiles(site.Dir + "/userfiles/up_sa2/d"));
         }
 
         [Fact]

@@ -63,6 +63,19 @@ namespace Webdisk.Tests
             b.Get("allfolder.aspx?user=sh_pub");
             b.Post(new Dictionary<string, string> { { "__EVENTTARGET", PostBackTarget(b.Html, "查看") }, { "__EVENTARGUMENT", "" } });
             Assert.Contains("notes.txt", b.Html);
+
+            // a folder name and note with markup in them are shown as text, and the folder still opens
+            Directory.CreateDirectory(site.Dir + "/userfiles/sh_pub/R&D <x>");
+            PutFile("sh_pub", "/R&D <x>/plan.txt", "plan");
+            Share(a, "/R&D <x>/", "2");
+            site.Sql("update allpath set note='see <y>' where username='sh_pub' and dirname='R&D <x>'");
+            b.Get("allfolder.aspx?user=sh_pub");
+            b.Post(new Dictionary<string, string> { { "key", "R&D" } }, "Submit2");
+            Assert.DoesNotContain("<x>", b.Html);
+            Assert.DoesNotContain("<y>", b.Html);
+            Assert.Contains("R&amp;D &lt;x&gt;", b.Html);
+            b.Post(new Dictionary<string, string> { { "__EVENTTARGET", PostBackTarget(b.Html, "查看") }, { "__EVENTARGUMENT", "" } });
+            Assert.Contains("plan.txt", b.Html);
         }
 
         [Fact]

@@ -18,8 +18,8 @@ function selall(b){var c=document.getElementsByName('chk');for(var i=0;i<c.lengt
 <Columns>
 <asp:TemplateColumn><HeaderTemplate><input type="checkbox" onclick="selall(this.checked)" /></HeaderTemplate><ItemTemplate><input type="checkbox" name="chk" value='<%# DataBinder.Eval(Container.DataItem,"id") %>' onclick="sel()" /></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn DataField="UserName" HeaderText="用户" SortExpression="UserName" />
-<asp:BoundColumn DataField="Postion" HeaderText="位置" SortExpression="Postion" />
-<asp:BoundColumn DataField="FileName" HeaderText="文件" SortExpression="FileName" />
+<asp:TemplateColumn HeaderText="位置" SortExpression="Postion"><ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem,"Postion"))) %></ItemTemplate></asp:TemplateColumn>
+<asp:TemplateColumn HeaderText="文件" SortExpression="FileName"><ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem,"FileName"))) %></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn DataField="PickCode" HeaderText="提取码" SortExpression="PickCode" />
 <asp:BoundColumn DataField="PickTime" HeaderText="时间" SortExpression="PickTime" />
 </Columns>

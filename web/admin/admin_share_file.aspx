@@ -18,7 +18,7 @@ function selall(b){var c=document.getElementsByName('chk');for(var i=0;i<c.lengt
 <Columns>
 <asp:TemplateColumn><HeaderTemplate><input type="checkbox" onclick="selall(this.checked)" /></HeaderTemplate><ItemTemplate><input type="checkbox" name="chk" value='<%# DataBinder.Eval(Container.DataItem,"id") %>' onclick="sel()" /></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="文件" SortExpression="FileName"><ItemTemplate><%# ShowFileName(Convert.ToString(DataBinder.Eval(Container.DataItem,"FileName")),Convert.ToString(DataBinder.Eval(Container.DataItem,"username"))+Convert.ToString(DataBinder.Eval(Container.DataItem,"Postion")),Convert.ToString(DataBinder.Eval(Container.DataItem,"note"))) %></ItemTemplate></asp:TemplateColumn>
-<asp:BoundColumn DataField="Postion" HeaderText="位置" SortExpression="Postion" />
+<asp:TemplateColumn HeaderText="位置" SortExpression="Postion"><ItemTemplate><%# Server.HtmlEncode(Convert.ToString(DataBinder.Eval(Container.DataItem,"Postion"))) %></ItemTemplate></asp:TemplateColumn>
 <asp:BoundColumn DataField="username" HeaderText="用户" SortExpression="username" />
 <asp:TemplateColumn HeaderText="共享方式" SortExpression="Share"><ItemTemplate><%# showtype(Convert.ToString(DataBinder.Eval(Container.DataItem,"Share"))) %></ItemTemplate></asp:TemplateColumn>
 <asp:TemplateColumn HeaderText="置顶"><ItemTemplate><%# showtop(Convert.ToString(DataBinder.Eval(Container.DataItem,"top"))) %></ItemTemplate></asp:TemplateColumn>

@@ -140,9 +140,9 @@ namespace Webdisk
                             {
                                 StreamReader reader = new StreamReader(Other.GetPath(path + "/" + name), Encoding.GetEncoding(xml.GetCode()));
                                 string content = reader.ReadToEnd().ToString();
-                                if (content.IndexOf("URL=") > 0)
+                                if (content.IndexOf("URL=") > 0 && ContentPane.ShortcutUrl(content) != null)
                                 {
-                                    downUrl = ScriptText(content.Substring(content.LastIndexOf("URL=") + 4, content.Length - (content.LastIndexOf("URL=") + 4)).Split('\r', '\n')[0]);
+                                    downUrl = ScriptText(ContentPane.ShortcutUrl(content));
                                 }
                                 reader.Close();
                             }

@@ -225,9 +225,9 @@ namespace Webdisk
 			{
 				StreamReader reader=new StreamReader(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"/"+FileName),Encoding.GetEncoding(xml.GetCode()));
 				string content=reader.ReadToEnd().ToString();
-				if (content.IndexOf("URL=")>0)
+				if (content.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(content)!=null)
 				{
-					showname="<a href=\""+HttpUtility.HtmlEncode(content.Substring(content.LastIndexOf("URL=")+4,content.Length-(content.LastIndexOf("URL=")+4)).Split('\r','\n')[0])+"\" target=_blank>"+showname+"</a>";
+					showname="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(content))+"\" target=_blank>"+showname+"</a>";
 					makeLink=false;
 				}
 				reader.Close();

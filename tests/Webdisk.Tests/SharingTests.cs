@@ -478,15 +478,19 @@ namespace Webdisk.Tests
             PutFile("sh_embedd", "/private.txt", "private");
             PutFile("sh_embedd", "/it's.txt", "quoted");
             PutFile("sh_embedd", "/site.url", "[InternetShortcut]\r\nURL=http://example.com/a\r\nIconIndex=0\r\n");
+            PutFile("sh_embedd", "/local.url", "[InternetShortcut]\r\nURL=file:///C:/docs/a.txt\r\n");
             site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
                 "('sh_embedd','/','','open.txt',4,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','private.txt',7,'txt','2024-01-01 00:00:00','0')," +
-                "('sh_embedd','/','','it''s.txt',6,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','site.url',50,'url','2024-01-01 00:00:00','2')");
+                "('sh_embedd','/','','it''s.txt',6,'txt','2024-01-01 00:00:00','2'),('sh_embedd','/','','site.url',50,'url','2024-01-01 00:00:00','2')," +
+                "('sh_embedd','/','','local.url',40,'url','2024-01-01 00:00:00','2')");
 
             string script = site.Browser().Get("homeapply.aspx?GetName=sh_down");
             // a quote in a name and the lines after a link file's address stay out of the script's strings
             Assert.Contains(">it&#39;s.txt</a>", script);
             Assert.Contains("<a href=\"http://example.com/a\">site.url</a>", script);
             Assert.DoesNotContain("IconIndex", script);
+            // a link file to a local file is downloaded from the site, not linked
+            Assert.DoesNotContain("href=\"file:", script);
 
             string open = Regex.Match(script, "href=\"(http://[^\"]*homeapply\\.aspx\\?down=ok[^\"]*open\\.txt)\"").Groups[1].Value;
             Assert.Equal("open", site.Browser().Get(open));

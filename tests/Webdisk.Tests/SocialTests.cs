@@ -68,14 +68,20 @@ namespace Webdisk.Tests
             Directory.CreateDirectory(Path.Combine(site.Dir, "userfiles/so_pane/docs"));
             File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_pane/docs/notes.txt"), "shared notes");
             File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_pane/secret.txt"), "secret");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_pane/docs/site.url"), "[InternetShortcut]\r\nURL=http://example.com/a\r\n");
+            File.WriteAllText(Path.Combine(site.Dir, "userfiles/so_pane/docs/local.url"), "[InternetShortcut]\r\nURL=file:///C:/docs/a.txt\r\n");
             site.Sql("insert into AllPath (UserName,Postion,DirName,FileName,FileSize,FileExt,LastTime,Share) values " +
                 "('so_pane','/','docs','',0,'','2024-01-01 00:00:00','2'),('so_pane','/docs/','','notes.txt',12,'txt','2024-01-01 00:00:00','2')," +
+                "('so_pane','/docs/','','site.url',40,'url','2024-01-01 00:00:00','2'),('so_pane','/docs/','','local.url',40,'url','2024-01-01 00:00:00','2')," +
                 "('so_pane','/','','secret.txt',6,'txt','2024-01-01 00:00:00','0')");
 
             Browser visitor = site.Browser();
             visitor.Get("mypane.aspx?username=so_pane");
             Assert.DoesNotContain("secret.txt", visitor.Html);
             visitor.Get(Find(visitor.Html, "href='(mypane\\.aspx\\?Path=[^']*docs/)'"));
+            // a link file opens its web address; one to a local file is downloaded
+            Assert.Contains("<a href=\"http://example.com/a\" target=_blank>", visitor.Html);
+            Assert.DoesNotContain("href=\"file:", visitor.Html);
             string link = Find(visitor.Html, "href='(mypane\\.aspx\\?down=ok[^']*notes\\.txt)'");
             Assert.Equal("shared notes", visitor.Get(link));
             Assert.Equal("1", site.Sql("select DownCount from AllPath where UserName='so_pane' and FileName='notes.txt'"));

@@ -117,12 +117,9 @@ namespace Webdisk {
 					}
 					catch
 					{
-						if (Directory.Exists(((HtmlInputControl)Hidpath).Value))//目录没有移走时不保存新路径
-						{
-							Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/failed"),0);
-							return;
-						}
-						break;
+						//目录没有移走时不保存新路径
+						Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/failed"),0);
+						return;
 					}
 				}
                 dal_team.UpdateTeam(sqtmltmeam, ((HtmlInputControl)Hidden1).Value);

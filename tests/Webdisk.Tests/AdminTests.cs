@@ -152,6 +152,11 @@ namespace Webdisk.Tests
             Assert.Contains("alert('创建分组目录失败，请检查路径')", b.Html);
             Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
             Assert.True(Directory.Exists(dir + "/two"));
+            // nor when the group's folder is gone: the new path would name no folder
+            Directory.Delete(dir + "/two");
+            Save(b, "admin/admin_team_add.aspx?id=" + id, "Submit1", new Dictionary<string, string> { { "TeamPath", dir + "/four" } });
+            Assert.Contains("alert('创建分组目录失败，请检查路径')", b.Html);
+            Assert.Equal(dir + "/two/", site.Sql("select TeamPath from team where id=" + id));
 
             b.Get("admin/admin_team.aspx");
             DeleteRow(b, "adm_T1");

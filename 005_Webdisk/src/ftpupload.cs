@@ -121,7 +121,7 @@ namespace Webdisk
 				// 只登记自己的目录或允许他人上传的目录里的内容（同 upload.aspx 的检查）
 				string owner = path.StartsWith("/") ? username : path.Substring(0, path.IndexOf("/"));
 				string my = HttpContext.Current.Session["username"] == null ? owner : HttpContext.Current.Session["username"].ToString();
-				if (Array.IndexOf((path + str).Split('/'), "..") != -1 || (owner != Convert.ToString(HttpContext.Current.Session["username"]) && !new AllPath().GetAdd(my, path.Substring(path.IndexOf("/")), owner)))
+				if (Array.IndexOf((path + str).Split('/', '\\'), "..") != -1 || (owner != Convert.ToString(HttpContext.Current.Session["username"]) && !new AllPath().GetAdd(my, path.Substring(path.IndexOf("/")), owner)))
 					return;
 				// 是文件夹
 				if(Directory.Exists(Webdisk.DAL.Other.GetPath(username + path + str )))

@@ -161,7 +161,9 @@ namespace Webdisk.Tests
             // by the path of the other's folder, and as an outside uploader naming the other as the space's owner
             Pro(b, "mine.txt", "ftp_else/");
             Pro(b, "mine.txt", "/", "outcook=1", "myusername=ftp_else");
-            Assert.Equal("0", site.Sql("select count(*) from AllPath where UserName='ftp_else' and FileName='mine.txt'"));
+            // or through a parent folder written with a backslash
+            Pro(b, "mine.txt", "/..\\ftp_else/");
+            Assert.Equal("0", site.Sql("select count(*) from AllPath where UserName in ('ftp_else','ftp_pro2') and FileName='mine.txt'"));
         }
 
         [Fact]

@@ -105,9 +105,10 @@ namespace Webdisk.DBUtility
             return inputString.Replace("&amp;", "&").Replace("&quot;", "\"").Replace("&lt;", "<").Replace("&gt;", ">").Replace("&nbsp;", " ").Replace("&nbsp;&nbsp;", "\t").Replace("<br>", "\r");
         }
 
+        //[url]、[img]、[flash] 只转 http、https、ftp、mailto 地址和本站的相对路径
         public static string ToUrl(string inputString)
         {
-            return Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(inputString, @"\[url](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/url]", "<a href=\"$1\" target=\"_blank\">$1</a>", RegexOptions.IgnoreCase), @"\[flash=(?<width>\d+),(?<height>\d+)](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/flash]", "<embed src=\"$3\" width=\"${width}\" height=\"${height}\"></embed>", RegexOptions.IgnoreCase), @"\[flash](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/flash]", "<embed src=\"$1\"></embed>", RegexOptions.IgnoreCase), @"\[img](?<x>(?!\s*(?:javascript|vbscript|data):)[^\]]*)\[/img]", "<a href=\"$1\" target=\"_blank\"><img src=\"$1\" onload=\"javascript:if(this.width>screen.width-220)this.width=screen.width-220\" border=1></a>", RegexOptions.IgnoreCase);
+            return Regex.Replace(Regex.Replace(Regex.Replace(Regex.Replace(inputString, @"\[url](?<x>(?=\s*(?:(?:https?|ftp)://|mailto:|[^:&\]]*[/?#\]]))[^\]]*)\[/url]", "<a href=\"$1\" target=\"_blank\">$1</a>", RegexOptions.IgnoreCase), @"\[flash=(?<width>\d+),(?<height>\d+)](?<x>(?=\s*(?:(?:https?|ftp)://|mailto:|[^:&\]]*[/?#\]]))[^\]]*)\[/flash]", "<embed src=\"$3\" width=\"${width}\" height=\"${height}\"></embed>", RegexOptions.IgnoreCase), @"\[flash](?<x>(?=\s*(?:(?:https?|ftp)://|mailto:|[^:&\]]*[/?#\]]))[^\]]*)\[/flash]", "<embed src=\"$1\"></embed>", RegexOptions.IgnoreCase), @"\[img](?<x>(?=\s*(?:(?:https?|ftp)://|mailto:|[^:&\]]*[/?#\]]))[^\]]*)\[/img]", "<a href=\"$1\" target=\"_blank\"><img src=\"$1\" onload=\"javascript:if(this.width>screen.width-220)this.width=screen.width-220\" border=1></a>", RegexOptions.IgnoreCase);
         }
 
 

@@ -228,6 +228,11 @@ namespace Webdisk.Tests
             a.Post(new Dictionary<string, string> { { "To_User", "so_msgurl" }, { "Title", "Link" }, { "Content", "See [url]http://example.com/page[/url]" } }, "Submit2");
             string id = Find(a.Get("user_sms.aspx"), "sms_show\\.aspx\\?id=(\\d+)'>Link");
             Assert.Contains("<a href=\"http://example.com/page\" target=\"_blank\">http://example.com/page</a>", a.Get("sms_show.aspx?id=" + id));
+            // an address of another kind than http, https, ftp, mailto or a path on this site stays text
+            a.Get("sms_input.aspx");
+            a.Post(new Dictionary<string, string> { { "To_User", "so_msgurl" }, { "Title", "Local" }, { "Content", "See [url]file:///C:/a.txt[/url]" } }, "Submit2");
+            id = Find(a.Get("user_sms.aspx"), "sms_show\\.aspx\\?id=(\\d+)'>Local");
+            Assert.Contains("[url]file:///C:/a.txt[/url]", a.Get("sms_show.aspx?id=" + id));
         }
 
         [Fact]

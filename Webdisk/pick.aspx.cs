@@ -1,187 +1,208 @@
 using System;
+using System.Data;
 using System.Web;
 using System.Web.Security;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Web.UI.HtmlControls;
-
+using System.IO;
+using Webdisk.DAL;
+using Webdisk.Model;
+using Webdisk.DBUtility;
 namespace Webdisk
-{
-    /// <summary>
-    /// 提取码
-    /// </summary>
-    public class admin_pick : System.Web.UI.Page
+{ 
+    public class pick : System.Web.UI.Page
     {
-        protected System.Web.UI.WebControls.DataGrid DataGrid;
-        protected Wuqi.Webdiyer.AspNetPager Pager;
-        protected System.Web.UI.WebControls.TextBox key;
-        protected System.Web.UI.WebControls.Button Button2;
-        protected System.Web.UI.WebControls.Button btncancel;
-        protected System.Web.UI.WebControls.Button btndel;
-        protected System.Web.UI.HtmlControls.HtmlInputHidden HdnSelectedValues;
-        protected System.Web.UI.WebControls.Button Button1;
-        protected System.Web.UI.WebControls.TextBox enddate;
-
-        private Webdisk.DAL.User user = new Webdisk.DAL.User();
-        protected void Page_Load(object sender, EventArgs e)
+        protected HtmlInputButton Button1;
+        protected HtmlTableRow tdfile;
+        protected Label filelist;
+        protected HtmlInputText code;
+        DAL.User user = new DAL.User();
+        DAL.Level level = new DAL.Level();
+        private void Page_Load(object sender, System.EventArgs e)
         {
-            // 空权限标记是超级管理员(isadmin=1)，与其他管理页一样全部放行
-            if (Session["adminabcdflag"] == null || Session["adminabcdflag"].ToString() == "" || Session["adminabcdflag"].ToString().IndexOf("c5") != -1)
+            if (!this.Page.IsPostBack)
             {
-                if (!this.Page.IsPostBack)
+                if (Request["code"] != null)
                 {
-                    ViewState["Sort1"] = "id";
-                    ViewState["Sort2"] = "DESC";
-                    ViewState["where"] = "";
-                    ViewState["pagesize"] = int.Parse(Webdisk.DAL.Config.linecount);
-                    ViewState["pageno"] = 1;
-                    BindGrid();
-                    enddate.Attributes.Add("onClick", "CalendarWebControl.show(this,this.value);");
+                    if (Request["code"].ToString() != "")
+                    {
+                        this.code.Value = Request["code"].ToString();
+                    }
+                }
+                if (Request["down"] != null)
+                {
+                    if (Request["filename"] != null)
+                    {
+                        if (Request["filePath"] != null)
+                        {
+                            if (Request["code"] != null)
+                            {
+                                if (Request["down"].ToString() == "ok")
+                                {
+                                    if (!IsPickFile(Convert.ToString(Request.QueryString["code"]), Request["filePath"].ToString()))
+                                    {
+                                        Tools.info(xml.GetStr("pick/notexist"), 2, "pick.aspx");
+                                        return;
+                                    }
+                                    string filepath = Tools.SqlFilter(Request["filePath"].ToString());
+                                    filepath = filepath.Replace("..", "");
+                                    string tmpstr3;
+                                    tmpstr3 = filepath;
+                                    int k = tmpstr3.IndexOf("/", 0, tmpstr3.ToString().Length - 1);
+                                    tmpstr3 = tmpstr3.Substring(0, k);
+                                    Model.reg userInfo = new Model.reg();
+                                    userInfo = user.GetUserInfo(tmpstr3);
+                                    Model.Level levelInfo = new Model.Level();
+                                    levelInfo = level.GetLevelInfo(userInfo.Level);
+                                    int bytesliy = Convert.ToInt32(levelInfo.rate);
+                                    if (bytesliy == 0)
+                                    {
+                                        bytesliy = 1024 * 100;
+                                    }
+                                    if (File.Exists(Other.GetPath(filepath)))
+                                    {
+                                        if (Other.GetPath(filepath).StartsWith(Server.MapPath("bin")) || Other.GetPath(filepath).StartsWith(Server.MapPath("web.config")))
+                                        {
+                                            Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/nodown"), true);
+                                            Response.End();
+                                        }
+                                        FileOpr fileOpr = new FileOpr();
+                                        if (Config.pickday != "0")
+                                        {
+                                            if (!fileOpr.IsExistPickPass(Tools.SqlFilter(Request.QueryString["code"].ToString()), Config.pickday))
+                                            {
+                                                user.ExeSql("delete from allpath where share is null and pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                                user.ExeSql("update allpath set pickcode='' where not share is null and pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                                Server.Transfer("message_err.aspx?info=" + xml.GetStr("pick/expired"), true);
+                                                Response.End();
+                                                return;
+                                            }
+                                        }
+                                        if (Config.pickcount != "0")
+                                        {
+                                            if (fileOpr.IsExistPickCount(Tools.SqlFilter(Request.QueryString["code"].ToString()), Config.pickcount))
+                                            {
+                                                user.ExeSql("update allpath set pickcount=pickcount+1 where pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                                System.IO.FileInfo countFileInfo = new System.IO.FileInfo(Other.GetPath(filepath));
+                                                if (countFileInfo.Length > 1024 * 512)
+                                                {
+                                                    IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), bytesliy);
+                                                }
+                                                else
+                                                {
+                                                    IOTools.DownFile(Other.GetPath(filepath));
+                                                }
+                                                return;
+                                            }
+                                            else
+                                            {
+                                                user.ExeSql("delete from allpath where share is null and pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                                user.ExeSql("update allpath set mailcode='' where not share is null and pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                                Server.Transfer("message_err.aspx?info=" + xml.GetStr("pick/exceeded"), true);
+                                                Response.End();
+                                                return;
+                                            }
+                                        }
+                                        user.ExeSql("update allpath set pickcount=pickcount+1 where pickcode='" + Tools.SqlFilter(Request.QueryString["code"].ToString()) + "'");
+                                        System.IO.FileInfo fileInfo = new System.IO.FileInfo(Other.GetPath(filepath));
+                                        if (fileInfo.Length > 1024 * 512)
+                                        {
+                                            IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), bytesliy);
+                                        }
+                                        else
+                                        {
+                                            IOTools.DownFile(Other.GetPath(filepath));
+                                        }
+                                        return;
+                                    }
+                                    else
+                                    {
+                                        Tools.info(xml.GetStr("pick/notexist"), 2, "pick.aspx");
+                                    }
+                                }
+                            }
+                        }
+                    }
                 }
             }
-            else
-            {
-                Response.Write(xml.GetStr("admin/notauthorized"));
-                Response.End();
-            }
         }
-
-        #region Web 窗体设计器生成的代码
+        private bool IsPickFile(string pickCode, string requestedPath)
+        {
+            AllPath allPath = new AllPath();
+            DataSet ds = allPath.GetPickFile(Tools.SqlFilter(pickCode));
+            try
+            {
+                DataTable table = ds.Tables[0];
+                for (int i = 0; i < table.Rows.Count; i++)
+                {
+                    DataRow row = table.Rows[i];
+                    string path;
+                    if (row["DirName"] != null)
+                    {
+                        path = table.Rows[0]["UserName"].ToString() + row["Postion"].ToString() + row["DirName"].ToString() + row["FileName"].ToString();
+                    }
+                    else
+                    {
+                        path = row["UserName"].ToString() + row["Postion"].ToString() + row["FileName"].ToString();
+                    }
+                    if (string.Equals(path, requestedPath, StringComparison.OrdinalIgnoreCase))
+                    {
+                        return true;
+                    }
+                }
+            }
+            finally
+            {
+                ds.Dispose();
+            }
+            return false;
+        }
         protected override void OnInit(EventArgs e)
         {
             InitializeComponent();
             base.OnInit(e);
         }
-
         private void InitializeComponent()
         {
-            this.DataGrid.SortCommand += new System.Web.UI.WebControls.DataGridSortCommandEventHandler(this.DataGrid_SortCommand);
-            this.Pager.PageChanged += new Wuqi.Webdiyer.PageChangedEventHandler(this.AspNetPager1_PageChanged);
-            this.Button2.Click += new System.EventHandler(this.Button2_Click);
-            this.btncancel.Click += new System.EventHandler(this.btncancel_Click);
-            this.btndel.Click += new System.EventHandler(this.btndel_Click);
-            this.Button1.Click += new System.EventHandler(this.Button1_Click);
-            this.Load += new System.EventHandler(this.Page_Load);
+            this.Button1.ServerClick += new System.EventHandler(Button1_ServerClick);
+            this.Load += new System.EventHandler(Page_Load);
         }
-        #endregion
-
-        #region 绑定数据
-        /// <summary>
-        /// 绑定数据
-        /// </summary>
-        public void BindGrid()
+        private void Button1_ServerClick(object sender, System.EventArgs e)
         {
-            ViewState["where"] = "not pickcode is null and pickcode<>''";
-            if (key.Text != "")
+            string filelistinfo;
+            if (this.code.Value == "")
             {
-                ViewState["where"] = ViewState["where"].ToString() + " and username='" + key.Text.Replace("'", "''") + "'";
+                Tools.info(xml.GetStr("pick/pickupcode"), 0, "");
             }
-            Webdisk.DAL.StoreProcedure.PageNation(DataGrid, Pager, "AllPath", int.Parse(ViewState["pagesize"].ToString()), int.Parse(ViewState["pageno"].ToString()), ViewState["where"].ToString(), user.GetAllCount("select count(id) from AllPath where " + ViewState["where"].ToString()), ViewState["Sort1"].ToString(), ViewState["Sort2"].ToString(), "order by ", "id,UserName,Postion,FileName,PickCode,PickTime");
-        }
-        #endregion
-
-        #region 排序
-        protected void DataGrid_SortCommand(object source, System.Web.UI.WebControls.DataGridSortCommandEventArgs e)
-        {
-            if (ViewState["Sort1"].ToString() == e.SortExpression)
+            else
             {
-                if (ViewState["Sort2"].ToString() == "ASC")
+                filelistinfo = "";
+                AllPath userinfo = new AllPath();
+                DataSet ds = userinfo.GetPickFile(Tools.SqlFilter(this.code.Value));
+                for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
                 {
-                    this.ViewState["Sort2"] = "DESC";
+                    if (ds.Tables[0].Rows[i]["DirName"] != null)
+                    {
+                        filelistinfo = filelistinfo + "<a href='pick.aspx?down=ok&filename=" + Server.UrlEncode(ds.Tables[0].Rows[i]["FileName"].ToString()) + "&filepath=" + Server.UrlEncode(ds.Tables[0].Rows[0]["UserName"].ToString() + ds.Tables[0].Rows[i]["Postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString() + ds.Tables[0].Rows[i]["FileName"].ToString()) + "&code=" + Server.UrlEncode(this.code.Value) + "'>" + HttpUtility.HtmlEncode(ds.Tables[0].Rows[i]["FileName"].ToString()) + "</a>" + userinfo.GetFileNoteInfo(ds.Tables[0].Rows[i]["UserName"].ToString(), ds.Tables[0].Rows[i]["Postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString(), ds.Tables[0].Rows[i]["FileName"].ToString(), "2") + "<br>";
+                    }
+                    else
+                    {
+                        filelistinfo = filelistinfo + "<a href='pick.aspx?down=ok&filename=" + Server.UrlEncode(ds.Tables[0].Rows[i]["FileName"].ToString()) + "&filepath=" + Server.UrlEncode(ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["Postion"].ToString() + ds.Tables[0].Rows[i]["FileName"].ToString()) + "&code=" + Server.UrlEncode(this.code.Value) + "'>" + HttpUtility.HtmlEncode(ds.Tables[0].Rows[i]["FileName"].ToString()) + "</a>" + userinfo.GetFileNoteInfo(ds.Tables[0].Rows[i]["UserName"].ToString(), ds.Tables[0].Rows[i]["Postion"].ToString(), ds.Tables[0].Rows[i]["FileName"].ToString(), "2") + "<br>";
+                    }
+                }
+                ds.Dispose();
+                if (filelistinfo != "")
+                {
+                    this.tdfile.Attributes.Add("style", "display:");
+                    this.filelist.Text = filelistinfo;
                 }
                 else
                 {
-                    this.ViewState["Sort2"] = "ASC";
+                    Tools.info(xml.GetStr("pick/No"), 0, "");
                 }
             }
-            else
-            {
-                ViewState["Sort1"] = e.SortExpression;
-                this.ViewState["Sort2"] = "ASC";
-            }
-            BindGrid();
         }
-        #endregion
-
-        #region 分页处理
-        protected void AspNetPager1_PageChanged(object src, Wuqi.Webdiyer.PageChangedEventArgs e)
-        {
-            ViewState["pageno"] = e.NewPageIndex;
-            BindGrid();
-        }
-        #endregion
-
-
-        #region 取消
-        protected void btncancel_Click(object sender, EventArgs e)
-        {
-            if (this.HdnSelectedValues.Value != "")
-            {
-                string[] strs = null;
-                string a = ",";
-                char[] s = a.ToCharArray();
-                strs = this.HdnSelectedValues.Value.Split(s);
-                for (int i = 1; i <= strs.Length - 1; i++)
-                {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
-                    {
-                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i].ToString());
-                        user.ExeSql("delete from AllPath where id=" + strs[i].ToString() + " and (pickcode is null or pickcode='') and (share is null or share='0')");
-                    }
-                }
-                BindGrid();
-            }
-        }
-        #endregion
-
-        #region 查询
-        protected void Button2_Click(object sender, EventArgs e)
-        {
-            ViewState["pageno"] = 1;
-            BindGrid();
-        }
-        #endregion
-
-        #region 删除
-        protected void btndel_Click(object sender, EventArgs e)
-        {
-            if (this.HdnSelectedValues.Value != "")
-            {
-                string[] strs = null;
-                string a = ",";
-                char[] s = a.ToCharArray();
-                strs = this.HdnSelectedValues.Value.Split(s);
-                DAL.AllPath allpath = new DAL.AllPath();
-                for (int i = 1; i <= strs.Length - 1; i++)
-                {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
-                    {
-                        allpath.DelFile(strs[i]);
-                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i].ToString());
-                        user.ExeSql("delete from AllPath where id=" + strs[i].ToString() + " and (pickcode is null or pickcode='') and (share is null or share='0')");
-                    }
-                }
-                BindGrid();
-            }
-        }
-        #endregion
-
-        #region 删除过时提取码
-        protected void Button1_Click(object sender, EventArgs e)
-        {
-            if (enddate.Text != "")
-            {
-                user.ExeSql("delete from allpath where share is null and picktime<='" + enddate.Text.Replace("'", "''") + "'");
-                user.ExeSql("update allpath set pickcode='' where not share is null and picktime<='" + enddate.Text.Replace("'", "''") + "'");
-                BindGrid();
-            }
-            else
-            {
-                Response.Write("<script>alert('请选择时间！');</script>");
-                return;
-            }
-        }
-        #endregion
     }
 }

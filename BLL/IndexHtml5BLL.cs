@@ -404,8 +404,8 @@ namespace BLL
         {
             string path;
             string sqlstr = "";
-            User dal = new User();
-            string Markstr = dal.GetUserRoleItem(username, "limit10");
+            User userDal = new User();
+            string Markstr = userDal.GetUserRoleItem(username, "limit10");
             IndexHtml5BLL ibll = new IndexHtml5BLL();
             FileOpr dalfile = new FileOpr();
             try
@@ -416,7 +416,7 @@ namespace BLL
                 //如果是文件夹,则同时共享文件夹下的文件夹和文件
                 if (shareUsers.Length != 0)
                 {
-                    DataTable temp = ibll.GetAllpathDataTable("id=" + fileId.ToString());
+                    DataTable temp = ibll.GetAllpathDataTable("id=" + fileId);
                     if (!(temp == null || temp.Rows.Count <= 0))
                     {
                         if ((temp.Rows[0]["DirName"].ToString() != ""))
@@ -428,12 +428,12 @@ namespace BLL
                             //共享下面所有            
                             sqlstr = "update AllPath set Share" + SQLHelperSQL.oshare() + "='1',share3user='" + SqlText(shareUsers) + "',mark='" + SqlText(Markstr) + "' where username='" + SqlText(username) + "' and ((Postion like '" + SqlText(temp.Rows[0]["Postion"].ToString()) + SqlText(temp.Rows[0]["DirName"].ToString()) + "/%')" +
                                 " or (postion+DirName+'/'='" + SqlText(temp.Rows[0]["Postion"].ToString()) + SqlText(temp.Rows[0]["DirName"].ToString()) + "/'))";
-                            dal.ExeSql(sqlstr);
+                            userDal.ExeSql(sqlstr);
                         }
                         else
                         {
                             //共享id = fileid 文件
-                            dal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='1',share3user='" + SqlText(shareUsers) + "',mark='" + SqlText(Markstr) + "' where  id=" + fileId.ToString());
+                            userDal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='1',share3user='" + SqlText(shareUsers) + "',mark='" + SqlText(Markstr) + "' where  id=" + fileId);
 
                         }
                     }
@@ -444,13 +444,13 @@ namespace BLL
 
                 else//取消共享
                 {
-                    DataTable temp = ibll.GetAllpathDataTable("id=" + fileId.ToString());
+                    DataTable temp = ibll.GetAllpathDataTable("id=" + fileId);
                     if (!(temp == null || temp.Rows.Count <= 0))
                     {
                         if (temp.Rows[0]["DirName"] != null && (temp.Rows[0]["DirName"].ToString() != ""))
                         {
                             //取消共享所有
-                            dal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='0'," +
+                            userDal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='0'," +
                                 "share1company='',share1dept='',share1workgroup='',share1user='',share2company='',share2dept='',share2workgroup='',share2user='',share3company='',share3dept='',share3workgroup='',share3user='',share4company='',share4dept='',share4workgroup='',share4user='',outshare='' where username='" + SqlText(username) + "' and ((Postion like '" + SqlText(temp.Rows[0]["Postion"].ToString()) + SqlText(temp.Rows[0]["DirName"].ToString()) + "/%')" +
                                 " or (postion+DirName+'/'='" + SqlText(temp.Rows[0]["Postion"].ToString()) + SqlText(temp.Rows[0]["DirName"].ToString()) + "/'))");
 
@@ -459,8 +459,8 @@ namespace BLL
                         else
                         {
                             //取消共享id = fileid 文件
-                            dal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='0'," +
-                                "share1company='',share1dept='',share1workgroup='',share1user='',share2company='',share2dept='',share2workgroup='',share2user='',share3company='',share3dept='',share3workgroup='',share3user='',share4company='',share4dept='',share4workgroup='',share4user='',outshare='' where id=" + fileId.ToString());
+                            userDal.ExeSql("update AllPath set Share" + SQLHelperSQL.oshare() + "='0'," +
+                                "share1company='',share1dept='',share1workgroup='',share1user='',share2company='',share2dept='',share2workgroup='',share2user='',share3company='',share3dept='',share3workgroup='',share3user='',share4company='',share4dept='',share4workgroup='',share4user='',outshare='' where id=" + fileId);
 
 
                         }

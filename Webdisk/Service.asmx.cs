@@ -48,7 +48,7 @@ namespace Webdisk
             Webdisk.DAL.User.GetLoginInfo();
             FileOpr FileOpr = new FileOpr();
             string path = GetTasksPath(fileid);
-            if (path == null || path.ToString().Trim() == "" || !IsOwnPath(path))
+            if (path == null || path.Trim() == "" || !IsOwnPath(path))
             {
                 return -1;
             }
@@ -71,11 +71,11 @@ namespace Webdisk
                     {
                         //文件大小 线程数
                         DataSet dtadd = GetUPTasks(fileid);
-                        int Fsize = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[0]);
-                        int Fsizeth = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[1]);
+                        int fileSize = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[0]);
+                        int threadCount = System.Convert.ToInt32(dtadd.Tables[0].Rows[0].ItemArray[1]);
                         int leftsize = 0;
-                        byte[] buffertemp = new byte[Fsize];
-                        for (int i = 0; i < Fsizeth; i++)
+                        byte[] buffertemp = new byte[fileSize];
+                        for (int i = 0; i < threadCount; i++)
                         {
                             FileStream readStreamz = new FileStream(Other.GetPath(path) + ".thd" + i, FileMode.OpenOrCreate, FileAccess.ReadWrite);
                             readStreamz.Position = 0;
@@ -277,7 +277,7 @@ namespace Webdisk
         {
             Webdisk.DAL.User.GetLoginInfo();
             User u = new User();
-            string[] ids = filesid.Split(System.Convert.ToChar(","));
+            string[] ids = filesid.Split(',');
             string user = Session["username"].ToString();
             string path = "";
             if (Session["LoginOther" + (string)Session["username"]] != null)
@@ -503,11 +503,7 @@ namespace Webdisk
             int result = 0;
             string[] srclist = null;
 
-            string str = "";
-            str = ",";
-            char[] splitchar = str.ToCharArray();
-
-            srclist = src.Split(splitchar);
+            srclist = src.Split(',');
             try
             {
                 
@@ -606,10 +602,7 @@ namespace Webdisk
            
             int result = 0;
             string[] srclist = null;
-            string str = "";
-            str = ",";
-            char[] splitchar = str.ToCharArray();
-            srclist = src.Split(splitchar);
+            srclist = src.Split(',');
             try
             {
                 
@@ -836,7 +829,7 @@ namespace Webdisk
                 str += "0`";
                 str = str + Convert.ToString(IOTools.CountLength(Other.GetPath(user))) + "`";
                 if (Convert.ToDateTime(r.Enddate).ToString("yyyy-MM-dd") != "1900-01-01" && Convert.ToDateTime(r.Enddate).ToString("yyyy-MM-dd") != "0001-01-01")
-                    str = str + Convert.ToString(Convert.ToDateTime(r.Enddate).ToString("yyyy-MM-dd")) + "`";
+                    str = str + Convert.ToDateTime(r.Enddate).ToString("yyyy-MM-dd") + "`";
                 else
                     str = str + "不限" + "`";
                 str = str + Config.Uploadmode + "`";
@@ -848,7 +841,7 @@ namespace Webdisk
                 HttpContext.Current.Response.Cookies["typassword"].Expires = System.DateTime.Now.AddDays(1);
                 Session["username"] = user;
                 str += "```0`0`";
-                if (Session["LoginOther" + (string)user] != null)
+                if (Session["LoginOther" + user] != null)
                 {
                     Login logins = new Login();//登陆用户
                     str = str + logins.GetUserLoginPath(user, pass) + "`";
@@ -910,19 +903,17 @@ namespace Webdisk
         /// <param name="str">文件路径（最后一段为文件名）</param>
         public void CPath(string str)
         {
-            string mm = "";
-            string aa = "/";
-            char[] bb = aa.ToCharArray();
-            string[] cc = str.Split(bb);
-            for (int i = 0; i <= cc.Length - 1; i++)
+            string dirPath = "";
+            string[] parts = str.Split('/');
+            for (int i = 0; i <= parts.Length - 1; i++)
             {
-                if (i < cc.Length - 1 && cc[i].IndexOf(".") == -1)
+                if (i < parts.Length - 1 && parts[i].IndexOf(".") == -1)
                 {
-                    mm = mm + cc[i] + "/";
-                    if (!Directory.Exists(Other.GetPath(mm)))
+                    dirPath = dirPath + parts[i] + "/";
+                    if (!Directory.Exists(Other.GetPath(dirPath)))
                     {
                         FileSystemObjectClass fs = new FileSystemObjectClass();
-                        fs.CreateFolder(Other.GetPath(mm));
+                        fs.CreateFolder(Other.GetPath(dirPath));
                         fs = null;
                     }
                 }

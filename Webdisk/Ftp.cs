@@ -45,9 +45,7 @@ namespace Webdisk
 				DataSet ds=SQLHelperSQL.Query(strSQL);
 				if(ds.Tables[0].Rows.Count>0)
 				{
-					string strconfig="`";
-					char[] delimiter = strconfig.ToCharArray();
-					string[] split = ds.Tables[0].Rows[0][0].ToString().Split(delimiter);
+					string[] split = ds.Tables[0].Rows[0][0].ToString().Split('`');
 					HttpContext.Current.Cache["GetConfigftpuploadLevel"] = split[0];
 					ds.Dispose();
 				}

@@ -22,7 +22,7 @@ namespace Webdisk
 
 		#endregion
 
-		Ftp dal2 = new Ftp();
+		Ftp ftp = new Ftp();
 		Admin kind=new Admin();
 		protected void Page_Load(object sender, System.EventArgs e)
 		{
@@ -36,10 +36,8 @@ namespace Webdisk
 				// 针对团队的FTP设置
 				if(Request["id"] == null)   // 默认FTP设置
 				{
-					string str=dal2.GetConfig();
-					string strconfig="`";
-					char[] delimiter = strconfig.ToCharArray();
-					string[] split = str.Split(delimiter);
+					string str=ftp.GetConfig();
+					string[] split = str.Split('`');
 					if (split.Length>0) ip.Text=split[0]; 
 					if (split.Length>1) port.Text=split[1]; 
 					if (split.Length>2) username.Text=split[2]; 
@@ -47,12 +45,10 @@ namespace Webdisk
 				}
 				else   // 团队FTP设置
 				{
-					string str=dal2.GetConfigTeam(Request["id"].ToString());
+					string str=ftp.GetConfigTeam(Request["id"]);
 					if(str != "")
 					{
-						string strconfig="`";
-						char[] delimiter = strconfig.ToCharArray();
-						string[] split = str.Split(delimiter);
+						string[] split = str.Split('`');
 						// str中字符格式为：203.0.113.6`21`ftpuser`ftppassword
 						ip.Text=split[0]; 
 						port.Text=split[1]; 
@@ -74,15 +70,15 @@ namespace Webdisk
 			//团队的驱动器
 			if (Request["id"] == null)  // 没有团队ID，则为默认ftp设置
 			{
-				dal2.ExeSql("update plugin set config='" + ip.Text.Replace("'","''") + "`" + port.Text.Replace("'","''") + "`" + username.Text.Replace("'","''") + "`" + password.Text.Replace("'","''") + "' where page='admin_plugin_ftpupload.aspx'");
+				ftp.ExeSql("update plugin set config='" + ip.Text.Replace("'","''") + "`" + port.Text.Replace("'","''") + "`" + username.Text.Replace("'","''") + "`" + password.Text.Replace("'","''") + "' where page='admin_plugin_ftpupload.aspx'");
 				if (Cache["GetConfigFtpupload"] != null)    //清除缓存预上传插件配置状态数据
 					Cache.Remove("GetConfigFtpupload");
 			}
 			else
 			{
-				dal2.ExeSql("update team set ftpconfig='" + ip.Text.Replace("'","''") + "`" + port.Text.Replace("'","''") + "`" + username.Text.Replace("'","''") + "`" + password.Text.Replace("'","''") + "' where team='" + Request["id"].ToString().Replace("'","''") + "'");
-				if (Cache["GetConfigTeam"+Request["id"].ToString()] != null)    //清除缓存预团队上传插件配置状态数据
-					Cache.Remove("GetConfigTeam"+Request["id"].ToString());
+				ftp.ExeSql("update team set ftpconfig='" + ip.Text.Replace("'","''") + "`" + port.Text.Replace("'","''") + "`" + username.Text.Replace("'","''") + "`" + password.Text.Replace("'","''") + "' where team='" + Request["id"].Replace("'","''") + "'");
+				if (Cache["GetConfigTeam"+Request["id"]] != null)    //清除缓存预团队上传插件配置状态数据
+					Cache.Remove("GetConfigTeam"+Request["id"]);
 			}
 
 			Tools.info("保存成功！",0,"");

@@ -28,10 +28,10 @@ namespace Webdisk
 			// 注册Ajax
 			AjaxPro.Utility.RegisterTypeForAjax(typeof(ftpupload));
 			
-			Ftp ftp2 = new Ftp() ;
+			Ftp ftp = new Ftp() ;
 			// 获取页面传来的cookie值
 			Webdisk.DAL.User.GetLoginInfo();
-			Webdisk.DAL.User user1 = new Webdisk.DAL.User() ;
+			Webdisk.DAL.User user = new Webdisk.DAL.User() ;
 			string username = Session["username"].ToString();
 			if(Request.Cookies["outcook"] == null || Request.Cookies["outcook"].Value == "")
 			{
@@ -43,7 +43,7 @@ namespace Webdisk
 				}
 			}		
 			if (Request.QueryString["out"]!=null)
-				outstr="?out="+Request.QueryString["out"].ToString();
+				outstr="?out="+Request.QueryString["out"];
 			if (Session["path"]!=null && Session["maxsize"]!=null)
 			{
 				txtpath.Text=Session["path"].ToString();
@@ -71,22 +71,18 @@ namespace Webdisk
 
 			
 			
-			DataRow dr = user1.GetUserShow(username);
+			DataRow dr = user.GetUserShow(username);
 			if( dr["team"].ToString() == "")
 			{
-				string str = ftp2.GetConfig();
-				string strconfig="`";
-				char[] delimiter = strconfig.ToCharArray();
-				string[] split = str.Split(delimiter);
+				string str = ftp.GetConfig();
+				string[] split = str.Split('`');
 
 				enStr = AES.Enc(split[0] + "|" + split[1] + "|" + split[2] + "|" + split[3] + "|/" + username + txtpath.Text  + "|" + Session["maxsize"].ToString() + "|" + Srck + "|" + Str , "YOUR_AES_KEY",128);
 			}
 			else 
 			{
-				string str = ftp2.GetConfigTeam(dr["team"].ToString());
-				string strconfig="`";
-				char[] delimiter = strconfig.ToCharArray();
-				string[] split = str.Split(delimiter);
+				string str = ftp.GetConfigTeam(dr["team"].ToString());
+				string[] split = str.Split('`');
 
 				enStr = AES.Enc(split[0] + "|" + split[1] + "|" + split[2] + "|" + split[3] + "|/" + username + txtpath.Text  + "|" + Session["maxsize"].ToString() + "|" + Srck + "|" + Str , "YOUR_AES_KEY",128);
 			}
@@ -159,16 +155,16 @@ namespace Webdisk
 					//修改使用的容量
 					{
 						long Lengths= IOTools.CountLength(Webdisk.DAL.Other.GetPath(username));
-						Webdisk.Model.reg user1=new Webdisk.Model.reg();
-						user1.Name=username;
-						user1.Spacetotal=Convert.ToInt32(Lengths/1024/1024);
-						user.UpdateSize(user1);
+						Webdisk.Model.reg regModel=new Webdisk.Model.reg();
+						regModel.Name=username;
+						regModel.Spacetotal=Convert.ToInt32(Lengths/1024/1024);
+						user.UpdateSize(regModel);
 					}
 				}
 				else
 				{
 					int PEnd=path.IndexOf("/");
-					string User=path.Substring(0,PEnd);  //共享目录的个人名字
+					string shareOwner=path.Substring(0,PEnd);  //共享目录的个人名字
 					
 					if(isFile)
 					{
@@ -182,24 +178,24 @@ namespace Webdisk
 						FileInfo fi = new FileInfo(fullPath) ;
 						
 						if(System.Web.HttpContext.Current.Session["username"] != null)
-							fo.AddFile(User,linkPath,fName,fi.Length,System.Web.HttpContext.Current.Session["username"].ToString(),"",false);
+							fo.AddFile(shareOwner,linkPath,fName,fi.Length,System.Web.HttpContext.Current.Session["username"].ToString(),"",false);
                         else
-							fo.AddFile(User,linkPath,fName,fi.Length,"","",false);
+							fo.AddFile(shareOwner,linkPath,fName,fi.Length,"","",false);
 					}
 					else
 					{
-						if(fo.IsExistDir1(User,path+fName)==false)
-							user.ExeSql("insert into AllPath (UserName,Postion,DirName,LastTime,Root,Kind,isdel) values ('" + User.Replace("'","''") + "','" + path.Replace("'","''") + "','" + (fName ?? "").Replace("'","''") + "'," 
+						if(fo.IsExistDir1(shareOwner,path+fName)==false)
+							user.ExeSql("insert into AllPath (UserName,Postion,DirName,LastTime,Root,Kind,isdel) values ('" + shareOwner.Replace("'","''") + "','" + path.Replace("'","''") + "','" + (fName ?? "").Replace("'","''") + "'," 
 								+ SQLHelperSQL.odate(DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss")) +	",'1',0,'')");
-						fo.readpath(User,path);
+						fo.readpath(shareOwner,path);
 					}
 					//修改使用的容量
 					{
-						long Lengths= IOTools.CountLength(Webdisk.DAL.Other.GetPath(User));
-						Webdisk.Model.reg user1=new Webdisk.Model.reg();
-						user1.Name=User;
-						user1.Spacetotal=Convert.ToInt32(Lengths/1024/1024);
-						user.UpdateSize(user1);
+						long Lengths= IOTools.CountLength(Webdisk.DAL.Other.GetPath(shareOwner));
+						Webdisk.Model.reg regModel=new Webdisk.Model.reg();
+						regModel.Name=shareOwner;
+						regModel.Spacetotal=Convert.ToInt32(Lengths/1024/1024);
+						user.UpdateSize(regModel);
 					}
 				}
 				//清除相关的缓存

@@ -140,12 +140,12 @@ namespace Webdisk
 		private void InitializeComponent()
 		{
 			this.UpBtn.Click += new System.Web.UI.ImageClickEventHandler(this.BtnUp_Click);
-			this.GoRoot.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton5_Click);
-			this.RefreshBtn.Click += new System.Web.UI.ImageClickEventHandler(this.btn_InfoSearch_Click);
+			this.GoRoot.Click += new System.Web.UI.ImageClickEventHandler(this.GoRoot_Click);
+			this.RefreshBtn.Click += new System.Web.UI.ImageClickEventHandler(this.RefreshBtn_Click);
 			this.newdir.Click += new System.Web.UI.ImageClickEventHandler(this.newdir_Click);
 			this.del.Click += new System.Web.UI.ImageClickEventHandler(this.btn_InfoDel_Click);
-			this.cut.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton3_Click);
-			this.copy.Click += new System.Web.UI.ImageClickEventHandler(this.ImageButton2_Click);
+			this.cut.Click += new System.Web.UI.ImageClickEventHandler(this.cut_Click);
+			this.copy.Click += new System.Web.UI.ImageClickEventHandler(this.copy_Click);
 			this.pas.Click += new System.Web.UI.ImageClickEventHandler(this.ImageContentPaste_Click);
 			this.zip.Click += new System.Web.UI.ImageClickEventHandler(this.zip_Click);
 			this.unzip.Click += new System.Web.UI.ImageClickEventHandler(this.zipAway_Click);

@@ -15,7 +15,7 @@ namespace Webdisk
 {
     public partial class ContentPane : System.Web.UI.Page
     {
-        private void ImageButton5_Click(object sender, ImageClickEventArgs e)
+        private void GoRoot_Click(object sender, ImageClickEventArgs e)
         {
             Server.Transfer("ContentPane.aspx?Path=/");
         }
@@ -25,7 +25,7 @@ namespace Webdisk
             Server.Transfer("ContentPane.aspx?Path=" + Server.UrlEncode(IOTools.getParentDirectory(this.path1)));
         }
 
-        private void btn_InfoSearch_Click(object sender, ImageClickEventArgs e)
+        private void RefreshBtn_Click(object sender, ImageClickEventArgs e)
         {
             Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
@@ -74,32 +74,30 @@ namespace Webdisk
                 }
             }
 
-            string text1 = ",";
-            char[] chArray1 = text1.ToCharArray();
-            this.data = this.HdnSelectedValues.Value.Split(chArray1);
+            this.data = this.HdnSelectedValues.Value.Split(',');
             if (Array.FindIndex(this.data, 1, entry => !IsInCurrentFolder(entry)) != -1)
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
                 Response.End();
             }
-            for (int num1 = 1; num1 <= (this.data.Length - 1); num1++)
+            for (int index = 1; index <= (this.data.Length - 1); index++)
             {
-                string text2;
-                long num2;
-                if (this.data[num1].StartsWith("/"))
+                string fullPath;
+                long usedSize;
+                if (this.data[index].StartsWith("/"))
                 {
-                    text2 = this.ViewState["my"].ToString() + this.data[num1];
+                    fullPath = this.ViewState["my"].ToString() + this.data[index];
                 }
                 else
                 {
-                    text2 = this.data[num1];
+                    fullPath = this.data[index];
                 }
                 //条目所在目录在 AllPath 中的位置（搜索结果可在子目录中）
-                string postion = this.ViewState["path1"].ToString() + this.data[num1].Substring(path1.Length, this.data[num1].TrimEnd('/').LastIndexOf("/") + 1 - path1.Length);
+                string postion = this.ViewState["path1"].ToString() + this.data[index].Substring(path1.Length, this.data[index].TrimEnd('/').LastIndexOf("/") + 1 - path1.Length);
 
-                if (this.data[num1].EndsWith("/"))
+                if (this.data[index].EndsWith("/"))
                 {
-                    string dirName = data[num1].Substring(0, data[num1].Length - 1);
+                    string dirName = data[index].Substring(0, data[index].Length - 1);
                     string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
                     this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
 
@@ -107,7 +105,7 @@ namespace Webdisk
                     this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion like '" + (postion + shortName).Replace("'", "''") + "/%'");
                     try
                     {
-                        Directory.Delete(Other.GetPath(text2), true);
+                        Directory.Delete(Other.GetPath(fullPath), true);
                     }
                     catch (System.IO.IOException er)
                     {
@@ -115,14 +113,14 @@ namespace Webdisk
                 }
                 else
                 {
-                    string fileName = data[num1].Substring(data[num1].LastIndexOf("/") + 1, data[num1].Length - (data[num1].LastIndexOf("/") + 1));
+                    string fileName = data[index].Substring(data[index].LastIndexOf("/") + 1, data[index].Length - (data[index].LastIndexOf("/") + 1));
                     this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
 
-                    if (File.Exists(Other.GetPath(text2)))
+                    if (File.Exists(Other.GetPath(fullPath)))
                     {
                         try
                         {
-                            File.Delete(Other.GetPath(text2));
+                            File.Delete(Other.GetPath(fullPath));
                         }
                         catch (System.IO.IOException er)
                         {
@@ -131,16 +129,16 @@ namespace Webdisk
                     }
                 }
 
-                num2 = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
+                usedSize = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
                 Model.reg myreg = new Model.reg();
                 myreg.Name = this.ViewState["username"].ToString();
-                myreg.Spacetotal = System.Convert.ToInt32(num2 / 1024 / 1024);
+                myreg.Spacetotal = System.Convert.ToInt32(usedSize / 1024 / 1024);
                 this.order.UpdateSize(myreg);
             }
             Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
-        private void ImageButton2_Click(object sender, ImageClickEventArgs e)
+        private void copy_Click(object sender, ImageClickEventArgs e)
         {
             if (this.HdnSelectedValues.Value == "")
             {
@@ -149,17 +147,15 @@ namespace Webdisk
             }
             else
             {
-                string text1 = ",";
-                char[] chArray1 = text1.ToCharArray();
-                string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+                string[] array = this.HdnSelectedValues.Value.Split(',');
                 if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
                 {
                     Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized2"), true);
                     return;
                 }
-                for (int num1 = 1; num1 <= (array.Length - 1); num1++)
+                for (int index = 1; index <= (array.Length - 1); index++)
                 {
-                    this.Session["a" + num1.ToString()] = array[num1].ToString();
+                    this.Session["a" + index.ToString()] = array[index];
                 }
                 this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
                 this.Session["seltype"] = "2";
@@ -167,7 +163,7 @@ namespace Webdisk
             Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }
 
-        private void ImageButton3_Click(object sender, ImageClickEventArgs e)
+        private void cut_Click(object sender, ImageClickEventArgs e)
         {
             if (path1.Substring(0, 1) != "/")
             {
@@ -192,17 +188,15 @@ namespace Webdisk
                 Server.Transfer("message_info2.aspx?info=" + xml.GetStr("ContentPane/cut"), true);
                 return;
             }
-            string text1 = ",";
-            char[] chArray1 = text1.ToCharArray();
-            string[] array = this.HdnSelectedValues.Value.Split(chArray1);
+            string[] array = this.HdnSelectedValues.Value.Split(',');
             if (Array.FindIndex(array, 1, entry => !IsInCurrentFolder(entry)) != -1)
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized9"), true);
                 return;
             }
-            for (int num1 = 1; num1 <= (array.Length - 1); num1++)
+            for (int index = 1; index <= (array.Length - 1); index++)
             {
-                this.Session["a" + num1.ToString()] = array[num1].ToString();
+                this.Session["a" + index.ToString()] = array[index];
             }
             this.Session["selcount"] = System.Convert.ToString(array.Length - 1);
             this.Session["seltype"] = "1";

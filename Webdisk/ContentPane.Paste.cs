@@ -51,7 +51,7 @@ namespace Webdisk
         {
           for (int index = 1; index <= Convert.ToInt16(Session["selcount"]); ++index)
           {
-            string item = Session["a" + (object) index].ToString();
+            string item = Session["a" + index].ToString();
             int last = item.Length - 1;
             int slash = item.LastIndexOf("/", item.Length - 1, last);
             if (slash == item.Length - 1)
@@ -148,9 +148,9 @@ namespace Webdisk
                   order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
               }
             }
-            Session["a" + (object) index] = (object) "";
+            Session["a" + index] = "";
           }
-          Session["selcount"] = (object) "0";
+          Session["selcount"] = "0";
           if (Session["srcpath"] != null && base.Cache[Session["srcpath"].ToString()] != null)
             base.Cache.Remove(Session["srcpath"].ToString());
           if (Session["srcpath"] != null && base.Cache[Session["srcpath"].ToString() + "tu"] != null)
@@ -160,7 +160,7 @@ namespace Webdisk
         {
           for (int index = 1; index <= Convert.ToInt16(Session["selcount"]); ++index)
           {
-            string item = Session["a" + (object) index].ToString();
+            string item = Session["a" + index].ToString();
             int last = item.Length - 1;
             int slash = item.LastIndexOf("/", item.Length - 1, last);
             if (slash == item.Length - 1)

@@ -22,13 +22,11 @@ namespace Webdisk
             if (HdnSelectedValues.Value != "")
             {
                
-                string t = ",";
-                char[] ch = t.ToCharArray();
-                temp = HdnSelectedValues.Value.Split(ch);
+                temp = HdnSelectedValues.Value.Split(',');
                 Session["sharecount"] = Convert.ToString(temp.Length - 1);
                 for (int i = 1; i <= (temp.Length - 1); i++)
                 {
-                    Session["s" + i.ToString()] = temp[i].ToString();
+                    Session["s" + i.ToString()] = temp[i];
                 }
             }
             else
@@ -60,13 +58,11 @@ namespace Webdisk
         private void code_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
             string[] temp = null;
-            string t = ",";
-            char[] ch = t.ToCharArray();
-            temp = HdnSelectedValues.Value.Split(ch);
+            temp = HdnSelectedValues.Value.Split(',');
             Session["sharecount"] = Convert.ToString(temp.Length - 1);
             for (int i = 1; i <= (temp.Length - 1); i++)
             {
-                Session["s" + i.ToString()] = temp[i].ToString();
+                Session["s" + i.ToString()] = temp[i];
             }
 
             Server.Transfer("code.aspx?path=" + Server.UrlEncode(path1));       
@@ -77,13 +73,11 @@ namespace Webdisk
         private void send_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
             string[] temp = null;
-            string t = ",";
-            char[] ch = t.ToCharArray();
-            temp = HdnSelectedValues.Value.Split(ch);
+            temp = HdnSelectedValues.Value.Split(',');
             Session["sharecount"] = Convert.ToString(temp.Length - 1);
             for (int i = 1; i <= (temp.Length - 1); i++)
             {
-                Session["s" + i.ToString()] = temp[i].ToString();
+                Session["s" + i.ToString()] = temp[i];
             }
             Server.Transfer("send.aspx?path=" + Server.UrlEncode(path1));  
         }
@@ -168,9 +162,7 @@ namespace Webdisk
 
             string tempfiles = "";
             string[] temp = null;
-            string t = ",";
-            char[] ch = t.ToCharArray();
-            temp = HdnSelectedValues.Value.Split(ch);
+            temp = HdnSelectedValues.Value.Split(',');
             //根据共享文件管理器限制重设压缩路径
             for (int i = 1; i <= (temp.Length - 1); i++)
             {
@@ -178,12 +170,12 @@ namespace Webdisk
                 {
                     continue;
                 }
-                temp[i] = temp[i].ToString().Remove(0, path1.Length);
-                if (temp[i].ToString().EndsWith("/"))
+                temp[i] = temp[i].Remove(0, path1.Length);
+                if (temp[i].EndsWith("/"))
                 {
                     temp[i] = temp[i].Remove(temp[i].Length - 1, 1);
                 }
-                tempfiles = tempfiles + temp[i].ToString() + "^";
+                tempfiles = tempfiles + temp[i] + "^";
             }
 
             if (tempfiles != "")
@@ -269,9 +261,7 @@ namespace Webdisk
             }
 
             string[] temp = null;
-            string t = ",";
-            char[] ch = t.ToCharArray();
-            temp = HdnSelectedValues.Value.Split(ch);
+            temp = HdnSelectedValues.Value.Split(',');
 
             Zip Zip2 = new Zip();
             Zip2.ServerDir = Other.GetPath(path);
@@ -283,16 +273,16 @@ namespace Webdisk
                 {
                     continue;
                 }
-                temp[i] = temp[i].ToString().Remove(0, path1.Length);//根据共享文件管理器限制重设解压路径
-                if (temp[i].ToString().EndsWith(".zip"))
+                temp[i] = temp[i].Remove(0, path1.Length);//根据共享文件管理器限制重设解压路径
+                if (temp[i].EndsWith(".zip"))
                 {
                     if (Webdisk.DAL.Config.Uploadmode == "1")
                     {
-                        strdir = Zip2.UnZipFile(temp[i].ToString(), "1", Webdisk.DAL.Config.NoType);
+                        strdir = Zip2.UnZipFile(temp[i], "1", Webdisk.DAL.Config.NoType);
                     }
                     else
                     {
-                        strdir = Zip2.UnZipFile(temp[i].ToString(), "2", Webdisk.DAL.Config.AllowType);
+                        strdir = Zip2.UnZipFile(temp[i], "2", Webdisk.DAL.Config.AllowType);
                     }
 
                 }
@@ -407,7 +397,7 @@ namespace Webdisk
         {
             if (FileSize != 1111111111)
             {
-                long n = Convert.ToInt64(FileSize);
+                long n = FileSize;
                 if (n <= 1024)
                 {
                     return n + " Byte";

@@ -23,7 +23,7 @@ namespace Webdisk
         {
             __dr = __dt.NewRow();
             string text = "";
-            text = HttpUtility.HtmlEncode(myfile.Name.ToString());
+            text = HttpUtility.HtmlEncode(myfile.Name);
             string extension;
             if (myfile.Extension != "")
             {
@@ -71,18 +71,18 @@ namespace Webdisk
             __dr["update"] = myfile.LastWriteTime.ToString();
             string linkHtml = "";
             string param = "";
-            string htmlName = HttpUtility.HtmlEncode(myfile.Name.ToString());
-            string urlName = QueryPart(myfile.Name.ToString());
+            string htmlName = HttpUtility.HtmlEncode(myfile.Name);
+            string urlName = QueryPart(myfile.Name);
 
             if (extension != "" && Webdisk.DAL.Config.Editfiletype.IndexOf(extension, 0, Webdisk.DAL.Config.Editfiletype.Length) >= 0)
             {
                 if (extension == "doc" || extension == "xls")
                 {
-                    linkHtml = "<a href='editoffice.aspx?file=" + QueryPart(path + myfile.Name.ToString()) + "&path=" + QueryPart(path) + "' title='" + xml.GetStr("ContentPane/Edito") + " " + htmlName + " '><img src='pics/edit.gif' border=0></a>";
+                    linkHtml = "<a href='editoffice.aspx?file=" + QueryPart(path + myfile.Name) + "&path=" + QueryPart(path) + "' title='" + xml.GetStr("ContentPane/Edito") + " " + htmlName + " '><img src='pics/edit.gif' border=0></a>";
                 }
                 else
                 {
-                    linkHtml = "<a href='editfile.aspx?file=" + QueryPart(path + myfile.Name.ToString()) + "&path=" + QueryPart(path) + "' title='" + xml.GetStr("ContentPane/Edit") + " " + htmlName + " '><img src='pics/edit.gif' border=0></a>";
+                    linkHtml = "<a href='editfile.aspx?file=" + QueryPart(path + myfile.Name) + "&path=" + QueryPart(path) + "' title='" + xml.GetStr("ContentPane/Edit") + " " + htmlName + " '><img src='pics/edit.gif' border=0></a>";
                 }
             }
 
@@ -95,11 +95,11 @@ namespace Webdisk
             if (extension != "" && Webdisk.DAL.Config.Playfiletype.IndexOf(extension, 0, Webdisk.DAL.Config.Playfiletype.Length) >= 0)
             {
                 string showType;
-                if (myfile.Extension.ToString() == ".swf")
+                if (myfile.Extension == ".swf")
                 {
                     showType = "3";
                 }
-                else if (myfile.Extension.ToString().StartsWith(".rm"))
+                else if (myfile.Extension.StartsWith(".rm"))
                 {
                     showType = "5";
                 }
@@ -107,58 +107,58 @@ namespace Webdisk
                 {
                     showType = "2";
                 }
-                linkHtml = "<a href='show.aspx?type=" + showType + "&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' title='" + xml.GetStr("ContentPane/multimedia") + " " + htmlName + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
+                linkHtml = "<a href='show.aspx?type=" + showType + "&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' title='" + xml.GetStr("ContentPane/multimedia") + " " + htmlName + " ' target='_blank'><img src='pics/music.gif' border=0></a>";
             }
             else if (extension != "" && Webdisk.DAL.Config.Picfiletype.IndexOf(extension, 0, Webdisk.DAL.Config.Picfiletype.Length) >= 0)
             {
-                linkHtml = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target='_blank' title='" + xml.GetStr("ContentPane/seeimage") + " " + htmlName + " '><img src='pics/gif.gif' border=0></a>";
+                linkHtml = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target='_blank' title='" + xml.GetStr("ContentPane/seeimage") + " " + htmlName + " '><img src='pics/gif.gif' border=0></a>";
                 if (base.Request.Cookies["showtype3"].Value == "0")
                 {
-                    param = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "') onmouseout=show(this.tips,0)  tips='" + htmlName + "'";
+                    param = " onmousemove=show(this.tips,1,'ContentPane.aspx?see=1&down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "') onmouseout=show(this.tips,0)  tips='" + htmlName + "'";
                 }
             }
 
-            bool flag = true;
+            bool needsDownloadLink = true;
             if (extension == "url")
             {
-                StreamReader reader = new StreamReader(Webdisk.DAL.Other.GetPath(prefix + path + myfile.Name.ToString()), System.Text.Encoding.GetEncoding(xml.GetCode()));
-                string str5 = reader.ReadToEnd().ToString();
-                if (str5.IndexOf("URL=") > 0)
+                StreamReader reader = new StreamReader(Webdisk.DAL.Other.GetPath(prefix + path + myfile.Name), System.Text.Encoding.GetEncoding(xml.GetCode()));
+                string content = reader.ReadToEnd();
+                if (content.IndexOf("URL=") > 0)
                 {
-                    string shortcut = ShortcutUrl(str5);
+                    string shortcut = ShortcutUrl(content);
                     if (shortcut != null)
                     {
                         text = "<a href=\"" + HttpUtility.HtmlAttributeEncode(shortcut) + "\" target=_blank>" + text + "</a>";
-                        flag = false;
+                        needsDownloadLink = false;
                     }
                 }
                 reader.Close();
             }
 
-            if (flag)
+            if (needsDownloadLink)
             {
                 string download = "";
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    text = "<a" + param + " href='ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'>" + text + "</a>";
-                    download = "ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key);
+                    text = "<a" + param + " href='ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'>" + text + "</a>";
+                    download = "ContentPane.aspx?down=ok&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key);
                 }
                 else
                 {
-                    text = "<a" + param + " href=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name.ToString()) + "\" target=_blank>" + text + "</a>";
-                    download = Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name.ToString());
+                    text = "<a" + param + " href=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name) + "\" target=_blank>" + text + "</a>";
+                    download = Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name);
                 }
 
                 string playUrl = "";
                 string param2 = "";
                 string param3 = "";
-                bool flag2 = false;
+                bool linksetStarted = false;
                 bool flag3 = false;
                 for (int i = 0; i < __ds.Tables[0].Rows.Count; i++)
                 {
                     flag3 = false;
                     DataRow media = __ds.Tables[0].Rows[i];
-                    if (System.Convert.ToString("," + media["type"].ToString() + ",").IndexOf(extension) == -1 && media["type"].ToString() != "")
+                    if (("," + media["type"].ToString() + ",").IndexOf(extension) == -1 && media["type"].ToString() != "")
                     {
                         continue;
                     }
@@ -180,10 +180,10 @@ namespace Webdisk
                         param3 = " onclick=\"javascript:std_playUrl(\\'" + playUrl + "\\',\\'\\');\"";
                     }
 
-                    if (!flag2)
+                    if (!linksetStarted)
                     {
                         currstring = currstring + "linkset[" + currint + "]='<a href=# " + param3 + ">" + media["title"].ToString() + "</a>'" + "\r\n";
-                        flag2 = true;
+                        linksetStarted = true;
                     }
                     else
                     {
@@ -208,44 +208,44 @@ namespace Webdisk
 
             if (base.Request.Cookies["showtype3"].Value == "1")
             {
-                System.Drawing.Image image = System.Drawing.Image.FromFile(Webdisk.DAL.Other.GetPath(prefix + path + myfile.Name.ToString()));
-                string str = "";
-                string str3 = "";
+                System.Drawing.Image image = System.Drawing.Image.FromFile(Webdisk.DAL.Other.GetPath(prefix + path + myfile.Name));
+                string widthAttr = "";
+                string heightAttr = "";
                 if (image.Width > image.Height)
                 {
                     if (image.Width > 100)
                     {
-                        str = " width=100";
+                        widthAttr = " width=100";
                     }
                     else
                     {
-                        str = " width=" + image.Width.ToString();
+                        widthAttr = " width=" + image.Width.ToString();
                     }
                 }
                 else if (image.Height > 100)
                 {
-                    str3 = " height=100";
+                    heightAttr = " height=100";
                 }
                 else
                 {
-                    str3 = " height=" + image.Height.ToString();
+                    heightAttr = " height=" + image.Height.ToString();
                 }
                 image.Dispose();
 
                 if (Webdisk.DAL.Config.Downmode == "1")
                 {
-                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target=_blank><img src='ContentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "' target=_blank><img src='ContentPane.aspx?down=ok&see=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "&GUID=" + Webdisk.DBUtility.Tools.Encrypt(this.ViewState["my"].ToString(), Webdisk.DBUtility.Tools.Key) + "'" + widthAttr + heightAttr + " border=0></a>";
                 }
                 else
                 {
-                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name.ToString()) + "' target=_blank><img src=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name.ToString()) + "\"" + str + str3 + " border=0></a>";
+                    __dr["link"] = "<a href='show.aspx?type=1&filename=" + urlName + "&filepath=" + QueryPart(prefix + path + myfile.Name) + "' target=_blank><img src=\"" + Webdisk.DAL.Config.Userpath + PathPart(prefix + path + myfile.Name) + "\"" + widthAttr + heightAttr + " border=0></a>";
                 }
                 __dr["newname"] = text;
             }
 
-            __dr["rename"] = "<a href='rename.aspx?path=" + QueryPart(path) + "&Folder=File&name=" + urlName + "&name2=" + QueryPart(path + myfile.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/Rename") + htmlName + "'><img src='pics/rename.gif' border=0></a>";
+            __dr["rename"] = "<a href='rename.aspx?path=" + QueryPart(path) + "&Folder=File&name=" + urlName + "&name2=" + QueryPart(path + myfile.Name) + "' title='" + xml.GetStr("ContentPane/Rename") + htmlName + "'><img src='pics/rename.gif' border=0></a>";
 
-            if (!allpath.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2"))
+            if (!allpath.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.Replace("'", ""), "2"))
             {
                 __dr["note"] = "";
             }
@@ -253,8 +253,8 @@ namespace Webdisk
             {
                 __dr["note"] = "<a href='note.aspx?path=" + QueryPart(this.ViewState["path1"].ToString()) + "&filename=" + urlName + "' title='" + xml.GetStr("ContentPane/addcomments") + htmlName + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }
-            __dr["name"] = text + linkHtml + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.ToString().Replace("'", ""), "2");
-            __dr["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path + myfile.Name.ToString()) + "'>";
+            __dr["name"] = text + linkHtml + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), myfile.Name.Replace("'", ""), "2");
+            __dr["checked"] = "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + HttpUtility.HtmlEncode(path + myfile.Name) + "'>";
             __dt.Rows.Add(__dr);
         }
 

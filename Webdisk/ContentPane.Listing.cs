@@ -57,18 +57,18 @@ namespace Webdisk
                     searchDir(dirpath + di1.Name + "/");
             }
 
-            FileInfo[] fi = dir.GetFiles();
-            for (int j = 0; j < fi.Length; j++)
+            FileInfo[] files = dir.GetFiles();
+            for (int j = 0; j < files.Length; j++)
             {
-                FileInfo di = fi[j];
-                if ((Request.Form["txtname"].ToString() != "" && di.Name.IndexOf(Request.Form["txtname"].ToString()) != -1)
-                    || (Request.Form["txttime1"].ToString() != "" && di.LastWriteTime >= Convert.ToDateTime(Request.Form["txttime1"].ToString()))
-                    || (Request.Form["txttime2"].ToString() != "" && di.LastWriteTime <= Convert.ToDateTime(Request.Form["txttime2"].ToString()))
-                    || (Request.Form["txtsize1"].ToString() != "" && (di.Length / 1024) >= Convert.ToInt32(Request.Form["txtsize1"].ToString()))
-                    || (Request.Form["txtsize2"].ToString() != "" && (di.Length / 1024) <= Convert.ToInt32(Request.Form["txtsize2"].ToString()))
-                    || (Request.Form["txttype"].ToString() != "" && di.Extension.TrimStart('.').IndexOf(Request.Form["txttype"].ToString()) != -1))
+                FileInfo fileInfo = files[j];
+                if ((Request.Form["txtname"].ToString() != "" && fileInfo.Name.IndexOf(Request.Form["txtname"].ToString()) != -1)
+                    || (Request.Form["txttime1"].ToString() != "" && fileInfo.LastWriteTime >= Convert.ToDateTime(Request.Form["txttime1"].ToString()))
+                    || (Request.Form["txttime2"].ToString() != "" && fileInfo.LastWriteTime <= Convert.ToDateTime(Request.Form["txttime2"].ToString()))
+                    || (Request.Form["txtsize1"].ToString() != "" && (fileInfo.Length / 1024) >= Convert.ToInt32(Request.Form["txtsize1"].ToString()))
+                    || (Request.Form["txtsize2"].ToString() != "" && (fileInfo.Length / 1024) <= Convert.ToInt32(Request.Form["txtsize2"].ToString()))
+                    || (Request.Form["txttype"].ToString() != "" && fileInfo.Extension.TrimStart('.').IndexOf(Request.Form["txttype"].ToString()) != -1))
                 {
-                    DataBind(di, dirpath);
+                    DataBind(fileInfo, dirpath);
                 }
             }
         }
@@ -252,7 +252,7 @@ namespace Webdisk
         {
             __dr = __dt.NewRow();
 
-            Allpath share = allpath.GetDirShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "");
+            Allpath share = allpath.GetDirShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.Replace("'", ""), "");
             if (share != null && share.Share != "0" && share.Share != "")
             {
                 __dr["pic"] = "<img src=pics/shared.GIF>";
@@ -264,42 +264,42 @@ namespace Webdisk
 
             if (share != null && share.OpenPass != "" && share.Share != "0" && share.Share != "" && !path1.StartsWith("/"))
             {
-                __dr["name"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
+                __dr["name"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name) + "/&dir=" + Server.UrlEncode(di.Name) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/&pass='+arr;>" + Server.UrlEncode(di.Name) + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.Replace("'", ""), "1");
                 if (Request.Cookies["showtype3"].Value == "1")
                 {
-                    __dr["link"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;><img src='pics/folderother.gif' border=0></a>";
-                    __dr["newname"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&dir=" + Server.UrlEncode(di.Name.ToString()) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/&pass='+arr;>" + Server.UrlEncode(di.Name.ToString()) + "</a>";
+                    __dr["link"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name) + "/&dir=" + Server.UrlEncode(di.Name) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/&pass='+arr;><img src='pics/folderother.gif' border=0></a>";
+                    __dr["newname"] = "<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path=" + Server.UrlEncode(dirpath + di.Name) + "/&dir=" + Server.UrlEncode(di.Name) + "', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/&pass='+arr;>" + Server.UrlEncode(di.Name) + "</a>";
                 }
             }
             else
             {
-                __dr["name"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.ToString().Replace("'", ""), "1");
+                __dr["name"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/'>" + di.Name + "</a>" + allpath.GetFileNoteInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(), di.Name.Replace("'", ""), "1");
                 if (Request.Cookies["showtype3"].Value == "1")
                 {
-                    __dr["link"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'><img src='pics/folderother.gif' border=0></a>";
-                    __dr["newname"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name.ToString()) + "/'>" + di.Name.ToString() + "</a>";
+                    __dr["link"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/'><img src='pics/folderother.gif' border=0></a>";
+                    __dr["newname"] = "<a href='ContentPane.aspx?Path=" + Server.UrlEncode(dirpath + di.Name) + "/'>" + di.Name + "</a>";
                 }
             }
 
             __dr["rename"] =
                 "<a href='rename.aspx?path=" + Server.UrlEncode(dirpath) +
-                "&Folder=Folder&name=" + Server.UrlEncode(di.Name.ToString()) + "&name2=" +
-                Server.UrlEncode(dirpath + di.Name.ToString()) + "/' title=" + xml.GetStr("ContentPane/Rename") +
-                "" + di.Name.ToString() + "><img src='pics/rename.gif' border=0></a>";
+                "&Folder=Folder&name=" + Server.UrlEncode(di.Name) + "&name2=" +
+                Server.UrlEncode(dirpath + di.Name) + "/' title=" + xml.GetStr("ContentPane/Rename") +
+                "" + di.Name + "><img src='pics/rename.gif' border=0></a>";
             __dr["checked"] =
                 "<input type=checkbox name=checkbox id=chkSelect onClick='AddRemoveValues(this)' value='" + dirpath +
-                di.Name.ToString() +
+                di.Name +
                 "/'>";
             __dr["size"] = "1111111111";
             __dr["update"] = di.LastWriteTime.ToString();
 
             if (allpath.GetFileShareInfo(this.ViewState["username"].ToString(), this.ViewState["path1"].ToString(),
-                di.Name.ToString().Replace("'", ""), "1"))
+                di.Name.Replace("'", ""), "1"))
             {
                 __dr["note"] =
                     "<a href='note.aspx?path=" + Server.UrlEncode(this.ViewState["path1"].ToString()) + "&dirname=" +
-                    Server.UrlEncode(di.Name.ToString()) + "' title='" + xml.GetStr("ContentPane/addcomments") +
-                    di.Name.ToString() + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
+                    Server.UrlEncode(di.Name) + "' title='" + xml.GetStr("ContentPane/addcomments") +
+                    di.Name + "' target=_blank><img src=pics/icon_edit.gif border=0></a>";
             }
             else
             {

@@ -70,7 +70,7 @@ namespace Webdisk
 					string filePath=Tools.SqlFilter(Request["filePath"].ToString());
 					filePath=filePath.Replace("..","");
 					string fileUser=filePath;
-					int slashIndex=fileUser.IndexOf("/",0,fileUser.ToString().Length-1);
+					int slashIndex=fileUser.IndexOf("/",0,fileUser.Length-1);
 					fileUser=fileUser.Substring(0,slashIndex);
 					DataRow userRow=order.GetUserShow(fileUser);
 					//来源网址检查
@@ -525,7 +525,7 @@ namespace Webdisk
 						if (data[3]!=null && data[4]!=null && data[5]!=null)
 						{
 							string oldPath;
-							if (Tools.SqlFilter(data[4].ToString()).StartsWith("/"))
+							if (Tools.SqlFilter(data[4]).StartsWith("/"))
 							{
 								oldPath=this.ViewState["username"].ToString()+Tools.SqlFilter(data[4]);
 							}
@@ -549,7 +549,7 @@ namespace Webdisk
 								order.ExeSql("update AllPath set FileName='"+Tools.SqlFilter(data[5]).Trim()+extension+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and FileName='"+oldName+"'");
 								IOTools.renameFile(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5]).Trim(),path1);
 							}
-							else if (Tools.SqlFilter(data[3].ToString())=="Folder")
+							else if (Tools.SqlFilter(data[3])=="Folder")
 							{
 								if (Tools.FilterStrDir(data[5])!=data[5])
 								{
@@ -559,7 +559,7 @@ namespace Webdisk
 								order.ExeSql("update AllPath set DirName='"+Tools.SqlFilter(data[5]).Trim()+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and DirName='"+Tools.SqlFilter(data[1])+"'");
 								Webdisk.DAL.AllPath allPath=new Webdisk.DAL.AllPath();
 								allPath.RenameDir(path1+Tools.SqlFilter(data[5]).Trim(),(Tools.SqlFilter(data[1])+path1).Length+2,this.ViewState["username"].ToString(),path1+Tools.SqlFilter(data[1]));
-								IOTools.renameFolder(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5].ToString()).Trim(),path1);
+								IOTools.renameFolder(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5]).Trim(),path1);
 							}
 						}
 						break;

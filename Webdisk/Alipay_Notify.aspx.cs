@@ -36,9 +36,9 @@ namespace Webdisk
                 {
                     if (string.CompareOrdinal(r[j + 1], r[j]) < 0)
                     {
-                        temp = (string)r[j + 1];
-                        r[j + 1] = (string)r[j];
-                        r[j] = (string)temp;
+                        temp = r[j + 1];
+                        r[j + 1] = r[j];
+                        r[j] = temp;
                     }
 
                 }

@@ -13,8 +13,8 @@ namespace Webdisk
 {
     public class Alipay_Return : System.Web.UI.Page
     {
-        User xml_i = new User();
-        Other xml_io = new Other();
+        User user = new User();
+        Other other = new Other();
         /// <summary>
         /// 计算32位md5
         /// </summary>
@@ -76,11 +76,11 @@ namespace Webdisk
         private void Page_Load(object sender, EventArgs e)
         {
             string http_verify_url = "https://www.alipay.com/cooperate/gateway.do?";
-            string seller_email = Config.alipaypartner;
+            string partner = Config.alipaypartner;
             string key = Config.alipaykey;
-            string notify_id, responseTxt;
+            string mySign, responseTxt;
 
-            http_verify_url = http_verify_url + "service=notify_verify&partner=" + seller_email + "&notify_id=" + Request.QueryString["notify_id"];
+            http_verify_url = http_verify_url + "service=notify_verify&partner=" + partner + "&notify_id=" + Request.QueryString["notify_id"];
             responseTxt = Get_Http(http_verify_url, 120000);
 
             //获取除去xml的头的节点内容（必要）、去掉sign需要签名的对象
@@ -110,26 +110,26 @@ namespace Webdisk
                 }
             }
             //生成签名结果
-            notify_id = GetMD5(signStr.ToString() + key);
+            mySign = GetMD5(signStr.ToString() + key);
             string responseSTR = Request.QueryString["sign"];
-            if (responseSTR == notify_id)//验证成功OK
+            if (responseSTR == mySign)//验证成功OK
             {
                 if (responseTxt == "true")
                 {
-                    string userName = xml_io.GetOrdUserName(Request.QueryString["out_trade_no"].ToString());
+                    string userName = other.GetOrdUserName(Request.QueryString["out_trade_no"].ToString());
                     string userNameSql = SqlEscape(userName);
                     User s = new User();
-                    DataRow level = s.GetUserShow(userName);
-                    string endDate = level["enddate"].ToString();
-                    string level_1 = level["level"].ToString();
+                    DataRow userRow = s.GetUserShow(userName);
+                    string endDate = userRow["enddate"].ToString();
+                    string userLevel = userRow["level"].ToString();
                     double money = Convert.ToInt16(s.GetUserLevelItem(userName, "money"));
                     double settleDate = Convert.ToInt16(s.GetUserLevelItem(userName, "enddate"));
-                    DataRow levelShow = s.GetLevelShow(xml_io.GetOrdLevelID(Request.QueryString["out_trade_no"].ToString()));
+                    DataRow levelShow = s.GetLevelShow(other.GetOrdLevelID(Request.QueryString["out_trade_no"].ToString()));
                     string newLevel = levelShow["level"].ToString();
                     int levelMoney = Convert.ToInt16(levelShow["money"].ToString());
-                    string qq = Convert.ToString(Convert.ToInt16(levelShow["enddate"].ToString()) * Convert.ToInt16(xml_io.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString())));
+                    string payDays = Convert.ToString(Convert.ToInt16(levelShow["enddate"].ToString()) * Convert.ToInt16(other.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString())));
 
-                    if (money != 0 && settleDate != 0 && level_1 != newLevel)
+                    if (money != 0 && settleDate != 0 && userLevel != newLevel)
                     {
                         DateTime settleDate1 = DateTime.Parse(endDate);
                         DateTime now = DateTime.Parse(DateTime.Today.ToString());
@@ -175,22 +175,22 @@ namespace Webdisk
                         string endDay = settleDate2.ToString("yyyy-MM-dd");
                         if (endDay == "1900-01-01" || endDay == "0001-01-01" || money == 0)
                         {
-                            if (qq == "0")
+                            if (payDays == "0")
                             {
                                 s.ExeSql("update reg set [level]='" + newLevel + "' where uusername='" + userNameSql + "'");
                             }
                             else
                             {
-                                s.ExeSql("update reg set [level]='" + newLevel + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(qq)) + "' where uusername='" + userNameSql + "'");
+                                s.ExeSql("update reg set [level]='" + newLevel + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(payDays)) + "' where uusername='" + userNameSql + "'");
                             }
                         }
-                        else if (qq == "0")
+                        else if (payDays == "0")
                         {
-                            s.ExeSql("update reg set [level]='" + newLevel + "',enddate=DATEADD(day," + periodDays + "*" + xml_io.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString()) + ",enddate) where uusername='" + userNameSql + "'");
+                            s.ExeSql("update reg set [level]='" + newLevel + "',enddate=DATEADD(day," + periodDays + "*" + other.GetOrdPayCount(Request.QueryString["out_trade_no"].ToString()) + ",enddate) where uusername='" + userNameSql + "'");
                         }
                         else
                         {
-                            s.ExeSql("update reg set [level]='" + newLevel + "',enddate=DATEADD(day," + qq + ",enddate) where uusername='" + userNameSql + "'");
+                            s.ExeSql("update reg set [level]='" + newLevel + "',enddate=DATEADD(day," + payDays + ",enddate) where uusername='" + userNameSql + "'");
                         }
                     }
 

@@ -92,12 +92,12 @@ namespace Webdisk {
 			this.DataGrid.SortCommand += new System.Web.UI.WebControls.DataGridSortCommandEventHandler(this.DataGrid_Sort);
 			this.Pager.PageChanged += new Wuqi.Webdiyer.PageChangedEventHandler(this.Webdiyer_PageChanged);
 			this.Button2.Click +=new EventHandler(Button2_Click);
-			btnlock.Click+=new EventHandler(Button1_Click);
+			btnlock.Click+=new EventHandler(btnlock_Click);
 			btnunlock.Click+=new EventHandler(btnunlock_Click);
 			btnmark.Click+=new EventHandler(btnmark_Click);
-			btnunmark.Click+=new EventHandler(Button5_Click);
-			btncancel.Click+=new EventHandler(Button3_Click);
-			btndel.Click+=new EventHandler(Button8_Click);
+			btnunmark.Click+=new EventHandler(btnunmark_Click);
+			btncancel.Click+=new EventHandler(btncancel_Click);
+			btndel.Click+=new EventHandler(btndel_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 
 		}
@@ -156,14 +156,14 @@ namespace Webdisk {
         }
         #endregion
         #region 加锁
-        private void Button1_Click(object sender, System.EventArgs e)
+        private void btnlock_Click(object sender, System.EventArgs e)
         {
             if (HdnSelectedValues.Value != "")
             {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         userbll.ExeSql("update allpath set [top]='1' where id=" + arr[i]);
                     }
@@ -182,7 +182,7 @@ namespace Webdisk {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         userbll.ExeSql("update allpath set [top]='0' where id=" + arr[i]);
                     }
@@ -200,7 +200,7 @@ namespace Webdisk {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         userbll.ExeSql("update allpath set good='1' where id=" + arr[i]);
                     }
@@ -212,14 +212,14 @@ namespace Webdisk {
 		}
         #endregion
         #region 取消推荐
-        private void Button5_Click(object sender, System.EventArgs e)
+        private void btnunmark_Click(object sender, System.EventArgs e)
         {
             if (HdnSelectedValues.Value != "")
             {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         userbll.ExeSql("update allpath set good='' where id=" + arr[i]);
                     }
@@ -230,14 +230,14 @@ namespace Webdisk {
 		}
         #endregion
         #region 取消共享
-        private void Button3_Click(object sender, System.EventArgs e)
+        private void btncancel_Click(object sender, System.EventArgs e)
         {
             if (HdnSelectedValues.Value != "")
             {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         userbll.ExeSql("delete from allpath where id=" + arr[i]);
                     }
@@ -248,7 +248,7 @@ namespace Webdisk {
         }
         #endregion
         #region 删除共享文件夹（包括该文件夹下的所有子文件夹）
-        private void Button8_Click(object sender, System.EventArgs e)
+        private void btndel_Click(object sender, System.EventArgs e)
         {
             if (HdnSelectedValues.Value != "")
             {
@@ -256,7 +256,7 @@ namespace Webdisk {
                 string[] arr = HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= arr.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(), @"^\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(arr[i], @"^\d+$"))
                     {
                         ad.DelDir(arr[i]);//删除文件
                         userbll.ExeSql("delete from allpath where id=" + arr[i]);
@@ -267,9 +267,9 @@ namespace Webdisk {
             adminbll.WriteLog(xml.GetStr("admin_share_dir/Allsharing"),xml.GetStr("admin_share_dir/Delete"));
         }
         #endregion
-        public string ShowDirName(string str, string str1, string str2)
+        public string ShowDirName(string username, string postion, string dirName)
         {
-            return "<a href='admin_share_file.aspx?username="+Server.UrlEncode(str)+"&path=" + Server.UrlEncode(str1 + str2 + "/") + "'>" + System.Web.HttpUtility.HtmlEncode(str2) + "</a>";
+            return "<a href='admin_share_file.aspx?username="+Server.UrlEncode(username)+"&path=" + Server.UrlEncode(postion + dirName + "/") + "'>" + System.Web.HttpUtility.HtmlEncode(dirName) + "</a>";
         }
     }
 }

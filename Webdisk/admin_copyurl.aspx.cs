@@ -56,13 +56,13 @@ namespace Webdisk
 
 		private void DataGrid_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-            ot.ExeSql("delete from copyurl where id=" + ((TableCell)e.Item.Cells[0]).Text.ToString());
+            ot.ExeSql("delete from copyurl where id=" + e.Item.Cells[0].Text);
             DataSet ds = ot.GetCopyUrlAll();
             DataGrid.DataSource = ds.Tables[0].DefaultView;
             DataGrid.DataBind();
             ds.Dispose();
             DAL.Admin adm = new DAL.Admin();
-            adm.WriteLog(xml.GetStr("admin_copyurl/copy"), xml.GetStr("admin_copyurl/del") + ((TableCell)e.Item.Cells[0]).Text.ToString());
+            adm.WriteLog(xml.GetStr("admin_copyurl/copy"), xml.GetStr("admin_copyurl/del") + e.Item.Cells[0].Text);
 		}
 		public string show(string str)
 		{

@@ -76,14 +76,12 @@ namespace Webdisk
 		private void btndel_Click(object sender, System.EventArgs e)
 		{
             string[] del = null;
-            string aaa = ",";
-            char[] splitter = aaa.ToCharArray();
             if (HdnSelectedValues.Value != "")
             {
-                del = HdnSelectedValues.Value.Split(splitter);
+                del = HdnSelectedValues.Value.Split(',');
                 for (int j = 1; j <= del.Length - 1; j++)
                 {
-                    if (Regex.IsMatch(del[j].ToString(), @"^\d+$"))
+                    if (Regex.IsMatch(del[j], @"^\d+$"))
                     {
                         user.ExeSql("delete from shorturl where id=" + del[j]);
                     }

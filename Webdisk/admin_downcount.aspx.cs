@@ -86,7 +86,7 @@ namespace Webdisk
                     DAL.StoreProcedure.PageNationDown(this.Datagrid3, Pager, "DownShow", int.Parse(ViewState["pagesize"].ToString()), int.Parse(ViewState["pageno"].ToString()), ViewState["where"].ToString(), user.GetAllCountAll("select count(FromUrl) from DownShow where " + ViewState["where"].ToString() + " group by FromUrl"), ViewState["Sort1"].ToString(), ViewState["Sort2"].ToString(), "group by FromUrl order by ", "FromUrl, " + DBUtility.SQLHelperSQL.GetStringSum("DownSize") + " AS DownSize, COUNT(id) AS UserCount");
                     break;
             }
-            sum.Text = ShowSize(System.Convert.ToString(user.GetAllCountCount(ViewState["where"].ToString())));
+            sum.Text = ShowSize(user.GetAllCountCount(ViewState["where"].ToString()));
         }
 
 		#region Web 窗体设计器生成的代码

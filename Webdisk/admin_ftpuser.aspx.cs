@@ -131,9 +131,7 @@ namespace Webdisk
 		{
 			if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.UpdateAccounts(1, values[i]);
@@ -149,9 +147,7 @@ namespace Webdisk
 		{
 			if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.UpdateAccounts(0, values[i]);
@@ -167,9 +163,7 @@ namespace Webdisk
 		{
 			if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.DelAccounts(values[i]);
@@ -301,9 +295,7 @@ namespace Webdisk
 			}
 			else if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.ExeSql("update UserAccounts set MaxUsers=" + Convert.ToInt64(MaxUsers.Text).ToString() + " where username='" + values[i].Replace("'", "''") + "'");
@@ -335,9 +327,7 @@ namespace Webdisk
 			}
 			else if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.ExeSql("update UserAccounts set Expiration='" + Expiration.Text.Replace("'", "''") + "' where username='" + values[i].Replace("'", "''") + "'");
@@ -369,9 +359,7 @@ namespace Webdisk
 			}
 			else if (HdnSelectedValues.Value != "")
 			{
-				string sx2 = ",";
-				char[] sepstring = sx2.ToCharArray();
-				string[] values = HdnSelectedValues.Value.Split(sepstring);
+				string[] values = HdnSelectedValues.Value.Split(',');
 				for (int i = 1; i <= values.Length - 1; i++)
 				{
 					ftp.ExeSql("update UserAccounts set QuotaMax=" + Convert.ToInt64(QuotaMax.Text).ToString() + " where username='" + values[i].Replace("'", "''") + "'");

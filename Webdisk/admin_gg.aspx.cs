@@ -47,13 +47,13 @@ namespace Webdisk
 
 		private void DataGrid_DeleteCommand(object source, DataGridCommandEventArgs e)
 		{
-			other.ExeSql("delete from gg where id=" + e.Item.Cells[0].Text.ToString());
+			other.ExeSql("delete from gg where id=" + e.Item.Cells[0].Text);
 			System.Data.DataSet ds = other.GetGG();
 			DataGrid.DataSource = ds.Tables[0].DefaultView;
 			DataGrid.DataBind();
 			ds.Dispose();
 			Admin admin = new Admin();
-			admin.WriteLog(xml.GetStr("admin_gg/ggadmin"), xml.GetStr("admin_gg/delgg") + e.Item.Cells[0].Text.ToString());
+			admin.WriteLog(xml.GetStr("admin_gg/ggadmin"), xml.GetStr("admin_gg/delgg") + e.Item.Cells[0].Text);
 			System.Collections.IDictionaryEnumerator CacheEnum = base.Cache.GetEnumerator();
 			while (CacheEnum.MoveNext())
 			{

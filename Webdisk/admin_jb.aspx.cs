@@ -127,9 +127,9 @@ namespace Webdisk
 		}
 		private void DataGrid_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			U.ExeSql("delete from jb where id="+e.Item.Cells[1].Text.ToString());
+			U.ExeSql("delete from jb where id="+e.Item.Cells[1].Text);
 			BindGrid();
-			A.WriteLog(xml.GetStr("admin_jb/complaints"),xml.GetStr("admin_jb/ID")+e.Item.Cells[1].Text.ToString()+xml.GetStr("admin_jb/Complaining"));	
+			A.WriteLog(xml.GetStr("admin_jb/complaints"),xml.GetStr("admin_jb/ID")+e.Item.Cells[1].Text+xml.GetStr("admin_jb/Complaining"));	
 		}
 		#endregion
 
@@ -142,7 +142,7 @@ namespace Webdisk
 				arr=HdnSelectedValues.Value.Split(",".ToCharArray());
 				for(int i=1;i<=arr.Length-1;i++)
 				{
-					if(System.Text.RegularExpressions.Regex.IsMatch(arr[i].ToString(),@"^\d+$"))
+					if(System.Text.RegularExpressions.Regex.IsMatch(arr[i],@"^\d+$"))
 					{
 						U.ExeSql("delete from jb where id="+arr[i]);
 					}

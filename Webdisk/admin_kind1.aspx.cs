@@ -103,16 +103,16 @@ namespace Webdisk
 		private void DataGrid_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
 			//这些方法持续执行单独语句，更新语句到数据库。
-			K.ExeSql("delete from kind where id="+e.Item.Cells[0].Text.ToString());
-			K.ExeSql("update allpath set kind=0 where kind="+e.Item.Cells[0].Text.ToString());
-			K.ExeSql("update allpath set kind=0 where kind IN (SELECT id FROM kind WHERE (root = "+e.Item.Cells[0].Text.ToString()+"))");
-			K.ExeSql("delete from kind where root="+e.Item.Cells[0].Text.ToString());
+			K.ExeSql("delete from kind where id="+e.Item.Cells[0].Text);
+			K.ExeSql("update allpath set kind=0 where kind="+e.Item.Cells[0].Text);
+			K.ExeSql("update allpath set kind=0 where kind IN (SELECT id FROM kind WHERE (root = "+e.Item.Cells[0].Text+"))");
+			K.ExeSql("delete from kind where root="+e.Item.Cells[0].Text);
 
 			#region 删除缓存
 			if(Cache["Kind1"]!=null)
 			Cache.Remove("Kind1");
-			if(Cache["Kind1ID"+e.Item.Cells[0].Text.ToString()]!=null)
-				Cache.Remove("Kind1ID"+e.Item.Cells[0].Text.ToString());
+			if(Cache["Kind1ID"+e.Item.Cells[0].Text]!=null)
+				Cache.Remove("Kind1ID"+e.Item.Cells[0].Text);
 			#endregion
 			
 			//重新加载页面
@@ -121,7 +121,7 @@ namespace Webdisk
 			DataGrid.DataSource=ds.Tables[0].DefaultView;
 			DataGrid.DataBind();
 			ds.Dispose();
-			A.WriteLog(xml.GetStr("admin_kind1/sharing"),xml.GetStr("admin_kind1/ID")+e.Item.Cells[0].Text.ToString()+xml.GetStr("admin_kind1/Type"));	
+			A.WriteLog(xml.GetStr("admin_kind1/sharing"),xml.GetStr("admin_kind1/ID")+e.Item.Cells[0].Text+xml.GetStr("admin_kind1/Type"));	
 		}
 		#endregion	
 

@@ -42,38 +42,38 @@ namespace Webdisk
                 {
                     this.add.Text = xml.GetStr("admin_gg_add/edit");
                     this.Submit1.Text = xml.GetStr("admin_gg_add/edit");
-                    DataRow gGShow = this.other.GetGGShow(base.Request["id"].ToString());
-                    this.title.Text = gGShow["title"].ToString();
-                    this.content.Text = gGShow["content"].ToString();
-                    if (gGShow["team"].ToString() != "")
+                    DataRow ggRow = this.other.GetGGShow(base.Request["id"].ToString());
+                    this.title.Text = ggRow["title"].ToString();
+                    this.content.Text = ggRow["content"].ToString();
+                    if (ggRow["team"].ToString() != "")
                     {
-                        string[] strArray = gGShow["team"].ToString().Split(new char[] { ',' });
-                        for (int i = 1; i <= (strArray.Length - 1); i++)
+                        string[] teamNames = ggRow["team"].ToString().Split(new char[] { ',' });
+                        for (int i = 1; i <= (teamNames.Length - 1); i++)
                         {
                             foreach (ListItem item in this.team.Items)
                             {
-                                if (item.Value == strArray[i])
+                                if (item.Value == teamNames[i])
                                 {
                                     item.Selected = true;
                                 }
                             }
                         }
                     }
-                    if (gGShow["level"].ToString() != "")
+                    if (ggRow["level"].ToString() != "")
                     {
-                        string[] strArray2 = gGShow["level"].ToString().Split(new char[] { ',' });
-                        for (int j = 1; j <= (strArray2.Length - 1); j++)
+                        string[] levelNames = ggRow["level"].ToString().Split(new char[] { ',' });
+                        for (int j = 1; j <= (levelNames.Length - 1); j++)
                         {
-                            foreach (ListItem item2 in this.level.Items)
+                            foreach (ListItem item in this.level.Items)
                             {
-                                if (item2.Value == strArray2[j])
+                                if (item.Value == levelNames[j])
                                 {
-                                    item2.Selected = true;
+                                    item.Selected = true;
                                 }
                             }
                         }
                     }
-                    if (gGShow["guest"].ToString() == "1")
+                    if (ggRow["guest"].ToString() == "1")
                     {
                         this.guest.Checked = true;
                     }
@@ -82,43 +82,43 @@ namespace Webdisk
         }
 
 
-        private void Button1_Click(object sender, EventArgs e)
+        private void Submit1_Click(object sender, EventArgs e)
         {
-            string str = "";
-            string str2 = "";
-            foreach (ListItem item3 in this.level.Items)
+            string levels = "";
+            string teams = "";
+            foreach (ListItem item in this.level.Items)
             {
-                if (item3.Selected)
+                if (item.Selected)
                 {
-                    str = str + item3.Text + ",";
+                    levels = levels + item.Text + ",";
                 }
             }
-            if (str != "")
+            if (levels != "")
             {
-                str = "," + str;
+                levels = "," + levels;
             }
-            foreach (ListItem item4 in this.team.Items)
+            foreach (ListItem item in this.team.Items)
             {
-                if (item4.Selected)
+                if (item.Selected)
                 {
-                    str2 = str2 + item4.Text + ",";
+                    teams = teams + item.Text + ",";
                 }
             }
-            if (str2 != "")
+            if (teams != "")
             {
-                str2 = "," + str2;
+                teams = "," + teams;
             }
-            string str3 = "";
+            string guestValue = "";
             if (this.guest.Checked)
             {
-                str3 = "1";
+                guestValue = "1";
             }
             Webdisk.DAL.Admin admin = new Webdisk.DAL.Admin();
             if (base.Request["id"] != null)
             {
                 int id;
                 int.TryParse(base.Request["id"].ToString(), out id);
-                this.other.ExeSql(string.Concat(new string[] { "update gg set [level]='", str, "',[team]='", str2, "',guest='", str3, "',title='", this.title.Text.Replace("'", ""), "',content='", this.content.Text.Replace("'", ""), "',adduser='", Session["adminabcd"].ToString(), "' where id=", id.ToString() }));
+                this.other.ExeSql(string.Concat(new string[] { "update gg set [level]='", levels, "',[team]='", teams, "',guest='", guestValue, "',title='", this.title.Text.Replace("'", ""), "',content='", this.content.Text.Replace("'", ""), "',adduser='", Session["adminabcd"].ToString(), "' where id=", id.ToString() }));
                 if (base.Cache["GetGGShow" + base.Request["id"].ToString()] != null)
                 {
                     base.Cache.Remove("GetGGShow" + base.Request["id"].ToString());
@@ -128,17 +128,17 @@ namespace Webdisk
             }
             else
             {
-                this.other.ExeSql(string.Concat(new string[] { "insert into gg ([level],[team],guest,title,content,[datetime],adduser) values ('", str, "','", str2, "','", str3, "','", this.title.Text.Replace("'", ""), "','", this.content.Text.Replace("'", ""), "','", DateTime.Now.ToString(), "','", Session["adminabcd"].ToString(), "')" }));
+                this.other.ExeSql(string.Concat(new string[] { "insert into gg ([level],[team],guest,title,content,[datetime],adduser) values ('", levels, "','", teams, "','", guestValue, "','", this.title.Text.Replace("'", ""), "','", this.content.Text.Replace("'", ""), "','", DateTime.Now.ToString(), "','", Session["adminabcd"].ToString(), "')" }));
                 admin.WriteLog(xml.GetStr("admin_gg/ggadmin"), xml.GetStr("admin_gg_add/addgg"));
                 Webdisk.DBUtility.Tools.info(xml.GetStr("admin_gg_add/addsucc"), 2, "admin_gg.aspx");
             }
             IDictionaryEnumerator enumerator = base.Cache.GetEnumerator();
             while (enumerator.MoveNext())
             {
-                string str4 = enumerator.Key.ToString();
-                if (base.Cache[str4] != null)
+                string key = enumerator.Key.ToString();
+                if (base.Cache[key] != null)
                 {
-                    base.Cache.Remove(str4);
+                    base.Cache.Remove(key);
                 }
             }
         }
@@ -159,7 +159,7 @@ namespace Webdisk
         /// </summary>
         private void InitializeComponent()
         {
-            this.Submit1.Click += new EventHandler(this.Button1_Click);
+            this.Submit1.Click += new EventHandler(this.Submit1_Click);
             base.Load += new EventHandler(this.Page_Load);
         }
         #endregion

@@ -60,7 +60,7 @@ namespace Webdisk
         /// </summary>
         private void InitializeComponent()
         {    
-            this.Submit1.Click += new System.EventHandler(this.Button1_Click);
+            this.Submit1.Click += new System.EventHandler(this.Submit1_Click);
             this.Load += new System.EventHandler(this.Page_Load);
         }	
         #endregion
@@ -86,12 +86,12 @@ namespace Webdisk
         }
        
         /// <summary>
-        /// Button1_Click
+        /// Submit1_Click
         /// </summary>
         /// <param name="sender">object</param>
         /// <param name="e">EventArgs</param>
         #region
-        private void Button1_Click(object sender, System.EventArgs e)
+        private void Submit1_Click(object sender, System.EventArgs e)
         {
             //判断上传文件是否存在
             if (File.Exists(Server.MapPath("~/" + txtpath.Text)))
@@ -99,13 +99,13 @@ namespace Webdisk
                 //先从文件位置读取文件流
                 StreamReader srdReader = new StreamReader(Server.MapPath("~/" + txtpath.Text), System.Text.Encoding.GetEncoding(xml.GetCode()));
                 //取导入的文件信息
-                string allinfo = srdReader.ReadToEnd().ToString();
+                string allinfo = srdReader.ReadToEnd();
                 //关闭读取文件流
                 srdReader.Close();
                 //数据分行用换行\r、\n分割(空行略过)，并生成字符数组
 
-                string result = "\r\n", result2;
-                char[] splitChar = result.ToCharArray();
+                string lineBreaks = "\r\n", separator;
+                char[] splitChar = lineBreaks.ToCharArray();
                 //用分割好的字符数组分割总数据
                 string[] infos = allinfo.Split(splitChar, StringSplitOptions.RemoveEmptyEntries);
                 //根据选择确定每行字段的分隔符
@@ -114,30 +114,30 @@ namespace Webdisk
                 {
                     //1 Tab为分隔符
                     case "1":
-                        result2 = "\t";
+                        separator = "\t";
                         break;
                     //2 分号为分隔符
                     case "2":
-                        result2 = ";";
+                        separator = ";";
                         break;
                     //3 逗号为分隔符
                     case "3":
-                        result2 = ",";
+                        separator = ",";
                         break;
                     //4 空格为分隔符
                     case "4":
-                        result2 = " ";
+                        separator = " ";
                         break;
                     //5 自定义为分隔符
                     case "5":
-                        result2 = other.Text;
+                        separator = other.Text;
                         break;
                     default:
-                        result2 = ",";
+                        separator = ",";
                         break;
                 }
-                char[] splitChar1 = result2.ToCharArray();
-                User model = new User();
+                char[] splitChar1 = separator.ToCharArray();
+                User userDal = new User();
                 //定义计数器 成功条数
                 int j = 0;
                 //开始新一个循环
@@ -146,14 +146,14 @@ namespace Webdisk
                     //以每行分隔符分割要与字段对应的数据
                     string[] infos_ = infos[i].Split(splitChar1);
                     //验证开关
-                    string info_1;
+                    string mark;
                     if (Config.RegSH == "0")
                     {
-                        info_1 = "1";
+                        mark = "1";
                     }
                     else
                     {
-                        info_1 = "0";
+                        mark = "0";
                     }
                     //1 姓名*
                     Model.reg userModel = new Model.reg();
@@ -196,7 +196,7 @@ namespace Webdisk
                             userModel.Answer = infos_[int.Parse(o5.SelectedValue) - 1].Replace("\"", "");
                         }
                     }
-                    userModel.Mark = info_1;
+                    userModel.Mark = mark;
                     userModel.Lock = "0";
 
                     //6 性別
@@ -289,15 +289,15 @@ namespace Webdisk
                     }
                     userModel.cxnum = "0";
                     //用户已存在则更新，否则新增
-                    if (model.IsExist1(infos_[int.Parse(o1.SelectedValue) - 1].Replace("\"", "")))
+                    if (userDal.IsExist1(infos_[int.Parse(o1.SelectedValue) - 1].Replace("\"", "")))
                     {
-                        model.UserUpdate(userModel);
-                        model.ChangePassword(userModel);
-                        model.ChangeAnswer(userModel);
+                        userDal.UserUpdate(userModel);
+                        userDal.ChangePassword(userModel);
+                        userDal.ChangeAnswer(userModel);
                     }
                     else
                     {
-                        model.Add(userModel);
+                        userDal.Add(userModel);
                         j++;
                     }
 

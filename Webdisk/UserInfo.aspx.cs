@@ -50,27 +50,27 @@ namespace Webdisk
                     }
 					Level.GetLoginInfo();
 
-					DataRow ds=user.GetUserShow(Tools.SqlFilter(this.Request.QueryString["username"].ToString()));
+					DataRow userRow=user.GetUserShow(Tools.SqlFilter(this.Request.QueryString["username"].ToString()));
 
 					this.uusername.Text=Tools.SqlFilter(this.Request.QueryString["username"].ToString());
-					this.email.Text=ds["uemail"].ToString();
-					url.Text=ds["url"].ToString();
-					QQ.Text=ds["qq"].ToString();
-					MSN.Text=ds["msn"].ToString();
-					realname.Text=ds["realname"].ToString();
-					phone.Text=ds["phone"].ToString();
-					address.Text=ds["address"].ToString();
-					company.Text=ds["company"].ToString();
-					bm.Text=ds["bm"].ToString();
-					recommend.Text=ds["recommend"].ToString();
-					if(ds["sex"].ToString()!="")
-						sex.Text=ds["sex"].ToString();
+					this.email.Text=userRow["uemail"].ToString();
+					url.Text=userRow["url"].ToString();
+					QQ.Text=userRow["qq"].ToString();
+					MSN.Text=userRow["msn"].ToString();
+					realname.Text=userRow["realname"].ToString();
+					phone.Text=userRow["phone"].ToString();
+					address.Text=userRow["address"].ToString();
+					company.Text=userRow["company"].ToString();
+					bm.Text=userRow["bm"].ToString();
+					recommend.Text=userRow["recommend"].ToString();
+					if(userRow["sex"].ToString()!="")
+						sex.Text=userRow["sex"].ToString();
 
-					if(ds["allowadd"].ToString()!="1" && ds["allowadd"].ToString()!="2")
+					if(userRow["allowadd"].ToString()!="1" && userRow["allowadd"].ToString()!="2")
 					{
 						this.Button1.Visible=false;
 					}
-					if(ds["allowadd"].ToString()=="2")
+					if(userRow["allowadd"].ToString()=="2")
 					{
 						this.ViewState["mark"]="1";
 					}

@@ -117,16 +117,16 @@ namespace Webdisk
         }
         internal void timer4_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            string s = Config.temppath;
-            if (s.IndexOf(":") == -1)
+            string tempPath = Config.temppath;
+            if (tempPath.IndexOf(":") == -1)
             {
-                s = webpath + s;
+                tempPath = webpath + tempPath;
             }
             try
             {
-                if (Directory.Exists(s))
+                if (Directory.Exists(tempPath))
                 {
-                    Directory.Delete(s, true);
+                    Directory.Delete(tempPath, true);
                 }
             }
             catch

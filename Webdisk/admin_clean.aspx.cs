@@ -89,7 +89,7 @@ namespace Webdisk
             }
             else
             {
-                DataRow s = u.GetTeamShow((int)Convert.ToInt16(team.SelectedValue));
+                DataRow s = u.GetTeamShow(Convert.ToInt16(team.SelectedValue));
                 if (Config.OutTeam)
                 {
                     if (s["TeamUrl"].ToString() != Request.Url.Authority)
@@ -119,7 +119,7 @@ namespace Webdisk
             DirectoryInfo[] Ddirs = Ddir.GetDirectories();
             for (int j = 0; j < Ddirs.Length; j++)
             {
-                DirectoryInfo Td = (DirectoryInfo)Ddirs[j];
+                DirectoryInfo Td = Ddirs[j];
                 if (u.IsExist1(Td.Name) == true)
                 {
                     continue;
@@ -157,7 +157,7 @@ namespace Webdisk
             }
             else
             {
-                DataRow tt = u.GetTeamShow((int)Convert.ToInt16(team1.SelectedValue));
+                DataRow tt = u.GetTeamShow(Convert.ToInt16(team1.SelectedValue));
 
                 if (Config.OutTeam)
                 {
@@ -212,14 +212,14 @@ namespace Webdisk
         protected void Submit3_Click(object sender, EventArgs e)
         {
             //清理临时目录
-            string str = Config.temppath;
-            if (str.IndexOf(":") == -1)
+            string tempPath = Config.temppath;
+            if (tempPath.IndexOf(":") == -1)
             {
-                str = Server.MapPath("~/" + str);
+                tempPath = Server.MapPath("~/" + tempPath);
             }
             try
             {
-                Directory.Delete(str, true);
+                Directory.Delete(tempPath, true);
             }
             catch
             {

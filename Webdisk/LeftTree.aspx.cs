@@ -33,8 +33,8 @@ namespace Webdisk
                 user.Text += "(" + xml.GetStr("right/child") + ")";
             }
 
-            Other w = new Other();
-            DataSet ds = w.GetMenu();
+            Other other = new Other();
+            DataSet ds = other.GetMenu();
             if (!ds.Relations.Contains("NodeRelation"))
             {
                 ds.Relations.Add("NodeRelation", ds.Tables[0].Columns["Id"], ds.Tables[0].Columns["ParentNodeId"]);
@@ -109,10 +109,10 @@ namespace Webdisk
             if (Directory.Exists(Other.GetPath(Session["username"].ToString() + path)))
             {
                 DirectoryInfo childSearchDir = new DirectoryInfo(Other.GetPath(Session["username"].ToString() + path));
-                DirectoryInfo[] di = childSearchDir.GetDirectories();
-                for (int i = 0; i < di.Length; i++)
+                DirectoryInfo[] childDirs = childSearchDir.GetDirectories();
+                for (int i = 0; i < childDirs.Length; i++)
                 {
-                    DirectoryInfo childDir = di[i];
+                    DirectoryInfo childDir = childDirs[i];
                     Mytaoyuan.Com.UI.TreeViewNode newNode = new Mytaoyuan.Com.UI.TreeViewNode();
                     newNode.Text = childDir.Name;
                     newNode.ImageUrl = "pics/folder2.gif";

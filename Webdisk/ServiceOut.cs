@@ -124,12 +124,12 @@ namespace Webdisk
 		{
 			if(Admin_Check(add))
 			{
-				IDictionaryEnumerator nums =HttpContext.Current.Cache.GetEnumerator(); 
-				while (nums.MoveNext()) 
+				IDictionaryEnumerator entries =HttpContext.Current.Cache.GetEnumerator(); 
+				while (entries.MoveNext()) 
 				{ 
-					String nm = nums.Key.ToString(); 
-					if(HttpContext.Current.Cache[nm]!=null) 
-						HttpContext.Current.Cache.Remove(nm); 
+					String key = entries.Key.ToString(); 
+					if(HttpContext.Current.Cache[key]!=null) 
+						HttpContext.Current.Cache.Remove(key); 
 				}
 			}
 		}
@@ -169,12 +169,12 @@ namespace Webdisk
 					System.IO.DirectoryInfo[] dirs=source.GetDirectories();
 					for(int i=0;i<dirs.Length;i++)
 					{
-						System.IO.DirectoryInfo du=dirs[i];
-						if(!user.IsExist1(du.Name))
+						System.IO.DirectoryInfo dir=dirs[i];
+						if(!user.IsExist1(dir.Name))
 						{
 							try
 							{
-								System.IO.Directory.Delete(du.FullName,true);
+								System.IO.Directory.Delete(dir.FullName,true);
 								++n;
 							}
 							catch

@@ -223,7 +223,7 @@ namespace Webdisk
         //Required
         private void InitializeComponent()
         {
-            this.cpass.Click += new System.EventHandler(this.btnSure_Click);
+            this.cpass.Click += new System.EventHandler(this.cpass_Click);
             this.Button1.Click += new System.EventHandler(this.Button1_Click);
             this.Load += new System.EventHandler(this.Page_Load);
         }
@@ -279,13 +279,13 @@ namespace Webdisk
                     }
                 }
 
-                string moveFileString = "";
+                string cacheKey = "";
                 IDictionaryEnumerator enumerator = Cache.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    moveFileString = enumerator.Key.ToString();
-                    if (Cache[moveFileString] != null)
-                        Cache.Remove(moveFileString);
+                    cacheKey = enumerator.Key.ToString();
+                    if (Cache[cacheKey] != null)
+                        Cache.Remove(cacheKey);
                 }
 
                 try
@@ -458,7 +458,7 @@ namespace Webdisk
             Response.Write("<script>alert('" + xml.GetStr("admin_edituser/Savesuccess") + "');window.location='admin_user.aspx'</script>");
         }
 
-        private void btnSure_Click(object sender, System.EventArgs e)
+        private void cpass_Click(object sender, System.EventArgs e)
         {
             spacepass.Visible = true;
             cpass.Visible = false;

@@ -89,13 +89,13 @@ namespace Webdisk
             }
             else
             {
-                DataRow s = u.GetTeamShow(Convert.ToInt16(team.SelectedValue));
+                DataRow teamRow = u.GetTeamShow(Convert.ToInt16(team.SelectedValue));
                 if (Config.OutTeam)
                 {
-                    if (s["TeamUrl"].ToString() != Request.Url.Authority)
+                    if (teamRow["TeamUrl"].ToString() != Request.Url.Authority)
                     {
                         ServiceOut sv = new ServiceOut();
-                        Config.urlstr = "http://" + s["TeamUrl"].ToString() + "/ServiceOut.asmx";
+                        Config.urlstr = "http://" + teamRow["TeamUrl"].ToString() + "/ServiceOut.asmx";
                         k = sv.Admin_ClearDir(Convert.ToInt16(team.SelectedValue), Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], Tools.Key));
                         sv.Dispose();
 
@@ -108,13 +108,13 @@ namespace Webdisk
                         return;
                     }
                 }
-                if (!Directory.Exists(s["TeamPath"].ToString() + s["TeamFolder"].ToString()))
+                if (!Directory.Exists(teamRow["TeamPath"].ToString() + teamRow["TeamFolder"].ToString()))
                 {
                     Tools.info(xml.GetStr("admin_clean/noclean"), 0, "");
                     Response.End();
                     return;
                 }
-                Ddir = new DirectoryInfo(s["TeamPath"].ToString() + s["TeamFolder"].ToString());
+                Ddir = new DirectoryInfo(teamRow["TeamPath"].ToString() + teamRow["TeamFolder"].ToString());
             }
             DirectoryInfo[] Ddirs = Ddir.GetDirectories();
             for (int j = 0; j < Ddirs.Length; j++)
@@ -148,23 +148,23 @@ namespace Webdisk
             AllPath ap = new AllPath();
             User u = new User();
             DataSet ds;
-            string s = "";
+            string root = "";
 
             if (team1.SelectedValue == xml.GetStr("admin_clean/Notspecified"))
             {
-                s = Server.MapPath("~/" + Config.Userpath);
+                root = Server.MapPath("~/" + Config.Userpath);
                 ds = ap.GetAllTeamFile("", updatedate.Text, updatedate1.Text);
             }
             else
             {
-                DataRow tt = u.GetTeamShow(Convert.ToInt16(team1.SelectedValue));
+                DataRow teamRow = u.GetTeamShow(Convert.ToInt16(team1.SelectedValue));
 
                 if (Config.OutTeam)
                 {
-                    if (tt["TeamUrl"].ToString() != Request.Url.Authority)
+                    if (teamRow["TeamUrl"].ToString() != Request.Url.Authority)
                     {
                         ServiceOut sv = new ServiceOut();
-                        Config.urlstr = "http://" + tt["TeamUrl"].ToString() + "/ServiceOut.asmx";
+                        Config.urlstr = "http://" + teamRow["TeamUrl"].ToString() + "/ServiceOut.asmx";
 
                         k = sv.Admin_ClearShare(Convert.ToInt16(team1.SelectedValue), updatedate.Text, updatedate1.Text, Tools.Encrypt(Session["adminabcd"] + "|" + Session["admindcba"], Tools.Key));
                         sv.Dispose();
@@ -179,14 +179,14 @@ namespace Webdisk
                     }
                 }
 
-                s = tt["TeamPath"].ToString() + tt["TeamFolder"].ToString();
+                root = teamRow["TeamPath"].ToString() + teamRow["TeamFolder"].ToString();
                 ds = ap.GetAllTeamFile(team1.SelectedValue, updatedate.Text, updatedate1.Text);
             }
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
                 if (ds.Tables[0].Rows[i]["FileName"].ToString() == "")
                 {
-                    if (!Directory.Exists(s + ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString()))
+                    if (!Directory.Exists(root + ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString()))
                     {
                         ap.ExeSql("delete from allpath where id=" + Convert.ToInt64(ds.Tables[0].Rows[i]["id"]).ToString());
                         k += 1;
@@ -194,7 +194,7 @@ namespace Webdisk
                 }
                 else
                 {
-                    if (!File.Exists(s + ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString() + ds.Tables[0].Rows[i]["FileName"].ToString()))
+                    if (!File.Exists(root + ds.Tables[0].Rows[i]["UserName"].ToString() + ds.Tables[0].Rows[i]["postion"].ToString() + ds.Tables[0].Rows[i]["DirName"].ToString() + ds.Tables[0].Rows[i]["FileName"].ToString()))
                     {
                         ap.ExeSql("delete from allpath where id=" + Convert.ToInt64(ds.Tables[0].Rows[i]["id"]).ToString());
                         k += 1;

@@ -148,28 +148,28 @@ namespace Webdisk
 		{
 			if(FileSize!="")
 			{
-				long tt=System.Convert.ToInt64(FileSize);
-				if(tt<=1024*1024*1024)
+				long size=System.Convert.ToInt64(FileSize);
+				if(size<=1024*1024*1024)
 				{
-					if(tt<=1024*1024)
+					if(size<=1024*1024)
 					{
-						if(tt<=1024)
+						if(size<=1024)
 						{
-							return tt.ToString() + " Byte";	
+							return size.ToString() + " Byte";	
 						}
 						else
 						{
-							return Math.Round(tt/1024.0,2) + " KB";	
+							return Math.Round(size/1024.0,2) + " KB";	
 						}
 					}
 					else
 					{
-						return Math.Round(tt/(1024.0*1024.0),2) + " MB";	
+						return Math.Round(size/(1024.0*1024.0),2) + " MB";	
 					}
 				}
 				else
 				{
-					return Math.Round(tt/(1024.0*1024.0*1024.0),2) + " GB";
+					return Math.Round(size/(1024.0*1024.0*1024.0),2) + " GB";
 				}
 			}
 			else

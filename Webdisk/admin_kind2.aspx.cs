@@ -109,16 +109,16 @@ namespace Webdisk
 		private void DataGrid_DeleteCommand(object source, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
 			//这些方法持续执行单独语句，更新语句到数据库。
-			K.ExeSql("delete from kind where id="+e.Item.Cells[0].Text.ToString());
-			K.ExeSql("update allpath set kind=0 where kind="+e.Item.Cells[0].Text.ToString());
+			K.ExeSql("delete from kind where id="+e.Item.Cells[0].Text);
+			K.ExeSql("update allpath set kind=0 where kind="+e.Item.Cells[0].Text);
 
 			#region 删除缓存
 			if(Cache["Kind2"]!=null)
 			Cache.Remove("Kind2");
 			if(Cache["Kind2"+root3.SelectedValue]!=null)
 				Cache.Remove("Kind2"+root3.SelectedValue);
-			if(Cache["Kind2ID"+e.Item.Cells[0].Text.ToString()]!=null)
-				Cache.Remove("Kind2ID"+e.Item.Cells[0].Text.ToString());
+			if(Cache["Kind2ID"+e.Item.Cells[0].Text]!=null)
+				Cache.Remove("Kind2ID"+e.Item.Cells[0].Text);
 			#endregion
 			
 			//重新加载页面
@@ -128,7 +128,7 @@ namespace Webdisk
 			DataGrid.DataBind();
 			ds.Dispose();
 
-			A.WriteLog(xml.GetStr("admin_kind2/sharing"),xml.GetStr("admin_kind1/ID")+e.Item.Cells[0].Text.ToString()+xml.GetStr("admin_kind1/Type"));	
+			A.WriteLog(xml.GetStr("admin_kind2/sharing"),xml.GetStr("admin_kind1/ID")+e.Item.Cells[0].Text+xml.GetStr("admin_kind1/Type"));	
 		}
 		#endregion	
 
@@ -227,10 +227,10 @@ namespace Webdisk
 			if(e.CommandName.ToString()=="edit")
 			{
 				Panel1.Visible=true;
-				kind2.Value=e.Item.Cells[3].Text.ToString();
-				korder2.Value=e.Item.Cells[4].Text.ToString();
-				hidid.Value=e.Item.Cells[0].Text.ToString();
-				root2.SelectedValue=e.Item.Cells[1].Text.ToString();
+				kind2.Value=e.Item.Cells[3].Text;
+				korder2.Value=e.Item.Cells[4].Text;
+				hidid.Value=e.Item.Cells[0].Text;
+				root2.SelectedValue=e.Item.Cells[1].Text;
 				return;
 			}
 		}

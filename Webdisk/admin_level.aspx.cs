@@ -65,7 +65,7 @@ namespace Webdisk
 		
 		private void DataGrid_DeleteCommand(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e)
 		{
-			levelDal.DeleteLevel(e.Item.Cells[0].Text.ToString());
+			levelDal.DeleteLevel(e.Item.Cells[0].Text);
 			DataSet ds;
 			ds = levelDal.LevelAll();
 			for (int i=0; i< ds.Tables[0].Rows.Count; i ++) 
@@ -84,7 +84,7 @@ namespace Webdisk
 			DataGrid.DataBind();
 			ds.Dispose();
 			Webdisk.DAL.Admin levADmin=new Webdisk.DAL.Admin();
-			levADmin.WriteLog(xml.GetStr("admin_level/Userlevel"),xml.GetStr("admin_level/Deletealevel")+e.Item.Cells[0].Text.ToString());
+			levADmin.WriteLog(xml.GetStr("admin_level/Userlevel"),xml.GetStr("admin_level/Deletealevel")+e.Item.Cells[0].Text);
 		}
 		
 	}

@@ -113,7 +113,7 @@ namespace Webdisk {
             StrArray=HdnSelectedValues.Value.Split(m);                       
             for(i=1;i<=StrArray.Length-1;i++)
             {
-               if(Regex.IsMatch(StrArray[i].ToString(),"^\\d+$"))
+               if(Regex.IsMatch(StrArray[i],"^\\d+$"))
                User.ExeSql("Delete from Admin_Log Where id="+StrArray[i]);
             }
          }

@@ -89,13 +89,13 @@ namespace Webdisk {
          string SelectedId;
          string temInvisible;
          temInvisible="";
-         if(Other.IsSysMenu(e.Item.Cells[0].Text.ToString()))
+         if(Other.IsSysMenu(e.Item.Cells[0].Text))
          {
             Tools.info(xml.GetStr("admin_menu/Systemmenucannotbedeleted"),0,"");
          }
          else
          {
-            SelectedId=e.Item.Cells[0].Text.ToString();
+            SelectedId=e.Item.Cells[0].Text;
             while(Other.GetSmallMenu(SelectedId)!="")
             {
                temInvisible=Other.GetSmallMenu(SelectedId);
@@ -117,7 +117,7 @@ namespace Webdisk {
             if(Cache["GetMenu"]!=null)
             { Cache.Remove("GetMenu"); }
             Admin Admin=new Admin();
-            Admin.WriteLog(xml.GetStr("admin_menu/menus"),xml.GetStr("admin_menu/Deleteamenu")+e.Item.Cells[0].Text.ToString());         
+            Admin.WriteLog(xml.GetStr("admin_menu/menus"),xml.GetStr("admin_menu/Deleteamenu")+e.Item.Cells[0].Text);         
          }
       }
 

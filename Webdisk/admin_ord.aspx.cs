@@ -170,7 +170,7 @@ namespace Webdisk
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{
 			
-					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i].ToString(),@"^\d+$")==true)
+					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i],@"^\d+$")==true)
 					{
 						user.ExeSql("delete from ord where id=" + selectedValueCollection[i]);
 					}
@@ -193,7 +193,7 @@ namespace Webdisk
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{
 			
-					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i].ToString(),@"^\d+$")==true)
+					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i],@"^\d+$")==true)
 					{
 						user.ExeSql("update ord set done='1' where id=" + selectedValueCollection[i]);
 					}
@@ -216,7 +216,7 @@ namespace Webdisk
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{
 			
-					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i].ToString(),@"^\d+$")==true)
+					if (System.Text.RegularExpressions.Regex.IsMatch(selectedValueCollection[i],@"^\d+$")==true)
 					{
 						user.ExeSql("update ord set done='' where id=" + selectedValueCollection[i]);
 					}

@@ -215,7 +215,7 @@ namespace Webdisk
                 strs = this.HdnSelectedValues.Value.Split(s);
                 for (int i = 1; i <= strs.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i], "^\\d+$"))
                     {
                         user.ExeSql("delete from login where id=" + strs[i]);
                     }

@@ -124,10 +124,10 @@ namespace Webdisk
                 strs = this.HdnSelectedValues.Value.Split(s);
                 for (int i = 1; i <= strs.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i], "^\\d+$"))
                     {
-                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i].ToString());
-                        user.ExeSql("delete from AllPath where id=" + strs[i].ToString() + " and (pickcode is null or pickcode='') and (share is null or share='0')");
+                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i]);
+                        user.ExeSql("delete from AllPath where id=" + strs[i] + " and (pickcode is null or pickcode='') and (share is null or share='0')");
                     }
                 }
                 BindGrid();
@@ -155,11 +155,11 @@ namespace Webdisk
                 DAL.AllPath allpath = new DAL.AllPath();
                 for (int i = 1; i <= strs.Length - 1; i++)
                 {
-                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i].ToString(), "^\\d+$"))
+                    if (System.Text.RegularExpressions.Regex.IsMatch(strs[i], "^\\d+$"))
                     {
                         allpath.DelFile(strs[i]);
-                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i].ToString());
-                        user.ExeSql("delete from AllPath where id=" + strs[i].ToString() + " and (pickcode is null or pickcode='') and (share is null or share='0')");
+                        user.ExeSql("update AllPath set pickcode='' where id=" + strs[i]);
+                        user.ExeSql("delete from AllPath where id=" + strs[i] + " and (pickcode is null or pickcode='') and (share is null or share='0')");
                     }
                 }
                 BindGrid();

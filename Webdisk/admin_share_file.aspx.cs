@@ -186,7 +186,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 					user.ExeSql("update allpath set [top]='1' where id=" + s[i]);
 				}
@@ -205,7 +205,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 
 					user.ExeSql("update allpath set [top]='0' where id=" + s[i]);
@@ -226,7 +226,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 					user.ExeSql("update allpath set good='1' where id=" + s[i]);
 				}
@@ -243,7 +243,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 
 					user.ExeSql("update allpath set good='' where id=" + s[i]);
@@ -260,7 +260,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 					user.ExeSql("delete from allpath where id=" + s[i]);
 				}
@@ -278,7 +278,7 @@ namespace Webdisk
 
 			for(int i=1; i<s.Length; i++)
 			{
-				if(Regex.IsMatch(s[i].ToString(), @"^\d+$"))
+				if(Regex.IsMatch(s[i], @"^\d+$"))
 				{
 				ss.DelFile(s[i]);
 				user.ExeSql("delete from allpath where id=" + s[i]);
@@ -341,7 +341,7 @@ namespace Webdisk
 				string readcontent=null;
 				sr=new System.IO.StreamReader(Other.GetPath(path+"/"+str),System.Text.Encoding.GetEncoding(xml.GetCode()));
 
-				readcontent=sr.ReadToEnd().ToString();
+				readcontent=sr.ReadToEnd();
 			
 				if (readcontent.IndexOf("URL=")>0)
 				{

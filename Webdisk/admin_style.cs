@@ -83,9 +83,9 @@ namespace Webdisk
 
 		private void DataGrid_Delete(object Sender, DataGridCommandEventArgs E)
 		{
-			dal_other.ExeSql("delete from style where id="+E.Item.Cells[0].Text.ToString());
+			dal_other.ExeSql("delete from style where id="+E.Item.Cells[0].Text);
 			this.databind();
-            xml_cs2.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/delstyle") + E.Item.Cells[0].Text.ToString());
+            xml_cs2.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/delstyle") + E.Item.Cells[0].Text);
 		}
 
 		public void databind()
@@ -135,7 +135,7 @@ namespace Webdisk
 					}
 					else
 					{
-						sqls.ExeSql("insert into style (pic,title,path,show) values ('style/"+d.Name.Replace("'","''")+"/style.gif','"+d.Name.ToString().Replace("'","''")+"','style/"+d.Name.Replace("'","''")+"/style.css','1')");
+						sqls.ExeSql("insert into style (pic,title,path,show) values ('style/"+d.Name.Replace("'","''")+"/style.gif','"+d.Name.Replace("'","''")+"','style/"+d.Name.Replace("'","''")+"/style.css','1')");
 					}
 					i+=1;
 				}

@@ -51,7 +51,7 @@ namespace Webdisk
 				}
 				this.ViewState["path"]=ds["path"].ToString();
 				StreamReader reader=new StreamReader(Server.MapPath("../"+ds["path"].ToString()),System.Text.Encoding.Default);
-				style.Value=reader.ReadToEnd().ToString();
+				style.Value=reader.ReadToEnd();
 				reader.Close();
 			}
 		}

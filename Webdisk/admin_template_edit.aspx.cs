@@ -35,7 +35,7 @@ namespace Webdisk
 			{
 			
 				StreamReader m=new StreamReader(TemplatePath(Request["path"].ToString()),System.Text.Encoding.Default);
-				template.Value=m.ReadToEnd().ToString();
+				template.Value=m.ReadToEnd();
 				m.Close();
 				tname.Text=Request["path"].ToString();
 			

@@ -78,13 +78,13 @@ namespace Webdisk
 
 		private void DataGrid_DeleteCommand(object source, DataGridCommandEventArgs e)
 		{
-			mytf.ExeSql("delete from Transfer where id="+int.Parse(e.Item.Cells[0].Text.ToString())+"");
+			mytf.ExeSql("delete from Transfer where id="+int.Parse(e.Item.Cells[0].Text)+"");
 			DataSet ds=mytf.GetTransfer();
 			DataGrid.DataSource=ds.Tables[0].DefaultView;
 			DataGrid.DataBind();
 			ds.Dispose();
 			Webdisk.DAL.Admin ad=new Webdisk.DAL.Admin();
-			ad.WriteLog(xml.GetStr("admin_transfer/admintra"),xml.GetStr("admin_transfer/del")+e.Item.Cells[0].Text.ToString());
+			ad.WriteLog(xml.GetStr("admin_transfer/admintra"),xml.GetStr("admin_transfer/del")+e.Item.Cells[0].Text);
 		}
 
 	}

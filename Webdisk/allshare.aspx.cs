@@ -226,7 +226,7 @@ namespace Webdisk
 					if(File.Exists( Other.GetPath(path+"/"+str))==true)
 					{
 						StreamReader sInfo = new StreamReader(Other.GetPath(path+"/"+str),System.Text.Encoding.GetEncoding(xml.GetCode()));
-						string str_temp=sInfo.ReadToEnd().ToString();
+						string str_temp=sInfo.ReadToEnd();
 						if(str_temp.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(str_temp)!=null)
 						{
 							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(str_temp))+"\" target=_blank>"+ss+"</a>";

@@ -142,7 +142,7 @@ namespace Webdisk
 						{
 							sr=new StreamReader(Other.GetPath(filename),System.Text.Encoding.GetEncoding(xml.GetCode()));
 						}
-						this.CodeText.Text=sr.ReadToEnd().ToString();
+						this.CodeText.Text=sr.ReadToEnd();
 						sr.Close();
 						this.Header.Text=xml.GetStr("editfile/Currentfile")+" <b>"+filename+"</b>";
 						ViewState["filename"]=filename; //将文件名存放在一个隐藏字段中...//

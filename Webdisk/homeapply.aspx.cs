@@ -139,7 +139,7 @@ namespace Webdisk
                             if (File.Exists(Other.GetPath(path + "/" + name)))
                             {
                                 StreamReader reader = new StreamReader(Other.GetPath(path + "/" + name), Encoding.GetEncoding(xml.GetCode()));
-                                string content = reader.ReadToEnd().ToString();
+                                string content = reader.ReadToEnd();
                                 if (content.IndexOf("URL=") > 0 && ContentPane.ShortcutUrl(content) != null)
                                 {
                                     downUrl = ScriptText(ContentPane.ShortcutUrl(content));
@@ -402,7 +402,7 @@ namespace Webdisk
                     string http_url = DBUtility.Tools.SqlFilter(Request["filePath"].ToString());
                     http_url = http_url.Replace("..", "");
                     string userName = http_url;
-                    int slash = userName.IndexOf("/", 0, userName.ToString().Length - 1);
+                    int slash = userName.IndexOf("/", 0, userName.Length - 1);
                     userName = userName.Substring(0, slash);
 
                     int BufferSize = Convert.ToInt32(uservices.GetUserLevelItem(userName, "rate"));

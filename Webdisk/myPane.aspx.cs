@@ -224,7 +224,7 @@ namespace Webdisk
 			if (ext=="url" && File.Exists(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"/"+FileName)))
 			{
 				StreamReader reader=new StreamReader(Webdisk.DAL.Other.GetPath(ViewState["username"].ToString()+FilePath+"/"+FileName),Encoding.GetEncoding(xml.GetCode()));
-				string content=reader.ReadToEnd().ToString();
+				string content=reader.ReadToEnd();
 				if (content.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(content)!=null)
 				{
 					showname="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(content))+"\" target=_blank>"+showname+"</a>";

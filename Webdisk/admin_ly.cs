@@ -110,10 +110,9 @@ namespace Webdisk {
          int i;
          Admin Admin = new Admin();
          String[] StrArray=null;
-         char[] m={','};
          if(HdnSelectedValues.Value!="")
          {
-            StrArray=HdnSelectedValues.Value.Split(m);                       
+            StrArray=HdnSelectedValues.Value.Split(',');                       
             for(i=1;i<=StrArray.Length-1;i++)
             {
                if(Regex.IsMatch(StrArray[i],@"^\d+$"))

@@ -160,12 +160,10 @@ namespace Webdisk
 		private void btnlock_Click(object sender, System.EventArgs e)
 		{
 			string[] selectedValueCollection=null; 
-			string separator=",";
-			char[] sep = separator.ToCharArray();
 		
 			if (HdnSelectedValues.Value!="")
 			{
-				selectedValueCollection = HdnSelectedValues.Value.Split(sep);
+				selectedValueCollection = HdnSelectedValues.Value.Split(',');
 
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{
@@ -183,12 +181,10 @@ namespace Webdisk
 		private void btnunlock_Click(object sender, System.EventArgs e)
 		{
 			string[] selectedValueCollection=null; 
-			string separator=",";
-			char[] sep = separator.ToCharArray();
 		
 			if (HdnSelectedValues.Value!="")
 			{
-				selectedValueCollection = HdnSelectedValues.Value.Split(sep);
+				selectedValueCollection = HdnSelectedValues.Value.Split(',');
 
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{
@@ -206,12 +202,10 @@ namespace Webdisk
 		private void btnmark_Click(object sender, System.EventArgs e)
 		{
 			string[] selectedValueCollection=null; 
-			string separator=",";
-			char[] sep = separator.ToCharArray();
 		
 			if (HdnSelectedValues.Value!="")
 			{
-				selectedValueCollection = HdnSelectedValues.Value.Split(sep);
+				selectedValueCollection = HdnSelectedValues.Value.Split(',');
 
 				for (int i=1;i<=selectedValueCollection.Length-1;i++)
 				{

@@ -210,9 +210,7 @@ namespace Webdisk
             if (this.HdnSelectedValues.Value != "")
             {
                 string[] strs = null;
-                string a = ",";
-                char[] s = a.ToCharArray();
-                strs = this.HdnSelectedValues.Value.Split(s);
+                strs = this.HdnSelectedValues.Value.Split(',');
                 for (int i = 1; i <= strs.Length - 1; i++)
                 {
                     if (System.Text.RegularExpressions.Regex.IsMatch(strs[i], "^\\d+$"))

@@ -110,7 +110,7 @@ namespace Webdisk
             string[] filterstr;
             if (Config.filter != "")
             {
-                filterstr = Config.filter.Split(",".ToCharArray());
+                filterstr = Config.filter.Split(',');
 
                 for (int i = 0; i <= filterstr.Length - 1; i++)
                 {

@@ -407,7 +407,7 @@ namespace Webdisk
 
 					if(userShow["allowurl"]!=null && userShow["allowurl"].ToString()!="" && Request.UrlReferrer!=null && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 					{
-						allowurl=userShow["allowurl"].ToString().Split(",".ToCharArray());
+						allowurl=userShow["allowurl"].ToString().Split(',');
 						for(int i=0;i<allowurl.Length;i++)
 						{
 							if(Request.UrlReferrer.ToString().IndexOf(allowurl[i])!=-1)
@@ -426,7 +426,7 @@ namespace Webdisk
 						chk=false;
 						if(Request.UrlReferrer!=null && user.GetUserLevelItem(owner,"fromurl1")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							allowfromurl=user.GetUserLevelItem(owner,"fromurl1").Split(",".ToCharArray());
+							allowfromurl=user.GetUserLevelItem(owner,"fromurl1").Split(',');
 							for(int i=0;i<allowfromurl.Length;i++)
 							{
 								if(Request.UrlReferrer.ToString().IndexOf(allowfromurl[i])!=-1)
@@ -458,7 +458,7 @@ namespace Webdisk
 					{
 						if(Request.UrlReferrer!=null && user.GetUserLevelItem(owner,"fromurl2")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							string[] denyurl=user.GetUserLevelItem(owner,"fromurl2").Split(",".ToCharArray());
+							string[] denyurl=user.GetUserLevelItem(owner,"fromurl2").Split(',');
 							for(int i=0;i<denyurl.Length;i++)
 							{
 								if(Request.UrlReferrer.ToString().IndexOf(denyurl[i])!=-1)
@@ -628,7 +628,7 @@ namespace Webdisk
 				}
 				if(Webdisk.DAL.Config.filter!="")
 				{
-					string[] filterChars=Webdisk.DAL.Config.filter.Split(",".ToCharArray());
+					string[] filterChars=Webdisk.DAL.Config.filter.Split(',');
 					for(int x=0;x<filterChars.Length;x++)
 					{
 						if(newdir.IndexOf(filterChars[x])!=-1)

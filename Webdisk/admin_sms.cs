@@ -86,10 +86,10 @@ namespace Webdisk
 			{
 				sql2+=" or (type='4')";
 			}
-			User sqls=new User();
-			sqls.ExeSql("delete from message where (1=1"+sql1+")"+(sql2==""?"":" and (1=2"+sql2+")"));
-			Admin xml_cs2=new Admin();
-			xml_cs2.WriteLog(xml.GetStr("admin_sms/shortmessages"),xml.GetStr("admin_sms/Deleteshortmessages"));
+			User dal_user=new User();
+			dal_user.ExeSql("delete from message where (1=1"+sql1+")"+(sql2==""?"":" and (1=2"+sql2+")"));
+			Admin dal_admin=new Admin();
+			dal_admin.WriteLog(xml.GetStr("admin_sms/shortmessages"),xml.GetStr("admin_sms/Deleteshortmessages"));
             Response.Write("<script>alert('" + xml.GetStr("admin_sms/Successfullydeleted") + "');</script>");
 		}
 

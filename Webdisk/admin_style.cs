@@ -20,7 +20,7 @@ namespace Webdisk
 		protected System.Web.UI.WebControls.CheckBox mr;
 		protected System.Web.UI.WebControls.Button Button2;
 		Other dal_other=new Other();
-		Admin xml_cs2=new Admin();
+		Admin dal_admin=new Admin();
 
 		void Page_Load(object sender, System.EventArgs e)
 		{
@@ -77,7 +77,7 @@ namespace Webdisk
 				}
 				dal_other.ExeSql("insert into style (pic,title,path,show,mr) values ('"+pic.Text.Replace("'","''")+"','"+title.Text.Replace("'","''")+"','"+path.Text.Replace("'","''")+"','"+_show+"','"+_mr+"')");
 				this.databind();
-                xml_cs2.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/add") + title.Text);
+                dal_admin.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/add") + title.Text);
 			}
 		}
 
@@ -85,7 +85,7 @@ namespace Webdisk
 		{
 			dal_other.ExeSql("delete from style where id="+E.Item.Cells[0].Text);
 			this.databind();
-            xml_cs2.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/delstyle") + E.Item.Cells[0].Text);
+            dal_admin.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/delstyle") + E.Item.Cells[0].Text);
 		}
 
 		public void databind()
@@ -121,8 +121,8 @@ namespace Webdisk
 
 		private void Button2_Click(object sender, System.EventArgs e)
 		{
-			User sqls=new User();
-			sqls.ExeSql("delete from style");
+			User dal_user=new User();
+			dal_user.ExeSql("delete from style");
 			DirectoryInfo f=new DirectoryInfo(Server.MapPath("~/style"));
 			if (f!=null)
 			{
@@ -131,16 +131,16 @@ namespace Webdisk
 				{
 					if (i==0)
 					{
-						sqls.ExeSql("insert into style (pic,title,path,show,mr) values ('style/"+d.Name.Replace("'","''")+"/style.gif','默认样式','style/"+d.Name.Replace("'","''")+"/style.css','1','1')");
+						dal_user.ExeSql("insert into style (pic,title,path,show,mr) values ('style/"+d.Name.Replace("'","''")+"/style.gif','默认样式','style/"+d.Name.Replace("'","''")+"/style.css','1','1')");
 					}
 					else
 					{
-						sqls.ExeSql("insert into style (pic,title,path,show) values ('style/"+d.Name.Replace("'","''")+"/style.gif','"+d.Name.Replace("'","''")+"','style/"+d.Name.Replace("'","''")+"/style.css','1')");
+						dal_user.ExeSql("insert into style (pic,title,path,show) values ('style/"+d.Name.Replace("'","''")+"/style.gif','"+d.Name.Replace("'","''")+"','style/"+d.Name.Replace("'","''")+"/style.css','1')");
 					}
 					i+=1;
 				}
 				this.databind();
-                xml_cs2.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/import"));
+                dal_admin.WriteLog(xml.GetStr("admin_style/styleadmin"), xml.GetStr("admin_style/import"));
 			}
 		}
 

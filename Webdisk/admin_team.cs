@@ -66,8 +66,8 @@ namespace Webdisk
 			dal_team.ExeSql("update config set team='' where team='"+E.Item.Cells[0].Text.Replace("'","''")+"'");
 			dal_team.ExeSql("update reg set team='' where team='"+E.Item.Cells[0].Text.Replace("'","''")+"'");
             //写系统日志
-			Admin xml_cs2=new Admin();
-            xml_cs2.WriteLog(xml.GetStr("admin_team/GroupManagement"), xml.GetStr("admin_team/Deletegroup") + E.Item.Cells[0].Text);
+			Admin dal_admin=new Admin();
+            dal_admin.WriteLog(xml.GetStr("admin_team/GroupManagement"), xml.GetStr("admin_team/Deletegroup") + E.Item.Cells[0].Text);
 			Response.Write("<script>alert('"+xml.GetStr("admin_team/safe")+"');</script>");
 			DataSet ds=dal_team.TeamAll();
 			DataGrid.DataSource=ds.Tables[0].DefaultView;

@@ -134,8 +134,8 @@ namespace Webdisk {
                         Cache.Remove(Key);
                     }
                 }
-                Admin xml_cs = new Admin();
-                xml_cs.WriteLog(xml.GetStr("admin_team_add/teamadmin"), xml.GetStr("admin_team_add/editteam") + Team.Text.Trim());
+                Admin dal_admin = new Admin();
+                dal_admin.WriteLog(xml.GetStr("admin_team_add/teamadmin"), xml.GetStr("admin_team_add/editteam") + Team.Text.Trim());
 				Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/Successfullymodified"),2,"admin_team.aspx");
 			}
             //添加
@@ -145,8 +145,8 @@ namespace Webdisk {
 				if (((TeamURL.Text!="") && (TeamURL.Text!=Request.Url.Authority)) || xml_cs.CreatePath(TeamPath.Text.Trim()))
 				{
                     dal_team.AddTeam(sqtmltmeam);
-					Admin xml_cs2=new Admin();
-                    xml_cs2.WriteLog(xml.GetStr("admin_team_add/Addagroup"), xml.GetStr("admin_team_add/Addagroup") + Team.Text.Trim());
+					Admin dal_admin=new Admin();
+                    dal_admin.WriteLog(xml.GetStr("admin_team_add/Addagroup"), xml.GetStr("admin_team_add/Addagroup") + Team.Text.Trim());
                     Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/Successfullyadded"), 2, "admin_team.aspx");
 				}
 				else

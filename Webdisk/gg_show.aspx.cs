@@ -44,8 +44,8 @@ namespace Webdisk
 		{
 			if(Request["id"]!=null)
 			{
-				Other xoth=new Other();
-				DataRow dr=xoth.GetGGShow(Tools.SqlFilter(Request["id"].ToString()));
+				Other other=new Other();
+				DataRow dr=other.GetGGShow(Tools.SqlFilter(Request["id"].ToString()));
 				title.Text=dr["title"].ToString();
 				content.Text=dr["content"].ToString();
 			}

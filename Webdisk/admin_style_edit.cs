@@ -37,20 +37,20 @@ namespace Webdisk
 			}
 			if (!Page.IsPostBack)
 			{
-				DataRow ds=dal_other.GetStyleID(Request["id"].ToString());
-				pic.Text=ds["pic"].ToString();
-				title.Text=ds["title"].ToString();
-				path.Text=ds["path"].ToString();
-				if (ds["show"].ToString()=="1")
+				DataRow row=dal_other.GetStyleID(Request["id"].ToString());
+				pic.Text=row["pic"].ToString();
+				title.Text=row["title"].ToString();
+				path.Text=row["path"].ToString();
+				if (row["show"].ToString()=="1")
 				{
 					show.Checked=true;
 				}
-				if (ds["mr"].ToString()=="1")
+				if (row["mr"].ToString()=="1")
 				{
 					mr.Checked=true;
 				}
-				this.ViewState["path"]=ds["path"].ToString();
-				StreamReader reader=new StreamReader(Server.MapPath("../"+ds["path"].ToString()),System.Text.Encoding.Default);
+				this.ViewState["path"]=row["path"].ToString();
+				StreamReader reader=new StreamReader(Server.MapPath("../"+row["path"].ToString()),System.Text.Encoding.Default);
 				style.Value=reader.ReadToEnd();
 				reader.Close();
 			}

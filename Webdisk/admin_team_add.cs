@@ -25,7 +25,7 @@ namespace Webdisk {
 		protected System.Web.UI.WebControls.CheckBox TeamHide;
 		protected System.Web.UI.HtmlControls.HtmlInputHidden Hidpath;
         Team dal_team = new Team();
-        Webdisk.Model.team sqtmltmeam = new Webdisk.Model.team();
+        Webdisk.Model.team teamModel = new Webdisk.Model.team();
         User dal_user = new User();
 
 		void Page_Load(object sender, System.EventArgs e)
@@ -47,12 +47,12 @@ namespace Webdisk {
 				{
                     add.Text = xml.GetStr("admin_level_add/edit");
                     Submit1.Text = xml.GetStr("admin_level_add/edit");
-					DataRow ds=dal_user.GetTeamShow(System.Convert.ToInt16(Request["id"]));
-					Team.Text=ds["Team"].ToString();
-					TeamMemo.Text=ds["TeamMemo"].ToString();
-					TeamPath.Text=ds["TeamPath"].ToString();
-					TeamURL.Text=ds["TeamURL"].ToString();
-					if (ds["TeamHide"].ToString()=="1")
+					DataRow row=dal_user.GetTeamShow(System.Convert.ToInt16(Request["id"]));
+					Team.Text=row["Team"].ToString();
+					TeamMemo.Text=row["TeamMemo"].ToString();
+					TeamPath.Text=row["TeamPath"].ToString();
+					TeamURL.Text=row["TeamURL"].ToString();
+					if (row["TeamHide"].ToString()=="1")
 					{
 						TeamHide.Checked=true;
 					}
@@ -84,31 +84,31 @@ namespace Webdisk {
 			{
 				TeamPath.Text+="/";//当没输入斜杠时补一个斜杠
 			}
-			sqtmltmeam.Team=Team.Text.Trim();
-			sqtmltmeam.TeamPath=TeamPath.Text.Trim();
+			teamModel.Team=Team.Text.Trim();
+			teamModel.TeamPath=TeamPath.Text.Trim();
 			if (TeamURL.Text.Trim()=="")//当没输入域名时自动填此域名
 			{
-				sqtmltmeam.TeamURL=Request.Url.Authority;
+				teamModel.TeamURL=Request.Url.Authority;
 			}
 			else
 			{
-				sqtmltmeam.TeamURL=TeamURL.Text.Trim();
+				teamModel.TeamURL=TeamURL.Text.Trim();
 			}
-			sqtmltmeam.TeamMemo=TeamMemo.Text.Trim();
+			teamModel.TeamMemo=TeamMemo.Text.Trim();
 			if (TeamHide.Checked)
 			{
-				sqtmltmeam.TeamHide="1";
+				teamModel.TeamHide="1";
 			}
             //修改
 			if (Request["id"]!=null)//如果编辑时修改了路径，自动移动目录
 			{
-				while (((HtmlInputControl)Hidpath).Value!=TeamPath.Text)//当路径有改变时执行
+				while (Hidpath.Value!=TeamPath.Text)//当路径有改变时执行
 				{
 					try
 					{
 						if (Directory.Exists(TeamPath.Text)==false)
 						{
-							Directory.Move(((HtmlInputControl)Hidpath).Value,TeamPath.Text);
+							Directory.Move(Hidpath.Value,TeamPath.Text);
 						}
 						else
 						{
@@ -122,7 +122,7 @@ namespace Webdisk {
 						return;
 					}
 				}
-                dal_team.UpdateTeam(sqtmltmeam, ((HtmlInputControl)Hidden1).Value);
+                dal_team.UpdateTeam(teamModel, Hidden1.Value);
                 Config cc = new Config();
                 cc.GetConfig();
                 IDictionaryEnumerator CacheEnum = Cache.GetEnumerator();
@@ -144,7 +144,7 @@ namespace Webdisk {
 				xml xml_cs=new xml();
 				if (((TeamURL.Text!="") && (TeamURL.Text!=Request.Url.Authority)) || xml_cs.CreatePath(TeamPath.Text.Trim()))
 				{
-                    dal_team.AddTeam(sqtmltmeam);
+                    dal_team.AddTeam(teamModel);
 					Admin dal_admin=new Admin();
                     dal_admin.WriteLog(xml.GetStr("admin_team_add/Addagroup"), xml.GetStr("admin_team_add/Addagroup") + Team.Text.Trim());
                     Webdisk.DBUtility.Tools.info(xml.GetStr("admin_team_add/Successfullyadded"), 2, "admin_team.aspx");

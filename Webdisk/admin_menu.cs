@@ -34,16 +34,16 @@ namespace Webdisk {
          dsTree.Dispose();
       }		
 		
-      public string Show(string str,string str1) 
+      public string Show(string str,string depth) 
       {
-         string n="";
-         if(str1!="0")
+         string indent="";
+         if(depth!="0")
          {  
-            for(int i=1;i<=int.Parse(str1);i++)
+            for(int i=1;i<=int.Parse(depth);i++)
             {
-               n=n+"\u3000";	
+               indent=indent+"\u3000";	
             }                        
-            return n+"├ "+str;
+            return indent+"├ "+str;
          }
          return str;
       }

@@ -47,76 +47,76 @@ namespace Webdisk
         /// <summary>
         /// 判断权限
         /// </summary>
-        public string Show(string str1, string str2, string str3, string str4, string str5, string str6, string str7, string str8, string str9, string str10, string str11, string str12, string str13, string str14, string str15)
+        public string Show(string limit1, string limit2, string limit3, string limit4, string limit5, string limit6, string limit7, string limit8, string limit9, string limit10, string limit11, string limit12, string limit13, string limit14, string limit15)
         {
             string rs = "";
-            if (str1 == "1" && str2 == "1" && str3 == "1" && str4 == "1" && str5 == "1" && str6 == "1" && str7 == "1" && str8 == "1" && str9 == "1" && str10 == "1" && str11 == "1" && str12 == "1" && str13 == "1" && str14 == "1" && str15 == "1")
+            if (limit1 == "1" && limit2 == "1" && limit3 == "1" && limit4 == "1" && limit5 == "1" && limit6 == "1" && limit7 == "1" && limit8 == "1" && limit9 == "1" && limit10 == "1" && limit11 == "1" && limit12 == "1" && limit13 == "1" && limit14 == "1" && limit15 == "1")
             {
                 rs = xml.GetStr("admin_otherlogin/Nolimit");
             }
-            else if (str1 != "1" && str2 != "1" && str3 != "1" && str4 != "1" && str5 != "1" && str6 != "1" && str7 != "1" && str8 != "1" && str9 != "1" && str10 != "1" && str11 != "1" && str12 != "1" && str13 != "1" && str14 != "1" && str15 != "1")
+            else if (limit1 != "1" && limit2 != "1" && limit3 != "1" && limit4 != "1" && limit5 != "1" && limit6 != "1" && limit7 != "1" && limit8 != "1" && limit9 != "1" && limit10 != "1" && limit11 != "1" && limit12 != "1" && limit13 != "1" && limit14 != "1" && limit15 != "1")
             {
                 rs = xml.GetStr("admin_otherlogin/Allprohibited");
             }
             else
             {
-                if (str1 == "1")
+                if (limit1 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Adding");
                 }
-                if (str2 == "1")
+                if (limit2 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Modification");
                 }
-                if (str3 == "1")
+                if (limit3 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Deleting");
                 }
-                if (str4 == "1")
+                if (limit4 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Upload");
                 }
-                if (str5 == "1")
+                if (limit5 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Sharing");
                 }
-                if (str6 == "1")
+                if (limit6 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Download");
                 }
-                if (str7 == "1")
+                if (limit7 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Pickup");
                 }
-                if (str8 == "1")
+                if (limit8 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Uploadcode");
                 }
-                if (str9 == "1")
+                if (limit9 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Forwarding");
                 }
-                if (str10 == "1")
+                if (limit10 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/ZIP");
                 }
-                if (str11 == "1")
+                if (limit11 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Spacesetup");
                 }
-                if (str12 == "1")
+                if (limit12 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Buddyadding");
                 }
-                if (str13 == "1")
+                if (limit13 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Messagemanagement");
                 }
-                if (str14 == "1")
+                if (limit14 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Shortmessage");
                 }
-                if (str15 == "1")
+                if (limit15 == "1")
                 {
                     rs += "," + xml.GetStr("admin_otherlogin/Chargingandupgradingspace");
                 }

@@ -289,12 +289,12 @@ namespace Webdisk
 			admin.WriteLog(xml.GetStr("admin_share_file/Allsharing"),xml.GetStr("admin_share_file/Delete"));
 		}
 
-		public string ShowFileName(string str,string path,string str3)
+		public string ShowFileName(string str,string path,string note)
 		{
-			string filetype=""; string str1=""; string str2=""; string tips="";
+			string filetype=""; string nameLink=""; string viewLink=""; string tips="";
 
 			str=str.Trim();
-			str1=HttpUtility.HtmlEncode(str);
+			nameLink=HttpUtility.HtmlEncode(str);
 
 			//取文件名
 			filetype=str.ToLower().Substring(str.LastIndexOf(".")+1,str.Length-(str.LastIndexOf(".")+1));
@@ -302,7 +302,7 @@ namespace Webdisk
 			//文档
 			if (Config.Editfiletype.IndexOf(filetype)>=0 && filetype!="")
 			{
-				str2="<a href='../show.aspx?type=4&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/View") + " " + str1 + " ' target='_blank'><img src='../pics/edit.gif' border=0></a>";
+				viewLink="<a href='../show.aspx?type=4&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/View") + " " + nameLink + " ' target='_blank'><img src='../pics/edit.gif' border=0></a>";
 			}
 
 			//音乐
@@ -311,16 +311,16 @@ namespace Webdisk
 				switch (filetype)
 				{
 					case"swf":
-						str2="<a href='../show.aspx?type=3&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" " + str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+						viewLink="<a href='../show.aspx?type=3&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" " + nameLink + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						break;
 					default:
 						if (filetype.StartsWith("rm"))
 						{
-							str2="<a href='../show.aspx?type=5&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") + " " + str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+							viewLink="<a href='../show.aspx?type=5&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") + " " + nameLink + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						}
 						else
 						{
-							str2="<a href='../show.aspx?type=2&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" "+ str1 + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
+							viewLink="<a href='../show.aspx?type=2&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' title='" + xml.GetStr("admin_share_file/Viewmultimedias") +" "+ nameLink + " ' target='_blank'><img src='../pics/music.gif' border=0></a>";
 						}
 						break;
 
@@ -330,8 +330,8 @@ namespace Webdisk
 			//图片
 			if (Config.Picfiletype.IndexOf(filetype)>=0)
 			{
-				str2="<a href='../show.aspx?type=1&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' target='_blank' title='" + xml.GetStr("admin_share_file/images") + " " + str1 + " '><img src='../pics/gif.gif' border=0></a>";
-				tips=" onmousemove=show(this.tips,1,'admin_share_file.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "') onmouseout=show(this.tips,0) tips='" + str1 + "'";
+				viewLink="<a href='../show.aspx?type=1&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+"/"+str) + "' target='_blank' title='" + xml.GetStr("admin_share_file/images") + " " + nameLink + " '><img src='../pics/gif.gif' border=0></a>";
+				tips=" onmousemove=show(this.tips,1,'admin_share_file.aspx?see=1&down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "') onmouseout=show(this.tips,0) tips='" + nameLink + "'";
 			}
 
 			//网址
@@ -349,7 +349,7 @@ namespace Webdisk
 					string url=ContentPane.ShortcutUrl(readcontent);
 					if (url!=null)
 					{
-						str1="<a href=\"" + HttpUtility.HtmlAttributeEncode(url) + "\" target=_blank>"+str1+"</a>";
+						nameLink="<a href=\"" + HttpUtility.HtmlAttributeEncode(url) + "\" target=_blank>"+nameLink+"</a>";
 					}
 				}
 				sr.Close();
@@ -357,14 +357,14 @@ namespace Webdisk
 
 			if (Config.Downmode=="1")
 			{
-				str1="<a" + tips + " href='admin_share_file.aspx?down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "'>" + str1 + "</a>";
+				nameLink="<a" + tips + " href='admin_share_file.aspx?down=ok&filename=" + Server.UrlEncode(str) + "&filepath=" + Server.UrlEncode(path+str) + "'>" + nameLink + "</a>";
 			}
 			else
 			{
-				str1="<a" + tips + " href=\"" + HttpUtility.HtmlAttributeEncode(Config.Userpath + path + str) + "\" target=_blank>" + str1 + "</a>";
+				nameLink="<a" + tips + " href=\"" + HttpUtility.HtmlAttributeEncode(Config.Userpath + path + str) + "\" target=_blank>" + nameLink + "</a>";
 			}
 
-			return str1+str2+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(str3)+"</font>";
+			return nameLink+viewLink+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(note)+"</font>";
 		}
 
 		

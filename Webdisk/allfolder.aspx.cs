@@ -132,38 +132,38 @@ namespace Webdisk
 			BindGrid();
 		}
 
-		public string showdir(string dirname, string dirinvite, string filenaminvite, string filenam, string dirtop)
+		public string showdir(string dirname, string top, string good, string note, string locked)
 		{
-		string topstr="",tmpstr="";
+		string icon="",nameHtml="";
 			if(dirname=="")
 			{
 				dirname="/";
 			}
 			dirname=HttpUtility.HtmlEncode(dirname.Trim());
-			switch (filenaminvite)
+			switch (good)
 			{
 				case "1":
-					topstr="<img src='pics/jhinfo.gif' border=0>&nbsp";
-					tmpstr="<font color=red>"+dirname+"</font>";
+					icon="<img src='pics/jhinfo.gif' border=0>&nbsp";
+					nameHtml="<font color=red>"+dirname+"</font>";
 					break;
 			}
-			if(tmpstr=="")
+			if(nameHtml=="")
 			{
-				tmpstr=dirname;
+				nameHtml=dirname;
 			}
-			switch (dirinvite)
-			{
-				case "1":
-					topstr="<img src='pics/top.gif' border=0>&nbsp";
-					break;
-			}
-			switch (dirtop)
+			switch (top)
 			{
 				case "1":
-					topstr="<img src='pics/lock2.gif' border=0>&nbsp";
+					icon="<img src='pics/top.gif' border=0>&nbsp";
 					break;
 			}
-		return topstr+tmpstr+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(filenam)+"</font>";
+			switch (locked)
+			{
+				case "1":
+					icon="<img src='pics/lock2.gif' border=0>&nbsp";
+					break;
+			}
+		return icon+nameHtml+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(note)+"</font>";
 		}
 
 		public void BindGrid()

@@ -170,13 +170,13 @@ namespace Webdisk
 		#endregion
 
 		#region 文件名转换字符
-		public string ShowFileName(string str,string path,string str1,string str2,string str3)
+		public string ShowFileName(string str,string path,string top,string good,string note)
 		{
 			string sz = "";
 			string s="";
 			str=str.Trim();
 			string h=HttpUtility.HtmlEncode(str);
-			switch(str2)
+			switch(good)
 			{
 				case "1":
 					sz = "<img src='pics/jhinfo.gif' border=0>&nbsp";
@@ -187,7 +187,7 @@ namespace Webdisk
 			{
 				s=h;
 			}
-			if(str1=="1")
+			if(top=="1")
 			{
 				sz = "<img src='pics/top.gif' border=0>&nbsp";
 			}
@@ -247,7 +247,7 @@ namespace Webdisk
 					ss="<a"+t+" href=\""+HttpUtility.HtmlAttributeEncode(Config.Userpath+path+str)+"\" target=_blank>"+ss+"</a>";
 				}
 			}
-			return sz+ss+ff+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(str3)+"</font>";
+			return sz+ss+ff+"&nbsp;<font color=#7F7F7F>"+HttpUtility.HtmlEncode(note)+"</font>";
 		}
 		#endregion
 

@@ -545,20 +545,20 @@ namespace Webdisk
             return false;
         }
 
-        static public string ShowLen(long str)
+        static public string ShowLen(long size)
         {
 
-            if (str > 1024 && str <= 1048576)
+            if (size > 1024 && size <= 1048576)
             {
-                return (System.Convert.ToString(System.Math.Round(Convert.ToDouble(str) / 1024, 2)) + " K");
+                return (System.Convert.ToString(System.Math.Round(Convert.ToDouble(size) / 1024, 2)) + " K");
             }
-            else if (str > 1048576)
+            else if (size > 1048576)
             {
-                return (System.Convert.ToString(System.Math.Round(Convert.ToDouble(str) / 1048576, 2)) + " M");
+                return (System.Convert.ToString(System.Math.Round(Convert.ToDouble(size) / 1048576, 2)) + " M");
             }
             else
             {
-                return (str.ToString() + " b");
+                return (size.ToString() + " b");
             }
         }
 

@@ -137,30 +137,30 @@ namespace Webdisk {
       }
 
       private string BuildSearchWhere(string keyText,string searchType) {
-         string url="";
+         string searchWhere="";
          if (keyText !="") 
          { 
             string keyValue=keyText.Replace("'","''");
             switch(searchType)
             {
                 case "0":
-                    url = " and ((actionpostion='"+keyValue+"') or (action like '%"+keyValue+"%') or (ip='"+keyValue+"') or (actionuser='"+keyValue+"'))";
+                    searchWhere = " and ((actionpostion='"+keyValue+"') or (action like '%"+keyValue+"%') or (ip='"+keyValue+"') or (actionuser='"+keyValue+"'))";
                     break;
                 case "1":
-                     url = " and actionpostion='"+keyValue+"'";
+                     searchWhere = " and actionpostion='"+keyValue+"'";
                      break;
                 case "2":
-                     url = " and action like '%"+keyValue+"%'";
+                     searchWhere = " and action like '%"+keyValue+"%'";
                      break;
                 case "3":
-                     url =  " and ip='"+keyValue+"'";
+                     searchWhere =  " and ip='"+keyValue+"'";
                      break;
                 case "4":
-                     url = " and actionuser='"+keyValue+"'";
+                     searchWhere = " and actionuser='"+keyValue+"'";
                      break;
             }
          }
-         return url;
+         return searchWhere;
       }
     private void Pager_PageChanged(object src, PageChangedEventArgs e )
     {

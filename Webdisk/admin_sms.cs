@@ -52,42 +52,42 @@ namespace Webdisk
 
 		private void _Submit1_Click(object sender, System.EventArgs e)
 		{
-			string sql1="";
-			string sql2="";
+			string conditions="";
+			string typeConditions="";
 			if (username.Value!="")//不选跳过
 			{
-				sql1+=" and ((From_User='"+username.Value.Replace("'","''")+"') or (To_User='"+username.Value.Replace("'","''")+"'))";
+				conditions+=" and ((From_User='"+username.Value.Replace("'","''")+"') or (To_User='"+username.Value.Replace("'","''")+"'))";
 			}
 			if (time1.Value!="")//不选跳过
 			{
-				sql1+=" and SendTime>='"+time1.Value.Replace("'","''")+"'";
+				conditions+=" and SendTime>='"+time1.Value.Replace("'","''")+"'";
 			}
 			if (time2.Value!="")//不选跳过
 			{
-				sql1+=" and SendTime<='"+time2.Value.Replace("'","''")+"'";
+				conditions+=" and SendTime<='"+time2.Value.Replace("'","''")+"'";
 			}
 			if (type1.Checked)
 			{
-				sql2+=" or ((not InceptTime is null) and (type='1'))";
+				typeConditions+=" or ((not InceptTime is null) and (type='1'))";
 			}
 			if (type2.Checked)
 			{
-				sql2+=" or ((InceptTime is null) and (type='1'))";
+				typeConditions+=" or ((InceptTime is null) and (type='1'))";
 			}
 			if (type3.Checked)
 			{
-				sql2+=" or (type='2')";
+				typeConditions+=" or (type='2')";
 			}
 			if (type4.Checked)
 			{
-				sql2+=" or (type='3')";
+				typeConditions+=" or (type='3')";
 			}
 			if (type5.Checked)
 			{
-				sql2+=" or (type='4')";
+				typeConditions+=" or (type='4')";
 			}
 			User dal_user=new User();
-			dal_user.ExeSql("delete from message where (1=1"+sql1+")"+(sql2==""?"":" and (1=2"+sql2+")"));
+			dal_user.ExeSql("delete from message where (1=1"+conditions+")"+(typeConditions==""?"":" and (1=2"+typeConditions+")"));
 			Admin dal_admin=new Admin();
 			dal_admin.WriteLog(xml.GetStr("admin_sms/shortmessages"),xml.GetStr("admin_sms/Deleteshortmessages"));
             Response.Write("<script>alert('" + xml.GetStr("admin_sms/Successfullydeleted") + "');</script>");

@@ -168,7 +168,7 @@ namespace Webdisk
 
 		public void BindGrid()
 		{
-			string tmpStr="",tmpStr1="";
+			string friendWhere="",searchWhere="";
 			
 			if(friend.SelectedValue!=xml.GetStr("allfolder/Notspecified"))//"--不指定好友--")
 			{
@@ -176,21 +176,21 @@ namespace Webdisk
 				{
 					if(friend.SelectedValue!="0")
 					{
-						tmpStr=" and username='"+Tools.SqlFilter(friend.SelectedValue)+"'";
+						friendWhere=" and username='"+Tools.SqlFilter(friend.SelectedValue)+"'";
 					}
 				}
 			}
 			if(key.Value!="")
 			{
-				tmpStr1=" and dirname like '%"+Tools.SqlFilter(key.Value)+"%'";
+				searchWhere=" and dirname like '%"+Tools.SqlFilter(key.Value)+"%'";
 			}
 			if(Request["user"]!=null)
 			{
-				if (Request["user"].ToString()!="") tmpStr1=tmpStr1+" and username='"+Tools.SqlFilter(Request["user"].ToString())+"'";
+				if (Request["user"].ToString()!="") searchWhere=searchWhere+" and username='"+Tools.SqlFilter(Request["user"].ToString())+"'";
 			}
 			string userName=Session["username"].ToString().Replace("'","''");
 			ViewState["where"]="(root='1') and (((DirName<>'') and (not DirName is null)) or (dirname is null and filename is null and postion='/'))"+
-				tmpStr+tmpStr1+" and ((share='2') or ((share='3') and (ShareSee like '%"+
+				friendWhere+searchWhere+" and ((share='2') or ((share='3') and (ShareSee like '%"+
 				userName+",%')) or ((share='1') and (select count(id) from Friend where Friend.UserName=AllPath.UserName and FriendName='"+
 				userName+"')>0))";
 			if(kind1.SelectedValue!=xml.GetStr("allfolder/All"))//"--全部--")

@@ -297,11 +297,11 @@ namespace Webdisk
 		#region 数据绑定
 		public void BindGrid()
 		{
-			string str_and="";
-			string str_sj="";
+			string friendWhere="";
+			string searchWhere="";
 			if(friend.SelectedValue==xml.GetStr("allfolder/Notspecified"))
 			{
-				str_and="";
+				friendWhere="";
 			}
 			else if(friend.SelectedValue=="0")
 			{
@@ -313,20 +313,20 @@ namespace Webdisk
 			}
 			else
 			{
-				str_and=" and username='"+friend.SelectedValue.Replace("'","''")+"'";
+				friendWhere=" and username='"+friend.SelectedValue.Replace("'","''")+"'";
 			}
 			if(key.Value!="")
 			{
-				str_sj=" and filename like '%"+Tools.SqlFilter(key.Value)+"%'";
+				searchWhere=" and filename like '%"+Tools.SqlFilter(key.Value)+"%'";
 			}
 			if(Request["user"]!=null)
 			{
 				if(Request["user"].ToString()!="")
 				{
-					str_sj+=" and username='"+Tools.SqlFilter(Request["user"].ToString())+"'";
+					searchWhere+=" and username='"+Tools.SqlFilter(Request["user"].ToString())+"'";
 				}
 			}
-            ViewState["where"] = "((OpenPass is null) or (OpenPass='')) and  (FileName<>'') and (not FileName is null)" + str_and + str_sj + " and ((share='2') or ((share='3') and (ShareSee like '%" + ViewState["username"].ToString().Replace("'", "''") + ",%')) or ((share='1') and (select count(id) from Friend where Friend.UserName=AllPath.UserName and FriendName='" + ViewState["username"].ToString().Replace("'", "''") + "')>0))";
+            ViewState["where"] = "((OpenPass is null) or (OpenPass='')) and  (FileName<>'') and (not FileName is null)" + friendWhere + searchWhere + " and ((share='2') or ((share='3') and (ShareSee like '%" + ViewState["username"].ToString().Replace("'", "''") + ",%')) or ((share='1') and (select count(id) from Friend where Friend.UserName=AllPath.UserName and FriendName='" + ViewState["username"].ToString().Replace("'", "''") + "')>0))";
 			
 			if(kind1.SelectedValue==xml.GetStr("allfolder/All"))
 			{//没选

@@ -34,9 +34,9 @@ namespace Webdisk
 			if (!this.IsPostBack)
 			{
 			
-				StreamReader m=new StreamReader(TemplatePath(Request["path"].ToString()),System.Text.Encoding.Default);
-				template.Value=m.ReadToEnd();
-				m.Close();
+				StreamReader reader=new StreamReader(TemplatePath(Request["path"].ToString()),System.Text.Encoding.Default);
+				template.Value=reader.ReadToEnd();
+				reader.Close();
 				tname.Text=Request["path"].ToString();
 			
 			}
@@ -82,9 +82,9 @@ namespace Webdisk
 		private void Button2_Click(object sender, System.EventArgs e)
 		{
 			FileStream fs=new FileStream(TemplatePath(Request["path"].ToString()),FileMode.Create,FileAccess.Write,FileShare.None);
-			StreamWriter sr=new StreamWriter(fs,System.Text.Encoding.GetEncoding(xml.GetCode()));
-			sr.Write(Server.HtmlDecode(template.Value));
-			sr.Close();
+			StreamWriter writer=new StreamWriter(fs,System.Text.Encoding.GetEncoding(xml.GetCode()));
+			writer.Write(Server.HtmlDecode(template.Value));
+			writer.Close();
 			Webdisk.DBUtility.Tools.info(xml.GetStr("admin_config/Successfullysaved"),2,"admin_template.aspx");
 		}
 	}

@@ -225,14 +225,14 @@ namespace Webdisk
 				case "url":
 					if(File.Exists( Other.GetPath(path+"/"+str))==true)
 					{
-						StreamReader sInfo = new StreamReader(Other.GetPath(path+"/"+str),System.Text.Encoding.GetEncoding(xml.GetCode()));
-						string str_temp=sInfo.ReadToEnd();
-						if(str_temp.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(str_temp)!=null)
+						StreamReader reader = new StreamReader(Other.GetPath(path+"/"+str),System.Text.Encoding.GetEncoding(xml.GetCode()));
+						string content=reader.ReadToEnd();
+						if(content.IndexOf("URL=")>0 && ContentPane.ShortcutUrl(content)!=null)
 						{
-							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(str_temp))+"\" target=_blank>"+ss+"</a>";
+							ss="<a href=\""+HttpUtility.HtmlAttributeEncode(ContentPane.ShortcutUrl(content))+"\" target=_blank>"+ss+"</a>";
 							link=false;
 						}
-						sInfo.Close();
+						reader.Close();
 					}
 					break;
 			}

@@ -27,7 +27,7 @@ namespace Webdisk
 		protected System.Web.UI.HtmlControls.HtmlInputButton SaveAs; //另存按钮
 		private string filename;
 		private string ExtensionName { get { return (string)ViewState["ExtensionName"]; } set { ViewState["ExtensionName"]=value; } }
-		User order=new User();//操作数据库
+		User user=new User();//操作数据库
 		
 		protected System.Web.UI.WebControls.CheckBox CheckBox1;
 		protected System.Web.UI.HtmlControls.HtmlInputButton Submit3;
@@ -75,7 +75,7 @@ namespace Webdisk
 				}
 			}
 
-			if( order.GetUserLevelItem(Session["username"].ToString(),"limit2")!="1") //判断当前用户是否有编辑权限
+			if( user.GetUserLevelItem(Session["username"].ToString(),"limit2")!="1") //判断当前用户是否有编辑权限
 			{
 				Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notauthorized"),true);
 				Response.End();	//结束页面 
@@ -114,11 +114,11 @@ namespace Webdisk
 					else
 					{
 						ExtensionName=filename.Substring(filename.LastIndexOf(".",filename.Length-1,filename.Length-1),filename.Length-filename.LastIndexOf(".",filename.Length-1,filename.Length-1));//获得扩展名
-						string Str=ExtensionName.Remove(0,1);
+						string extension=ExtensionName.Remove(0,1);
 						//根据配置文件配置的编辑类型设置控制编辑器对不支持类型的编辑...//
 						if(Config.Uploadmode=="1")//如果是无类型限制也至少要控制在不能编辑病毒等执行文件类型...//
 						{
-							if (Config.NoType.IndexOf(Str,0,Config.NoType.Length)>=0)
+							if (Config.NoType.IndexOf(extension,0,Config.NoType.Length)>=0)
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notallowed"),true);
 								Response.End();
@@ -126,7 +126,7 @@ namespace Webdisk
 						}
 						else if(Config.Uploadmode=="2")
 						{
-							if (Config.AllowType.IndexOf(Str,0,Config.AllowType.Length)==-1)
+							if (Config.AllowType.IndexOf(extension,0,Config.AllowType.Length)==-1)
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("editfile/notallowed"),true);
 								Response.End();
@@ -259,9 +259,9 @@ namespace Webdisk
 						f.Close();
 						fs.Close();
 						//记录保存的文件到SaveToDisk表...//
-						FileOpr File=new FileOpr();
+						FileOpr fileOpr=new FileOpr();
 						//保存记录操作...//
-						File.SaveAsFile(this.ViewState["username"].ToString(),Tools.SqlFilter(Request.QueryString["file"].ToString()),ViewState["path1"].ToString(),SaveAsTxt.Value+ExtensionName);
+						fileOpr.SaveAsFile(this.ViewState["username"].ToString(),Tools.SqlFilter(Request.QueryString["file"].ToString()),ViewState["path1"].ToString(),SaveAsTxt.Value+ExtensionName);
 						if(Tools.SqlFilter(Request.QueryString["Path"].ToString())!="/")
 							Server.Transfer("message_ok.aspx?info="+Server.UrlEncode(xml.GetStr("editfile/saved")+SaveAsTxt.Value+ExtensionName+"  "+xml.GetStr("editfile/Timemodified")+" "+DateTime.Now.ToString())+"&url=ContentPane.aspx?Path="+Tools.SqlFilter(Request.QueryString["Path"].ToString()),true);
 						else

@@ -28,7 +28,7 @@ namespace Webdisk
 			Level.GetLoginInfo();
 			if(!this.Page.IsPostBack)
 			{
-					AllPath FilePath=new AllPath ();
+					AllPath allPath=new AllPath ();
 
                     string dir;
                     string username;
@@ -59,7 +59,7 @@ namespace Webdisk
 						this.ViewState["username"] = username;
 
 						this.ViewState["path1"]=dir;
-						if(!FilePath.GetEdit(Session["username"].ToString() ,dir, username))
+						if(!allPath.GetEdit(Session["username"].ToString() ,dir, username))
 						{
 							if(username!=Session["username"].ToString())
 							{
@@ -88,12 +88,12 @@ namespace Webdisk
 						
 					}
 
-					FileSystemObjectClass fi = new FileSystemObjectClass(); 
+					FileSystemObjectClass fso = new FileSystemObjectClass(); 
 						
-					if (!fi.FolderExists(Server.MapPath("~/usertmp")))
+					if (!fso.FolderExists(Server.MapPath("~/usertmp")))
 					{
 					
-						fi.CreateFolder(Server.MapPath("~/usertmp"));
+						fso.CreateFolder(Server.MapPath("~/usertmp"));
 					}
 
                             string strname = Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["file"].ToString());

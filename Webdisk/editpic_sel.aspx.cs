@@ -46,13 +46,13 @@ namespace Webdisk
                 System.IO.DirectoryInfo dirinfo = new System.IO.DirectoryInfo(Other.GetPath(path));
                 TableRow tr = new TableRow();
 
-                System.IO.FileInfo[] dir = dirinfo.GetFiles();
+                System.IO.FileInfo[] files = dirinfo.GetFiles();
                 int n = 0, i = 0;
                 
 
-                for (i = 0; i < dir.Length; i++)
+                for (i = 0; i < files.Length; i++)
                 {
-                    System.IO.FileInfo file = dir[i];
+                    System.IO.FileInfo file = files[i];
 
 
                     #region 

@@ -495,14 +495,14 @@ namespace Webdisk
 			levelModel.fromurl2 = fromurl2.Text; 
 
 
-			Webdisk.DAL.Config fujian=new Webdisk.DAL.Config();
+			Webdisk.DAL.Config configDal=new Webdisk.DAL.Config();
 			if (Request["id"]!=null)
 			{
 				levelDal.UpdateLevel(levelModel,hidlevel.Value);
 				levelDal.ExeSql("update reg set [level]='"+SqlQuote(levelModel.Level1)+"' where [level]='"+SqlQuote(hidlevel.Value)+"'");
 				levelDal.ExeSql("update Config set [level]='"+SqlQuote(levelModel.Level1)+"' where [level]='"+SqlQuote(hidlevel.Value)+"'");
-				fujian.GetConfig();
-				fujian.GetAllLevel();
+				configDal.GetConfig();
+				configDal.GetAllLevel();
 				
 
 				if (ftp.Visible)
@@ -539,7 +539,7 @@ namespace Webdisk
 			else
 			{
 				levelDal.AddLevel(levelModel);
-				fujian.GetAllLevel();
+				configDal.GetAllLevel();
 				Webdisk.DAL.Admin levADmin3=new Webdisk.DAL.Admin();
 				levADmin3.WriteLog(xml.GetStr("admin_level_add/Addalevel"),xml.GetStr("admin_level_add/Addalevel")+level.Text.Trim());
 				Webdisk.DBUtility.Tools.info(xml.GetStr("admin_level_add/Successfullyadded"),2,"admin_level.aspx");

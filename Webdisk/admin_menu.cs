@@ -87,8 +87,8 @@ namespace Webdisk {
       private void DataGrid_Delete(object sender, System.Web.UI.WebControls.DataGridCommandEventArgs e) 
       {
          string SelectedId;
-         string temInvisible;
-         temInvisible="";
+         string childId;
+         childId="";
          if(Other.IsSysMenu(e.Item.Cells[0].Text))
          {
             Tools.info(xml.GetStr("admin_menu/Systemmenucannotbedeleted"),0,"");
@@ -98,10 +98,10 @@ namespace Webdisk {
             SelectedId=e.Item.Cells[0].Text;
             while(Other.GetSmallMenu(SelectedId)!="")
             {
-               temInvisible=Other.GetSmallMenu(SelectedId);
+               childId=Other.GetSmallMenu(SelectedId);
                Other.ExeSql("delete from Menu where id="+SelectedId);
                Other.ExeSql("delete from Menu where ParentNodeId="+SelectedId);
-               SelectedId=temInvisible;
+               SelectedId=childId;
             }
             Other.ExeSql("delete from Menu where id="+SelectedId);
             Other.ExeSql("delete from Menu where ParentNodeId="+SelectedId);

@@ -101,20 +101,20 @@ namespace Webdisk
             int i;
 			for(i=0;i<childrows.Length;i++)
 			{
-				DataRow foo=childrows[i];
+				DataRow child=childrows[i];
 				sPrefix="";
-				for(loopCounter=1;loopCounter<=int.Parse(foo["depth"].ToString());loopCounter++) 
+				for(loopCounter=1;loopCounter<=int.Parse(child["depth"].ToString());loopCounter++) 
 				{
 					sPrefix=sPrefix+"　";
 				}
 
 					System.Web.UI.WebControls.ListItem li=new ListItem();
-					li.Value=foo["Id"].ToString();
-					li.Text=sPrefix + "├ " + foo["text"].ToString();
+					li.Value=child["Id"].ToString();
+					li.Text=sPrefix + "├ " + child["text"].ToString();
                     
 					ParentNodeId.Items.Add(li);
 				
-					BindParentNodeIdDropDownList(foo);
+					BindParentNodeIdDropDownList(child);
 			}
 		}
 
@@ -175,7 +175,7 @@ namespace Webdisk
 			}
 			Webdisk.DAL.Other db=new Webdisk.DAL.Other();
 			string id;
-			string sqlnode;
+			string childId;
 			if(ParentNodeId.SelectedValue==Webdisk.xml.GetStr("admin_menu_add/Asbigcategory"))
 			{
 				if(Request["id"]!=null)
@@ -185,9 +185,9 @@ namespace Webdisk
 					id=SqlNumber(Request["id"].ToString());
 					while(db.GetSmallMenu(id)!="")
 					{
-						sqlnode=db.GetSmallMenu(id);
+						childId=db.GetSmallMenu(id);
 						db.ExeSql("update Menu set [Show]='"+show+"' where ParentNodeId="+id);
-						id=sqlnode;
+						id=childId;
 					}
 					db.ExeSql("update Menu set [Show]='"+show+"' where ParentNodeId="+id);
 				}
@@ -208,9 +208,9 @@ namespace Webdisk
 					id=SqlNumber(Request["id"].ToString());
 					while(db.GetSmallMenu(id)!="")
 					{
-						sqlnode=db.GetSmallMenu(id);
+						childId=db.GetSmallMenu(id);
 						db.ExeSql("update Menu set [Show]='"+show+"' where ParentNodeId="+id);
-						id=sqlnode;
+						id=childId;
 					}
 					db.ExeSql("update Menu set [Show]='"+show+"' where ParentNodeId="+id);
 			

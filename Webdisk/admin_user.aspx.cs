@@ -90,15 +90,15 @@ namespace Webdisk
 					ViewState["pageno"] = 1;
 					BindGrid();
 					
-					Webdisk.DAL.Level bll0 = new Webdisk.DAL.Level();
-					DataSet ds = bll0.LevelAll();
+					Webdisk.DAL.Level levelDal = new Webdisk.DAL.Level();
+					DataSet ds = levelDal.LevelAll();
 					level.DataSource = ds.Tables[0].DefaultView;
 					level.DataTextField = "level";
 					level.DataValueField = "level";
 					level.DataBind();
 					
-					Team bll1 = new Team();
-					ds = bll1.TeamAll();
+					Team teamDal = new Team();
+					ds = teamDal.TeamAll();
 					team.DataSource = ds.Tables[0].DefaultView;
 					team.DataTextField = "Team";
 					team.DataValueField = "Team";
@@ -641,16 +641,16 @@ namespace Webdisk
                 }
                 else
                 {
-                    string[] specialTeachersSelect = null;
+                    string[] userselect = null;
                     if (HdnSelectedValues.Value != "")
                     {
                         string strStr = ",";
                         char[] charArray = strStr.ToCharArray();
-                        specialTeachersSelect = HdnSelectedValues.Value.Split(charArray);
-                        for (int i = 1; i <= specialTeachersSelect.Length - 1; i++)
+                        userselect = HdnSelectedValues.Value.Split(charArray);
+                        for (int i = 1; i <= userselect.Length - 1; i++)
                         {
-                            udal.ExeSql("update reg set EndDate='" + SqlSafe(enddate.Text) + "' where uusername='" + SqlSafe(specialTeachersSelect[i]) + "'");
-                            RemoveCache(specialTeachersSelect[i]);
+                            udal.ExeSql("update reg set EndDate='" + SqlSafe(enddate.Text) + "' where uusername='" + SqlSafe(userselect[i]) + "'");
+                            RemoveCache(userselect[i]);
                         }
                     }
                 }
@@ -702,10 +702,10 @@ namespace Webdisk
             System.Collections.IDictionaryEnumerator myEnumerator = Cache.GetEnumerator();
             while (myEnumerator.MoveNext())
             {
-                string timeid = myEnumerator.Key.ToString();
-                if (Cache[timeid] == null)
+                string cacheKey = myEnumerator.Key.ToString();
+                if (Cache[cacheKey] == null)
                     continue;
-                Cache.Remove(timeid);
+                Cache.Remove(cacheKey);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Webdisk
 		private void Page_Load(object sender, System.EventArgs e)
 		{
 			// 在此处放置用户代码以初始化页面
-			DataSet dict;
+			DataSet ds;
 			Webdisk.DAL.Level.GetLoginInfo();
 			if(!Page.IsPostBack)
 			{
@@ -37,8 +37,8 @@ namespace Webdisk
 						friend.SelectedValue=Tools.SqlFilter(Request.QueryString["friend"].ToString());
 					}
 				}
-				dict=user.MyFriendAll(Session["username"].ToString());
-				friend.DataSource=dict.Tables[0].DefaultView;
+				ds=user.MyFriendAll(Session["username"].ToString());
+				friend.DataSource=ds.Tables[0].DefaultView;
 				friend.DataTextField="friendname";
 				friend.DataValueField="friendname";
 				friend.DataBind();
@@ -49,13 +49,13 @@ namespace Webdisk
 				ViewState["pagesize"]=int.Parse(Webdisk.DAL.Config.linecount);
 				ViewState["pageno"]=1;				
 				BindGrid();
-				dict=kind.Kind1All();
-				kind1.DataSource=dict.Tables[0].DefaultView;
+				ds=kind.Kind1All();
+				kind1.DataSource=ds.Tables[0].DefaultView;
 				kind1.DataTextField="kind";
 				kind1.DataValueField="id";
 				kind1.DataBind();
 				kind1.Items.Insert(0,xml.GetStr("allfolder/All"));//"--全部--");
-				dict.Dispose();
+				ds.Dispose();
 			}			
 		}
 
@@ -231,16 +231,16 @@ namespace Webdisk
 
 		private void ChangeKind1(object sender, System.EventArgs e)
 		{
-			DataSet dict;
+			DataSet ds;
 			kind2.Items.Clear();
-			dict=kind.Kind2All(kind1.SelectedValue);
-			kind2.DataSource=dict.Tables[0].DefaultView;
+			ds=kind.Kind2All(kind1.SelectedValue);
+			kind2.DataSource=ds.Tables[0].DefaultView;
 			kind2.DataTextField="rootkind1";
 			kind2.DataValueField="rootkind3";
 			kind2.DataBind();
 			kind2.Items.Insert(0,xml.GetStr("allfolder/All"));//"--全部--");
 			BindGrid();
-			dict.Dispose();
+			ds.Dispose();
 		}
 
 		private void ChangeFriend(object sender, System.EventArgs e)

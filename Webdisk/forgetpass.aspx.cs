@@ -135,10 +135,10 @@ namespace Webdisk
 					int xid=NewRandomNumber();
 					string xid1=xid.ToString();
 					user.UpdatePasscode(info,Tools.MD5(xid1,Config.passtype));
-					string xResponse=Config.passmail;
-					xResponse=xResponse.Replace("&url","http://"+Request.Url.Authority+Request.Path+"?username="+Server.UrlEncode(username.Value)+"&passcode="+xid1+"");
-					xResponse=xResponse.Replace("&username",username.Value);
-					if(Tools.SendMail(Config.Mailname,info.Mail,Config.passmailt,xResponse,Config.Mailip,Config.Mailusername,Config.Mailpassword))
+					string mailBody=Config.passmail;
+					mailBody=mailBody.Replace("&url","http://"+Request.Url.Authority+Request.Path+"?username="+Server.UrlEncode(username.Value)+"&passcode="+xid1+"");
+					mailBody=mailBody.Replace("&username",username.Value);
+					if(Tools.SendMail(Config.Mailname,info.Mail,Config.passmailt,mailBody,Config.Mailip,Config.Mailusername,Config.Mailpassword))
 					{
 						Server.Transfer("message_ok.aspx?info="+xml.GetStr("forgetpass/Emailsentsuccessful")+"&url=login.aspx",true);
 					}

@@ -399,9 +399,9 @@ namespace Webdisk
             {
                 if (DBUtility.Tools.SqlFilter(Request["down"]) == "ok")
                 {
-                    string http_url = DBUtility.Tools.SqlFilter(Request["filePath"].ToString());
-                    http_url = http_url.Replace("..", "");
-                    string userName = http_url;
+                    string filePath = DBUtility.Tools.SqlFilter(Request["filePath"].ToString());
+                    filePath = filePath.Replace("..", "");
+                    string userName = filePath;
                     int slash = userName.IndexOf("/", 0, userName.Length - 1);
                     userName = userName.Substring(0, slash);
 
@@ -411,19 +411,19 @@ namespace Webdisk
                         BufferSize = 102400;
                     }
 
-                    if (HasParentSegment(Server.UrlDecode(http_url)) || !File.Exists(Other.GetPath(Server.UrlDecode(http_url))))
+                    if (HasParentSegment(Server.UrlDecode(filePath)) || !File.Exists(Other.GetPath(Server.UrlDecode(filePath))))
                     {
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notexistfile"), true);
                         return;
                     }
 
-                    if (Other.GetPath(Server.UrlDecode(http_url)).StartsWith(Server.MapPath("bin")) || Other.GetPath(Server.UrlDecode(http_url)).StartsWith(Server.MapPath("web.config")))
+                    if (Other.GetPath(Server.UrlDecode(filePath)).StartsWith(Server.MapPath("bin")) || Other.GetPath(Server.UrlDecode(filePath)).StartsWith(Server.MapPath("web.config")))
                     {
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/nodown"), true);
                         Response.End();
                     }
 
-                    string sharedFile = Server.UrlDecode(http_url);
+                    string sharedFile = Server.UrlDecode(filePath);
                     Webdisk.Model.Allpath fileShare = pathservices.GetDirShareInfo(userName, sharedFile.Substring(0, sharedFile.LastIndexOf("/") + 1), "", sharedFile.Substring(sharedFile.LastIndexOf("/") + 1));
                     if (fileShare == null || fileShare.Share != "2" || fileShare.OpenPass != "")
                     {
@@ -495,7 +495,7 @@ namespace Webdisk
 
                     if (uservices.GetUserLevelItem(userName, "maxdown") != "0")
                     {
-                        FileInfo fi = new FileInfo(Other.GetPath(Server.UrlDecode(http_url)));
+                        FileInfo fi = new FileInfo(Other.GetPath(Server.UrlDecode(filePath)));
                         if (Cache["MaxCountDate" + userName] == null)
                         {
                             Cache["MaxCountDate" + userName] = userRow["maxcountdate"];
@@ -523,7 +523,7 @@ namespace Webdisk
                         }
                     }
 
-                    DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response, Request["filename"].ToString(), Other.GetPath(Server.UrlDecode(http_url)), BufferSize);
+                    DBUtility.IOTools.ResponseFile(this.Page.Request, this.Page.Response, Request["filename"].ToString(), Other.GetPath(Server.UrlDecode(filePath)), BufferSize);
                 }
             }
         }

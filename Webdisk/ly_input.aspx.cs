@@ -107,16 +107,16 @@ namespace Webdisk
                 }
             }
 
-            string[] filterstr;
+            string[] filterWords;
             if (Config.filter != "")
             {
-                filterstr = Config.filter.Split(',');
+                filterWords = Config.filter.Split(',');
 
-                for (int i = 0; i <= filterstr.Length - 1; i++)
+                for (int i = 0; i <= filterWords.Length - 1; i++)
                 {
-                    if (filterstr[i] != "")
+                    if (filterWords[i] != "")
                     {
-                        ly_content.Value = ly_content.Value.Replace(filterstr[i], "");
+                        ly_content.Value = ly_content.Value.Replace(filterWords[i], "");
                     }
                 }
             }

@@ -148,7 +148,7 @@ namespace Webdisk
 		private void AddNewRow(string FileName,string FilePath,int FileSize,string FileExt,string LastTime,string DownCount,string usertop,string usergood)
 		{
 			string topimg="";
-			string xdir="";
+			string nameHtml="";
 			string showname="";
 			string tips="";
 			string extra="";
@@ -161,14 +161,14 @@ namespace Webdisk
 			{
 				case "1":
 					topimg="<img src='pics/jhinfo.gif' border=0>&nbsp";
-					xdir="<font color=red>"+showname+"</font>";
+					nameHtml="<font color=red>"+showname+"</font>";
 					break;
 				default:
 					break;
 			}
-			if(xdir=="")
+			if(nameHtml=="")
 			{
-				xdir=showname;
+				nameHtml=showname;
 			}
 			switch(usertop)
 			{
@@ -178,7 +178,7 @@ namespace Webdisk
 				default:
 					break;
 			}
-			showname=xdir;
+			showname=nameHtml;
 			ext=FileExt.ToLower().Trim();
 
 			if (ext!="" && Webdisk.DAL.Config.Filetype.IndexOf(ext,0,Webdisk.DAL.Config.Filetype.Length)>=0)
@@ -295,19 +295,19 @@ namespace Webdisk
 		{
 			drPath=dtPath.NewRow();
 			string topimg="";
-			string xdir="";
+			string nameHtml="";
 			switch(usergood)
 			{
 				case "1":
 					topimg="<img src='pics/jhinfo.gif' border=0>&nbsp";
-					xdir="<font color=red>"+DirName+"</font>";
+					nameHtml="<font color=red>"+DirName+"</font>";
 					break;
 				default:
 					break;
 			}
-			if(xdir=="")
+			if(nameHtml=="")
 			{
-				xdir=DirName;
+				nameHtml=DirName;
 			}
 			switch(usertop)
 			{
@@ -331,20 +331,20 @@ namespace Webdisk
 
 			if(share!=null && share.OpenPass!="" && share.Share!="0" && share.Share!="" && !path1.StartsWith("/"))
 			{
-				drPath["name"]=topimg+"<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/&dir="+Server.UrlEncode(DirName)+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='mypane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/&pass='+arr;>"+xdir+"</a>"+allPath.GetFileNoteInfo(ViewState["username"].ToString(),ViewState["path1"].ToString(),DirName,"1");
+				drPath["name"]=topimg+"<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/&dir="+Server.UrlEncode(DirName)+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='mypane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/&pass='+arr;>"+nameHtml+"</a>"+allPath.GetFileNoteInfo(ViewState["username"].ToString(),ViewState["path1"].ToString(),DirName,"1");
 				if(Request.Cookies["showtype3"].Value=="1")
 				{
 					drPath["link"]="<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path="+Server.UrlEncode(FilePath+DirName)+"/&dir="+Server.UrlEncode(DirName)+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='myPane.aspx?Path="+Server.UrlEncode(FilePath+DirName)+"/&pass='+arr;><img src='pics/folderother.gif' border=0></a>";
-					drPath["newname"]=topimg+"<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path="+Server.UrlEncode(FilePath+DirName)+"/&dir="+Server.UrlEncode(DirName)+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='myPane.aspx?Path="+Server.UrlEncode(FilePath+DirName)+"/&pass='+arr;>"+xdir+"</a>";
+					drPath["newname"]=topimg+"<a href='#' onClick=javascript:var arr = showModalDialog('openpass.aspx?path="+Server.UrlEncode(FilePath+DirName)+"/&dir="+Server.UrlEncode(DirName)+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='myPane.aspx?Path="+Server.UrlEncode(FilePath+DirName)+"/&pass='+arr;>"+nameHtml+"</a>";
 				}
 			}
 			else
 			{
-				drPath["name"]=topimg+"<a href='mypane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/'>"+xdir+"</a>"+allPath.GetFileNoteInfo(ViewState["username"].ToString(),ViewState["path1"].ToString(),DirName,"1");
+				drPath["name"]=topimg+"<a href='mypane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/'>"+nameHtml+"</a>"+allPath.GetFileNoteInfo(ViewState["username"].ToString(),ViewState["path1"].ToString(),DirName,"1");
 				if(Request.Cookies["showtype3"].Value=="1")
 				{
 					drPath["link"]="<a href='myPane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/'><img src='pics/folderother.gif' border=0></a>";
-					drPath["newname"]=topimg+"<a href='myPane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/'>"+xdir+"</a>";
+					drPath["newname"]=topimg+"<a href='myPane.aspx?Path="+Server.UrlEncode(ViewState["username"].ToString()+FilePath+DirName)+"/'>"+nameHtml+"</a>";
 				}
 			}
 
@@ -670,14 +670,14 @@ namespace Webdisk
 
 			if(path1!="/")
 			{
-				Webdisk.Model.Allpath ca=allPath.GetPathSharePass(ViewState["username"].ToString(),ViewState["path1"].ToString());
-				if(ca!=null && ca.Share!="" && ca.Share!="0" && ca.OpenPass!="")
+				Webdisk.Model.Allpath share=allPath.GetPathSharePass(ViewState["username"].ToString(),ViewState["path1"].ToString());
+				if(share!=null && share.Share!="" && share.Share!="0" && share.OpenPass!="")
 				{
 					if (Request.QueryString["pass"]!=null)
 					{
 						Session[path1]=Webdisk.DBUtility.Tools.SqlFilter(Request.QueryString["pass"].ToString());
 					}
-					if (Session[path1]==null || Session[path1].ToString()!=ca.OpenPass)
+					if (Session[path1]==null || Session[path1].ToString()!=share.OpenPass)
 					{
 						Response.Write("<script>var arr = showModalDialog('openpass.aspx?path="+path+"&dir="+path+"', '', 'dialogWidth:350px; dialogHeight:150px; status:0;help:0');if (arr!=null) window.location='mypane.aspx?Path="+path+"&pass='+arr;else history.go(-1);</script>");
 						Response.Write(xml.GetStr("mypane/unabletovisit"));

@@ -210,9 +210,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -241,9 +239,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -274,9 +270,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -305,9 +299,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -333,9 +325,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					ServiceOut service=new ServiceOut();
 					Webdisk.DAL.User userdal=new Webdisk.DAL.User();
@@ -392,9 +382,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					ServiceOut service=new ServiceOut();
 					Webdisk.DAL.User userdal=new Webdisk.DAL.User();
@@ -442,9 +430,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -521,9 +507,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					for(int i=1;i<=userselect.Length-1;i++)
 					{
@@ -553,10 +537,8 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
 					Webdisk.DAL.User userdal = new Webdisk.DAL.User();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
                     for (int i = 1; i <= userselect.Length - 1; i++)
                     {
@@ -586,9 +568,7 @@ namespace Webdisk
 				string[] userselect=null;
 				if(HdnSelectedValues.Value != "")
 				{
-					string strStr = ",";
-					char[] charArray = strStr.ToCharArray();
-					userselect = HdnSelectedValues.Value.Split(charArray);
+					userselect = HdnSelectedValues.Value.Split(',');
 					
 					Ftp accountbll=new Ftp();
 					Webdisk.DAL.Level leveldal=new Webdisk.DAL.Level();
@@ -644,9 +624,7 @@ namespace Webdisk
                     string[] userselect = null;
                     if (HdnSelectedValues.Value != "")
                     {
-                        string strStr = ",";
-                        char[] charArray = strStr.ToCharArray();
-                        userselect = HdnSelectedValues.Value.Split(charArray);
+                        userselect = HdnSelectedValues.Value.Split(',');
                         for (int i = 1; i <= userselect.Length - 1; i++)
                         {
                             udal.ExeSql("update reg set EndDate='" + SqlSafe(enddate.Text) + "' where uusername='" + SqlSafe(userselect[i]) + "'");

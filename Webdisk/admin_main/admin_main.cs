@@ -54,16 +54,16 @@ namespace Webdisk.admin_main {
 
       private void checkObjectIsInstalled(string strClassString,Label fsoname)
       {
-         string deaultlogo="<font class=fonts1><b>√</b></font>";	   
-         string defaultwrong="<font color=red><b>×</b></font>";	   
+         string installedMark="<font class=fonts1><b>√</b></font>";	   
+         string missingMark="<font color=red><b>×</b></font>";	   
          try
          {
             Server.CreateObject(strClassString);
-            fsoname.Text=deaultlogo;        
+            fsoname.Text=installedMark;        
          }
          catch
          {
-            fsoname.Text=defaultwrong;        
+            fsoname.Text=missingMark;        
          }
       }
    }

@@ -63,9 +63,7 @@ namespace Webdisk
 					if (dr["allowly"].ToString()!="") allowly.SelectedValue=dr["allowly"].ToString();
 					domain.Value=dr["domain"].ToString();
 					ViewState["enddate"] =dr["enddate"].ToString();
-					string strc="`";
-					char[] chrc = strc.ToCharArray();
-					string[] arlin = dr["link"].ToString().Split(chrc);
+					string[] arlin = dr["link"].ToString().Split('`');
 					if (arlin.Length==8){
 						l1.Value=arlin[0];
 						l2.Value=arlin[1];
@@ -179,11 +177,7 @@ namespace Webdisk
 			if (Config.filter!="")
 			{
 				ip = null;
-				string strtemp="";
-				char[] chrtempIP = strtemp.ToCharArray();
-				strtemp=",";
-				chrtempIP = strtemp.ToCharArray();
-				ip = Config.filter.Split(chrtempIP);
+				ip = Config.filter.Split(',');
 				for (i=0;i<=ip.Length-1;i++){
 					spacetitle.Value=spacetitle.Value.Trim().Replace(ip[i],"");
 					gg.Value=gg.Value.Trim().Replace(ip[i],"");

@@ -108,9 +108,7 @@ namespace Webdisk
 				}
 
 				if (dr["link"].ToString()!=""){
-					string strc="`";
-					char[] chrc = strc.ToCharArray();
-					string[] arlin = dr["link"].ToString().Split(chrc);
+					string[] arlin = dr["link"].ToString().Split('`');
 					if (arlin[0]!=""){
 						urlstr=urlstr+"<a href='"+HttpUtility.HtmlEncode(arlin[1])+"' target=_blank class='webfiletopfont2'><img src='pics/point.gif' border=0>"+HttpUtility.HtmlEncode(arlin[0])+"</a>&nbsp;&nbsp;&nbsp;&nbsp;";
 					}

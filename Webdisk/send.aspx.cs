@@ -253,11 +253,9 @@ namespace Webdisk
 
             if (mailurl.Value != "")
             {
-                string p = ",";
                 string[] strmail1;
-                char[] sp = p.ToCharArray();
 
-                strmail1 = mailurl.Value.Split(sp);
+                strmail1 = mailurl.Value.Split(',');
                 for (int i = 0; i <= strmail1.Length - 1; i++)
                 {
                     if (strmail1[i] != null && strmail1[i] != "")
@@ -271,11 +269,9 @@ namespace Webdisk
 
             if (To_User.Value != "")
             {
-                string p = ",";
                 string[] strmail;
-                char[] sp = p.ToCharArray();
 
-                strmail = To_User.Value.Split(sp);
+                strmail = To_User.Value.Split(',');
                 bool isDanFile = false;
                 for (int i = 0; i <= strmail.Length - 1; i++)
                 {

@@ -245,14 +245,10 @@ namespace Webdisk
 
 		private void Button1_Click(object sender, System.EventArgs e)
 		{
-			string splitter=",", SplitFlag;
-			char[] flag;
 			string[] MultiIDs;
 			if(HdnSelectedValues.Value!="")
 			{
-				SplitFlag=splitter; 
-				flag=SplitFlag.ToCharArray();
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 				Session["sharecount"]=Convert.ToString(MultiIDs.Length-1);
 				int i;string dirpath;string filepath;
 				for(i=1;i<MultiIDs.Length;i++)
@@ -297,15 +293,11 @@ namespace Webdisk
 		private void Button3_Click(object sender, System.EventArgs e)
 		{
 			string[] MultiIDs=null;
-			string splitter=",",SplitFlag;
-			char[] flag;
 			int i;
 			if(HdnSelectedValues.Value!="")
 			{
 				Level.GetLoginInfo();
-				SplitFlag=splitter; 
-				flag=SplitFlag.ToCharArray();
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 				Session["sharecount"]=Convert.ToString(MultiIDs.Length-1);
 				string dirpath;string filepath;
 				for(i=1;i<MultiIDs.Length;i++)
@@ -362,12 +354,10 @@ namespace Webdisk
 		private void top_ServerClick(object sender, System.EventArgs e)
 		{
 			string[] MultiIDs=null;
-			string splitter=",";
-			char[] flag=splitter.ToCharArray();
 			int i,j;
 			if(HdnSelectedValues.Value!="")
 			{
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 				if(this.ViewState["type"].ToString()=="1")
 				{
 					for(j=1;j<MultiIDs.Length;j++)
@@ -392,9 +382,7 @@ namespace Webdisk
 
 			if(HdnSelectedValues.Value!="")
 			{
-				string splitter=",";
-				char[] flag=splitter.ToCharArray();
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 			}
 			else
 			{
@@ -425,9 +413,7 @@ namespace Webdisk
 
 			if(HdnSelectedValues.Value!="")
 			{
-				string splitter=",";
-				char[] flag=splitter.ToCharArray();
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 			}
 			else
 			{
@@ -457,9 +443,7 @@ namespace Webdisk
 
 			if(HdnSelectedValues.Value!="")
 			{
-				string splitter=",";
-				char[] flag=splitter.ToCharArray();
-				MultiIDs=HdnSelectedValues.Value.Split(flag); 
+				MultiIDs=HdnSelectedValues.Value.Split(','); 
 			}
 			else
 			{

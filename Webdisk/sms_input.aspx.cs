@@ -102,12 +102,8 @@ namespace Webdisk
 
 		private void Submit2_Click(object sender, System.EventArgs e)
 		{
-			char[] s;
-
 			string[] splitstr;
-			string split=",";
-			s=split.ToCharArray();
-			splitstr=To_User.Value.Split(s);
+			splitstr=To_User.Value.Split(',');
 
 			Level.GetLoginInfo();
 			for(int i=0;i<=splitstr.Length-1;i++)

@@ -343,8 +343,6 @@ namespace Webdisk
         limit1 = ViewState["path"].ToString();
 
         string[] ext1;
-        char[] Chr1;
-        string sub1, sub2;
         int x;
 
         Webdisk.DAL.FileOpr file;
@@ -360,10 +358,7 @@ namespace Webdisk
 
           if (Config.filter != "")
           {
-            sub1 = Config.filter;
-            sub2 = ",";
-            Chr1 = sub2.ToCharArray();
-            ext1 = sub1.Split(Chr1);
+            ext1 = Config.filter.Split(',');
             x = 0;
             while (x <= ext1.Length - 1)
             {
@@ -537,9 +532,7 @@ namespace Webdisk
       
       string StrFilter = Tools.SqlFilter1(hidurl.Value).Remove(0, 2);
       string[] StrFiles;
-      string separator = ",";
-      char[] Chr = separator.ToCharArray();
-      StrFiles = StrFilter.Split(Chr);
+      StrFiles = StrFilter.Split(',');
       limit1 = ViewState["path"].ToString();
       if (Request["out"] != null)
       {

@@ -111,9 +111,8 @@ namespace Webdisk
 					if(strip[i].IndexOf("*")>-1)//如果是*客户端IP
 					{
 						strip[i]=strip[i].Substring(0,strip[i].IndexOf("*")-1);
-						char[] chr=".".ToCharArray();
-						string[] ipDest=strip[i].Split(chr);
-						string[] ipSrc=ip.Split(chr);
+						string[] ipDest=strip[i].Split('.');
+						string[] ipSrc=ip.Split('.');
 						bool canLogin=true;
 						for(int j=0;j<ipDest.Length;j++)
 						{
@@ -156,9 +155,8 @@ namespace Webdisk
 				if(strip[i].IndexOf("*")>-1)//如果是*客户端IP
 				{
 					strip[i]=strip[i].Substring(0,strip[i].IndexOf("*")-1);
-					char[] chr=".".ToCharArray();
-					string[] ipDest=strip[i].Split(chr);
-					string[] ipSrc=ip.Split(chr);
+					string[] ipDest=strip[i].Split('.');
+					string[] ipSrc=ip.Split('.');
 					bool canLogin=true;
 					for(int j=0;j<ipDest.Length;j++)
 					{

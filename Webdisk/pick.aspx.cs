@@ -41,7 +41,7 @@ namespace Webdisk
                             {
                                 if (Request["down"].ToString() == "ok")
                                 {
-                                    if (!IsPickFile(Convert.ToString(Request.QueryString["code"]), Request["filePath"].ToString()))
+                                    if (!IsPickFile(Request.QueryString["code"], Request["filePath"].ToString()))
                                     {
                                         Tools.info(xml.GetStr("pick/notexist"), 2, "pick.aspx");
                                         return;
@@ -50,7 +50,7 @@ namespace Webdisk
                                     filepath = filepath.Replace("..", "");
                                     string tmpstr3;
                                     tmpstr3 = filepath;
-                                    int k = tmpstr3.IndexOf("/", 0, tmpstr3.ToString().Length - 1);
+                                    int k = tmpstr3.IndexOf("/", 0, tmpstr3.Length - 1);
                                     tmpstr3 = tmpstr3.Substring(0, k);
                                     Model.reg userInfo = new Model.reg();
                                     userInfo = user.GetUserInfo(tmpstr3);

@@ -60,7 +60,7 @@ namespace Webdisk
                                         string downurl = DBUtility.Tools.SqlFilter(Request["downPath"].ToString());
                                         downurl = downurl.Replace("..", "");
                                         string userno = downurl;
-                                        int start = userno.IndexOf("/", 0, userno.ToString().Length - 1);
+                                        int start = userno.IndexOf("/", 0, userno.Length - 1);
                                         userno = userno.Substring(0, start);
                                         int j = Convert.ToInt32(u.GetUserLevelItem(userno, "rate"));
                                         if (j == 0)

@@ -311,21 +311,21 @@ namespace Webdisk
             DirectoryInfo[] dir = thisdir.GetDirectories();
             for (int i = 0; i < dir.Length; i++)
             {
-                if (fileOpr.IsExist(username, Path, dir[i].Name.ToString()))
+                if (fileOpr.IsExist(username, Path, dir[i].Name))
                 {
                     ;
                 }
                 else
                 {
-                    user.ExeSql("insert into AllPath (UserName,Postion,DirName,LastTime) values ('" + username + "','" + SqlQuote(Path) + "','" + SqlQuote(dir[i].Name.ToString()) + "','" + dir[i].LastWriteTime + "')");
+                    user.ExeSql("insert into AllPath (UserName,Postion,DirName,LastTime) values ('" + username + "','" + SqlQuote(Path) + "','" + SqlQuote(dir[i].Name) + "','" + dir[i].LastWriteTime + "')");
 
-                    readpath(username, Path + dir[i].Name.ToString() + "/");
+                    readpath(username, Path + dir[i].Name + "/");
                 }
             }
             for (int j = 0; j < files.Length; j++)
             {
                 FileInfo fl = files[j];
-                if (fileOpr.IsExist1(username, Path, fl.Name.ToString()))
+                if (fileOpr.IsExist1(username, Path, fl.Name))
                 {
                     ;
                 }
@@ -336,7 +336,7 @@ namespace Webdisk
                 else
                 {
                     string ext = fl.Extension.Length > 0 ? fl.Extension.Substring(1, fl.Extension.Length - 1) : "";
-                    user.ExeSql("insert into AllPath (UserName,Postion,FileName,FileSize,FileExt,LastTime,DownCount) values ('" + username + "','" + SqlQuote(Path) + "','" + SqlQuote(fl.Name.ToString()) + "'," + fl.Length + ",'" + SqlQuote(ext) + "','" + fl.LastWriteTime + "',0)");
+                    user.ExeSql("insert into AllPath (UserName,Postion,FileName,FileSize,FileExt,LastTime,DownCount) values ('" + username + "','" + SqlQuote(Path) + "','" + SqlQuote(fl.Name) + "'," + fl.Length + ",'" + SqlQuote(ext) + "','" + fl.LastWriteTime + "',0)");
                 }
             }
         }

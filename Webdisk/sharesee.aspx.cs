@@ -253,9 +253,9 @@ namespace Webdisk
 				int i;string dirpath;string filepath;
 				for(i=1;i<MultiIDs.Length;i++)
 				{
-					if(MultiIDs[i].ToString().IndexOf(".")==-1)
+					if(MultiIDs[i].IndexOf(".")==-1)
 					{
-						dirpath=MultiIDs[i].ToString().Trim();
+						dirpath=MultiIDs[i].Trim();
 						dirpath=dirpath.Remove(dirpath.LastIndexOf("/")+1,dirpath.Length-dirpath.LastIndexOf("/")-1);
 						if(Cache[Session["username"].ToString()+dirpath]!=null)
 						{
@@ -265,11 +265,11 @@ namespace Webdisk
 						{
 							Cache.Remove(Session["username"].ToString()+dirpath+"tu");
 						}
-						MultiIDs[i]=MultiIDs[i].ToString()+"/";
+						MultiIDs[i]=MultiIDs[i]+"/";
 					}
 					else
 					{
-						filepath=MultiIDs[i].ToString().Trim();
+						filepath=MultiIDs[i].Trim();
 						filepath=filepath.Remove(filepath.LastIndexOf("/")+1,filepath.Length-filepath.LastIndexOf("/")-1);
 						if(Cache[Session["username"].ToString()+filepath]!=null)
 						{
@@ -280,11 +280,11 @@ namespace Webdisk
 							Cache.Remove(Session["username"].ToString()+filepath+"tu");
 						}
 					}
-					if(MultiIDs[i].ToString()=="//")
+					if(MultiIDs[i]=="//")
 					{
 						MultiIDs[i]="/";
 					}
-					Session["s"+i.ToString()]=MultiIDs[i].ToString();
+					Session["s"+i.ToString()]=MultiIDs[i];
 				}
 			}
 			Server.Transfer("share.aspx?path=/");
@@ -302,9 +302,9 @@ namespace Webdisk
 				string dirpath;string filepath;
 				for(i=1;i<MultiIDs.Length;i++)
 				{
-					if(MultiIDs[i].ToString().IndexOf(".")==-1)
+					if(MultiIDs[i].IndexOf(".")==-1)
 					{
-						dirpath=MultiIDs[i].ToString().Trim();
+						dirpath=MultiIDs[i].Trim();
 						dirpath=dirpath.Remove(dirpath.LastIndexOf("/")+1,dirpath.Length-dirpath.LastIndexOf("/")-1);
 						if(Cache[Session["username"].ToString()+dirpath]!=null)
 						{
@@ -314,9 +314,9 @@ namespace Webdisk
 						{
 							Cache.Remove(Session["username"].ToString()+dirpath+"tu");
 						}
-						if(MultiIDs[i].ToString()!="/")
+						if(MultiIDs[i]!="/")
 						{
-							u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName='"+SqlText(MultiIDs[i].ToString())+"') or (mid(Postion,1,"+(MultiIDs[i].ToString().Trim().Length+1)+")='"+SqlText(MultiIDs[i].ToString().Trim())+"/'))");
+							u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName='"+SqlText(MultiIDs[i])+"') or (mid(Postion,1,"+(MultiIDs[i].Trim().Length+1)+")='"+SqlText(MultiIDs[i].Trim())+"/'))");
 						}
 						else
 						{
@@ -325,7 +325,7 @@ namespace Webdisk
 					}
 					else
 					{
-						filepath=MultiIDs[i].ToString().Trim();
+						filepath=MultiIDs[i].Trim();
 						filepath=filepath.Remove(filepath.LastIndexOf("/")+1,filepath.Length-filepath.LastIndexOf("/")-1);
 						if(Cache[Session["username"].ToString()+filepath]!=null)
 						{
@@ -335,7 +335,7 @@ namespace Webdisk
 						{
 							Cache.Remove(Session["username"].ToString()+filepath+"tu");
 						}
-						u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName+FileName='"+SqlText(MultiIDs[i].ToString().Trim())+"') or (Postion+FileName='"+SqlText(MultiIDs[i].ToString().Trim())+"'))");
+						u.ExeSql("delete from AllPath where username='"+SqlText(Session["username"].ToString())+"' and ((Postion+DirName+FileName='"+SqlText(MultiIDs[i].Trim())+"') or (Postion+FileName='"+SqlText(MultiIDs[i].Trim())+"'))");
 					}
 				}
 			}

@@ -120,7 +120,7 @@ namespace Webdisk
 							break;							
 							default:
 							StreamReader txt = new StreamReader(Other.GetPath(Tools.SqlFilter(Request["filepath"].ToString())),System.Text.Encoding.GetEncoding(xml.GetCode()));
-							showtxt=Tools.ConvertStr(txt.ReadToEnd().ToString());
+							showtxt=Tools.ConvertStr(txt.ReadToEnd());
 							txt.Close();
 							break;
 						}

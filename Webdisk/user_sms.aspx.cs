@@ -196,19 +196,19 @@ namespace Webdisk
 			{
  					if(Request["type"]==null || Tools.SqlFilter(Request["type"].ToString())=="" )
 					{
-						if(Regex.IsMatch(values[i].ToString(),@"^\d+$"))
+						if(Regex.IsMatch(values[i],@"^\d+$"))
 							objBLL.ExeSql("update message set type='4' where id="+values[i]+owner);
 					}
 					else
 					{
 						if(Tools.SqlFilter(Request["type"].ToString())!="4")
 						{
-							if(Regex.IsMatch(values[i].ToString(),@"^\d+$"))
+							if(Regex.IsMatch(values[i],@"^\d+$"))
 								objBLL.ExeSql("update message set type='4' where id="+values[i]+owner);
 						}
 						else
 						{
-							if(Regex.IsMatch(values[i].ToString(),@"^\d+$"))
+							if(Regex.IsMatch(values[i],@"^\d+$"))
 								objBLL.ExeSql("delete from message where id="+values[i]+owner);
 						}
 					}

@@ -248,9 +248,9 @@ namespace Webdisk
 						return;
 					}
 					string strValidateCode;
-					if(http.Request["ValidateCode"]!=null && Tools.SqlFilter(http.Request["ValidateCode"].ToString())!="")
+					if(http.Request["ValidateCode"]!=null && Tools.SqlFilter(http.Request["ValidateCode"])!="")
 					{
-						strValidateCode=Tools.SqlFilter(http.Request["ValidateCode"].ToString());
+						strValidateCode=Tools.SqlFilter(http.Request["ValidateCode"]);
 					}
 					else
 					{

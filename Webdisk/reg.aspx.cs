@@ -260,7 +260,7 @@ namespace Webdisk
                 return;
             }
 
-			userName = ((HtmlInputControl)username).Value;
+			userName = username.Value;
 			userName=userName.Replace("/","");
 			userName=userName.Replace("\\","");
 			userName=userName.Replace("*","");
@@ -286,7 +286,7 @@ namespace Webdisk
 				}
 				else
 				{
-					if (Tools.FilterStrLogin(userName.Trim()) != userName || Tools.FilterStrLogin(((HtmlInputControl)Password1).Value.Trim()) != ((HtmlInputControl)Password1).Value.Trim())
+					if (Tools.FilterStrLogin(userName.Trim()) != userName || Tools.FilterStrLogin(Password1.Value.Trim()) != Password1.Value.Trim())
 					{
 						Tools.info(xml.GetStr("DAL/illegalcharacter"),0,"");
 						return;
@@ -301,10 +301,10 @@ namespace Webdisk
 
 			myUser = new Webdisk.Model.reg();
 			myUser.Name = Tools.SqlFilter(userName);
-			myUser.Password=Tools.MD5(Tools.SqlFilter(((HtmlInputControl)Password1).Value.Trim()),Config.passtype);
-			myUser.Question = Tools.SqlFilter(((HtmlInputControl)uquestion).Value.Trim());
-			myUser.Answer = Tools.MD5(Tools.SqlFilter(((HtmlInputControl)uanswer).Value.Trim()),Config.passtype);
-			myUser.Mail = ((HtmlInputControl)email).Value.Trim();
+			myUser.Password=Tools.MD5(Tools.SqlFilter(Password1.Value.Trim()),Config.passtype);
+			myUser.Question = Tools.SqlFilter(uquestion.Value.Trim());
+			myUser.Answer = Tools.MD5(Tools.SqlFilter(uanswer.Value.Trim()),Config.passtype);
+			myUser.Mail = email.Value.Trim();
 			if (Config.RegSH=="0")
 			{
 				flag="1";
@@ -316,17 +316,17 @@ namespace Webdisk
 			myUser.Mark = flag;
 			myUser.Lock = "0";
 			myUser.Sex = Tools.SqlFilter(sex.SelectedValue);
-			myUser.Url = Tools.SqlFilter1(((HtmlInputControl)url).Value.Trim());
-			myUser.QQ= Tools.SqlFilter(((HtmlInputControl)qq).Value.Trim());
-			myUser.Msn= Tools.SqlFilter(((HtmlInputControl)msn).Value.Trim());
-			myUser.Realname = Tools.SqlFilter(((HtmlInputControl)realname).Value.Trim());
-			myUser.Phone= Tools.SqlFilter(((HtmlInputControl)phone).Value.Trim());
-			myUser.Address= Tools.SqlFilter(((HtmlInputControl)address).Value.Trim());
-			myUser.Company = Tools.SqlFilter(((HtmlInputControl)company).Value.Trim());
-			myUser.BM = Tools.SqlFilter(((HtmlInputControl)bm).Value.Trim());
+			myUser.Url = Tools.SqlFilter1(url.Value.Trim());
+			myUser.QQ= Tools.SqlFilter(qq.Value.Trim());
+			myUser.Msn= Tools.SqlFilter(msn.Value.Trim());
+			myUser.Realname = Tools.SqlFilter(realname.Value.Trim());
+			myUser.Phone= Tools.SqlFilter(phone.Value.Trim());
+			myUser.Address= Tools.SqlFilter(address.Value.Trim());
+			myUser.Company = Tools.SqlFilter(company.Value.Trim());
+			myUser.BM = Tools.SqlFilter(bm.Value.Trim());
 			myUser.Level = Config.Level;
 			if (Config.outteam == "1")
-				myUser.Team = ((ListControl)team).SelectedValue;
+				myUser.Team = team.SelectedValue;
 			else
 			{
 				myUser.Team = Config.Team;
@@ -336,7 +336,7 @@ namespace Webdisk
 			myUser.IP = Request.UserHostAddress;
 			myUser.jf = Config.jf_reg;
 
-			myUser.tjuser = ((HtmlInputControl)tjuser).Value;
+			myUser.tjuser = tjuser.Value;
 
 			Webdisk.DAL.Level level = new Webdisk.DAL.Level();
 			Webdisk.Model.Level alevel;
@@ -384,74 +384,74 @@ namespace Webdisk
 			}
             else
             {
-				user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + ((HtmlInputControl)tjuser).Value.Replace("'", "''") + "'");
+				user.ExeSql("update reg set jf=jf+" + Webdisk.DAL.Config.jf_tj + " where uusername='" + tjuser.Value.Replace("'", "''") + "'");
             }
 
             Response.Cookies["username"].Value = Server.UrlEncode(Tools.SqlFilter(userName));
-			Response.Cookies["password"].Value=Tools.SqlFilter(Tools.Encrypt(((HtmlInputControl)Password1).Value.Trim(),Tools.Key));
+			Response.Cookies["password"].Value=Tools.SqlFilter(Tools.Encrypt(Password1.Value.Trim(),Tools.Key));
 
             if (Config.sendregsucc == "1")
 			{
 				String txt;
 				txt="";
 				txt=txt + xml.GetStr("reg/username") + userName + "<br>";
-				txt=txt + xml.GetStr("reg/password") + ((HtmlInputControl)Password1).Value + "<br>";
+				txt=txt + xml.GetStr("reg/password") + Password1.Value + "<br>";
 
-				if (((HtmlInputControl)uquestion).Value != "")
+				if (uquestion.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/question") + ((HtmlInputControl)uquestion).Value + "<br>";
+					txt=txt + xml.GetStr("reg/question") + uquestion.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)uanswer).Value != "")
+				if (uanswer.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/answer") + ((HtmlInputControl)uanswer).Value + "<br>";
+					txt=txt + xml.GetStr("reg/answer") + uanswer.Value + "<br>";
 				}
 
-                if (((HtmlInputControl)email).Value != "")
+                if (email.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/mail") + ((HtmlInputControl)email).Value + "<br>";
+					txt=txt + xml.GetStr("reg/mail") + email.Value + "<br>";
 				}
 
-				txt=txt + xml.GetStr("reg/sex") + ((ListControl)sex).SelectedValue + "<br>";
+				txt=txt + xml.GetStr("reg/sex") + sex.SelectedValue + "<br>";
 
-				if (((HtmlInputControl)url).Value != "")
+				if (url.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/url") + ((HtmlInputControl)url).Value + "<br>";
+					txt=txt + xml.GetStr("reg/url") + url.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)qq).Value != "")
+				if (qq.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/qq") + ((HtmlInputControl)qq).Value + "<br>";
+					txt=txt + xml.GetStr("reg/qq") + qq.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)msn).Value != "")
+				if (msn.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/msn") + ((HtmlInputControl)msn).Value + "<br>";
+					txt=txt + xml.GetStr("reg/msn") + msn.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)realname).Value != "")
+				if (realname.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/realname") + ((HtmlInputControl)realname).Value + "<br>";
+					txt=txt + xml.GetStr("reg/realname") + realname.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)phone).Value != "")
+				if (phone.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/phone") + ((HtmlInputControl)phone).Value + "<br>";
+					txt=txt + xml.GetStr("reg/phone") + phone.Value + "<br>";
 				}
 					
-				if (((HtmlInputControl)address).Value != "")
+				if (address.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/address") + ((HtmlInputControl)address).Value + "<br>";
+					txt=txt + xml.GetStr("reg/address") + address.Value + "<br>";
 				}
 				
-				if (((HtmlInputControl)company).Value != "")
+				if (company.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/company") + ((HtmlInputControl)company).Value + "<br>";
+					txt=txt + xml.GetStr("reg/company") + company.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)bm).Value != "")
+				if (bm.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/bm") + ((HtmlInputControl)bm).Value + "<br>";
+					txt=txt + xml.GetStr("reg/bm") + bm.Value + "<br>";
 				}
 
 				if (recommend.Value != "")
@@ -459,9 +459,9 @@ namespace Webdisk
 					txt=txt + xml.GetStr("reg/recommend") + recommend.Value + "<br>";
 				}
 
-				if (((HtmlInputControl)tjuser).Value != "")
+				if (tjuser.Value != "")
 				{
-					txt=txt + xml.GetStr("reg/tjuser") + ((HtmlInputControl)tjuser).Value + "<br>";
+					txt=txt + xml.GetStr("reg/tjuser") + tjuser.Value + "<br>";
 				}
 
 				Tools.SendMail(Config.Mailname,myUser.Mail,Config.regsuccmailt,txt,Config.Mailip,Config.Mailusername,Config.Mailpassword);
@@ -472,9 +472,9 @@ namespace Webdisk
 
 		private void check_Click(object sender, System.EventArgs e)
 		{
-			if (((HtmlInputControl)username).Value!="")
+			if (username.Value!="")
 			{
-				if (!user.IsExist1(((HtmlInputControl)username).Value))
+				if (!user.IsExist1(username.Value))
 				{
 					//可以使用,请您继续注册!
 					Tools.info(xml.GetStr("reg/use"),0,"");
@@ -493,8 +493,8 @@ namespace Webdisk
 
 		private void Submit2_ServerClick(object sender, System.EventArgs e)
 		{
-			((Control)Panel1).Visible = false;
-			((Control)Panel2).Visible=true;
+			Panel1.Visible = false;
+			Panel2.Visible=true;
 		}
 
 		private void Submit3_ServerClick(object sender, System.EventArgs e)

@@ -219,9 +219,9 @@ namespace Webdisk
 		private void Submit1_ServerClick(object sender, System.EventArgs e)
 		{
 			String userName;
-			String flag;
+			String mark;
 			Webdisk.Model.reg myUser;
-			string rds = "";
+			string passcode = "";
 
 			if (Config.ValidateCode1=="1")
 			{
@@ -307,13 +307,13 @@ namespace Webdisk
 			myUser.Mail = email.Value.Trim();
 			if (Config.RegSH=="0")
 			{
-				flag="1";
+				mark="1";
 			}
 			else
 			{
-				flag="0";
+				mark="0";
 			}
-			myUser.Mark = flag;
+			myUser.Mark = mark;
 			myUser.Lock = "0";
 			myUser.Sex = Tools.SqlFilter(sex.SelectedValue);
 			myUser.Url = Tools.SqlFilter1(url.Value.Trim());
@@ -352,7 +352,7 @@ namespace Webdisk
 
 			Response.Cookies["reg"].Value=Tools.Encrypt(DateTime.Now.ToString(),Tools.Key);
 
-			if (flag != "1")
+			if (mark != "1")
 			{
 				Server.Transfer("message_ok.aspx?info="+xml.GetStr("reg/using")+"&url=login.aspx",true);
 				return;
@@ -360,15 +360,15 @@ namespace Webdisk
 
 			if (Config.mailval=="1")
 			{
-				byte[] rb = new byte[4];
-				new System.Security.Cryptography.RNGCryptoServiceProvider().GetBytes(rb);
-				rds = (BitConverter.ToInt32(rb, 0) & int.MaxValue).ToString();
-				user.ExeSql("update reg set mailmark='" + Tools.MD5320(rds) + "',umark='0' where uusername='" + userName.Replace("'", "''") + "'");
+				byte[] randomBytes = new byte[4];
+				new System.Security.Cryptography.RNGCryptoServiceProvider().GetBytes(randomBytes);
+				passcode = (BitConverter.ToInt32(randomBytes, 0) & int.MaxValue).ToString();
+				user.ExeSql("update reg set mailmark='" + Tools.MD5320(passcode) + "',umark='0' where uusername='" + userName.Replace("'", "''") + "'");
 
 				String content;
 				String querystr;
 				content = Config.markmail;
-				querystr = "http://"  + Request.Url.Authority + Request.Path + "?username=" + Server.UrlEncode(userName) + "&passcode=" + rds;
+				querystr = "http://"  + Request.Url.Authority + Request.Path + "?username=" + Server.UrlEncode(userName) + "&passcode=" + passcode;
 				content = content.Replace("&url",querystr);
 				content = content.Replace("&username",userName);
 				if (Tools.SendMail(Config.Mailname,myUser.Mail,Config.markmailt,content,Config.Mailip,Config.Mailusername,Config.Mailpassword))

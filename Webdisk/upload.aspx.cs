@@ -132,7 +132,7 @@ namespace Webdisk
         
           if (!path.StartsWith("/"))
           {
-            AllPath obj1 = new AllPath();
+            AllPath allPath = new AllPath();
             if (path.IndexOf("/") == path.LastIndexOf("/"))
             {
               ViewState["limit1"] = "/";
@@ -143,7 +143,7 @@ namespace Webdisk
               ViewState["limit1"] = path.Substring(path.IndexOf("/", 0, path.Length - 1));
               ViewState["limit2"] = path.Substring(0, path.IndexOf("/", 0, path.Length - 1));
             }
-            if (obj1.GetAdd(Session["username"].ToString(), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
+            if (allPath.GetAdd(Session["username"].ToString(), ViewState["limit1"].ToString(), ViewState["limit2"].ToString()) == false)
             {
               if (ViewState["limit2"].ToString() != Session["username"].ToString())
               {
@@ -342,7 +342,7 @@ namespace Webdisk
         UploadFileCollection files = upload.GetUploadedFileCollection("m_file");
         limit1 = ViewState["path"].ToString();
 
-        string[] ext1;
+        string[] filterWords;
         int x;
 
         Webdisk.DAL.FileOpr file;
@@ -358,11 +358,11 @@ namespace Webdisk
 
           if (Config.filter != "")
           {
-            ext1 = Config.filter.Split(',');
+            filterWords = Config.filter.Split(',');
             x = 0;
-            while (x <= ext1.Length - 1)
+            while (x <= filterWords.Length - 1)
             {
-              if (filename.IndexOf(ext1[x]) != -1)
+              if (filename.IndexOf(filterWords[x]) != -1)
               {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/nostr"), true);
               }
@@ -395,18 +395,18 @@ namespace Webdisk
               Server.Transfer("message_err.aspx?info=" + xml.GetStr("upload/Filedeleted"), true);
               continue;
             }
-            FileInfo info2 = new FileInfo(filepath);
+            FileInfo uploadedFileinfo = new FileInfo(filepath);
             Webdisk.Model.reg model = new Webdisk.Model.reg();
             model.Name = ViewState["username"].ToString();
-            model.Spacetotal = Convert.ToInt32((Convert.ToInt64(ViewState["DiLength"].ToString()) + info2.Length) / 1024 / 1024);
+            model.Spacetotal = Convert.ToInt32((Convert.ToInt64(ViewState["DiLength"].ToString()) + uploadedFileinfo.Length) / 1024 / 1024);
             user.UpdateSize(model);
             if (Request.QueryString["out"] == null || Request.QueryString["out"].ToString() == "")
             {
-              file.AddFile(ViewState["username"].ToString(), limit1, filename, Convert.ToInt32(info2.Length), "");
+              file.AddFile(ViewState["username"].ToString(), limit1, filename, Convert.ToInt32(uploadedFileinfo.Length), "");
             }
             else
             {
-              file.AddFileShare(ViewState["username"].ToString(), limit1, filename, Convert.ToInt32(info2.Length), "");
+              file.AddFileShare(ViewState["username"].ToString(), limit1, filename, Convert.ToInt32(uploadedFileinfo.Length), "");
             }
           }
           else
@@ -583,8 +583,8 @@ namespace Webdisk
             }
             else
             {
-              FileInfo info1 = new FileInfo(Other.GetPath(savePath));
-              file.AddFile(ViewState["limit2"].ToString(), ViewState["limit1"].ToString(), StrFiles[c] + ".url", Convert.ToInt32(info1.Length), ViewState["username"].ToString());
+              FileInfo info = new FileInfo(Other.GetPath(savePath));
+              file.AddFile(ViewState["limit2"].ToString(), ViewState["limit1"].ToString(), StrFiles[c] + ".url", Convert.ToInt32(info.Length), ViewState["username"].ToString());
             }
 
             

@@ -61,25 +61,25 @@ namespace Webdisk
 			{
 				if (Webdisk.ValidateCode.IsShown(ValidateCode.Value))
 				{
-					string str,chen;
-					str="";
-					chen="";
-					str = username.Value.Replace("'","");
-					str = str.Replace("=","");
+					string adminName,adminPass;
+					adminName="";
+					adminPass="";
+					adminName = username.Value.Replace("'","");
+					adminName = adminName.Replace("=","");
 
-					chen = Password.Value.Replace("'","");
-					chen = chen.Replace("=","");
+					adminPass = Password.Value.Replace("'","");
+					adminPass = adminPass.Replace("=","");
 					Webdisk.DAL.Admin admins = new Webdisk.DAL.Admin();
-					if (admins.Login(Webdisk.DBUtility.Tools.SqlFilter(str),Webdisk.DBUtility.Tools.SqlFilter(chen)))
+					if (admins.Login(Webdisk.DBUtility.Tools.SqlFilter(adminName),Webdisk.DBUtility.Tools.SqlFilter(adminPass)))
 					{
 						if (Webdisk.DBUtility.Tools.isLength == "")
 						{
 							process.GetVerKey();
 						}
-						Session["adminabcd"]=str;
-						Session["admindcba"]=chen;
+						Session["adminabcd"]=adminName;
+						Session["admindcba"]=adminPass;
 						Webdisk.DAL.Admin admin = new Webdisk.DAL.Admin();
-						DataRow d = admin.GetAdminShow(Webdisk.DBUtility.Tools.SqlFilter(str));
+						DataRow d = admin.GetAdminShow(Webdisk.DBUtility.Tools.SqlFilter(adminName));
 						if(d["isadmin"].ToString()!="1")
 						{
 							Session["adminabcdflag"]=d["flag"].ToString();

@@ -172,15 +172,15 @@ namespace Webdisk
 
 		private void Button1_ServerClick(object sender, System.EventArgs e)
 		{
-			string[] ip = null;
+			string[] filterWords = null;
 			int i=0;
 			if (Config.filter!="")
 			{
-				ip = null;
-				ip = Config.filter.Split(',');
-				for (i=0;i<=ip.Length-1;i++){
-					spacetitle.Value=spacetitle.Value.Trim().Replace(ip[i],"");
-					gg.Value=gg.Value.Trim().Replace(ip[i],"");
+				filterWords = null;
+				filterWords = Config.filter.Split(',');
+				for (i=0;i<=filterWords.Length-1;i++){
+					spacetitle.Value=spacetitle.Value.Trim().Replace(filterWords[i],"");
+					gg.Value=gg.Value.Trim().Replace(filterWords[i],"");
 				}
 			}
 			Webdisk.Model.reg t=new Webdisk.Model.reg();

@@ -48,18 +48,18 @@ namespace Webdisk
                                     }
                                     string filepath = Tools.SqlFilter(Request["filePath"].ToString());
                                     filepath = filepath.Replace("..", "");
-                                    string tmpstr3;
-                                    tmpstr3 = filepath;
-                                    int k = tmpstr3.IndexOf("/", 0, tmpstr3.Length - 1);
-                                    tmpstr3 = tmpstr3.Substring(0, k);
+                                    string owner;
+                                    owner = filepath;
+                                    int k = owner.IndexOf("/", 0, owner.Length - 1);
+                                    owner = owner.Substring(0, k);
                                     Model.reg userInfo = new Model.reg();
-                                    userInfo = user.GetUserInfo(tmpstr3);
+                                    userInfo = user.GetUserInfo(owner);
                                     Model.Level levelInfo = new Model.Level();
                                     levelInfo = level.GetLevelInfo(userInfo.Level);
-                                    int bytesliy = Convert.ToInt32(levelInfo.rate);
-                                    if (bytesliy == 0)
+                                    int rate = Convert.ToInt32(levelInfo.rate);
+                                    if (rate == 0)
                                     {
-                                        bytesliy = 1024 * 100;
+                                        rate = 1024 * 100;
                                     }
                                     if (File.Exists(Other.GetPath(filepath)))
                                     {
@@ -88,7 +88,7 @@ namespace Webdisk
                                                 System.IO.FileInfo countFileInfo = new System.IO.FileInfo(Other.GetPath(filepath));
                                                 if (countFileInfo.Length > 1024 * 512)
                                                 {
-                                                    IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), bytesliy);
+                                                    IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), rate);
                                                 }
                                                 else
                                                 {
@@ -109,7 +109,7 @@ namespace Webdisk
                                         System.IO.FileInfo fileInfo = new System.IO.FileInfo(Other.GetPath(filepath));
                                         if (fileInfo.Length > 1024 * 512)
                                         {
-                                            IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), bytesliy);
+                                            IOTools.ResponseFile(this.Page.Request, this.Page.Response, filepath, Other.GetPath(filepath), rate);
                                         }
                                         else
                                         {

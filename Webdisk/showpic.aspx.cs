@@ -49,8 +49,8 @@ namespace Webdisk
 						{
 							link1=Config.Userpath+HttpUtility.HtmlEncode(Request["filepath"].ToString());
 						}
-						string GetFileName = Tools.SqlFilter(Request.QueryString["filename"].ToString());
-						string Extension = GetFileName.Substring(GetFileName.LastIndexOf(".",GetFileName.Length-1,GetFileName.Length-1),GetFileName.Length-GetFileName.LastIndexOf(".",GetFileName.Length-1,GetFileName.Length-1));
+						string fileName = Tools.SqlFilter(Request.QueryString["filename"].ToString());
+						string Extension = fileName.Substring(fileName.LastIndexOf(".",fileName.Length-1,fileName.Length-1),fileName.Length-fileName.LastIndexOf(".",fileName.Length-1,fileName.Length-1));
 						Extension=Extension.Remove(0,1).ToLower();
 						if(Config.editpictype.IndexOf(Extension)!=-1)						
 							editpic="<a href='editpic.aspx?filename="+Server.UrlEncode(Request["filename"].ToString())+"&filepath="+Server.UrlEncode(Request["filepath"].ToString())+"'>"+xml.GetStr("show/Editthisimage")+"</a>";
@@ -79,13 +79,13 @@ namespace Webdisk
 					}
 					else if(Tools.SqlFilter(Request["type"].ToString())=="4")
 					{
-						string OFileTmp=Tools.SqlFilter(Request.QueryString["filepath"].ToString());
-						if(OFileTmp.Replace("\\","/").IndexOf("../")!=-1)
+						string filePath=Tools.SqlFilter(Request.QueryString["filepath"].ToString());
+						if(filePath.Replace("\\","/").IndexOf("../")!=-1)
 						{
 							Response.Redirect("index.aspx");
 						}
-						string OFileTmp1=OFileTmp.Substring(OFileTmp.LastIndexOf(".",OFileTmp.Length-1,OFileTmp.Length-1),OFileTmp.Length-OFileTmp.LastIndexOf(".",OFileTmp.Length-1,OFileTmp.Length-1));
-						switch(OFileTmp1)
+						string extension=filePath.Substring(filePath.LastIndexOf(".",filePath.Length-1,filePath.Length-1),filePath.Length-filePath.LastIndexOf(".",filePath.Length-1,filePath.Length-1));
+						switch(extension)
 						{
 							case ".doc":	
 								FileSystemObjectClass Fso=new FileSystemObjectClass();
@@ -98,8 +98,8 @@ namespace Webdisk
 								}
 								Fso=null;
 								
-								File.Copy(Other.GetPath(OFileTmp),MapPath("usertmp")+"\\"+Session["username"].ToString()+"tmp"+OFileTmp1,true);
-								Response.Write("<Script>var openDocObj;openDocObj = new ActiveXObject('SharePoint.OpenDocuments.1');openDocObj.EditDocument('"+Other.GetWebSite()+"/usertmp/"+Session["username"].ToString()+"tmp"+OFileTmp1+"');</Script>");
+								File.Copy(Other.GetPath(filePath),MapPath("usertmp")+"\\"+Session["username"].ToString()+"tmp"+extension,true);
+								Response.Write("<Script>var openDocObj;openDocObj = new ActiveXObject('SharePoint.OpenDocuments.1');openDocObj.EditDocument('"+Other.GetWebSite()+"/usertmp/"+Session["username"].ToString()+"tmp"+extension+"');</Script>");
 
 								
 							break;
@@ -114,8 +114,8 @@ namespace Webdisk
 								}
 								Fso=null;
 								
-								File.Copy(Other.GetPath(OFileTmp),MapPath("usertmp")+"\\"+Session["username"].ToString()+"tmp"+OFileTmp1,true);
-								Response.Write("<Script>var openDocObj;openDocObj = new ActiveXObject('SharePoint.OpenDocuments.1');openDocObj.EditDocument('"+Other.GetWebSite()+"/usertmp/"+Session["username"].ToString()+"tmp"+OFileTmp1+"');</Script>");
+								File.Copy(Other.GetPath(filePath),MapPath("usertmp")+"\\"+Session["username"].ToString()+"tmp"+extension,true);
+								Response.Write("<Script>var openDocObj;openDocObj = new ActiveXObject('SharePoint.OpenDocuments.1');openDocObj.EditDocument('"+Other.GetWebSite()+"/usertmp/"+Session["username"].ToString()+"tmp"+extension+"');</Script>");
 
 							break;							
 							default:

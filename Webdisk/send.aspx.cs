@@ -272,7 +272,7 @@ namespace Webdisk
                 string[] strmail;
 
                 strmail = To_User.Value.Split(',');
-                bool isDanFile = false;
+                bool sent = false;
                 for (int i = 0; i <= strmail.Length - 1; i++)
                 {
                     if (strmail[i] != null && strmail[i] != "")
@@ -286,7 +286,7 @@ namespace Webdisk
                             if (t.LyCount == 0 || t.LyCount > u.GetCount("2", Session["username"].ToString()))
                             {
                                 u.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('" + Session["username"].ToString() + "','" + DBUtility.Tools.SqlFilter(strmail[i]) + "','" + DBUtility.Tools.SqlFilter(title.Value) + "','" + DBUtility.Tools.SqlFilter1(content) + "','" + DateTime.Now + "','1')");
-                                isDanFile = true;
+                                sent = true;
                             }
                             else
                                 Server.Transfer("message_err.aspx?info=" + strmail[i] + xml.GetStr("send/Exceed"), true);
@@ -295,7 +295,7 @@ namespace Webdisk
                             Server.Transfer("message_err.aspx?info=" + strmail[i] + xml.GetStr("send/notexist1"), true);
                     }
                 }
-                if (isDanFile)
+                if (sent)
                     Server.Transfer("message_ok.aspx?info=" + xml.GetStr("send/sentsuccessfully") + "&url=ContentPane.aspx?path=" + Request["path"].ToString(), true);
             }
         }

@@ -385,10 +385,10 @@ namespace Webdisk
         {
 
             Level.GetLoginInfo();
-            string pid = "", see = "", edit = "", add = "", del = "";
+            string fileName = "", see = "", edit = "", add = "", del = "";
             string fa = "", fm = "", fd = "";
             string kindid = "";
-            string telTrue = "";
+            string position = "";
             {
                 for (int i = 0; i < ListBox1.Items.Count; i++)
                 {
@@ -481,20 +481,20 @@ namespace Webdisk
                     }
                     else
                     {
-                        pid = ViewState["s" + i].ToString();
-                        telTrue = pid.Substring(0, pid.LastIndexOf("/") + 1);
-                        pid = pid.Substring(pid.LastIndexOf("/") + 1);
+                        fileName = ViewState["s" + i].ToString();
+                        position = fileName.Substring(0, fileName.LastIndexOf("/") + 1);
+                        fileName = fileName.Substring(fileName.LastIndexOf("/") + 1);
 
-                        if (!fileOpr.IsExist1(Session["username"].ToString(), telTrue, pid))
+                        if (!fileOpr.IsExist1(Session["username"].ToString(), position, fileName))
                         {
 
-                            FileInfo fs = new FileInfo(Other.GetPath(Session["username"].ToString() + Tools.SqlFilter(Request["path"].ToString())) + pid);
+                            FileInfo fs = new FileInfo(Other.GetPath(Session["username"].ToString() + Tools.SqlFilter(Request["path"].ToString())) + fileName);
 
 
                             if (fs.Length < 2069064448)
                             {
                                 string ext = fs.Extension.Length > 0 ? fs.Extension.Substring(1, fs.Extension.Length - 1) : "";
-                                user.ExeSql("insert into AllPath (UserName,Postion,FileName,FileSize,FileExt,LastTime,DownCount) values ('" + Session["username"].ToString() + "','" + SqlQuote(telTrue) + "','" + SqlQuote(pid) + "'," + fs.Length + ",'" + SqlQuote(ext) + "','" + fs.LastWriteTime + "',0)");
+                                user.ExeSql("insert into AllPath (UserName,Postion,FileName,FileSize,FileExt,LastTime,DownCount) values ('" + Session["username"].ToString() + "','" + SqlQuote(position) + "','" + SqlQuote(fileName) + "'," + fs.Length + ",'" + SqlQuote(ext) + "','" + fs.LastWriteTime + "',0)");
                             }
                         }
                     }
@@ -521,9 +521,9 @@ namespace Webdisk
                     else
                     {
 
-                        user.ExeSql("update AllPath set Share='" + SqlQuote(RadioButtonList1.SelectedValue) + "',OpenPass='" + Tools.SqlFilter(TextBox3.Value) + "',ShareSee='" + see + "',ShareAdd='" + add + "',ShareEdit='" + edit + "',ShareDel='" + del + "',AddFile='" + fa + "',EditFile='" + fm + "',DelFile='" + fd + "',kind=" + Convert.ToInt64(kindid) + " where username='" + Session["username"].ToString() + "' and Postion='" + SqlQuote(telTrue) + "' and FileName='" + SqlQuote(pid) + "'");
+                        user.ExeSql("update AllPath set Share='" + SqlQuote(RadioButtonList1.SelectedValue) + "',OpenPass='" + Tools.SqlFilter(TextBox3.Value) + "',ShareSee='" + see + "',ShareAdd='" + add + "',ShareEdit='" + edit + "',ShareDel='" + del + "',AddFile='" + fa + "',EditFile='" + fm + "',DelFile='" + fd + "',kind=" + Convert.ToInt64(kindid) + " where username='" + Session["username"].ToString() + "' and Postion='" + SqlQuote(position) + "' and FileName='" + SqlQuote(fileName) + "'");
 
-                        user.ExeSql("update AllPath set root='' where username='" + Session["username"].ToString() + "' and Postion='" + SqlQuote(telTrue) + "' and FileName='" + SqlQuote(pid) + "'");                         
+                        user.ExeSql("update AllPath set root='' where username='" + Session["username"].ToString() + "' and Postion='" + SqlQuote(position) + "' and FileName='" + SqlQuote(fileName) + "'");                         
                     }
 
                 }

@@ -83,15 +83,15 @@ namespace Webdisk
 
 
 	
-		public string Show(string str1,string str2)
+		public string Show(string money,string period)
 		{
-			switch (str1)
+			switch (money)
 			{
 				case null:
 				case "":
 					return xml.GetStr("pay/Free");
 				default:
-					return str1+xml.GetStr("pay/yuan")+"/"+str2;
+					return money+xml.GetStr("pay/yuan")+"/"+period;
 				case "0":
 					return xml.GetStr("pay/Free");
 			}
@@ -122,64 +122,64 @@ namespace Webdisk
 				return str;
 			}
 		}
-		public string Show2(string str1,string str2,string str3,string str4,string str5,string str6,string str7,string str8,string str9,string str10,string str11,string str12)
+		public string Show2(string limit1,string limit2,string limit3,string limit4,string limit5,string limit6,string limit7,string limit8,string limit9,string limit10,string limit11,string limit12)
 		{
 			string message="";
-			if (str1!="1" && str2!="1" && str3!="1" && str4!="1" && str5!="1" && str6!="1" && str7!="1" && str8!="1" && str9!="1" && str10!="1" && str11!="1")
+			if (limit1!="1" && limit2!="1" && limit3!="1" && limit4!="1" && limit5!="1" && limit6!="1" && limit7!="1" && limit8!="1" && limit9!="1" && limit10!="1" && limit11!="1")
 			{
 				message=xml.GetStr("pay/Allforbidden");
 			}
-			else if (str1=="1" && str2=="1" && str3=="1" && str4=="1" && str5=="1" && str6=="1" && str7=="1" && str8=="1" && str9=="1" && str10=="1" && str11=="1")
+			else if (limit1=="1" && limit2=="1" && limit3=="1" && limit4=="1" && limit5=="1" && limit6=="1" && limit7=="1" && limit8=="1" && limit9=="1" && limit10=="1" && limit11=="1")
 			{
 				message=xml.GetStr("pay/Nolimit");
 			}
 			else
 			{
-				if (str1=="1")
+				if (limit1=="1")
 				{
 					message+=","+xml.GetStr("pay/Adding");
 				}
-				if (str2=="1")
+				if (limit2=="1")
 				{
 					message+=","+xml.GetStr("pay/Modification");
 				}
-				if (str3=="1")
+				if (limit3=="1")
 				{
 					message+=","+xml.GetStr("pay/Deleting");
 				}
-				if (str4=="1")
+				if (limit4=="1")
 				{
 					message+=","+xml.GetStr("pay/Upload");
 				}
-				if (str5=="1")
+				if (limit5=="1")
 				{
 					message+=","+xml.GetStr("pay/Sharing");
 				}
-				if (str6=="1")
+				if (limit6=="1")
 				{
 					message+=","+xml.GetStr("pay/Download");
 				}
-				if (str7=="1")
+				if (limit7=="1")
 				{
 					message+=","+xml.GetStr("pay/Outsidespace");
 				}
-				if (str8=="1")
+				if (limit8=="1")
 				{
 					message+=","+xml.GetStr("pay/Pickupcode");
 				}
-				if (str9=="1")
+				if (limit9=="1")
 				{
 					message+=","+xml.GetStr("pay/Forwarding");
 				}
-				if (str10=="1")
+				if (limit10=="1")
 				{
 					message+=","+xml.GetStr("pay/Compressing");
 				}
-				if (str11=="1")
+				if (limit11=="1")
 				{
 					message+=","+xml.GetStr("pay/Uploadcode");
 				}
-				if (str12=="1")
+				if (limit12=="1")
 				{
 					message+=","+xml.GetStr("pay/Subaccount");
 				}

@@ -133,7 +133,7 @@ namespace Webdisk
                 string paydec = Session["username"]!=null ? dr1["money"].ToString() : "0";
 
                 dr1=user.GetUserShow(username);
-                string usable1 = dr1["enddate"].ToString();
+                string oldEnddate = dr1["enddate"].ToString();
                 string lx1=dr1["level"].ToString();
 
 				double oldmoney=Convert.ToInt16(user.GetUserLevelItem(username,"money"));
@@ -167,8 +167,8 @@ namespace Webdisk
 
 				if(oldmoney!=0 && lx1!=lx)
 				{
-					TimeSpan sss = System.DateTime.Parse(usable1).Subtract(System.DateTime.Parse(System.DateTime.Today.ToString()));
-					int leftdays = sss.Days;
+					TimeSpan left = System.DateTime.Parse(oldEnddate).Subtract(System.DateTime.Parse(System.DateTime.Today.ToString()));
+					int leftdays = left.Days;
 					if(leftdays>=0 && olddays>0)
 					{
 						int dec=System.Convert.ToInt32(oldmoney/olddays*leftdays);
@@ -177,7 +177,7 @@ namespace Webdisk
 						ViewState["v_amount"]=v_amount;
 						v_info=v_info + xml.GetStr("pay2/Current") + v_amount + xml.GetStr("pay2/Yuan");
 						if (Session["username"]!=null && System.Convert.ToInt32(paydec) >= System.Convert.ToInt32(v_amount)) //余额付清时在此扣除；网关订单由付款后的返回页扣除
-							user.ExeSql("update reg set enddate='" + System.Convert.ToDateTime(usable1).AddDays(-leftdays) + "' where uusername='" + username + "'");
+							user.ExeSql("update reg set enddate='" + System.Convert.ToDateTime(oldEnddate).AddDays(-leftdays) + "' where uusername='" + username + "'");
 					}
 				}
 
@@ -233,8 +233,8 @@ namespace Webdisk
 
 				if(perdays>0)
 				{
-					DateTime ttt = System.Convert.ToDateTime(usable1);
-					if(ttt.ToString("yyyy-MM-dd")!="1900-01-01" && ttt.ToString("yyyy-MM-dd")!="0001-01-01" && oldmoney!=0)
+					DateTime oldEnd = System.Convert.ToDateTime(oldEnddate);
+					if(oldEnd.ToString("yyyy-MM-dd")!="1900-01-01" && oldEnd.ToString("yyyy-MM-dd")!="0001-01-01" && oldmoney!=0)
 					{
 						if(adddays=="0")
 						{
@@ -326,12 +326,12 @@ namespace Webdisk
 			string url = "https://www.alipay.com/cooperate/gateway.do?";
 			string service="create_digital_goods_trade_p";
 			string partner=Webdisk.DAL.Config.alipaypartner; 
-			string _input_charset="MD5";
-			string KA2=ViewState["lx"].ToString();
+			string sign_type="MD5";
+			string subject=ViewState["lx"].ToString();
 			string orderName=ViewState["sm"].ToString();
 			string num="1";
 			string price=ViewState["v_amount"].ToString();
-			string payment_type=Webdisk.DAL.Other.GetWebSite().Remove(0,7);
+			string show_url=Webdisk.DAL.Other.GetWebSite().Remove(0,7);
 			string seller_email=Webdisk.DAL.Config.alipayemail;
 			string key=Webdisk.DAL.Config.alipaykey;
 			string return_url=Webdisk.DAL.Other.GetWebSite()+"/Alipay_Return.aspx";
@@ -341,13 +341,13 @@ namespace Webdisk
 			string Postpay= aplCls.CreatUrl(url,
 				service,
 				partner, 
-				_input_charset, 
+				sign_type, 
 				v_oid,
-				KA2,
+				subject,
 				orderName,
 				num, 
 				price,
-				payment_type, 
+				show_url, 
 				seller_email, 
 				key,
 				return_url,

@@ -20,7 +20,7 @@ namespace Webdisk{
         protected string info;
         protected string v_amount;
 		private User ogg=new User();
-        Other ogg2 = new Other();
+        Other other = new Other();
 		private void Page_Load(object sender, System.EventArgs e)
 		{
             string merchant_id = Config.bankmd5;
@@ -41,18 +41,18 @@ namespace Webdisk{
             {
                 Lab_orderid.Text = orderid;
                 Lab_result.Text = "成功";
-                string uname = ogg2.GetOrdUserName(orderid);
-                User Ces = new User();
-                DataRow dr = Ces.GetUserShow(uname);
+                string uname = other.GetOrdUserName(orderid);
+                User user = new User();
+                DataRow dr = user.GetUserShow(uname);
                 string enddate = dr["enddate"].ToString();
                 string orgLevelId = dr["level"].ToString();
-                Double levelMoney = Convert.ToInt16(Ces.GetUserLevelItem(uname,"money"));
-                double levelDays = Convert.ToInt16(Ces.GetUserLevelItem(uname, "enddate"));
+                Double levelMoney = Convert.ToInt16(user.GetUserLevelItem(uname,"money"));
+                double levelDays = Convert.ToInt16(user.GetUserLevelItem(uname, "enddate"));
 
-                DataRow dr2 = Ces.GetLevelShow(ogg2.GetOrdLevelID(orderid));
+                DataRow dr2 = user.GetLevelShow(other.GetOrdLevelID(orderid));
                 string levelId = dr2["level"].ToString();
                 double levelPrice = Convert.ToInt16(dr2["money"].ToString());
-                string endDate = Convert.ToString(Convert.ToInt16(dr2["enddate"].ToString()) * Convert.ToInt16(ogg2.GetOrdPayCount(orderid)));
+                string endDate = Convert.ToString(Convert.ToInt16(dr2["enddate"].ToString()) * Convert.ToInt16(other.GetOrdPayCount(orderid)));
 
                 string sqlName = (uname ?? "").Replace("'", "''");
                 string sqlOrderId = orderid.Replace("'", "''");
@@ -63,13 +63,13 @@ namespace Webdisk{
                 {
                     DateTime enddate1 = System.DateTime.Parse(enddate);
                     dtdate = DateTime.Today;
-                    TimeSpan cha = (enddate1.Subtract(System.DateTime.Parse(dtdate.ToString())));
-                    double remainDays = cha.Days;
-                    int endDate2 = Convert.ToInt32(levelMoney / levelDays * remainDays);
-                    this.info = xml.GetStr("pay2/Origina") + v_amount + xml.GetStr("pay2/Yuanno") + endDate2 + xml.GetStr("pay2/Yuan");
-                    v_amount = Convert.ToString((Convert.ToInt16(v_amount) - endDate2));
+                    TimeSpan left = (enddate1.Subtract(System.DateTime.Parse(dtdate.ToString())));
+                    double remainDays = left.Days;
+                    int credit = Convert.ToInt32(levelMoney / levelDays * remainDays);
+                    this.info = xml.GetStr("pay2/Origina") + v_amount + xml.GetStr("pay2/Yuanno") + credit + xml.GetStr("pay2/Yuan");
+                    v_amount = Convert.ToString((Convert.ToInt16(v_amount) - credit));
                     info += xml.GetStr("pay2/Current") + v_amount + xml.GetStr("pay2/Yuan");
-                    Ces.ExeSql("update reg set enddate='" + Convert.ToDateTime(enddate).AddDays(-remainDays) + "' where uusername='" + sqlName + "'");
+                    user.ExeSql("update reg set enddate='" + Convert.ToDateTime(enddate).AddDays(-remainDays) + "' where uusername='" + sqlName + "'");
                 }
 
                 //按级别的计时方式延长到期时间
@@ -84,22 +84,22 @@ namespace Webdisk{
                             {
                                 if (endDate == "0")
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,30*" + ogg2.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,30*" + other.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 else
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 break;
                             }
                         }
                         if (endDate == "0")
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
                         }
                         else
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
                         }
                         break;
                     case "半年":
@@ -111,22 +111,22 @@ namespace Webdisk{
                             {
                                 if (endDate == "0")
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,183*" + ogg2.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,183*" + other.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 else
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 break;
                             }
                         }
                         if (endDate == "0")
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
                         }
                         else
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
                         }
                         break;
                     case "年":
@@ -138,27 +138,27 @@ namespace Webdisk{
                             {
                                 if (endDate == "0")
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,365*" + ogg2.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day,365*" + other.GetOrdPayCount(orderid) + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 else
                                 {
-                                    Ces.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
+                                    user.ExeSql("update reg set [level]='" + levelId + "',enddate=DATEADD(day," + endDate + ",enddate) where uusername='" + sqlName + "'");
                                 }
                                 break;
                             }
                         }
                         if (endDate == "0")
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "' where uusername='" + sqlName + "'");
                         }
                         else
                         {
-                            Ces.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
+                            user.ExeSql("update reg set [level]='" + levelId + "',enddate='" + DateTime.Today.AddDays(Convert.ToInt16(endDate)) + "' where uusername='" + sqlName + "'");
                         }
                         break;
                 }
 
-                Ces.ExeSql("update ord set done='1' where ord='" + sqlOrderId + "'");
+                user.ExeSql("update ord set done='1' where ord='" + sqlOrderId + "'");
 
                 //清除用户缓存
                 if (Cache[uname] != null)

@@ -14,10 +14,10 @@ namespace Webdisk{
 	/// </summary>
 	public class payhistory : System.Web.UI.Page
 	{
-        private User P2P = new User();
+        private User user = new User();
         protected System.Web.UI.WebControls.DataGrid DataGrid;
 		protected Wuqi.Webdiyer.AspNetPager   Pager;
-        private Other AA = new Other();
+        private Other other = new Other();
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -43,7 +43,7 @@ namespace Webdisk{
         {
             if (str != null && str != "")
             {
-                return AA.GetOrdLevelName(str);
+                return other.GetOrdLevelName(str);
             }
             return "";
         }
@@ -108,7 +108,7 @@ namespace Webdisk{
 				int.Parse(ViewState["pagesize"].ToString()),  
 				int.Parse(ViewState["pageno"].ToString()),
 				ViewState["where"].ToString(),
-                P2P.GetAllCount("select count(id) from ord where " + ViewState["where"].ToString()),
+                user.GetAllCount("select count(id) from ord where " + ViewState["where"].ToString()),
 				ViewState["Sort1"].ToString() ,
 				ViewState["Sort2"].ToString(),
 				"order by ",

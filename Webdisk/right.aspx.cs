@@ -94,7 +94,7 @@ namespace Webdisk
 			{
 				totalspace.Text =spacesize+"M";
 			}
-			long a=0;
+			long percent=0;
             if (totalep == 0)
             {
                 IMG1.Width =0;
@@ -107,10 +107,10 @@ namespace Webdisk
             }
             else
             {
-              a = Convert.ToInt32(Math.Round((double)totalep / 1048576, 2) / Convert.ToInt32(spacesize) * 100);
-              if (a <= 100)
+              percent = Convert.ToInt32(Math.Round((double)totalep / 1048576, 2) / Convert.ToInt32(spacesize) * 100);
+              if (percent <= 100)
             {
-              IMG1.Width = Convert.ToInt32(a);
+              IMG1.Width = Convert.ToInt32(percent);
             }
             else
             {

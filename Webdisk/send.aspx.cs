@@ -253,14 +253,14 @@ namespace Webdisk
 
             if (mailurl.Value != "")
             {
-                string[] strmail1;
+                string[] mailAddresses;
 
-                strmail1 = mailurl.Value.Split(',');
-                for (int i = 0; i <= strmail1.Length - 1; i++)
+                mailAddresses = mailurl.Value.Split(',');
+                for (int i = 0; i <= mailAddresses.Length - 1; i++)
                 {
-                    if (strmail1[i] != null && strmail1[i] != "")
+                    if (mailAddresses[i] != null && mailAddresses[i] != "")
                     {
-                        Webdisk.DBUtility.Tools.SendMail(Webdisk.DAL.Config.Mailname, strmail1[i], title.Value, content, Webdisk.DAL.Config.Mailip, Webdisk.DAL.Config.Mailusername, Webdisk.DAL.Config.Mailpassword);
+                        Webdisk.DBUtility.Tools.SendMail(Webdisk.DAL.Config.Mailname, mailAddresses[i], title.Value, content, Webdisk.DAL.Config.Mailip, Webdisk.DAL.Config.Mailusername, Webdisk.DAL.Config.Mailpassword);
                     }
                 }
                 if (To_User.Value == "")
@@ -269,30 +269,30 @@ namespace Webdisk
 
             if (To_User.Value != "")
             {
-                string[] strmail;
+                string[] userNames;
 
-                strmail = To_User.Value.Split(',');
+                userNames = To_User.Value.Split(',');
                 bool sent = false;
-                for (int i = 0; i <= strmail.Length - 1; i++)
+                for (int i = 0; i <= userNames.Length - 1; i++)
                 {
-                    if (strmail[i] != null && strmail[i] != "")
+                    if (userNames[i] != null && userNames[i] != "")
                     {
-                        if (u.IsExist1(strmail[i]))
+                        if (u.IsExist1(userNames[i]))
                         {
                             Webdisk.DAL.Level fUserLoginLevel = new Webdisk.DAL.Level();
-                            Webdisk.Model.reg ru = u.GetUserInfo(strmail[i]);
+                            Webdisk.Model.reg ru = u.GetUserInfo(userNames[i]);
                             //查询用户是否有此权限，并达到限制
                             Webdisk.Model.Level t = fUserLoginLevel.GetLevelInfo(ru.Level);
                             if (t.LyCount == 0 || t.LyCount > u.GetCount("2", Session["username"].ToString()))
                             {
-                                u.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('" + Session["username"].ToString() + "','" + DBUtility.Tools.SqlFilter(strmail[i]) + "','" + DBUtility.Tools.SqlFilter(title.Value) + "','" + DBUtility.Tools.SqlFilter1(content) + "','" + DateTime.Now + "','1')");
+                                u.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('" + Session["username"].ToString() + "','" + DBUtility.Tools.SqlFilter(userNames[i]) + "','" + DBUtility.Tools.SqlFilter(title.Value) + "','" + DBUtility.Tools.SqlFilter1(content) + "','" + DateTime.Now + "','1')");
                                 sent = true;
                             }
                             else
-                                Server.Transfer("message_err.aspx?info=" + strmail[i] + xml.GetStr("send/Exceed"), true);
+                                Server.Transfer("message_err.aspx?info=" + userNames[i] + xml.GetStr("send/Exceed"), true);
                         }
                         else
-                            Server.Transfer("message_err.aspx?info=" + strmail[i] + xml.GetStr("send/notexist1"), true);
+                            Server.Transfer("message_err.aspx?info=" + userNames[i] + xml.GetStr("send/notexist1"), true);
                     }
                 }
                 if (sent)

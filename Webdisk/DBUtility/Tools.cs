@@ -330,8 +330,7 @@ namespace Webdisk.DBUtility
         public long IpToNumber(string ip)
         {
             string[] arriP = null;
-            char[] sep = ".".ToCharArray();
-            arriP = ip.Split(sep);
+            arriP = ip.Split('.');
             return (
                 (long.Parse(arriP[0]) * 256 * 256 * 256) +
                 (long.Parse(arriP[1]) * 256 * 256) +

@@ -30,7 +30,7 @@ namespace Webdisk.DAL
             if (HttpContext.Current.Request["page"] == null)
                 adapter.Fill(ds, pager.PageSize * (pager.CurrentPageIndex - 1), pager.PageSize, "pager");
             else
-                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"].ToString()) - 1), pager.PageSize, "pager");
+                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"]) - 1), pager.PageSize, "pager");
             dl.DataSource = ds.Tables["pager"].DefaultView;
             dl.DataBind();
 
@@ -55,7 +55,7 @@ namespace Webdisk.DAL
             if (HttpContext.Current.Request["page"] == null)
                 adapter.Fill(ds, pager.PageSize * (pager.CurrentPageIndex - 1), pager.PageSize, "pager");
             else
-                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"].ToString()) - 1), pager.PageSize, "pager");
+                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"]) - 1), pager.PageSize, "pager");
             dl.DataSource = ds.Tables["pager"].DefaultView;
             dl.DataBind();
 
@@ -80,7 +80,7 @@ namespace Webdisk.DAL
             if (HttpContext.Current.Request["page"] == null)
                 adapter.Fill(ds, pager.PageSize * (pager.CurrentPageIndex - 1), pager.PageSize, "pager");
             else
-                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"].ToString()) - 1), pager.PageSize, "pager");
+                adapter.Fill(ds, pager.PageSize * (int.Parse(HttpContext.Current.Request["page"]) - 1), pager.PageSize, "pager");
             dl.DataSource = ds.Tables["pager"].DefaultView;
             dl.DataBind();
 
@@ -115,7 +115,7 @@ namespace Webdisk.DAL
             if (HttpContext.Current.Request["page"] == null)
                 adapter.Fill(ds, Pagesize * (Pageindex - 1), Pagesize, "pager");
             else
-                adapter.Fill(ds, Pagesize * (int.Parse(HttpContext.Current.Request["page"].ToString()) - 1), Pagesize, "pager");
+                adapter.Fill(ds, Pagesize * (int.Parse(HttpContext.Current.Request["page"]) - 1), Pagesize, "pager");
             cmd.Dispose();
 
             conn.Close();

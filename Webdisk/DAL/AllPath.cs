@@ -169,44 +169,44 @@ namespace Webdisk.DAL
 		#region 权限
 
 		/// <summary>
-		/// 目录是否对所有人共享（Share='2'）。limit1 目录，limit2 所有者
+		/// 目录是否对所有人共享（Share='2'）。path 目录，owner 所有者
 		/// </summary>
-		public bool GetIsReadAll(string limit1, string limit2)
+		public bool GetIsReadAll(string path, string owner)
 		{
-			DataRow row = GetFolderRow(limit2, limit1);
+			DataRow row = GetFolderRow(owner, path);
 			return row != null && SQLHelperSQL.Str(row, "Share") == "2";
 		}
 
 		/// <summary>
-		/// my 能否查看 limit2 的目录 limit1
+		/// my 能否查看 owner 的目录 path
 		/// </summary>
-		public bool GetRead(string my, string limit1, string limit2)
+		public bool GetRead(string my, string path, string owner)
 		{
-			return Right(my, limit1, limit2, "", "ShareSee");
+			return Right(my, path, owner, "", "ShareSee");
 		}
 
 		/// <summary>
-		/// my 能否在 limit2 的目录 limit1 里添加（新建、上传、粘贴）
+		/// my 能否在 owner 的目录 path 里添加（新建、上传、粘贴）
 		/// </summary>
-		public bool GetAdd(string my, string limit1, string limit2)
+		public bool GetAdd(string my, string path, string owner)
 		{
-			return Right(my, limit1, limit2, "AddFile", "ShareAdd");
+			return Right(my, path, owner, "AddFile", "ShareAdd");
 		}
 
 		/// <summary>
-		/// my 能否修改 limit2 的目录 limit1 里的内容
+		/// my 能否修改 owner 的目录 path 里的内容
 		/// </summary>
-		public bool GetEdit(string my, string limit1, string limit2)
+		public bool GetEdit(string my, string path, string owner)
 		{
-			return Right(my, limit1, limit2, "EditFile", "ShareEdit");
+			return Right(my, path, owner, "EditFile", "ShareEdit");
 		}
 
 		/// <summary>
-		/// my 能否删除 limit2 的目录 limit1 里的内容
+		/// my 能否删除 owner 的目录 path 里的内容
 		/// </summary>
-		public bool GetDel(string my, string limit1, string limit2)
+		public bool GetDel(string my, string path, string owner)
 		{
-			return Right(my, limit1, limit2, "DelFile", "ShareDel");
+			return Right(my, path, owner, "DelFile", "ShareDel");
 		}
 
 		#endregion
@@ -273,9 +273,9 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 执行调用方给出的查询语句
 		/// </summary>
-		public DataSet GetHomeApply(string strWhere)
+		public DataSet GetHomeApply(string sql)
 		{
-			return SQLHelperSQL.Query(strWhere);
+			return SQLHelperSQL.Query(sql);
 		}
 
 		/// <summary>

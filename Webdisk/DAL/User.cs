@@ -212,17 +212,17 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 执行调用方给出的统计语句(select count(..)/sum(..) ...)，返回整数
 		/// </summary>
-		public int GetAllCount(string p1)
+		public int GetAllCount(string sql)
 		{
-			return ToCount(SQLHelperSQL.GetSingle(p1));
+			return ToCount(SQLHelperSQL.GetSingle(sql));
 		}
 
 		/// <summary>
 		/// 执行调用方给出的分组统计语句(... group by ...)，返回组数
 		/// </summary>
-		public int GetAllCountAll(string where)
+		public int GetAllCountAll(string sql)
 		{
-			DataSet ds = SQLHelperSQL.Query(where);
+			DataSet ds = SQLHelperSQL.Query(sql);
 			int n = ds.Tables[0].Rows.Count;
 			ds.Dispose();
 			return n;
@@ -252,10 +252,10 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 统计: "1" 好友数，"2" 发出的短信数(仍在对方收件箱)，"3" 收到的留言数，"4" 收件箱未读短信数
 		/// </summary>
-		public int GetCount(string p1, string username)
+		public int GetCount(string type, string username)
 		{
 			string sql;
-			switch (p1)
+			switch (type)
 			{
 				case "1":
 					sql = "select count(id) from friend where UserName=?";
@@ -488,9 +488,9 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 用户所在级别(Level)的字段值，如 "spacesize"、"limit5"、"outlink"；没有时为 ""
 		/// </summary>
-		public string GetUserLevelItem(string username, string p2)
+		public string GetUserLevelItem(string username, string column)
 		{
-			string item = S(p2).Replace("]", "");
+			string item = S(column).Replace("]", "");
 			return SQLHelperSQL.GetString("select [Level].[" + item + "] from reg inner join [Level] on reg.[level]=[Level].[level] where reg.uusername=?",
 				P("uusername", S(username)));
 		}
@@ -498,7 +498,7 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 用户角色(Config.userrole，按 reg.role 对应 userrole.id)中项目的值，没有时为 "0"
 		/// </summary>
-		public string GetUserRoleItem(string username, string p2)
+		public string GetUserRoleItem(string username, string item)
 		{
 			Model.reg m = GetUserInfo(username);
 			if (m == null || Config.userrole == null || Config.userrole.Tables.Count == 0)
@@ -508,9 +508,9 @@ namespace Webdisk.DAL
 			DataTable dt = Config.userrole.Tables[0];
 			for (int i = 0; i < dt.Rows.Count; i++)
 			{
-				if (dt.Rows[i]["id"].ToString() == m.role && dt.Columns.Contains(p2))
+				if (dt.Rows[i]["id"].ToString() == m.role && dt.Columns.Contains(item))
 				{
-					return dt.Rows[i][p2].ToString();
+					return dt.Rows[i][item].ToString();
 				}
 			}
 			return "0";
@@ -519,9 +519,9 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 用户级别可否使用二级域名(Level.TwoUrl='1')
 		/// </summary>
-		public bool GetTwoUrl(string str)
+		public bool GetTwoUrl(string username)
 		{
-			return GetUserLevelItem(str, "TwoUrl") == "1";
+			return GetUserLevelItem(username, "TwoUrl") == "1";
 		}
 
 		/// <summary>
@@ -568,14 +568,14 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 按 id 取级别记录，没有时为 null
 		/// </summary>
-		public DataRow GetLevelShow(object p1)
+		public DataRow GetLevelShow(object levelId)
 		{
-			if (p1 == null || p1 == DBNull.Value)
+			if (levelId == null || levelId == DBNull.Value)
 			{
 				return null;
 			}
 			int id;
-			if (!int.TryParse(p1.ToString(), out id))
+			if (!int.TryParse(levelId.ToString(), out id))
 			{
 				return null;
 			}
@@ -785,11 +785,11 @@ namespace Webdisk.DAL
 		#region 好友
 
 		/// <summary>
-		/// 把 p2 加为 username 的好友
+		/// 把 friendName 加为 username 的好友
 		/// </summary>
-		public void AddFriend(string username, string p2)
+		public void AddFriend(string username, string friendName)
 		{
-			SQLHelperSQL.ExecuteSql("insert into friend (UserName,FriendName) values (?,?)", P("UserName", S(username)), P("FriendName", S(p2)));
+			SQLHelperSQL.ExecuteSql("insert into friend (UserName,FriendName) values (?,?)", P("UserName", S(username)), P("FriendName", S(friendName)));
 		}
 
 		/// <summary>
@@ -801,26 +801,26 @@ namespace Webdisk.DAL
 		}
 
 		/// <summary>
-		/// 处理加好友请求: p1 为请求短信的 friend 标记，p2 为 "1" 时同意(发信人把收信人加为好友)；标记用后作废
+		/// 处理加好友请求: friendMark 为请求短信的 friend 标记，accept 为 "1" 时同意(发信人把收信人加为好友)；标记用后作废
 		/// </summary>
-		public void MarkFriend(string p1, string p2)
+		public void MarkFriend(string friendMark, string accept)
 		{
-			if (p1 == null || p1 == "")
+			if (friendMark == null || friendMark == "")
 			{
 				return;
 			}
-			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select From_User,To_User from message where friend=? order by id", P("friend", p1)));
+			DataRow row = SQLHelperSQL.FirstRow(SQLHelperSQL.Query("select From_User,To_User from message where friend=? order by id", P("friend", friendMark)));
 			if (row == null)
 			{
 				return;
 			}
 			string from = SQLHelperSQL.Str(row, "From_User");
 			string to = SQLHelperSQL.Str(row, "To_User");
-			if (p2 == "1" && !IsExistFriend(from, to))
+			if (accept == "1" && !IsExistFriend(from, to))
 			{
 				AddFriend(from, to);
 			}
-			SQLHelperSQL.ExecuteSql("update message set friend='' where friend=?", P("friend", p1));
+			SQLHelperSQL.ExecuteSql("update message set friend='' where friend=?", P("friend", friendMark));
 		}
 
 		/// <summary>
@@ -834,9 +834,9 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 其他用户的文件是否已用此提取码（提取码只对应一个用户的文件，pick.aspx 按它取用户）
 		/// </summary>
-		public bool IsExistPickCode(string username, string p2)
+		public bool IsExistPickCode(string username, string pickCode)
 		{
-			return SQLHelperSQL.Exists("select count(id) from AllPath where UserName<>? and PickCode=?", P("UserName", S(username)), P("PickCode", S(p2)));
+			return SQLHelperSQL.Exists("select count(id) from AllPath where UserName<>? and PickCode=?", P("UserName", S(username)), P("PickCode", S(pickCode)));
 		}
 
 		#endregion
@@ -949,10 +949,10 @@ namespace Webdisk.DAL
 		/// <summary>
 		/// 把用户转到存储组 team(“不指定”为无存储组)，用户目录随之移到新组的目录
 		/// </summary>
-		public void TeamAll(string p1, string team)
+		public void TeamAll(string username, string team)
 		{
 			string newTeam = S(TeamValue(team));
-			DataRow row = GetUserShow(p1);
+			DataRow row = GetUserShow(username);
 			if (row == null)
 			{
 				return;

@@ -334,9 +334,9 @@ namespace Webdisk.DAL
         /// <summary>
         /// 级别 id 对应的级别名
         /// </summary>
-        public string GetOrdLevelName(string str)
+        public string GetOrdLevelName(string levelId)
         {
-            return SQLHelperSQL.GetString("select [level] from [Level] where id=?", new OleDbParameter("@id", ToId(str)));
+            return SQLHelperSQL.GetString("select [level] from [Level] where id=?", new OleDbParameter("@id", ToId(levelId)));
         }
 
         /// <summary>

@@ -75,14 +75,14 @@ namespace Webdisk.DAL
             {
                 return "-1";
             }
-            string str = id.ToString();
+            string ids = id.ToString();
             DataSet ds = SQLHelperSQL.Query("select id from kind where root=? order by korder,id", new OleDbParameter("@root", id));
             for (int i = 0; i < ds.Tables[0].Rows.Count; i++)
             {
-                str += "," + Convert.ToInt64(ds.Tables[0].Rows[i]["id"]).ToString();
+                ids += "," + Convert.ToInt64(ds.Tables[0].Rows[i]["id"]).ToString();
             }
             ds.Dispose();
-            return str;
+            return ids;
         }
 
         /// <summary>

@@ -57,7 +57,7 @@ namespace Webdisk
                 }
             }
 
-            if (order.GetUserLevelItem(Session["username"].ToString(), "limit3") != "1")
+            if (user.GetUserLevelItem(Session["username"].ToString(), "limit3") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized8"), true);
                 Response.End();
@@ -99,10 +99,10 @@ namespace Webdisk
                 {
                     string dirName = data[index].Substring(0, data[index].Length - 1);
                     string shortName = dirName.Substring(dirName.LastIndexOf("/") + 1, dirName.Length - (dirName.LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
+                    this.user.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and DirName='" + shortName.Replace("'", "''") + "'");
 
                     //删除该目录的子目录和子文件
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion like '" + (postion + shortName).Replace("'", "''") + "/%'");
+                    this.user.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion like '" + (postion + shortName).Replace("'", "''") + "/%'");
                     try
                     {
                         Directory.Delete(Other.GetPath(fullPath), true);
@@ -114,7 +114,7 @@ namespace Webdisk
                 else
                 {
                     string fileName = data[index].Substring(data[index].LastIndexOf("/") + 1, data[index].Length - (data[index].LastIndexOf("/") + 1));
-                    this.order.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
+                    this.user.ExeSql("delete from AllPath where username='" + this.ViewState["username"].ToString().Replace("'", "''") + "' and Postion='" + postion.Replace("'", "''") + "' and FileName='" + fileName.Replace("'", "''") + "'");
 
                     if (File.Exists(Other.GetPath(fullPath)))
                     {
@@ -133,7 +133,7 @@ namespace Webdisk
                 Model.reg myreg = new Model.reg();
                 myreg.Name = this.ViewState["username"].ToString();
                 myreg.Spacetotal = System.Convert.ToInt32(usedSize / 1024 / 1024);
-                this.order.UpdateSize(myreg);
+                this.user.UpdateSize(myreg);
             }
             Server.Transfer("ContentPane.aspx?path=" + Server.UrlEncode(this.currentPathTxt.Text));
         }

@@ -22,7 +22,7 @@ namespace Webdisk
 		protected int alternate=0;
 
 		AllPath allpath=new AllPath();
-		User order=new User();
+		User user=new User();
 		FileOpr file=new FileOpr();
 		Level level=new Level();
 		Other tools=new Other();

@@ -25,13 +25,13 @@ namespace Webdisk
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized10"), true);
           return;
         }
-        if (order.GetUserTeamURL(this.ViewState["username"].ToString()) != order.GetUserTeamURL(this.ViewState["my"].ToString()))
+        if (user.GetUserTeamURL(this.ViewState["username"].ToString()) != user.GetUserTeamURL(this.ViewState["my"].ToString()))
         {
           Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/cannotpaste"), true);
           return;
         }
       }
-      if (order.GetUserLevelItem(Session["username"].ToString(), "limit1") != "1")
+      if (user.GetUserLevelItem(Session["username"].ToString(), "limit1") != "1")
       {
         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized11"), true);
         return;
@@ -75,7 +75,7 @@ namespace Webdisk
                 if (folder != "/")
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
-                if (order.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > order.GetCountLength2(targetUser) && sourceUser != targetUser)
+                if (user.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > user.GetCountLength2(targetUser) && sourceUser != targetUser)
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds1"), true);
                 }
@@ -91,7 +91,7 @@ namespace Webdisk
                     Model.reg model = new Model.reg();
                     model.Name = targetUser;
                     model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
-                    order.UpdateSize(model);
+                    user.UpdateSize(model);
                   }
                   string from = Other.GetPath(source).Remove(Other.GetPath(source).Length - 1, 1);
                   string to = Other.GetPath(target).Remove(Other.GetPath(target).Length - 1, 1);
@@ -101,7 +101,7 @@ namespace Webdisk
                   fileSystem = null;
                   file.MoveDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
                   if (sourceUser != targetUser)
-                    order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
+                    user.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
                 }
               }
             }
@@ -127,7 +127,7 @@ namespace Webdisk
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
                 FileInfo fileInfo = new FileInfo(Other.GetPath(sourceUser + folder + name));
-                if (order.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > order.GetCountLength2(targetUser) && sourceUser != targetUser)
+                if (user.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > user.GetCountLength2(targetUser) && sourceUser != targetUser)
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds2"), true);
                   return;
@@ -139,13 +139,13 @@ namespace Webdisk
                   Model.reg model = new Model.reg();
                   model.Name = targetUser;
                   model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
-                  order.UpdateSize(model);
+                  user.UpdateSize(model);
                 }
                 file.MoveFile(sourceUser, this.ViewState["path1"].ToString(), folder, folder.Length + 1, name, targetUser);
                 if (File.Exists(Other.GetPath(source)) && !File.Exists(Other.GetPath(target)))
                   File.Move(Other.GetPath(source), Other.GetPath(target));
                 if (sourceUser != targetUser)
-                  order.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
+                  user.UpdateSize(new Model.reg { Name = sourceUser, Spacetotal = Convert.ToInt32(IOTools.CountLength(Other.GetPath(sourceUser)) / 1024L / 1024L) });
               }
             }
             Session["a" + index] = "";
@@ -185,7 +185,7 @@ namespace Webdisk
                 if (folder != "/")
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
-                if (order.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > order.GetCountLength2(targetUser))
+                if (user.GetCountLength2(targetUser) != 0L && usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name)) > user.GetCountLength2(targetUser))
                 {
                   Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds3"), true);
                   return;
@@ -198,7 +198,7 @@ namespace Webdisk
                 Model.reg model = new Model.reg();
                 model.Name = targetUser;
                 model.Spacetotal = Convert.ToInt32((usedSize + IOTools.CountLength(Other.GetPath(sourceUser + folder + name))) / 1024L / 1024L);
-                order.UpdateSize(model);
+                user.UpdateSize(model);
                 copydir(Other.GetPath(source), Other.GetPath(target));
                 file.DupDir(sourceUser, this.ViewState["path1"].ToString(), folder, name, targetUser);
               }
@@ -226,7 +226,7 @@ namespace Webdisk
                   folder = folder.Substring(folder.IndexOf("/"));
                 long usedSize = IOTools.CountLength(Other.GetPath(targetUser));
                 FileInfo fileInfo = new FileInfo(Other.GetPath(sourceUser + folder + name));
-                if (order.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > order.GetCountLength2(targetUser))
+                if (user.GetCountLength2(targetUser) != 0L && usedSize + fileInfo.Length > user.GetCountLength2(targetUser))
                 {
                   Webdisk.DBUtility.Tools.info("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds2"), 0, "");
                 }
@@ -237,7 +237,7 @@ namespace Webdisk
                   Model.reg model = new Model.reg();
                   model.Name = targetUser;
                   model.Spacetotal = Convert.ToInt32((usedSize + fileInfo.Length) / 1024L / 1024L);
-                  order.UpdateSize(model);
+                  user.UpdateSize(model);
                   file.DupFile(sourceUser, folder, name, this.ViewState["path1"].ToString(), targetUser);
                   if (File.Exists(Other.GetPath(source)))
                     File.Copy(Other.GetPath(source), Other.GetPath(target), true);

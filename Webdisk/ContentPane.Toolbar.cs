@@ -123,7 +123,7 @@ namespace Webdisk
         private void zip_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
             //限制用户压缩功能
-            if (order.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
+            if (user.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized14"), true);
                 Response.End();
@@ -192,10 +192,10 @@ namespace Webdisk
                 mycommpress.ZipFile(tempfiles);
 
                 long counts = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
-                if (order.GetCountLength2(this.ViewState["username"].ToString()) != 0)
+                if (user.GetCountLength2(this.ViewState["username"].ToString()) != 0)
                 {
                     //可用空间不够
-                    if (counts > order.GetCountLength2(this.ViewState["username"].ToString()))
+                    if (counts > user.GetCountLength2(this.ViewState["username"].ToString()))
                     {
                         System.IO.File.Delete(Other.GetPath(path) + xml.GetStr("ContentPane/Onlinecompress") + "(" + num + ").zip");
                         Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/exceeds5"), true);
@@ -204,7 +204,7 @@ namespace Webdisk
                 Model.reg reg = new Model.reg();
                 reg.Name = this.ViewState["username"].ToString();
                 reg.Spacetotal = Convert.ToInt32(counts / 1024 / 1024);
-                order.UpdateSize(reg);
+                user.UpdateSize(reg);
             }
 
             if (Cache[path] != null)
@@ -223,7 +223,7 @@ namespace Webdisk
         private void zipAway_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
 
-            if (order.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
+            if (user.GetUserLevelItem(Session["username"].ToString(), "limit10") != "1")
             {
                 Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized17"), true);
                 Response.End();
@@ -288,9 +288,9 @@ namespace Webdisk
                 }
 
                 long counts = IOTools.CountLength(Other.GetPath(this.ViewState["username"].ToString()));
-                if (order.GetCountLength2(this.ViewState["username"].ToString()) != 0)
+                if (user.GetCountLength2(this.ViewState["username"].ToString()) != 0)
                 {
-                    if (counts > order.GetCountLength2(this.ViewState["username"].ToString()))
+                    if (counts > user.GetCountLength2(this.ViewState["username"].ToString()))
                     {
                         if (strdir != "")
                         {
@@ -302,7 +302,7 @@ namespace Webdisk
                 Model.reg reg = new Model.reg();
                 reg.Name = this.ViewState["username"].ToString();
                 reg.Spacetotal = Convert.ToInt32(counts / 1024 / 1024);
-                order.UpdateSize(reg);
+                user.UpdateSize(reg);
             }
 
             if (Cache[path] != null)

@@ -52,7 +52,7 @@ namespace Webdisk
 					Webdisk.DAL.Admin admin=new Webdisk.DAL.Admin();
 					if (admin.Login(Session["adminabcd"].ToString(),Session["admindcba"].ToString()))
 					{
-						Webdisk.Model.reg userInfo=order.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
+						Webdisk.Model.reg userInfo=user.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
 						Session["username"]=userInfo.Name;
 					}
 				}
@@ -72,7 +72,7 @@ namespace Webdisk
 					string fileUser=filePath;
 					int slashIndex=fileUser.IndexOf("/",0,fileUser.Length-1);
 					fileUser=fileUser.Substring(0,slashIndex);
-					DataRow userRow=order.GetUserShow(fileUser);
+					DataRow userRow=user.GetUserShow(fileUser);
 					//来源网址检查
 					if (userRow["allowurl"]!=null && userRow["allowurl"].ToString()!="" && Request.UrlReferrer!=null && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 					{
@@ -91,12 +91,12 @@ namespace Webdisk
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/noout"));
 						}
 					}
-					else if (order.GetUserLevelItem(fileUser,"outlink")=="0" && Session["adminabcd"]==null)
+					else if (user.GetUserLevelItem(fileUser,"outlink")=="0" && Session["adminabcd"]==null)
 					{
 						bool isFrom=false;
-						if (Request.UrlReferrer!=null && order.GetUserLevelItem(fileUser,"fromurl1")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
+						if (Request.UrlReferrer!=null && user.GetUserLevelItem(fileUser,"fromurl1")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							string[] fromUrls=order.GetUserLevelItem(fileUser,"fromurl1").Split(",".ToCharArray());
+							string[] fromUrls=user.GetUserLevelItem(fileUser,"fromurl1").Split(",".ToCharArray());
 							for (int p=0;p<fromUrls.Length;p++)
 							{
 								if (Request.UrlReferrer.ToString().IndexOf(fromUrls[p])!=-1)
@@ -133,9 +133,9 @@ namespace Webdisk
 					else
 					{
 						//禁止的来源网址
-						if (Request.UrlReferrer!=null && order.GetUserLevelItem(fileUser,"fromurl2")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
+						if (Request.UrlReferrer!=null && user.GetUserLevelItem(fileUser,"fromurl2")!="" && Request.UrlReferrer.ToString().IndexOf(Request.Url.Authority)==-1)
 						{
-							string[] denyUrls=order.GetUserLevelItem(fileUser,"fromurl2").Split(",".ToCharArray());
+							string[] denyUrls=user.GetUserLevelItem(fileUser,"fromurl2").Split(",".ToCharArray());
 							for (int w=0;w<denyUrls.Length;w++)
 							{
 								if (Request.UrlReferrer.ToString().IndexOf(denyUrls[w])!=-1)
@@ -145,12 +145,12 @@ namespace Webdisk
 							}
 						}
 					}
-					int rate=Convert.ToInt32(order.GetUserLevelItem(fileUser,"rate"));
+					int rate=Convert.ToInt32(user.GetUserLevelItem(fileUser,"rate"));
 					if (rate==0)
 					{
 						rate=102400;
 					}
-					if (order.GetUserLevelItem(fileUser,"tools")!="1" && Session["username"]==null)
+					if (user.GetUserLevelItem(fileUser,"tools")!="1" && Session["username"]==null)
 					{
 						Response.Write(xml.GetStr("ContentPane/notools"));
 						Response.End();
@@ -162,13 +162,13 @@ namespace Webdisk
 							IOTools.DownFile(Other.GetPath(filePath));
 						}
 					}
-					else if (order.GetUserTeamURL(fileUser)!="" && order.GetUserTeamURL(fileUser)!=Request.Url.Authority)
+					else if (user.GetUserTeamURL(fileUser)!="" && user.GetUserTeamURL(fileUser)!=Request.Url.Authority)
 					{
-						Response.Redirect("http://"+order.GetUserTeamURL(fileUser)+"/ContentPane.aspx?down=ok&filename="+Tools.SqlFilter(Request["filename"].ToString())+"&filepath="+Tools.SqlFilter(Request["filepath"].ToString())+"&GUID="+Request["GUID"].ToString());
+						Response.Redirect("http://"+user.GetUserTeamURL(fileUser)+"/ContentPane.aspx?down=ok&filename="+Tools.SqlFilter(Request["filename"].ToString())+"&filepath="+Tools.SqlFilter(Request["filepath"].ToString())+"&GUID="+Request["GUID"].ToString());
 					}
 					else if (!System.IO.File.Exists(Other.GetPath(filePath)))
 					{
-						order.ExeSql("delete from AllPath where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
+						user.ExeSql("delete from AllPath where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
 						Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notexistfile"));
 					}
 					else
@@ -183,7 +183,7 @@ namespace Webdisk
 						{
 							downUser=downUser.Substring(0,downUser.IndexOf("|"));
 						}
-						if (downUser!="" && order.GetUserLevelItem(fileUser,"limit6")!="1")
+						if (downUser!="" && user.GetUserLevelItem(fileUser,"limit6")!="1")
 						{
 							Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/notauthorized1"));
 							Response.End();
@@ -206,7 +206,7 @@ namespace Webdisk
 							}
 							FileInfo fileInfo=new FileInfo(Other.GetPath(filePath).Trim());
 							//每日下载量限制
-							if (order.GetUserLevelItem(fileUser,"maxdown")!="0" && Session["adminabcd"]==null)
+							if (user.GetUserLevelItem(fileUser,"maxdown")!="0" && Session["adminabcd"]==null)
 							{
 								if (Cache["MaxCountDate"+fileUser]==null)
 								{
@@ -218,23 +218,23 @@ namespace Webdisk
 								}
 								if (Cache["MaxCountDate"+fileUser]!=null && Cache["MaxCountDate"+fileUser].ToString()!="" && Convert.ToDateTime(Cache["MaxCountDate"+fileUser].ToString()).ToString("yyyy-MM-dd")==DateTime.Now.ToString("yyyy-MM-dd"))
 								{
-									if (int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L>int.Parse(order.GetUserLevelItem(fileUser,"maxdown"))*1024)
+									if (int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L>int.Parse(user.GetUserLevelItem(fileUser,"maxdown"))*1024)
 									{
 										Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/Download"));
 										return;
 									}
-									order.ExeSql("update reg set maxcount=maxcount+"+(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
+									user.ExeSql("update reg set maxcount=maxcount+"+(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
 									Cache["MaxCount"+fileUser]=int.Parse(Cache["MaxCount"+fileUser].ToString())+fileInfo.Length/1024L;
 								}
 								else
 								{
-									order.ExeSql("update reg set maxcountdate='"+DateTime.Now.ToString()+"',maxcount="+Convert.ToString(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
+									user.ExeSql("update reg set maxcountdate='"+DateTime.Now.ToString()+"',maxcount="+Convert.ToString(fileInfo.Length/1024L)+" where uusername='"+fileUser+"'");
 									Cache["MaxCountDate"+fileUser]=DateTime.Now.ToString();
 									Cache["MaxCount"+fileUser]=fileInfo.Length/1024L;
 								}
 							}
-							order.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+(Request.UrlReferrer+"").Replace("'","''")+"')");
-							order.ExeSql("update AllPath set DownCount=DownCount+1 where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
+							user.ExeSql("insert into DownShow (UserName,FileURL,DownTime,DownUser,DownSize,FromUrl) values ('"+fileUser+"','"+Tools.SqlFilter(Request["filepath"].ToString())+"','"+DateTime.Now+"','"+Tools.SqlFilter(downUser)+"',"+fileInfo.Length+",'"+(Request.UrlReferrer+"").Replace("'","''")+"')");
+							user.ExeSql("update AllPath set DownCount=DownCount+1 where UserName+Postion+FileName='"+Tools.SqlFilter(Request["filepath"].ToString())+"'");
 							if (fileInfo.Length>5242880L)
 							{
 								IOTools.ResponseFile(Page.Request,Page.Response,Request["filename"].ToString(),Other.GetPath(filePath),(long)rate);
@@ -341,9 +341,9 @@ namespace Webdisk
 				limit2=path1.Substring(0,path1.IndexOf("/",0));
 				this.ViewState["limit1"]=limit1;
 				this.ViewState["limit2"]=limit2;
-				if (order.GetUserTeamURL(limit2)!="" && order.GetUserTeamURL(limit2)!=Request.Url.Authority)
+				if (user.GetUserTeamURL(limit2)!="" && user.GetUserTeamURL(limit2)!=Request.Url.Authority)
 				{
-					Response.Redirect("http://"+order.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Server.UrlEncode(path1)+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,Tools.Key));
+					Response.Redirect("http://"+user.GetUserTeamURL(limit2)+"/ContentPane.aspx?Path="+Server.UrlEncode(path1)+"&add="+Tools.Encrypt(Request.Cookies["username"].Value+"|"+Request.Cookies["password"].Value,Tools.Key));
 				}
 				this.ViewState["username"]=limit2;
 				this.ViewState["path1"]=limit1;
@@ -471,12 +471,12 @@ namespace Webdisk
 								Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized3"));
 								Response.End();
 							}
-							if (order.GetUserTeamURL(this.ViewState["username"].ToString())!=order.GetUserTeamURL(this.ViewState["my"].ToString()))
+							if (user.GetUserTeamURL(this.ViewState["username"].ToString())!=user.GetUserTeamURL(this.ViewState["my"].ToString()))
 							{
 								Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/cannotcreate"));
 							}
 						}
-						if (order.GetUserLevelItem(this.ViewState["my"].ToString(),"limit1")!="1")
+						if (user.GetUserLevelItem(this.ViewState["my"].ToString(),"limit1")!="1")
 						{
 							Server.Transfer("message_err.aspx?info=" + xml.GetStr("ContentPane/notauthorized3"));
 							Response.End();
@@ -546,7 +546,7 @@ namespace Webdisk
 								{
 									extension=oldName.Substring(oldName.LastIndexOf("."),oldName.Length-oldName.LastIndexOf("."));
 								}
-								order.ExeSql("update AllPath set FileName='"+Tools.SqlFilter(data[5]).Trim()+extension+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and FileName='"+oldName+"'");
+								user.ExeSql("update AllPath set FileName='"+Tools.SqlFilter(data[5]).Trim()+extension+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and FileName='"+oldName+"'");
 								IOTools.renameFile(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5]).Trim(),path1);
 							}
 							else if (Tools.SqlFilter(data[3])=="Folder")
@@ -556,7 +556,7 @@ namespace Webdisk
 									Server.Transfer("message_err.aspx?info="+xml.GetStr("ContentPane/illegalcharacterdir"));
 									return;
 								}
-								order.ExeSql("update AllPath set DirName='"+Tools.SqlFilter(data[5]).Trim()+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and DirName='"+Tools.SqlFilter(data[1])+"'");
+								user.ExeSql("update AllPath set DirName='"+Tools.SqlFilter(data[5]).Trim()+"' where username='"+this.ViewState["username"].ToString()+"' and Postion='"+this.ViewState["path1"].ToString()+"' and DirName='"+Tools.SqlFilter(data[1])+"'");
 								Webdisk.DAL.AllPath allPath=new Webdisk.DAL.AllPath();
 								allPath.RenameDir(path1+Tools.SqlFilter(data[5]).Trim(),(Tools.SqlFilter(data[1])+path1).Length+2,this.ViewState["username"].ToString(),path1+Tools.SqlFilter(data[1]));
 								IOTools.renameFolder(Other.GetPath(oldPath),Other.GetPath(path),Tools.SqlFilter(data[5]).Trim(),path1);
@@ -578,12 +578,12 @@ namespace Webdisk
 					searchDir(Request.Form["Hidpath"].ToString());
 				}
 				adv4=Webdisk.DAL.Config.Adv4;
-				if (Webdisk.DAL.Config.noshow3=="1" && int.Parse(order.GetUserLevelItem(Session["username"].ToString(),"money"))>0)
+				if (Webdisk.DAL.Config.noshow3=="1" && int.Parse(user.GetUserLevelItem(Session["username"].ToString(),"money"))>0)
 				{
 					adv4="";
 				}
 				ViewState["Sort"]="";
-				if (order.GetCount("4",this.ViewState["my"].ToString())!=0)
+				if (user.GetCount("4",this.ViewState["my"].ToString())!=0)
 				{
 					Response.Write("<bgsound src='pics/newemail.wma'>");
 				}

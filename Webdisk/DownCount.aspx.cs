@@ -19,7 +19,7 @@ namespace Webdisk
 		protected System.Web.UI.WebControls.DataGrid DataGrid;
 		protected System.Web.UI.WebControls.Label lblcount;
 		protected Wuqi.Webdiyer.AspNetPager Pager;
-		User order=new User();
+		User user=new User();
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -29,7 +29,7 @@ namespace Webdisk
 				Level.GetLoginInfo();
 				this.lblcount.Text=Config.Downcount;
 
-				this.order.DelDownCount(Session["username"].ToString(),Config.Downcount);//删除用户已经过期的下载记录
+				this.user.DelDownCount(Session["username"].ToString(),Config.Downcount);//删除用户已经过期的下载记录
 
 				this.ViewState["Sort1"]="id";
 				this.ViewState["Sort2"]="DESC";
@@ -44,7 +44,7 @@ namespace Webdisk
 		public void BindGrid()
 		{
 			this.ViewState["where"]="username='"+Session["username"].ToString().Replace("'","''")+"'";
-			int rowscount=order.GetAllCount("select count(id) from DownShow where "+this.ViewState["where"].ToString());
+			int rowscount=user.GetAllCount("select count(id) from DownShow where "+this.ViewState["where"].ToString());
 			StoreProcedure.PageNation( this.DataGrid,this.Pager
 				,"DownShow", int.Parse(this.ViewState["pagesize"].ToString()),int.Parse(this.ViewState["pageno"].ToString()), this.ViewState["where"].ToString(),rowscount,this.ViewState["Sort1"].ToString(),this.ViewState["Sort2"].ToString(),"order by ","*");
 		}

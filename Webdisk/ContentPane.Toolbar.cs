@@ -18,15 +18,15 @@ namespace Webdisk
         #region 分享
         private void share_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            string[] temp = null;
+            string[] selected = null;
             if (HdnSelectedValues.Value != "")
             {
                
-                temp = HdnSelectedValues.Value.Split(',');
-                Session["sharecount"] = Convert.ToString(temp.Length - 1);
-                for (int i = 1; i <= (temp.Length - 1); i++)
+                selected = HdnSelectedValues.Value.Split(',');
+                Session["sharecount"] = Convert.ToString(selected.Length - 1);
+                for (int i = 1; i <= (selected.Length - 1); i++)
                 {
-                    Session["s" + i.ToString()] = temp[i];
+                    Session["s" + i.ToString()] = selected[i];
                 }
             }
             else
@@ -57,12 +57,12 @@ namespace Webdisk
         #region 事件_在线编辑
         private void code_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            string[] temp = null;
-            temp = HdnSelectedValues.Value.Split(',');
-            Session["sharecount"] = Convert.ToString(temp.Length - 1);
-            for (int i = 1; i <= (temp.Length - 1); i++)
+            string[] selected = null;
+            selected = HdnSelectedValues.Value.Split(',');
+            Session["sharecount"] = Convert.ToString(selected.Length - 1);
+            for (int i = 1; i <= (selected.Length - 1); i++)
             {
-                Session["s" + i.ToString()] = temp[i];
+                Session["s" + i.ToString()] = selected[i];
             }
 
             Server.Transfer("code.aspx?path=" + Server.UrlEncode(path1));       
@@ -72,12 +72,12 @@ namespace Webdisk
         #region 事件_分享
         private void send_Click(object sender, System.Web.UI.ImageClickEventArgs e)
         {
-            string[] temp = null;
-            temp = HdnSelectedValues.Value.Split(',');
-            Session["sharecount"] = Convert.ToString(temp.Length - 1);
-            for (int i = 1; i <= (temp.Length - 1); i++)
+            string[] selected = null;
+            selected = HdnSelectedValues.Value.Split(',');
+            Session["sharecount"] = Convert.ToString(selected.Length - 1);
+            for (int i = 1; i <= (selected.Length - 1); i++)
             {
-                Session["s" + i.ToString()] = temp[i];
+                Session["s" + i.ToString()] = selected[i];
             }
             Server.Transfer("send.aspx?path=" + Server.UrlEncode(path1));  
         }
@@ -161,21 +161,21 @@ namespace Webdisk
             }
 
             string tempfiles = "";
-            string[] temp = null;
-            temp = HdnSelectedValues.Value.Split(',');
+            string[] selected = null;
+            selected = HdnSelectedValues.Value.Split(',');
             //根据共享文件管理器限制重设压缩路径
-            for (int i = 1; i <= (temp.Length - 1); i++)
+            for (int i = 1; i <= (selected.Length - 1); i++)
             {
-                if (!IsInCurrentFolder(temp[i]))
+                if (!IsInCurrentFolder(selected[i]))
                 {
                     continue;
                 }
-                temp[i] = temp[i].Remove(0, path1.Length);
-                if (temp[i].EndsWith("/"))
+                selected[i] = selected[i].Remove(0, path1.Length);
+                if (selected[i].EndsWith("/"))
                 {
-                    temp[i] = temp[i].Remove(temp[i].Length - 1, 1);
+                    selected[i] = selected[i].Remove(selected[i].Length - 1, 1);
                 }
-                tempfiles = tempfiles + temp[i] + "^";
+                tempfiles = tempfiles + selected[i] + "^";
             }
 
             if (tempfiles != "")
@@ -260,29 +260,29 @@ namespace Webdisk
                 return;
             }
 
-            string[] temp = null;
-            temp = HdnSelectedValues.Value.Split(',');
+            string[] selected = null;
+            selected = HdnSelectedValues.Value.Split(',');
 
             Zip Zip2 = new Zip();
             Zip2.ServerDir = Other.GetPath(path);
             string strdir = "";
 
-            for (int i = 1; i <= (temp.Length - 1); i++)
+            for (int i = 1; i <= (selected.Length - 1); i++)
             {
-                if (!IsInCurrentFolder(temp[i]))
+                if (!IsInCurrentFolder(selected[i]))
                 {
                     continue;
                 }
-                temp[i] = temp[i].Remove(0, path1.Length);//根据共享文件管理器限制重设解压路径
-                if (temp[i].EndsWith(".zip"))
+                selected[i] = selected[i].Remove(0, path1.Length);//根据共享文件管理器限制重设解压路径
+                if (selected[i].EndsWith(".zip"))
                 {
                     if (Webdisk.DAL.Config.Uploadmode == "1")
                     {
-                        strdir = Zip2.UnZipFile(temp[i], "1", Webdisk.DAL.Config.NoType);
+                        strdir = Zip2.UnZipFile(selected[i], "1", Webdisk.DAL.Config.NoType);
                     }
                     else
                     {
-                        strdir = Zip2.UnZipFile(temp[i], "2", Webdisk.DAL.Config.AllowType);
+                        strdir = Zip2.UnZipFile(selected[i], "2", Webdisk.DAL.Config.AllowType);
                     }
 
                 }

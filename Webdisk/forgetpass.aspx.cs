@@ -61,14 +61,13 @@ namespace Webdisk
 								Model.reg info=user.GetUserInfo(Tools.SqlFilter(Request.QueryString["username"].ToString()));
 								if(info!=null && info.Passcode.ToString()==Tools.MD5(Tools.SqlFilter(Request.QueryString["passcode"].ToString()),Config.passtype))
 								{
-									int xid=NewRandomNumber();
-									string xid1=xid.ToString();
+									string newPassword=NewRandomNumber().ToString();
 									Model.reg xreg=info;
 									xreg.Name=Tools.SqlFilter(Request.QueryString["username"].ToString());
-									xreg.Password=Tools.MD5(xid1,Config.passtype);
+									xreg.Password=Tools.MD5(newPassword,Config.passtype);
 									user.ChangePassword(xreg);
 									user.ExeSql("update reg set passcode='' where uusername='"+xreg.Name.Replace("'","''")+"'");
-									Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+xid1+"&url=index.aspx",true);
+									Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+newPassword+"&url=index.aspx",true);
 									Response.End();
 								}
 								else
@@ -132,11 +131,10 @@ namespace Webdisk
 				}
 				else
 				{
-					int xid=NewRandomNumber();
-					string xid1=xid.ToString();
-					user.UpdatePasscode(info,Tools.MD5(xid1,Config.passtype));
+					string passcode=NewRandomNumber().ToString();
+					user.UpdatePasscode(info,Tools.MD5(passcode,Config.passtype));
 					string mailBody=Config.passmail;
-					mailBody=mailBody.Replace("&url","http://"+Request.Url.Authority+Request.Path+"?username="+Server.UrlEncode(username.Value)+"&passcode="+xid1+"");
+					mailBody=mailBody.Replace("&url","http://"+Request.Url.Authority+Request.Path+"?username="+Server.UrlEncode(username.Value)+"&passcode="+passcode+"");
 					mailBody=mailBody.Replace("&username",username.Value);
 					if(Tools.SendMail(Config.Mailname,info.Mail,Config.passmailt,mailBody,Config.Mailip,Config.Mailusername,Config.Mailpassword))
 					{
@@ -160,31 +158,28 @@ namespace Webdisk
 			Model.reg info=user.GetUserInfo(username.Value);
 			if(Tools.MD532(Tools.SqlFilter(txtanswer.Value))==info.Answer)
 			{
-				int xid=NewRandomNumber();
-				string xid1=xid.ToString();
-				info.Password=Tools.MD5(xid1,Config.passtype);
+				string newPassword=NewRandomNumber().ToString();
+				info.Password=Tools.MD5(newPassword,Config.passtype);
 				user.ChangePassword(info);
-				Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+xid1+"&url=login.aspx",true);
+				Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+newPassword+"&url=login.aspx",true);
 			}
 			else
 			{
 				if(Tools.MD5320(Tools.SqlFilter(txtanswer.Value))==info.Answer)
 				{
-					int xid=NewRandomNumber();
-					string xid1=xid.ToString();
-					info.Password=Tools.MD5(xid1,Config.passtype);
+					string newPassword=NewRandomNumber().ToString();
+					info.Password=Tools.MD5(newPassword,Config.passtype);
 					user.ChangePassword(info);
-					Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+xid1+"&url=login.aspx",true);
+					Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+newPassword+"&url=login.aspx",true);
 				}
 				else
 				{
 					if(Tools.MD516(Tools.SqlFilter(txtanswer.Value))==info.Answer)
 					{
-						int xid=NewRandomNumber();
-						string xid1=xid.ToString();
-						info.Password=Tools.MD5(xid1,Config.passtype);
+						string newPassword=NewRandomNumber().ToString();
+						info.Password=Tools.MD5(newPassword,Config.passtype);
 						user.ChangePassword(info);
-						Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+xid1+"&url=login.aspx",true);
+						Server.Transfer("message_info.aspx?info="+xml.GetStr("forgetpass/changed")+""+newPassword+"&url=login.aspx",true);
 					}
 					else
 					{

@@ -68,7 +68,7 @@ namespace BLL
 
         public Webdisk.Model.reg LoadUser(string username)
         {
-            LoginHrml5DAL dal = new LoginHrml5DAL();
+            LoginHtml5DAL dal = new LoginHtml5DAL();
             Webdisk.Model.reg model = null;
             model = dal.getUserInfo(username);
 

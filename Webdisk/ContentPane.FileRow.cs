@@ -153,10 +153,10 @@ namespace Webdisk
                 string param2 = "";
                 string param3 = "";
                 bool linksetStarted = false;
-                bool flag3 = false;
+                bool usesPlayerCode = false;
                 for (int i = 0; i < __ds.Tables[0].Rows.Count; i++)
                 {
-                    flag3 = false;
+                    usesPlayerCode = false;
                     DataRow media = __ds.Tables[0].Rows[i];
                     if (("," + media["type"].ToString() + ",").IndexOf(extension) == -1 && media["type"].ToString() != "")
                     {
@@ -164,14 +164,14 @@ namespace Webdisk
                     }
                     if (media["sht"].ToString() == "1")
                     {
-                        flag3 = true;
+                        usesPlayerCode = true;
                     }
                     else
                     {
                         playUrl = media["code"].ToString().Replace("{fileurl}", Webdisk.DAL.Other.GetWebSite() + "/" + download);
                     }
 
-                    if (flag3)
+                    if (usesPlayerCode)
                     {
                         param3 = " onclick=\"javascript:std_playUrl(\\'" + Webdisk.DAL.Other.GetWebSite() + "/" + download + "#\\',\\'" + media["code"].ToString() + "\\');\"";
                     }
@@ -192,7 +192,7 @@ namespace Webdisk
 
                     if (media["mr"].ToString() == "1")
                     {
-                        if (flag3)
+                        if (usesPlayerCode)
                         {
                             param2 = " onclick=\"javascript:std_playUrl('" + Webdisk.DAL.Other.GetWebSite() + "/" + download + "#','" + media["code"].ToString() + "');\"";
                         }

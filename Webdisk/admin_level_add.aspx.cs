@@ -532,16 +532,16 @@ namespace Webdisk
 					}
 				}
 
-				Webdisk.DAL.Admin levADmin2=new Webdisk.DAL.Admin();
-				levADmin2.WriteLog(xml.GetStr("admin_level_add/leveladmin"),xml.GetStr("admin_level_add/editlevel")+level.Text.Trim());
+				Webdisk.DAL.Admin adminDal=new Webdisk.DAL.Admin();
+				adminDal.WriteLog(xml.GetStr("admin_level_add/leveladmin"),xml.GetStr("admin_level_add/editlevel")+level.Text.Trim());
 				Webdisk.DBUtility.Tools.info(xml.GetStr("admin_level_add/Successfullymodified"),2,"admin_level.aspx");
 			}
 			else
 			{
 				levelDal.AddLevel(levelModel);
 				configDal.GetAllLevel();
-				Webdisk.DAL.Admin levADmin3=new Webdisk.DAL.Admin();
-				levADmin3.WriteLog(xml.GetStr("admin_level_add/Addalevel"),xml.GetStr("admin_level_add/Addalevel")+level.Text.Trim());
+				Webdisk.DAL.Admin adminDal=new Webdisk.DAL.Admin();
+				adminDal.WriteLog(xml.GetStr("admin_level_add/Addalevel"),xml.GetStr("admin_level_add/Addalevel")+level.Text.Trim());
 				Webdisk.DBUtility.Tools.info(xml.GetStr("admin_level_add/Successfullyadded"),2,"admin_level.aspx");
 			}
 		}

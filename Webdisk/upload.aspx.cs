@@ -448,39 +448,39 @@ namespace Webdisk
           }
         }
 
-        string sstr;
+        string cacheKey;
         if (ViewState["path"].ToString().StartsWith("/") == true)
         {
-          sstr = ViewState["username"] + ViewState["path"].ToString();
+          cacheKey = ViewState["username"] + ViewState["path"].ToString();
         }
         else
         {
-          sstr = ViewState["path"].ToString();
+          cacheKey = ViewState["path"].ToString();
         }
 
-        if (Cache[sstr] != null)
+        if (Cache[cacheKey] != null)
         {
-          Cache.Remove(sstr);
+          Cache.Remove(cacheKey);
 
         }
-        if (Cache[sstr + "tu"] != null)
+        if (Cache[cacheKey + "tu"] != null)
         {
-          Cache.Remove(sstr + "tu");
+          Cache.Remove(cacheKey + "tu");
 
         }
-        if (Cache["m_" + sstr] != null)
+        if (Cache["m_" + cacheKey] != null)
         {
-          Cache.Remove("m_" + sstr);
+          Cache.Remove("m_" + cacheKey);
 
         }
-        if (Cache["m_" + sstr + "tu"] != null)
+        if (Cache["m_" + cacheKey + "tu"] != null)
         {
-          Cache.Remove("m_" + sstr + "tu");
+          Cache.Remove("m_" + cacheKey + "tu");
 
         }
-        if (Cache["m_" + sstr + "info"] != null)
+        if (Cache["m_" + cacheKey + "info"] != null)
         {
-          Cache.Remove("m_" + sstr + "info");
+          Cache.Remove("m_" + cacheKey + "info");
 
         }
 
@@ -592,37 +592,37 @@ namespace Webdisk
         }
       }
 
-      string temp;
+      string cacheKey;
       if (limit1.StartsWith("/") == true)
       {
-        temp = ViewState["username"] + limit1;
+        cacheKey = ViewState["username"] + limit1;
       }
       else
       {
-        temp = limit1;
+        cacheKey = limit1;
       }
       
-      if (Cache[temp] != null)
+      if (Cache[cacheKey] != null)
       {
-        Cache.Remove(temp);
+        Cache.Remove(cacheKey);
       }
-      if (Cache[temp + "tu"] != null)
+      if (Cache[cacheKey + "tu"] != null)
       {
-        Cache.Remove(temp + "tu");
+        Cache.Remove(cacheKey + "tu");
 
       }
-      if (Cache["m_" + temp] != null)
+      if (Cache["m_" + cacheKey] != null)
       {
-        Cache.Remove("m_" + temp);
+        Cache.Remove("m_" + cacheKey);
       }
-      if (Cache["m_" + temp + "tu"] != null)
+      if (Cache["m_" + cacheKey + "tu"] != null)
       {
-        Cache.Remove("m_" + temp + "tu");
+        Cache.Remove("m_" + cacheKey + "tu");
 
       }
-      if (Cache["m_" + temp + "info"] != null)
+      if (Cache["m_" + cacheKey + "info"] != null)
       {
-        Cache.Remove("m_" + temp + "info");
+        Cache.Remove("m_" + cacheKey + "info");
 
       }
 

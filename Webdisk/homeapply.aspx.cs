@@ -18,7 +18,7 @@ namespace Webdisk
         AllPath pathservices = new AllPath();
         Webdisk.DAL.Other other = new Webdisk.DAL.Other();
 
-        string strWhere;
+        string sql;
         string url;
         string skinMain;
         string result;
@@ -32,45 +32,45 @@ namespace Webdisk
 
                 if (row["T_type"].ToString() == "1")
                 {
-                    strWhere = "Select top " + row["T_count"].ToString() + " UserName,Postion,DirName,FileName,FileSize,LastTime,Note,FileExt from AllPath where share='2' and not FileName is null and (OpenPass is null or OpenPass='')";
+                    sql = "Select top " + row["T_count"].ToString() + " UserName,Postion,DirName,FileName,FileSize,LastTime,Note,FileExt from AllPath where share='2' and not FileName is null and (OpenPass is null or OpenPass='')";
                     //筛选用户有效
                     if (row["T_user"].ToString() != "")
                     {
                         url = row["T_user"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
-                        strWhere = strWhere + " and UserName in (" + url + ")";
+                        sql = sql + " and UserName in (" + url + ")";
                     }
                     if (row["T_kind"].ToString() != "")
                     {
-                        strWhere = strWhere + " and kind in (" + row["T_kind"].ToString() + ")";
+                        sql = sql + " and kind in (" + row["T_kind"].ToString() + ")";
                     }
                     if (row["T_filter"].ToString() == "1")
                     {
-                        strWhere += " and good='1'";
+                        sql += " and good='1'";
                     }
                     else if (row["T_filter"].ToString() == "2")
                     {
-                        strWhere += " and top='1'";
+                        sql += " and top='1'";
                     }
                     switch (row["T_order"].ToString())
                     {
                         case "1":
-                            strWhere += " order by LastTime desc";
+                            sql += " order by LastTime desc";
                             break;
                         case "2":
-                            strWhere += " order by FileSize desc";
+                            sql += " order by FileSize desc";
                             break;
                         case "3":
-                            strWhere += " order by UserName";
+                            sql += " order by UserName";
                             break;
                         case "4":
-                            strWhere += " order by FileName";
+                            sql += " order by FileName";
                             break;
                         case "5":
-                            strWhere += " order by DownCount desc";
+                            sql += " order by DownCount desc";
                             break;
                         default:
-                            strWhere += " order by id desc";
+                            sql += " order by id desc";
                             break;
                     }
 
@@ -79,7 +79,7 @@ namespace Webdisk
                     skinMain = row["Skin_Main"].ToString().Replace("\r\n", "");
                     result = "";
 
-                    DataSet ds = pathservices.GetHomeApply(strWhere);
+                    DataSet ds = pathservices.GetHomeApply(sql);
                     int i = 0;
                     string path;
                     string ico;
@@ -168,39 +168,39 @@ namespace Webdisk
                 }
                 if (row["T_type"].ToString() == "2")
                 {
-                    strWhere = "Select top " + row["T_count"].ToString() + " UserName,Postion,DirName,LastTime,Note from AllPath where share='2' and not DirName is null and root='1' and (OpenPass is null or OpenPass='')";
+                    sql = "Select top " + row["T_count"].ToString() + " UserName,Postion,DirName,LastTime,Note from AllPath where share='2' and not DirName is null and root='1' and (OpenPass is null or OpenPass='')";
                     //筛选用户有效
                     if (row["T_user"].ToString() != "")
                     {
                         url = row["T_user"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
-                        strWhere = strWhere + " and UserName in (" + url + ")";
+                        sql = sql + " and UserName in (" + url + ")";
                     }
                     if (row["T_kind"].ToString() != "")
                     {
-                        strWhere = strWhere + " and kind in (" + row["T_kind"].ToString() + ")";
+                        sql = sql + " and kind in (" + row["T_kind"].ToString() + ")";
                     }
                     if (row["T_filter"].ToString() == "1")
                     {
-                        strWhere += " and good='1'";
+                        sql += " and good='1'";
                     }
                     else if (row["T_filter"].ToString() == "2")
                     {
-                        strWhere += " and top='1'";
+                        sql += " and top='1'";
                     }
                     switch (row["T_order"].ToString())
                     {
                         case "1":
-                            strWhere += " order by LastTime desc ";
+                            sql += " order by LastTime desc ";
                             break;
                         case "2":
-                            strWhere += " order by UserName";
+                            sql += " order by UserName";
                             break;
                         case "3":
-                            strWhere += " order by DirName";
+                            sql += " order by DirName";
                             break;
                         default:
-                            strWhere += " order by id desc";
+                            sql += " order by id desc";
                             break;
                     }
 
@@ -208,7 +208,7 @@ namespace Webdisk
                     skinMain = row["Skin_Main"].ToString().Replace("\r\n", "");
                     result = "";
 
-                    DataSet ds = pathservices.GetHomeApply(strWhere);
+                    DataSet ds = pathservices.GetHomeApply(sql);
 
                     int j1 = 0;
 
@@ -233,27 +233,27 @@ namespace Webdisk
                 }
                 if (row["T_type"].ToString() == "3")
                 {
-                    strWhere = "Select top " + row["T_count"].ToString() + " * from reg";
+                    sql = "Select top " + row["T_count"].ToString() + " * from reg";
 
                     if (row["T_level"].ToString() != "")
                     {
                         url = row["T_level"].ToString().Replace("'", "''").Replace(",", "','");
                         url = "'" + url + "'";
-                        strWhere = strWhere + " where [level] in (" + url + ")";
+                        sql = sql + " where [level] in (" + url + ")";
                     }
                     switch (row["T_order"].ToString())
                     {
                         case "1":
-                            strWhere += " order by regdate desc";
+                            sql += " order by regdate desc";
                             break;
                         case "2":
-                            strWhere += " order by uUserName";
+                            sql += " order by uUserName";
                             break;
                         case "3":
-                            strWhere += " order by [level]";
+                            sql += " order by [level]";
                             break;
                         default:
-                            strWhere += " order by id desc";
+                            sql += " order by id desc";
                             break;
                     }
 
@@ -262,7 +262,7 @@ namespace Webdisk
                     result = "";
 
                     int i = 0;
-                    DataSet ds = pathservices.GetHomeApply(strWhere);
+                    DataSet ds = pathservices.GetHomeApply(sql);
                     for (i = 0; i <= ds.Tables[0].Rows.Count - 1; i++)
                     {
                         result = skinMain.Replace("{$username}", ds.Tables[0].Rows[i]["uUserName"].ToString());
@@ -293,11 +293,11 @@ namespace Webdisk
                 }
                 if (row["T_type"].ToString() == "4")
                 {
-                    strWhere = "Select top " + row["T_count"].ToString() + " id,title,adduser,datetime from gg where guest='1' order by id desc";
+                    sql = "Select top " + row["T_count"].ToString() + " id,title,adduser,datetime from gg where guest='1' order by id desc";
                     Response.Write("document.write('" + row["Skin_Head"].ToString().Replace("\r\n", "") + "');");
                     skinMain = row["Skin_Main"].ToString().Replace("\r\n", "");
                     result = "";
-                    DataSet ds = pathservices.GetHomeApply(strWhere);
+                    DataSet ds = pathservices.GetHomeApply(sql);
                     url = Request.Url.AbsolutePath.Remove(Request.Url.AbsolutePath.LastIndexOf("/") + 1, Request.Url.AbsolutePath.Length - Request.Url.AbsolutePath.LastIndexOf("/") - 1);
                     int i = 0;
                     for (i = 0; i <= ds.Tables[0].Rows.Count - 1; i++)

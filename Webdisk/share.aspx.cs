@@ -54,13 +54,11 @@ namespace Webdisk
         protected System.Web.UI.WebControls.DropDownList kind2;
         protected System.Web.UI.WebControls.Panel Panel4;
         protected System.Web.UI.HtmlControls.HtmlInputText uploadcode;
-        private char[] split;
 
         private FileOpr fileOpr = new FileOpr();
         private Kind kind = new Kind();
         private Webdisk.DAL.User user = new Webdisk.DAL.User();
         private AllPath allPath = new AllPath();
-        private string splitString = ",";
 
         private static string SqlQuote(string value)
         {
@@ -85,8 +83,7 @@ namespace Webdisk
 
                 if (type == "1")
                 {
-                    split = splitString.ToCharArray();
-                    str = Tools.SqlFilter(Hidden1.Value).Split(split);
+                    str = Tools.SqlFilter(Hidden1.Value).Split(',');
 
                     for (int i = 0; i < str.Length - 1; i++)
                     {
@@ -95,8 +92,7 @@ namespace Webdisk
                 }
                 else if (type == "2")
                 {
-                    split = splitString.ToCharArray();
-                    str = Tools.SqlFilter(Hidden1.Value).Split(split);
+                    str = Tools.SqlFilter(Hidden1.Value).Split(',');
 
                     for (int i = 0; i < str.Length - 1; i++)
                     {
@@ -106,8 +102,7 @@ namespace Webdisk
 
                 else if (type == "3")
                 {
-                    split = splitString.ToCharArray();
-                    str = Tools.SqlFilter(Hidden1.Value).Split(split);
+                    str = Tools.SqlFilter(Hidden1.Value).Split(',');
 
                     for (int i = 0; i < str.Length - 1; i++)
                     {
@@ -116,8 +111,7 @@ namespace Webdisk
                 }
                 else if (type == "4")
                 {
-                    split = splitString.ToCharArray();
-                    str = Tools.SqlFilter(Hidden1.Value).Split(split);
+                    str = Tools.SqlFilter(Hidden1.Value).Split(',');
                     for (int i = 0; i < str.Length - 1; i++)
                     {
                         this.ListBox4.Items.Add(str[i]);
@@ -191,32 +185,28 @@ namespace Webdisk
                 if (ds.Tables[0].Rows.Count > 0)
                 {
                     ListBox1.Items.Clear();
-                    split = splitString.ToCharArray();
-                    string[] str = ds.Tables[0].Rows[0]["ShareSee"].ToString().Split(split);
+                    string[] str = ds.Tables[0].Rows[0]["ShareSee"].ToString().Split(',');
                     for (int i = 0; i < str.Length - 1; i++)
                     {
                         this.ListBox1.Items.Add(str[i]);
                     }
 
                     ListBox2.Items.Clear();
-                    split = splitString.ToCharArray();
-                    str = ds.Tables[0].Rows[0]["ShareAdd"].ToString().Split(split);
+                    str = ds.Tables[0].Rows[0]["ShareAdd"].ToString().Split(',');
                     for (int i = 0; i < str.Length - 1; i++)
                     {
                         this.ListBox2.Items.Add(str[i]);
                     }
 
                     ListBox3.Items.Clear();
-                    split = splitString.ToCharArray();
-                    str = ds.Tables[0].Rows[0]["ShareEdit"].ToString().Split(split);
+                    str = ds.Tables[0].Rows[0]["ShareEdit"].ToString().Split(',');
                     for (int i = 0; i < str.Length - 1; i++)
                     {
                         this.ListBox3.Items.Add(str[i]);
                     }
 
                     ListBox4.Items.Clear();
-                    split = splitString.ToCharArray();
-                    str = ds.Tables[0].Rows[0]["ShareDel"].ToString().Split(split);
+                    str = ds.Tables[0].Rows[0]["ShareDel"].ToString().Split(',');
                     for (int i = 0; i < str.Length - 1; i++)
                     {
                         this.ListBox4.Items.Add(str[i]);

@@ -102,31 +102,31 @@ namespace Webdisk
 
 		private void Submit2_Click(object sender, System.EventArgs e)
 		{
-			string[] splitstr;
-			splitstr=To_User.Value.Split(',');
+			string[] userNames;
+			userNames=To_User.Value.Split(',');
 
 			Level.GetLoginInfo();
-			for(int i=0;i<=splitstr.Length-1;i++)
+			for(int i=0;i<=userNames.Length-1;i++)
 			{
-				if(splitstr[i]!="")
+				if(userNames[i]!="")
 				{
-					if(MyUser.IsExist1(splitstr[i])==false)
+					if(MyUser.IsExist1(userNames[i])==false)
 					{
-						Server.Transfer("message_err.aspx?info="+splitstr[i]+xml.GetStr("sms_input/notexist"),true);
+						Server.Transfer("message_err.aspx?info="+userNames[i]+xml.GetStr("sms_input/notexist"),true);
 						break;
 					}
 
 
-					if(MyUser.GetUserLevelItem(splitstr[i],"LyCount")!="0")
+					if(MyUser.GetUserLevelItem(userNames[i],"LyCount")!="0")
 					{
-						if(Int32.Parse(MyUser.GetUserLevelItem(splitstr[i],"LyCount"))<=MyUser.GetCount("2",Session["username"].ToString()))
+						if(Int32.Parse(MyUser.GetUserLevelItem(userNames[i],"LyCount"))<=MyUser.GetCount("2",Session["username"].ToString()))
 						{
-							Server.Transfer("message_err.aspx?info="+splitstr[i]+xml.GetStr("sms_input/exceeds"),true);
+							Server.Transfer("message_err.aspx?info="+userNames[i]+xml.GetStr("sms_input/exceeds"),true);
 							break;
 						}
 					}
-					MyUser.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('"+Session["username"].ToString()+"','"+Tools.SqlFilter(splitstr[i])+"','"+Tools.SqlFilter(Title.Value)+"','"+Tools.SqlFilter(Content.Value)+"','"+DateTime.Now+"','1')");
-					MyUser.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('"+Session["username"].ToString()+"','"+Tools.SqlFilter(splitstr[i])+"','"+Tools.SqlFilter(Title.Value)+"','"+Tools.SqlFilter(Content.Value)+"','"+DateTime.Now+"','3')");
+					MyUser.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('"+Session["username"].ToString()+"','"+Tools.SqlFilter(userNames[i])+"','"+Tools.SqlFilter(Title.Value)+"','"+Tools.SqlFilter(Content.Value)+"','"+DateTime.Now+"','1')");
+					MyUser.ExeSql("insert into message (From_User,To_User,Title,Content,SendTime,Type) values ('"+Session["username"].ToString()+"','"+Tools.SqlFilter(userNames[i])+"','"+Tools.SqlFilter(Title.Value)+"','"+Tools.SqlFilter(Content.Value)+"','"+DateTime.Now+"','3')");
 				}
 			}
 			Server.Transfer("message_info2.aspx?info="+xml.GetStr("sms_input/Sentsuccessfully"),true);

@@ -105,13 +105,13 @@ namespace Webdisk
 		{
 			if(Config.allowip!="")
 			{
-				string[] strip=Config.allowip.Split("\n\r".ToCharArray());
-				for(int i=0;i<strip.Length;i++)
+				string[] allowedIps=Config.allowip.Split("\n\r".ToCharArray());
+				for(int i=0;i<allowedIps.Length;i++)
 				{
-					if(strip[i].IndexOf("*")>-1)//如果是*客户端IP
+					if(allowedIps[i].IndexOf("*")>-1)//如果是*客户端IP
 					{
-						strip[i]=strip[i].Substring(0,strip[i].IndexOf("*")-1);
-						string[] ipDest=strip[i].Split('.');
+						allowedIps[i]=allowedIps[i].Substring(0,allowedIps[i].IndexOf("*")-1);
+						string[] ipDest=allowedIps[i].Split('.');
 						string[] ipSrc=ip.Split('.');
 						bool canLogin=true;
 						for(int j=0;j<ipDest.Length;j++)
@@ -129,7 +129,7 @@ namespace Webdisk
 					}
 					else
 					{//否则，严格匹配,如果配置的ip里存在这个ip，通过
-						if(strip[i]==ip)
+						if(allowedIps[i]==ip)
 						{
 							return;
 						}
@@ -145,17 +145,17 @@ namespace Webdisk
 		/// </summary>
 		public bool CheckIPreg(string ip)
 		{
-			string[] strip=Config.allowregip.Split("\n\r".ToCharArray());
-			for(int i=0;i<strip.Length;i++)
+			string[] allowedIps=Config.allowregip.Split("\n\r".ToCharArray());
+			for(int i=0;i<allowedIps.Length;i++)
 			{
-				if(strip[i]=="")
+				if(allowedIps[i]=="")
 				{
 					continue;
 				}
-				if(strip[i].IndexOf("*")>-1)//如果是*客户端IP
+				if(allowedIps[i].IndexOf("*")>-1)//如果是*客户端IP
 				{
-					strip[i]=strip[i].Substring(0,strip[i].IndexOf("*")-1);
-					string[] ipDest=strip[i].Split('.');
+					allowedIps[i]=allowedIps[i].Substring(0,allowedIps[i].IndexOf("*")-1);
+					string[] ipDest=allowedIps[i].Split('.');
 					string[] ipSrc=ip.Split('.');
 					bool canLogin=true;
 					for(int j=0;j<ipDest.Length;j++)
@@ -173,7 +173,7 @@ namespace Webdisk
 				}
 				else
 				{//否则，严格匹配,如果配置的ip里存在这个ip，通过
-					if(strip[i]==ip)
+					if(allowedIps[i]==ip)
 					{
 						return true;
 					}
